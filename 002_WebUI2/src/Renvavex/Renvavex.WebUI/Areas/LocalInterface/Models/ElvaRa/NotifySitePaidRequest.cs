@@ -1,0 +1,12 @@
+using Renvavex.Entity;
+using Renvavex.Entity.ElvaRa;
+using Renvavex.Utility;
+namespace Renvavex.WebUI.Areas.LocalInterface.Models.ElvaRa
+{
+    public class NotifySitePaidRequest
+    {
+        public string plate { get; set; }
+        public string entry_time { get; set; }
+        public string pay_time { get; set; }
+    }
+}

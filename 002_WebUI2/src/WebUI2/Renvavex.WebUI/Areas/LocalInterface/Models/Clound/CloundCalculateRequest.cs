@@ -1,0 +1,15 @@
+using System;
+
+namespace Renvavex.WebUI.Areas.LocalInterface.Models.Clound
+{
+    public class CloundCalculateRequest<T>
+    {
+        public string RequestTime { get; set; }
+
+        public string Sing { get; set; }
+
+        public string Version { get; set; }
+
+        public T Parame { get; set; }
+    }
+}

@@ -1,0 +1,18 @@
+namespace Renvavex.WebUI.Areas.LocalInterface.Models.Clound
+{
+
+    public class MicroOrderInfo
+    {
+        public string plateNo { get; set; }
+        public string parkId { get; set; }
+        public string recordId { get; set; }
+        public string payAmount { get; set; }
+        public string payChannel { get; set; }
+        public string authcode { get; set; }
+        public string desc { get; set; }
+        public string orderNo { get; set; }
+
+
+
+    }
+}

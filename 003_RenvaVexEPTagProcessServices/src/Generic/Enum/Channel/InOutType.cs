@@ -1,0 +1,10 @@
+using System;
+
+namespace Renvavex.Generic.Enum.Channel
+{
+    public enum InOutType
+    {
+        In = 1,
+        Out = 2
+    }
+}

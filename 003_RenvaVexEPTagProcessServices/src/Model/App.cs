@@ -1,0 +1,11 @@
+namespace Renvavex.Generic.Model
+{
+    public class App
+    {
+        public App()
+        {
+
+        }
+       
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Renvavex.Generic.Enum
+{
+    public enum AppTransactionType
+    {
+        WithAmount = 1,
+        WithoutAmount = 2,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Renvavex.Generic.Enum
+{
+    public enum DiscountPointsTopUpAction
+    {
+        TopUp = 1,
+        SetValue = 2,
+    }
+}

@@ -1,0 +1,9 @@
+namespace Renvavex.Generic.Enum
+{
+    public enum LPRCameraModel
+    {
+        VZ_RX4 = 1,
+        Neuralli = 10,
+        Other = 99
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Renvavex.Generic.Enum.CMS
+{
+    public enum CMSLogType
+    {
+        System,
+        Operating,
+    }
+}

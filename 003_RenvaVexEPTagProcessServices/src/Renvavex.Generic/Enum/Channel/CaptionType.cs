@@ -1,0 +1,21 @@
+using System;
+
+namespace Renvavex.Generic.Enum.Channel
+{
+    public enum CaptionType
+    {
+        FixedContent = 1,
+        RemainParkingSlot = 2,
+        Date = 3,
+        Time = 4,
+        Weekday = 5,
+        PlateNumber = 6,
+        EffectiveFixedCar = 7,
+        EnterAt = 8,
+        RequestAmount = 9,
+        ParkingDuration = 10,
+        VehicleType = 11,
+        QRCode = 12,
+        UnPaidAmount = 13,
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace Renvavex.Generic.Enum.Channel
+{
+    public enum ManualAddCountMode
+    {
+        DoNothing = 0,
+        Minus1 = 1,
+    }
+}

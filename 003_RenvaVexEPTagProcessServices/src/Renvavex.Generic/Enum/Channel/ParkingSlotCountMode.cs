@@ -1,0 +1,11 @@
+using System;
+
+namespace Renvavex.Generic.Enum.Channel
+{
+    public enum ParkingSlotCountMode
+    {
+        System = 1,
+        SR810 = 2,
+    }
+    
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace Renvavex.Generic.Enum
+{
+    public enum Days
+    {
+        Monday,
+        Tuesday,
+        Wednesday,
+        Thursday,
+        Friday,
+        Saturday,
+        Sunday,
+    }
+}

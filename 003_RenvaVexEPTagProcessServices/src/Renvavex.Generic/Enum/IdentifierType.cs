@@ -1,0 +1,10 @@
+using System;
+
+namespace Renvavex.Generic.Enum
+{
+    public enum IdentifierType
+    {
+        Loop = 0,
+        LPR = 1,
+    }
+}

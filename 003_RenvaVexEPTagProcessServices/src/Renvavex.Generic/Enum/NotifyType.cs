@@ -1,0 +1,8 @@
+namespace Renvavex.Generic.Enum
+{
+    public enum NotifyType
+    {
+        Line = 1,
+        Email = 2
+    }
+}

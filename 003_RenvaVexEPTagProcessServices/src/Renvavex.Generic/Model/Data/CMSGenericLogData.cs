@@ -1,0 +1,11 @@
+using System;
+
+namespace Renvavex.Generic.Enum.CMS
+{
+    public class CMSGenericLogData
+    {
+        public CMSGenericLogData()
+        {
+        }
+    }
+}

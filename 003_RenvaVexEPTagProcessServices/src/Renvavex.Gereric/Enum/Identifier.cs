@@ -1,0 +1,11 @@
+using System;
+
+namespace Renvavex.Generic.Enum
+{
+    internal class Identifier
+    {
+        public Identifier()
+        {
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using SqlSugar;
+
+namespace Renvavex.Entity.Pbusiness
+{
+    /// <summary>
+    /// 车牌类型表
+    /// </summary>
+    [SugarTable("y_platetype")]
+    public class PlateType:ModelContext
+    {
+        /// <summary>
+        /// 主键
+        /// </summary>
+        [SugarColumn(ColumnName = "Id", IsPrimaryKey = true, IsIdentity = true)]
+        public int Id { get; set; }
+        /// <summary>
+        /// 名称
+        /// </summary>
+        [SugarColumn(ColumnName = "Name")]
+        public string Name { get; set; }
+        /// <summary>
+        /// 状态 1.启用 0.禁用 
+        /// </summary>
+        [SugarColumn(ColumnName = "State")]
+        public int? State { get; set; }
+        /// <summary>
+        /// 备注
+        /// </summary>
+        [SugarColumn(ColumnName = "Remark")]
+        public string Remark { get; set; }
+    }
+}
