@@ -6,6 +6,14 @@ namespace Renvavex.Generic.Enum
     {
         Temporary = 1,
         Fixed = 2,
-        Undefined = 99
+        Undefined = 99,
+        一般臨停 = Temporary,
+        ShortTime = Temporary,
+        Normal = Temporary,
+        TempPay = Temporary,
+        月租 = Fixed,
+        Member = Fixed,
+        MonthlyPay = Fixed,
+        不明確 = Undefined
     }
 }

@@ -6,5 +6,6 @@ namespace Renvavex.Generic.Enum
     {
         Loop = 0,
         LPR = 1,
+        OutRecord = 2
     }
 }

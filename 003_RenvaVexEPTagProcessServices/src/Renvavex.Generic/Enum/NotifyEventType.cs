@@ -14,5 +14,8 @@ namespace Renvavex.Generic.Enum
         ApsCoin50BelowSafetyQuantity = 307,
         ApsBill100BelowSafetyQuantity = 308,
         ApsEInvoiceDuplicateIssuance = 309,
+        CarEntrance = VehicleHangAtEntrance,
+        InvoiceAllocation = ApsEInvoiceAllocationGetSuccess,
+        取得配號 = ApsEInvoiceAllocationGetSuccess
     }
 }

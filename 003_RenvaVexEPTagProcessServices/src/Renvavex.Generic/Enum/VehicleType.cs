@@ -13,5 +13,10 @@ namespace Renvavex.Generic.Enum
         Scooter = 7,
         MotorcycleYellow = 8,
         MotorcycleRed = 9,
+        PoliceCar = Police,
+        GovernmentCar = Government,
+        LargeMotorcycle = 10,
+        LargeMotorcycleRed = MotorcycleRed,
+        NormalMotorcycle = 11
     }
 }

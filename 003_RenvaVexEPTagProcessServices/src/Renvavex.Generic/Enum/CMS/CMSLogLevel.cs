@@ -12,5 +12,10 @@ namespace Renvavex.Generic.Enum.CMS
         Debug = 6,
         Trace = 6,
         ALL = 7,
+        DEBUG = Debug,
+        INFO = Info,
+        Information = Info,
+        LogWarning = Warning,
+        Development = 8
     }
 }

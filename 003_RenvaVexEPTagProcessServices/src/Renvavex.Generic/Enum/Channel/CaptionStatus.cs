@@ -27,5 +27,13 @@ namespace Renvavex.Generic.Enum.Channel
         Default = 60,
         PaidOnceButRemainUnPaidAmount = 61,
         NeverPaidRemainUnPaidAmount = 62,
+        LCS_Welcome = 63,
+        TCS_FiscalEntryThank = 64,
+        TCS_FiscalExitThank = 65,
+        LCS_OpenDoor = 66,
+        LCS_OpenDoor_Membership = 67,
+        LCS_Standby = 68,
+        LCS_EntryStandby = 69,
+        LCS_ExitStandby = 70
     }
 }

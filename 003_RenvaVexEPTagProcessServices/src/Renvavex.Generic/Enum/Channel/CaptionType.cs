@@ -17,5 +17,17 @@ namespace Renvavex.Generic.Enum.Channel
         VehicleType = 11,
         QRCode = 12,
         UnPaidAmount = 13,
+        Words = 14,
+        Empty = 15,
+        CurrentDate = 16,
+        CurrentTime = 17,
+        CurrentDay = 18,
+        PlateNumberField = 19,
+        isEnoughCharged = 20,
+        EntryTime = 21,
+        LCSEN_GoodBye = 22,
+        TimeDuration = 23,
+        MemberType = 24,
+        Information1 = 25
     }
 }

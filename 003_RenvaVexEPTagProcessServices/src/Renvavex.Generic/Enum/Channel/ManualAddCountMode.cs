@@ -6,5 +6,6 @@ namespace Renvavex.Generic.Enum.Channel
     {
         DoNothing = 0,
         Minus1 = 1,
+        Both = 2
     }
 }

@@ -6,6 +6,7 @@ namespace Renvavex.Generic.Enum.Channel
     {
         System = 1,
         SR810 = 2,
+        SR810計數模式 = SR810
     }
     
 }

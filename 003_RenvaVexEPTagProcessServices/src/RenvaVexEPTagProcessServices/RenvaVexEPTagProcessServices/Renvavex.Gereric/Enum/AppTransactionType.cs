@@ -6,5 +6,7 @@ namespace Renvavex.Generic.Enum
     {
         WithAmount = 1,
         WithoutAmount = 2,
+        FullPaidAmount = WithAmount,
+        PartialAmount = WithoutAmount
     }
 }

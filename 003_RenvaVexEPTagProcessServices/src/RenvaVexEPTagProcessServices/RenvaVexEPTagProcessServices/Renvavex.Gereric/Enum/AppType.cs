@@ -9,5 +9,7 @@ namespace Renvavex.Generic.Enum
         ElvaRa = 15,
         PklotApp = 16,
         Goosafe = 37,
+        Pklot = PklotApp,
+        ElvaRaApp = ElvaRa
     }
 }

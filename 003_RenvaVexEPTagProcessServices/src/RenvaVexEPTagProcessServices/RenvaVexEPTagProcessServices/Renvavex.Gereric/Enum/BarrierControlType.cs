@@ -4,5 +4,7 @@ namespace Renvavex.Generic.Enum
     {
         System = 1,
         Manual = 2,
+        App = 3,
+        UP = 4
     }
 }

@@ -4,5 +4,6 @@ namespace Renvavex.Generic.Enum
     {
         TopUp = 1,
         SetValue = 2,
+        EditPointsAndDurations = 3
     }
 }

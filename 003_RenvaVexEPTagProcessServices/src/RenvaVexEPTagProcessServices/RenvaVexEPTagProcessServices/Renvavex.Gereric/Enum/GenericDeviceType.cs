@@ -17,6 +17,9 @@ namespace Renvavex.Generic.Enum
         SR710 = 16,
         AccessControlReader = 17,
         ETag = 19,
+        Intelligence = 20,
+        PASSWORD_MACHINE = 21,
+        PAYMENT = 22
 
     }
 

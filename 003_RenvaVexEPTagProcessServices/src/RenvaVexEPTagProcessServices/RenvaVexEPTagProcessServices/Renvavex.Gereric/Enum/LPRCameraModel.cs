@@ -4,6 +4,8 @@ namespace Renvavex.Generic.Enum
     {
         VZ_RX4 = 1,
         Neuralli = 10,
-        Other = 99
+        Other = 99,
+        Default = 0,
+        Neurelli = Neuralli
     }
 }

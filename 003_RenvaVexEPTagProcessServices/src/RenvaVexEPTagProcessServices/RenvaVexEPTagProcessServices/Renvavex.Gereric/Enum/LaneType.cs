@@ -4,6 +4,12 @@ namespace Renvavex.Generic.Enum
     {
         Entrance = 1,
         Exit = 2,
-        Undefined = 99
+        Undefined = 99,
+        INBOUND = Entrance,
+        In = Entrance,
+        OUTBOUND = Exit,
+        Out = Exit,
+        NOCHECK = Undefined,
+        Other = Undefined
     }
 }

@@ -43,6 +43,16 @@ namespace Renvavex.Generic.Enum
         IntellaInitiativeScan = 38,
         EvbelioPrintedPriceCoupon = 39,
         EvbelioPrintedDurationCoupon = 40,
-        EvbelioPrintedBusinessTypeCoupon = 41
+        EvbelioPrintedBusinessTypeCoupon = 41,
+        Unknown = -1,
+        NoPay = -2,
+        Current = -3,
+        Amount = 42,
+        Chongyang_Amount = 43,
+        Chongyang_Rate = 44,
+        Chongyang_Times = 45,
+        Chungyoung = 46,
+        Timing = 47,
+        integralpay = 48
     }
 }

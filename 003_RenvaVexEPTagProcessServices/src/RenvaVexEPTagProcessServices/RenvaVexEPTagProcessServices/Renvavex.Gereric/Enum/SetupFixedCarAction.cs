@@ -5,5 +5,6 @@ namespace Renvavex.Generic.Enum
         Add = 1,
         Update = 2,
         Delete = 3,
+        Edit = Update
     }
 }
