@@ -11,7 +11,7 @@ using System.Reflection;
 namespace Renvavex.Logic
 {
     /// <summary>
-    /// 数据库连接 (Web.config connectionStrings "Renvavex")
+    /// 数据库连接: 环境变量 RENVAVEX_DB, 否则 Web.config connectionStrings "Renvavex"
     /// </summary>
     public static class DbContext
     {
@@ -23,8 +23,8 @@ namespace Renvavex.Logic
             {
                 if (connectionString == null)
                 {
-                    connectionString = ConfigurationManager.ConnectionStrings["Renvavex"]?.ConnectionString
-                        ?? Environment.GetEnvironmentVariable("RENVAVEX_DB");
+                    connectionString = Environment.GetEnvironmentVariable("RENVAVEX_DB")
+                        ?? ConfigurationManager.ConnectionStrings["Renvavex"]?.ConnectionString;
                 }
                 return connectionString;
             }

@@ -45,7 +45,7 @@ namespace Renvavex.Generic.Enum
         EvbelioPrintedDurationCoupon = 40,
         EvbelioPrintedBusinessTypeCoupon = 41,
         Unknown = -1,
-        NoPay = -2,
+        NoPay = None,
         Current = -3,
         Amount = 42,
         Chongyang_Amount = 43,

@@ -1,0 +1,46 @@
+using Renvavex.Logic.Sys;
+using Renvavex.Utility.Operator;
+using Renvavex.Utility.Security;
+using Renvavex.WebUI.Filters;
+using System.Web.Mvc;
+
+namespace Renvavex.WebUI.Controllers
+{
+    /// <summary>
+    /// 操作员登录 (与 ChargeClinet/Login 相同的校验)
+    /// </summary>
+    public class LoginController : Controller
+    {
+        [HttpGet]
+        public ActionResult Index()
+        {
+            return View();
+        }
+
+        [HttpPost, ValidateAntiForgeryToken]
+        public ActionResult Index(string userName, string password)
+        {
+            var user = new SysUserLogic().GetByUserName(userName);
+            var logOn = user == null ? null : new SysUserLogOnLogic().GetByAccount(user.Id);
+            if (logOn == null || password == null || logOn.Password != password.MD5Encrypt().DESEncrypt(logOn.SecretKey).MD5Encrypt())
+            {
+                ViewBag.Message = "帳號或密碼錯誤";
+                return View();
+            }
+            OperatorProvider.Instance.AddCurrent(new OperatorModel { UserId = user.Id, Account = user.Account, RealName = user.RealName, DepartmentId = user.DepartmentId });
+            return Redirect("~/Home/Index");
+        }
+    }
+
+    /// <summary>
+    /// 登录后的首页: 各区域页面的链接
+    /// </summary>
+    [LoginChecked(true)]
+    public class HomeController : Controller
+    {
+        public ActionResult Index()
+        {
+            return View();
+        }
+    }
+}

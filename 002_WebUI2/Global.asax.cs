@@ -1,0 +1,35 @@
+using System.Net.Http.Formatting;
+using System.Web;
+using System.Web.Http;
+using System.Web.Mvc;
+using System.Web.Routing;
+
+namespace Renvavex.WebUI
+{
+    /// <summary>
+    /// 程序启动: 区域, MVC 默认路由, Web API 路由 api/{controller}/{action} (JSON)
+    /// </summary>
+    public class MvcApplication : HttpApplication
+    {
+        protected void Application_Start()
+        {
+            AreaRegistration.RegisterAllAreas();
+            GlobalConfiguration.Configure(Register);
+            RouteTable.Routes.IgnoreRoute("{resource}.axd/{*pathInfo}");
+            RouteTable.Routes.MapRoute(
+                "Default",
+                "{controller}/{action}/{id}",
+                new { controller = "Login", action = "Index", id = UrlParameter.Optional },
+                new[] { "Renvavex.WebUI.Controllers" }
+            );
+        }
+
+        public static void Register(HttpConfiguration config)
+        {
+            config.Routes.MapHttpRoute("DefaultApi", "api/{controller}/{action}");
+            config.Formatters.Clear();
+            config.Formatters.Add(new JsonMediaTypeFormatter());
+            config.Formatters.Add(new FormUrlEncodedMediaTypeFormatter());
+        }
+    }
+}
