@@ -11,9 +11,9 @@ DB_NAME=${RENVAVEX_DB_NAME:-renvavex}
 RUN=$ROOT/run/$PORT
 mkdir -p "$RUN"
 
-if ! mysqladmin ping --silent 2>/dev/null; then
+if ! mysqladmin ping --silent >/dev/null 2>&1; then
     service mariadb start >/dev/null 2>&1 || (mysqld_safe >/dev/null 2>&1 &)
-    for i in $(seq 1 30); do mysqladmin ping --silent 2>/dev/null && break; sleep 1; done
+    for i in $(seq 1 30); do mysqladmin ping --silent >/dev/null 2>&1 && break; sleep 1; done
 fi
 if ! mysql -e "USE \`$DB_NAME\`" 2>/dev/null; then
     mysql -e "CREATE DATABASE \`$DB_NAME\` CHARACTER SET utf8mb4;
@@ -42,7 +42,7 @@ sed -e "s|@ROOT@|$ROOT|g" -e "s|@PORT@|$PORT|g" -e "s|@FCGI_PORT@|$FCGI_PORT|g" 
 nginx -c "$RUN/nginx.conf"
 
 for i in $(seq 1 60); do
-    curl -s -o /dev/null "http://127.0.0.1:$PORT/Login/Index" && break
+    [ "$(curl -s -o /dev/null -w '%{http_code}' "http://127.0.0.1:$PORT/Login/Index")" = 200 ] && break
     sleep 1
 done
 echo "Renvavex: http://127.0.0.1:$PORT/"

@@ -4,7 +4,7 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 export RENVAVEX_PORT=${RENVAVEX_PORT:-8090} RENVAVEX_FCGI_PORT=${RENVAVEX_FCGI_PORT:-9090} RENVAVEX_DB_NAME=${RENVAVEX_DB_NAME:-renvavex_test}
-mysqladmin ping --silent 2>/dev/null && mysql -e "DROP DATABASE IF EXISTS \`$RENVAVEX_DB_NAME\`"
+mysqladmin ping --silent >/dev/null 2>&1 && mysql -e "DROP DATABASE IF EXISTS \`$RENVAVEX_DB_NAME\`"
 ./start.sh
 export RENVAVEX_URL="http://127.0.0.1:$RENVAVEX_PORT/"
 export RENVAVEX_DB="Server=127.0.0.1;Port=3306;Database=$RENVAVEX_DB_NAME;User ID=renvavex;Password=renvavex;SslMode=None;Convert Zero Datetime=True;Allow User Variables=True"

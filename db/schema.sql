@@ -114,3 +114,9 @@ CREATE TABLE IF NOT EXISTS `r_cmslogrecord` (
     `alarm` INT NULL,
     PRIMARY KEY (`cmsLogRecordID`)
 ) DEFAULT CHARSET=utf8mb4;
+
+-- The operator account for the login: admin / admin (Password = md5(pwd).DESEncrypt(SecretKey).MD5Encrypt()).
+INSERT INTO `sys_user` (`Id`, `Account`, `RealName`, `DepartmentId`, `CurrentDiscountPoints`, `CurrentDiscountDurations`, `DiscountPreTopUpMode`)
+VALUES ('9f2b6a0c1d3e4f5a8b7c6d5e4f3a2b1c', 'admin', '管理員', '', 0, 0, 0);
+INSERT INTO `sys_userlogon` (`Id`, `UserId`, `Password`, `SecretKey`)
+VALUES ('1c2b3a4f5e6d7c8b9a0f1e2d3c4b5a69', '9f2b6a0c1d3e4f5a8b7c6d5e4f3a2b1c', 'df8d0c23d64dc1f6de8707a67b0d32ea', '4a7d1ed414474e40');

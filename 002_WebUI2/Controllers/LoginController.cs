@@ -27,7 +27,7 @@ namespace Renvavex.WebUI.Controllers
                 ViewBag.Message = "帳號或密碼錯誤";
                 return View();
             }
-            OperatorProvider.Instance.AddCurrent(new OperatorModel { UserId = user.Id, Account = user.Account, RealName = user.RealName, DepartmentId = user.DepartmentId });
+            OperatorProvider.Instance.AddCurrent(new OperatorModel { UserId = user.Id, Account = user.Account, DepartmentId = user.DepartmentId });
             return Redirect("~/Home/Index");
         }
     }

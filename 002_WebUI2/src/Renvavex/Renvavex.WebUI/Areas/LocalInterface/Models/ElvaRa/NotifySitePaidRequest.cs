@@ -1,5 +1,4 @@
 using Renvavex.Entity;
-using Renvavex.Entity.ElvaRa;
 using Renvavex.Utility;
 namespace Renvavex.WebUI.Areas.LocalInterface.Models.ElvaRa
 {

@@ -1,8 +1,6 @@
 using Renvavex.Entity;
-using Renvavex.Entity.Configuration;
 using Renvavex.Generic.Enum;
 using Renvavex.Utility;
-using Renvavex.Utility.Config;
 
 namespace Renvavex.WebUI.Areas.LocalInterface.Models.LazyInsert
 {

@@ -1,4 +1,3 @@
-using Renvavex.Entity.VM;
 using System;
 
 namespace Renvavex.WebUI.Areas.LocalInterface.Models.Clound

@@ -1,5 +1,4 @@
 using Renvavex.Logic;
-using Renvavex.WebUI.Attributes;
 
 namespace Renvavex.WebUI.Areas.LocalInterface.Models.Clound
 {
