@@ -22,7 +22,11 @@ if ! mysql -e "USE \`$DB_NAME\`" 2>/dev/null; then
         GRANT ALL ON \`$DB_NAME\`.* TO 'renvavex'@'127.0.0.1';
         GRANT ALL ON \`$DB_NAME\`.* TO 'renvavex'@'localhost';"
     mysql "$DB_NAME" < db/schema.sql
+    mysql "$DB_NAME" -e "UPDATE p_allocation SET XmlStr = REPLACE(XmlStr, '127.0.0.1:8080', '127.0.0.1:$PORT')"
 fi
+# the settings file the program reads, from the settings row (as ChargeClinet/WriteSystemConfig does)
+mkdir -p 002_WebUI2/Configs
+mysql -N -r "$DB_NAME" -e "SELECT XmlStr FROM p_allocation ORDER BY Id LIMIT 1" >002_WebUI2/Configs/SystemConfig.xml
 export RENVAVEX_DB="Server=127.0.0.1;Port=3306;Database=$DB_NAME;User ID=renvavex;Password=renvavex;SslMode=None;Convert Zero Datetime=True;Allow User Variables=True"
 
 (dotnet build 002_WebUI2/Renvavex.WebUI.csproj -nologo -v q && dotnet build stubs/Hosts/Hosts.csproj -nologo -v q) >"$RUN/build.log" 2>&1 || { cat "$RUN/build.log"; exit 1; }

@@ -115,8 +115,114 @@ CREATE TABLE IF NOT EXISTS `r_cmslogrecord` (
     PRIMARY KEY (`cmsLogRecordID`)
 ) DEFAULT CHARSET=utf8mb4;
 
+CREATE TABLE IF NOT EXISTS `p_allocation` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `XmlStr` TEXT NULL,
+    `JsonStr` TEXT NULL,
+    `State` INT NULL,
+    `Remark` TEXT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
 -- The operator account for the login: admin / admin (Password = md5(pwd).DESEncrypt(SecretKey).MD5Encrypt()).
 INSERT INTO `sys_user` (`Id`, `Account`, `RealName`, `DepartmentId`, `CurrentDiscountPoints`, `CurrentDiscountDurations`, `DiscountPreTopUpMode`)
 VALUES ('9f2b6a0c1d3e4f5a8b7c6d5e4f3a2b1c', 'admin', '管理員', '', 0, 0, 0);
 INSERT INTO `sys_userlogon` (`Id`, `UserId`, `Password`, `SecretKey`)
 VALUES ('1c2b3a4f5e6d7c8b9a0f1e2d3c4b5a69', '9f2b6a0c1d3e4f5a8b7c6d5e4f3a2b1c', 'df8d0c23d64dc1f6de8707a67b0d32ea', '4a7d1ed414474e40');
+
+-- The settings row: AllocationInfo as XML (written to 002_WebUI2/Configs/SystemConfig.xml at the start, as UtilCommon.WriteConfig does) and as JSON.
+-- The outside hosts point at the stand-ins in stubs/Hosts on 127.0.0.1.
+INSERT INTO `p_allocation` (`Id`, `XmlStr`, `JsonStr`, `State`, `Remark`) VALUES (1, '<?xml version="1.0" encoding="utf-8"?>
+<AllocationInfo xmlns:xsi="http://www.w3.org/2001/XMLSchema-instance" xmlns:xsd="http://www.w3.org/2001/XMLSchema">
+  <Id>1</Id>
+  <AffirmType>0</AffirmType>
+  <Similarity>80</Similarity>
+  <StayOutTime>15</StayOutTime>
+  <CentralTime>15</CentralTime>
+  <APSPaidZeroBufferTime>15</APSPaidZeroBufferTime>
+  <MinTime>0</MinTime>
+  <MaxTime>0</MaxTime>
+  <AccurateUnit>1</AccurateUnit>
+  <ApiServer>http://127.0.0.1:8080</ApiServer>
+  <FloorLockUrl>http://127.0.0.1:18003</FloorLockUrl>
+  <ManageAddress>http://127.0.0.1:8080</ManageAddress>
+  <NetworkAddress>127.0.0.1</NetworkAddress>
+  <ServerIP>127.0.0.1</ServerIP>
+  <OverdueDay>0</OverdueDay>
+  <DiscountRules>0</DiscountRules>
+  <DiscountPermissionManagement>0</DiscountPermissionManagement>
+  <DiscountMixedLimitMode>0</DiscountMixedLimitMode>
+  <DiscountMixedMaxValue>0</DiscountMixedMaxValue>
+  <VouchersMoney>0</VouchersMoney>
+  <VouchersUnifyNo>12345678</VouchersUnifyNo>
+  <NoPlateOpenType>0</NoPlateOpenType>
+  <NoPlateSpaceRules>0</NoPlateSpaceRules>
+  <OutPayRules>0</OutPayRules>
+  <SharedRules>0</SharedRules>
+  <SharedOpenRules>0</SharedOpenRules>
+  <SharedConfirmTime>5</SharedConfirmTime>
+  <DutyRules>0</DutyRules>
+  <BookingRules>0</BookingRules>
+  <OutFreeRules>0</OutFreeRules>
+  <BlackRules>0</BlackRules>
+  <OutFreeRulesPass>0</OutFreeRulesPass>
+  <CloudParkId>1001</CloudParkId>
+  <CloudInterface>http://127.0.0.1:18001</CloudInterface>
+  <CloudManage>http://127.0.0.1:18001</CloudManage>
+  <HighWays>0</HighWays>
+  <MobileFixRules>0</MobileFixRules>
+  <FixCarEdit>0</FixCarEdit>
+  <InductivePay>0</InductivePay>
+  <PlateCorrection>0</PlateCorrection>
+  <TwoOpen>0</TwoOpen>
+  <FieldRules>0</FieldRules>
+  <HolidayRules>0</HolidayRules>
+  <HolidayBegin></HolidayBegin>
+  <HolidayEnd></HolidayEnd>
+  <HolidayInRules>0</HolidayInRules>
+  <FixCarOpenRules>0</FixCarOpenRules>
+  <CloudQrCode></CloudQrCode>
+  <NumChargeRules>0</NumChargeRules>
+  <CloudPayQrCode></CloudPayQrCode>
+  <FixCarQrCode></FixCarQrCode>
+  <SharedParkingUrl></SharedParkingUrl>
+  <DatabackupRules>0</DatabackupRules>
+  <DataKeepTime>90</DataKeepTime>
+  <HighwaysUrl>http://127.0.0.1:18004</HighwaysUrl>
+  <HighwaysApp>0</HighwaysApp>
+  <HighwaysKey>highwaykey</HighwaysKey>
+  <HighwaysId>HW01</HighwaysId>
+  <InvoiceKey>invoicekey</InvoiceKey>
+  <Sidentifier>12345678</Sidentifier>
+  <InvoiceUrl>http://127.0.0.1:18005</InvoiceUrl>
+  <CMJAccessToken>cmjtoken</CMJAccessToken>
+  <CMJAreaCode>A01</CMJAreaCode>
+  <CMJParkingCode>P01</CMJParkingCode>
+  <CMJUrl>http://127.0.0.1:18006</CMJUrl>
+  <GardatiaAPPEnable>0</GardatiaAPPEnable>
+  <GardatiaCloudAPIUrl>http://127.0.0.1:18007</GardatiaCloudAPIUrl>
+  <GardatiaSiteID>G01</GardatiaSiteID>
+  <GardatiaAPPOrder>0</GardatiaAPPOrder>
+  <ElvaRaSiteID>E01</ElvaRaSiteID>
+  <ElvaRaAPPEnable>0</ElvaRaAPPEnable>
+  <ElvaRaLocalUsername></ElvaRaLocalUsername>
+  <ElvaRaLocalPassword></ElvaRaLocalPassword>
+  <ElvaRaAPPOrder>0</ElvaRaAPPOrder>
+  <ElvaRaAPPEnvMode>0</ElvaRaAPPEnvMode>
+  <ElvaRaCloudUsername></ElvaRaCloudUsername>
+  <ElvaRaCloudPassword></ElvaRaCloudPassword>
+  <PklotAppEnable>0</PklotAppEnable>
+  <PklotAppSiteID>K01</PklotAppSiteID>
+  <PklotAppCloudUsername></PklotAppCloudUsername>
+  <PklotAppCloudPassword></PklotAppCloudPassword>
+  <PklotAppOrder>0</PklotAppOrder>
+  <PklotAppEnvMode>0</PklotAppEnvMode>
+  <MultiAppMode>0</MultiAppMode>
+  <OcppServiceEnable>0</OcppServiceEnable>
+  <OcppApiServerUrl>http://127.0.0.1:18008</OcppApiServerUrl>
+  <OcppApiKey></OcppApiKey>
+  <ChargeStationID></ChargeStationID>
+  <OcppUsername></OcppUsername>
+  <OcppPassword></OcppPassword>
+</AllocationInfo>',
+'{"Id":"1","AffirmType":"0","Similarity":"80","StayOutTime":"15","CentralTime":"15","APSPaidZeroBufferTime":"15","MinTime":"0","MaxTime":"0","AccurateUnit":"1","ApiServer":"http://127.0.0.1:8080","FloorLockUrl":"http://127.0.0.1:18003","ManageAddress":"http://127.0.0.1:8080","NetworkAddress":"127.0.0.1","ServerIP":"127.0.0.1","OverdueDay":"0","DiscountRules":"0","DiscountPermissionManagement":"0","DiscountMixedLimitMode":"0","DiscountMixedMaxValue":"0","VouchersMoney":"0","VouchersUnifyNo":"12345678","NoPlateOpenType":"0","NoPlateSpaceRules":"0","OutPayRules":"0","SharedRules":"0","SharedOpenRules":"0","SharedConfirmTime":"5","DutyRules":"0","BookingRules":"0","OutFreeRules":"0","BlackRules":"0","OutFreeRulesPass":"0","CloudParkId":"1001","CloudInterface":"http://127.0.0.1:18001","CloudManage":"http://127.0.0.1:18001","HighWays":"0","MobileFixRules":"0","FixCarEdit":"0","InductivePay":"0","PlateCorrection":"0","TwoOpen":"0","FieldRules":"0","HolidayRules":"0","HolidayBegin":"","HolidayEnd":"","HolidayInRules":"0","FixCarOpenRules":"0","CloudQrCode":"","NumChargeRules":"0","CloudPayQrCode":"","FixCarQrCode":"","SharedParkingUrl":"","DatabackupRules":"0","DataKeepTime":"90","HighwaysUrl":"http://127.0.0.1:18004","HighwaysApp":"0","HighwaysKey":"highwaykey","HighwaysId":"HW01","InvoiceKey":"invoicekey","Sidentifier":"12345678","InvoiceUrl":"http://127.0.0.1:18005","CMJAccessToken":"cmjtoken","CMJAreaCode":"A01","CMJParkingCode":"P01","CMJUrl":"http://127.0.0.1:18006","GardatiaAPPEnable":"0","GardatiaCloudAPIUrl":"http://127.0.0.1:18007","GardatiaSiteID":"G01","GardatiaAPPOrder":"0","ElvaRaSiteID":"E01","ElvaRaAPPEnable":"0","ElvaRaLocalUsername":"","ElvaRaLocalPassword":"","ElvaRaAPPOrder":"0","ElvaRaAPPEnvMode":"0","ElvaRaCloudUsername":"","ElvaRaCloudPassword":"","PklotAppEnable":"0","PklotAppSiteID":"K01","PklotAppCloudUsername":"","PklotAppCloudPassword":"","PklotAppOrder":"0","PklotAppEnvMode":"0","MultiAppMode":"0","OcppServiceEnable":"0","OcppApiServerUrl":"http://127.0.0.1:18008","OcppApiKey":"","ChargeStationID":"","OcppUsername":"","OcppPassword":""}', 1, '');

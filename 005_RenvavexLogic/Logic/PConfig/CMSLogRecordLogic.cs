@@ -9,7 +9,7 @@ namespace Renvavex.Logic.PConfig
     /// <summary>
     /// CMS 日志记录 (r_cmslogrecord)
     /// </summary>
-    public class CMSLogRecordLogic : BaseLogic<CMSLogRecord>
+    public partial class CMSLogRecordLogic : BaseLogic<CMSLogRecord>
     {
         /// <summary>
         /// 时间段内的日志: plateNo 为空不限车牌, payType 小于等于 0 不限支付方式, 只取 level 及更重要的级别; page 小于等于 0 不分页

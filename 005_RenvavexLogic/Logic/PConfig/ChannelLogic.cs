@@ -6,7 +6,7 @@ namespace Renvavex.Logic.PConfig
     /// <summary>
     /// 车道 (p_channel)
     /// </summary>
-    public class ChannelLogic : BaseLogic<Channel>
+    public partial class ChannelLogic : BaseLogic<Channel>
     {
         /// <summary>
         /// 车道列表转为 车道ID -> 车道

@@ -6,7 +6,7 @@ namespace Renvavex.Logic.PConfig
     /// <summary>
     /// 语音内容 (p_voicecontent)
     /// </summary>
-    public class VoiceContentLogic : BaseLogic<VoiceContent>
+    public partial class VoiceContentLogic : BaseLogic<VoiceContent>
     {
         /// <summary>
         /// 分页查询, keyWord 匹配内容

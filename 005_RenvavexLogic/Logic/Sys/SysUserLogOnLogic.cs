@@ -6,7 +6,7 @@ namespace Renvavex.Logic.Sys
     /// <summary>
     /// 用户登录信息 (sys_userlogon)
     /// </summary>
-    public class SysUserLogOnLogic : BaseLogic<SysUserLogOn>
+    public partial class SysUserLogOnLogic : BaseLogic<SysUserLogOn>
     {
         /// <summary>
         /// 按用户ID取登录信息

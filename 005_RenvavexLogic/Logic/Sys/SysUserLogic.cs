@@ -6,7 +6,7 @@ namespace Renvavex.Logic.Sys
     /// <summary>
     /// 系统用户 (sys_user)
     /// </summary>
-    public class SysUserLogic : BaseLogic<SysUser>
+    public partial class SysUserLogic : BaseLogic<SysUser>
     {
         public SysUser GetByUserName(string userName)
         {

@@ -7,7 +7,7 @@ namespace Renvavex.Utility.SettingOperator
     /// <summary>
     /// 系统配置 XML 文件 (UtilCommon.WriteConfig 写入) 的读取
     /// </summary>
-    public static class SettingHelper
+    public static partial class SettingHelper
     {
         private static readonly object locker = new object();
         private static XmlDocument document;
