@@ -226,3 +226,141 @@ INSERT INTO `p_allocation` (`Id`, `XmlStr`, `JsonStr`, `State`, `Remark`) VALUES
   <OcppPassword></OcppPassword>
 </AllocationInfo>',
 '{"Id":"1","AffirmType":"0","Similarity":"80","StayOutTime":"15","CentralTime":"15","APSPaidZeroBufferTime":"15","MinTime":"0","MaxTime":"0","AccurateUnit":"1","ApiServer":"http://127.0.0.1:8080","FloorLockUrl":"http://127.0.0.1:18003","ManageAddress":"http://127.0.0.1:8080","NetworkAddress":"127.0.0.1","ServerIP":"127.0.0.1","OverdueDay":"0","DiscountRules":"0","DiscountPermissionManagement":"0","DiscountMixedLimitMode":"0","DiscountMixedMaxValue":"0","VouchersMoney":"0","VouchersUnifyNo":"12345678","NoPlateOpenType":"0","NoPlateSpaceRules":"0","OutPayRules":"0","SharedRules":"0","SharedOpenRules":"0","SharedConfirmTime":"5","DutyRules":"0","BookingRules":"0","OutFreeRules":"0","BlackRules":"0","OutFreeRulesPass":"0","CloudParkId":"1001","CloudInterface":"http://127.0.0.1:18001","CloudManage":"http://127.0.0.1:18001","HighWays":"0","MobileFixRules":"0","FixCarEdit":"0","InductivePay":"0","PlateCorrection":"0","TwoOpen":"0","FieldRules":"0","HolidayRules":"0","HolidayBegin":"","HolidayEnd":"","HolidayInRules":"0","FixCarOpenRules":"0","CloudQrCode":"","NumChargeRules":"0","CloudPayQrCode":"","FixCarQrCode":"","SharedParkingUrl":"","DatabackupRules":"0","DataKeepTime":"90","HighwaysUrl":"http://127.0.0.1:18004","HighwaysApp":"0","HighwaysKey":"highwaykey","HighwaysId":"HW01","InvoiceKey":"invoicekey","Sidentifier":"12345678","InvoiceUrl":"http://127.0.0.1:18005","CMJAccessToken":"cmjtoken","CMJAreaCode":"A01","CMJParkingCode":"P01","CMJUrl":"http://127.0.0.1:18006","GardatiaAPPEnable":"0","GardatiaCloudAPIUrl":"http://127.0.0.1:18007","GardatiaSiteID":"G01","GardatiaAPPOrder":"0","ElvaRaSiteID":"E01","ElvaRaAPPEnable":"0","ElvaRaLocalUsername":"","ElvaRaLocalPassword":"","ElvaRaAPPOrder":"0","ElvaRaAPPEnvMode":"0","ElvaRaCloudUsername":"","ElvaRaCloudPassword":"","PklotAppEnable":"0","PklotAppSiteID":"K01","PklotAppCloudUsername":"","PklotAppCloudPassword":"","PklotAppOrder":"0","PklotAppEnvMode":"0","MultiAppMode":"0","OcppServiceEnable":"0","OcppApiServerUrl":"http://127.0.0.1:18008","OcppApiKey":"","ChargeStationID":"","OcppUsername":"","OcppPassword":""}', 1, '');
+
+-- issue 7: charge plans (with the area and business-type names the plan list shows)
+CREATE TABLE IF NOT EXISTS `m_parkingcharge` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `MID` TEXT NULL,
+    `AreaType` INT NULL,
+    `BusinessId` INT NULL,
+    `Area` TEXT NULL,
+    `CarType` INT NULL,
+    `DayNightDifferent` INT NULL,
+    `DayStart` TEXT NULL,
+    `NightStart` TEXT NULL,
+    `DayType` INT NULL,
+    `DayPrice` DOUBLE NULL,
+    `DayUnit` INT NULL,
+    `HDayPrice` DOUBLE NULL,
+    `HDayUnit` INT NULL,
+    `NDayPrice` DOUBLE NULL,
+    `DayFreeTime` INT NULL,
+    `DayMaxCost` DOUBLE NULL,
+    `NightType` INT NULL,
+    `NightPrice` DOUBLE NULL,
+    `NightUnit` INT NULL,
+    `HNightPrice` DOUBLE NULL,
+    `HNightUnit` INT NULL,
+    `NNightPrice` DOUBLE NULL,
+    `NightFreeTime` INT NULL,
+    `NightMaxCost` DOUBLE NULL,
+    `TimeRound` INT NULL,
+    `ChangeRound` INT NULL,
+    `DivisonType` INT NULL,
+    `Unit` DOUBLE NULL,
+    `MaxTime` DOUBLE NULL,
+    `MaxMoney` DOUBLE NULL,
+    `WrongPeak` INT NULL,
+    `WeekInfo` TEXT NULL,
+    `WFreeDate` TEXT NULL,
+    `Wtime` TEXT NULL,
+    `IsCharge` INT NULL,
+    `BeginTime` DATETIME NULL,
+    `EndTime` DATETIME NULL,
+    `CreateDate` DATETIME NULL,
+    `CreateId` TEXT NULL,
+    `UpdateDate` DATETIME NULL,
+    `UpdateId` TEXT NULL,
+    `State` INT NULL,
+    `RateName` TEXT NULL,
+    `RateGrade` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `m_ParkingUsuallyHoliday` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `MID` TEXT NULL,
+    `AreaType` INT NULL,
+    `BusinessId` INT NULL,
+    `Area` TEXT NULL,
+    `CarType` INT NULL,
+    `ISUsuallyHoliday` INT NULL,
+    `UsuallyWeekInfo` TEXT NULL,
+    `HolidayWeekInfo` TEXT NULL,
+    `UsuallyDate` TEXT NULL,
+    `HolidayDate` TEXT NULL,
+    `BillingStandard` INT NULL,
+    `UsuallyDivisonType` INT NULL,
+    `UsuallyFreeTime` INT NULL,
+    `UsuallyMaxMoney` DOUBLE NULL,
+    `HolidayDivisonType` INT NULL,
+    `HolidayFreeTime` INT NULL,
+    `HolidayMaxMoney` DOUBLE NULL,
+    `UHReckonSplitRule` INT NULL,
+    `UsuallyHeadSplitRule` INT NULL,
+    `HolidHeadSplitRule` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `m_ParkingUsuallyHolidayRule` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `MID` TEXT NULL,
+    `UsuallyHoliday` INT NULL,
+    `BTimeInterval` TEXT NULL,
+    `ETimeInterval` TEXT NULL,
+    `Transsky` INT NULL,
+    `DayType` INT NULL,
+    `DayPrice` DOUBLE NULL,
+    `DayUnit` INT NULL,
+    `HDayPrice` DOUBLE NULL,
+    `HDayUnit` INT NULL,
+    `NDayPrice` DOUBLE NULL,
+    `DayFreeTime` INT NULL,
+    `DayMaxCost` DOUBLE NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `p_area` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `AreaName` TEXT NULL,
+    `TotailNum` INT NULL,
+    `FixedNum` INT NULL,
+    `TemporaryNum` INT NULL,
+    `FRemainingNum` INT NULL,
+    `TRemainingNum` INT NULL,
+    `State` INT NULL,
+    `Remark` TEXT NULL,
+    `CalculationRules` INT NULL,
+    `PresentRules` INT NULL,
+    `ParentAreaID` INT NULL,
+    `AreaCode` TEXT NULL,
+    `VehicleType` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `y_businesstype` (
+    `BId` INT NOT NULL AUTO_INCREMENT,
+    `BusinessName` TEXT NULL,
+    `Describe` TEXT NULL,
+    `OperateType` INT NULL,
+    `State` INT NULL,
+    PRIMARY KEY (`BId`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `m_parkingchargeplan` (
+    `PID` INT NOT NULL AUTO_INCREMENT,
+    `MID` TEXT NULL,
+    `AreaType` INT NULL,
+    `BusinessId` INT NULL,
+    `CarType` INT NULL,
+    `Area` TEXT NULL,
+    `BeginTime` INT NULL,
+    `EndTime` INT NULL,
+    `ChargePrice` DOUBLE NULL,
+    `CreateDate` DATETIME NULL,
+    `CreateId` TEXT NULL,
+    `UpdateDate` DATETIME NULL,
+    `UpdateId` TEXT NULL,
+    PRIMARY KEY (`PID`)
+) DEFAULT CHARSET=utf8mb4;
+
