@@ -1,6 +1,5 @@
 using Renvavex.CMS;
 using Renvavex.Entity.PRecord;
-using Renvavex.Generic.CustomAttribute;
 using Renvavex.Generic.Enum;
 using Renvavex.Generic.Enum.CMS;
 using Renvavex.Generic.Map;

@@ -68,7 +68,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             }
          
             
-            List<LaneConfig> laneConfigs = _channelLogic.GetListAll();
+            List<Channel> laneConfigs = _channelLogic.GetListAll();
             ChannelLogic.LaneConfigListToMap(laneConfigs);
         
        

@@ -10,8 +10,6 @@ using Renvavex.Logic.PRecord;
 using Newtonsoft.Json;
 using Renvavex.Utility.ResponseModels;
 using Renvavex.Utility.Format;
-using Renvavex.Logic.PParking;
-using Renvavex.Entity.PParking;
 using Renvavex.Entity.PRecord;
 using Renvavex.Utility.Operator;
 using Renvavex.Utility.SettingOperator;
@@ -108,7 +106,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                             }
                             else
                             {
-                                platerecords = incord.InPlate;
+                                platerecords = orgLog.PlateInfo ?? incord.InPlate;
                             }
                             dll.UpdateOrgDataRecord(Convert.ToDateTime(DateTime.Now.ToShortDateString()), OperatorProvider.Instance.Current.DepartmentId, recordids, 1, platerecords);
                             incord.OrgId = OperatorProvider.Instance.Current.DepartmentId;
@@ -248,7 +246,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             if (Btime != string.Empty)
                 strWhere.Append(string.Format(" and Dtime>='{0}'", EscapeSql(Btime)));
             else
-                strWhere.Append(string.Format(" and Dtime>='{0}'", DateTime.Now.ToShortDateString()));
+                strWhere.Append(string.Format(" and Dtime>='{0}'", DateTime.Now.ToString("yyyy-MM-dd")));
             if (Etime != string.Empty)
                 strWhere.Append(string.Format(" and Dtime<='{0}'", EscapeSql(Etime)));
             if (OrgName != string.Empty)

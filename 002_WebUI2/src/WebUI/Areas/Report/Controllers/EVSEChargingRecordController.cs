@@ -6,7 +6,6 @@ using Renvavex.Logic;
 using Renvavex.Logic.EVSERecord;
 using Renvavex.Logic.PRecord;
 using Renvavex.Utility;
-using Renvavex.Utility.Filter;
 using Renvavex.Utility.Format;
 using Renvavex.Utility.ResponseModels;
 using Renvavex.WebUI.Controllers;

@@ -4,15 +4,14 @@ using Renvavex.Logic;
 using Renvavex.Logic.PRecord;
 using Renvavex.Utility;
 using Renvavex.Utility.Extension;
-using Renvavex.Utility.Filter;
 using Renvavex.Utility.Format;
-using Renvavex.Utility.Model;
 using Renvavex.Utility.Operator;
 using Renvavex.Utility.ResponseModels;
 using Renvavex.Utility.SettingOperator;
 using Renvavex.WebUI.Areas.Report.Models;
 using Renvavex.WebUI.Controllers;
 using Renvavex.WebUI.Filters;
+using Renvavex.WebUI.WebUtil;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using System;
@@ -100,7 +99,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             var builder = new StringBuilder();
             if (Btime == string.Empty && plateNo == string.Empty && userName == string.Empty && FreeType == "0")
             {
-                Btime = DateTime.Now.ToShortDateString();
+                Btime = DateTime.Now.ToString("yyyy-MM-dd");
             }
             builder.Append(" 1=1 and LogType=2");
             if (Btime != string.Empty)
@@ -217,7 +216,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             var builder = new StringBuilder();
             if (Btime == string.Empty && plateNo == string.Empty)
             {
-                Btime = DateTime.Now.ToShortDateString();
+                Btime = DateTime.Now.ToString("yyyy-MM-dd");
             }
             builder.Append(" 1=1 and LogType=5");
             if (Btime != string.Empty)
@@ -266,7 +265,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             {
                 var news = DateTime.Now;
                 news = news.AddDays(-2);
-                Btime = news.ToShortDateString();
+                Btime = news.ToString("yyyy-MM-dd");
             }
             builder.Append(" 1=1");
             if (plateNo != string.Empty)
@@ -385,10 +384,10 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             path += newName;
             var stream = new FileStream(path, FileMode.Create);
             PdfWriter.GetInstance(document, stream);
-            BaseFont baseFont = BaseFont.CreateFont("C:\\WINDOWS\\Fonts\\simsun.ttc,1", BaseFont.IDENTITY_H, false);
-            Font BFonttitle = new Font(baseFont, 12, Font.NORMAL, BaseColor.BLACK);
+            BaseFont baseFont = BaseFont.CreateFont(ConfigComon.PdfFont, BaseFont.IDENTITY_H, false);
+            Font BFonttitle = new Font(baseFont, 12, Font.NORMAL, BaseColor.Black);
 
-            Font BFont10 = new Font(baseFont, 8, Font.NORMAL, BaseColor.BLACK);
+            Font BFont10 = new Font(baseFont, 8, Font.NORMAL, BaseColor.Black);
             Font KaiTi14 = new Font(baseFont, 8);
 
             document.Open();
@@ -494,13 +493,13 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                         cell1.Padding = 5f;
                         table.AddCell(cell1);
 
-                        cell1 = new PdfPCell(new Phrase(item.FreeName.ToString(), KaiTi14));
+                        cell1 = new PdfPCell(new Phrase(item.FreeName?.ToString(), KaiTi14));
                         cell1.HorizontalAlignment = 1;
                         cell1.VerticalAlignment = 5;
                         cell1.Padding = 5f;
                         table.AddCell(cell1);
 
-                        cell1 = new PdfPCell(new Phrase(item.OperateName.ToString(), KaiTi14));
+                        cell1 = new PdfPCell(new Phrase(item.OperateName?.ToString(), KaiTi14));
                         cell1.HorizontalAlignment = 1;
                         cell1.VerticalAlignment = 5;
                         cell1.Padding = 5f;
@@ -511,6 +510,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             }
             document.Add(table);
             document.Close();
+            stream.Close();
 
             PdfReader reader = new PdfReader(path);
             MemoryStream ms = new MemoryStream();
@@ -585,7 +585,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             builder.Append(string.Format(" State=2 "));
             if (!model.PlateNo.IsNullOrEmpty() && !model.PlateNo.Contains('無'))
             {
-                builder.Append(string.Format(" and OutPlate like '%{0}%' and OutTime>='{1}' and OutTime<='{2}'", model.PlateNo.Substring(0), Convert.ToDateTime(model.OperateTime).AddSeconds(-60).ToString(), model.OperateTime.ToString()));
+                builder.Append(string.Format(" and OutPlate like '%{0}%' and OutTime>='{1}' and OutTime<='{2}'", model.PlateNo.Substring(0), Convert.ToDateTime(model.OperateTime).AddSeconds(-60).ToString("yyyy-MM-dd HH:mm:ss"), model.OperateTime?.ToString("yyyy-MM-dd HH:mm:ss")));
             }
             else if (model.LogId != "0" && !model.LogId.IsNullOrEmpty())
             {
@@ -593,7 +593,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             }
             else
             {
-                builder.Append(string.Format(" and OutTime>='{0}' and OutTime<='{1}' and OutNum={2}", Convert.ToDateTime(model.OperateTime).AddSeconds(-60).ToString(), model.OperateTime.ToString(), model.InOutNum));
+                builder.Append(string.Format(" and OutTime>='{0}' and OutTime<='{1}' and OutNum={2}", Convert.ToDateTime(model.OperateTime).AddSeconds(-60).ToString("yyyy-MM-dd HH:mm:ss"), model.OperateTime?.ToString("yyyy-MM-dd HH:mm:ss"), model.InOutNum));
             }
             var result = new EbRecord();
             var list = bll.GetOutList(builder.ToString());

@@ -4,6 +4,7 @@ using Renvavex.Utility.Format;
 using Renvavex.Utility.ResponseModels;
 using Renvavex.Utility.SettingOperator;
 using Renvavex.WebUI.Filters;
+using Renvavex.WebUI.WebUtil;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using System;
@@ -51,7 +52,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             int count = 0;
             if (ABtime == string.Empty && Btime == string.Empty && plateNo == string.Empty)
             {
-                Btime = DateTime.Now.ToShortDateString();
+                Btime = DateTime.Now.ToString("yyyy-MM-dd");
             }
             StringBuilder sb = new StringBuilder();
             sb.Append(" 1=1 ");
@@ -129,9 +130,9 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             filename += newFileName;
             FileStream FileStream = new FileStream(filename, FileMode.Create);
             PdfWriter PDFWriter = PdfWriter.GetInstance(document, FileStream);
-            BaseFont BFChinese = BaseFont.CreateFont("C:\\WINDOWS\\Fonts\\simsun.ttc,1", BaseFont.IDENTITY_H, false);
-            Font TitleFont = new Font(BFChinese, 12, Font.NORMAL, BaseColor.BLACK);
-            Font HFont = new Font(BFChinese, 10, Font.NORMAL, BaseColor.BLACK);
+            BaseFont BFChinese = BaseFont.CreateFont(ConfigComon.PdfFont, BaseFont.IDENTITY_H, false);
+            Font TitleFont = new Font(BFChinese, 12, Font.NORMAL, BaseColor.Black);
+            Font HFont = new Font(BFChinese, 10, Font.NORMAL, BaseColor.Black);
             Font HFont1 = new Font(BFChinese, 10);
             //写入PDF的流
             document.Open();
@@ -218,12 +219,12 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                         Cell.VerticalAlignment = 5;
                         Cell.Padding = 5;
                         PDFTable.AddCell(Cell);
-                        Cell = new PdfPCell(new Phrase(item.Phone.ToString(), HFont1));
+                        Cell = new PdfPCell(new Phrase(item.Phone?.ToString(), HFont1));
                         Cell.HorizontalAlignment = 1;
                         Cell.VerticalAlignment = 5;
                         Cell.Padding = 5;
                         PDFTable.AddCell(Cell);
-                        Cell = new PdfPCell(new Phrase(item.AuditName.ToString(), HFont1));
+                        Cell = new PdfPCell(new Phrase(item.AuditName?.ToString(), HFont1));
                         Cell.HorizontalAlignment = 1;
                         Cell.VerticalAlignment = 5;
                         Cell.Padding = 5;
@@ -233,12 +234,12 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                         Cell.VerticalAlignment = 5;
                         Cell.Padding = 5;
                         PDFTable.AddCell(Cell);
-                        Cell = new PdfPCell(new Phrase(item.Reason.ToString(), HFont1));
+                        Cell = new PdfPCell(new Phrase(item.Reason?.ToString(), HFont1));
                         Cell.HorizontalAlignment = 1;
                         Cell.VerticalAlignment = 5;
                         Cell.Padding = 5;
                         PDFTable.AddCell(Cell);
-                        Cell = new PdfPCell(new Phrase(item.Remark.ToString(), HFont1));
+                        Cell = new PdfPCell(new Phrase(item.Remark?.ToString(), HFont1));
                         Cell.HorizontalAlignment = 1;
                         Cell.VerticalAlignment = 5;
                         Cell.Padding = 5;
@@ -250,6 +251,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
             document.Add(PDFTable);
             document.Close();
+            FileStream.Close();
 
             //创建PdfReader对象来读取刚生成的PDF,再将数据写流
             PdfReader reader = new PdfReader(filename);

@@ -1,15 +1,13 @@
 using Renvavex.CMS;
-using Renvavex.Entity.Payment.Order;
+using Renvavex.Entity.CMS;
 using Renvavex.Generic.Enum;
 using Renvavex.Generic.Enum.CMS;
 using Renvavex.Generic.Map;
 using Renvavex.Logic.PConfig;
 using Renvavex.Logic.PRecord;
-using Renvavex.Utility.FileExport.Excel;
 using Renvavex.Utility.Format;
 using Renvavex.Utility.ResponseModels;
 using Renvavex.WebUI.Filters;
-using Renvavex.WebUI.Models.PConfig;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -54,7 +52,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             }
             else
             {
-                cmsLogRecords = _cmsLogRecordLogic.GetLogs(Btime, Etime, ref total, plateNo, payType, CMSLogLevel.Debug, page, limit);
+                cmsLogRecords = _cmsLogRecordLogic.GetLogs(Btime, Etime, out total, plateNo, payType, CMSLogLevel.Debug, page, limit);
                 CMSLogger.CreateCMSDebugLog(string.Format("start = {0}, end = {1}, total = {2}", Btime, Etime, total));
             }
             
@@ -64,7 +62,6 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             {
                 try
                 {
-                    var userLane = _channelMap[log.laneID];
                     switch (log.deviceType)
                     {
                         case GenericDeviceType.LPR:
@@ -84,6 +81,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                             log.businessTypeName = "月租車";
                             break;
                     }
+                    var userLane = _channelMap[log.laneID];
                     log.laneName = userLane.ChannelName;
                 }
                 catch(Exception ex)
@@ -125,7 +123,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
         {
             var TAG = "GetCMSLogRecordWithCondition";
             int total = 0;
-            var reportPageData = _cmsLogRecordLogic.GetLogs(logRangeStartAt, logRangeEndAt, ref total, "", Generic.Enum.PayType.NoPay, CMSLogLevel.Debug, -1, -1);
+            var reportPageData = _cmsLogRecordLogic.GetLogs(logRangeStartAt, logRangeEndAt, out total, "", Generic.Enum.PayType.NoPay, CMSLogLevel.Debug, -1, -1);
             var error = string.Empty;
             CMSLogger.CreateCMSDebugLog(string.Format("{0} => PageData Count = {1}", TAG, reportPageData.Count));
             if (reportPageData.Count > 0)

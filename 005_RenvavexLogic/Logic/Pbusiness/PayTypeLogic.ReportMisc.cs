@@ -1,0 +1,32 @@
+using Renvavex.Entity.Pbusiness;
+using System.Collections.Generic;
+
+namespace Renvavex.Logic.Pbusiness
+{
+    /// <summary>
+    /// 支付方式 (y_paytype)
+    /// </summary>
+    public partial class PayTypeLogic : BaseLogic<PayType>
+    {
+        /// <summary>
+        /// 全部支付方式, 按编号
+        /// </summary>
+        public List<PayType> GetList()
+        {
+            return Query(null, null, "Pid");
+        }
+
+        /// <summary>
+        /// 支付方式列表转为 Pid -> 支付方式
+        /// </summary>
+        public static Dictionary<int, PayType> ListToDict(List<PayType> list)
+        {
+            var map = new Dictionary<int, PayType>();
+            foreach (var item in list)
+            {
+                map[item.Pid] = item;
+            }
+            return map;
+        }
+    }
+}
