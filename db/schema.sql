@@ -226,3 +226,202 @@ INSERT INTO `p_allocation` (`Id`, `XmlStr`, `JsonStr`, `State`, `Remark`) VALUES
   <OcppPassword></OcppPassword>
 </AllocationInfo>',
 '{"Id":"1","AffirmType":"0","Similarity":"80","StayOutTime":"15","CentralTime":"15","APSPaidZeroBufferTime":"15","MinTime":"0","MaxTime":"0","AccurateUnit":"1","ApiServer":"http://127.0.0.1:8080","FloorLockUrl":"http://127.0.0.1:18003","ManageAddress":"http://127.0.0.1:8080","NetworkAddress":"127.0.0.1","ServerIP":"127.0.0.1","OverdueDay":"0","DiscountRules":"0","DiscountPermissionManagement":"0","DiscountMixedLimitMode":"0","DiscountMixedMaxValue":"0","VouchersMoney":"0","VouchersUnifyNo":"12345678","NoPlateOpenType":"0","NoPlateSpaceRules":"0","OutPayRules":"0","SharedRules":"0","SharedOpenRules":"0","SharedConfirmTime":"5","DutyRules":"0","BookingRules":"0","OutFreeRules":"0","BlackRules":"0","OutFreeRulesPass":"0","CloudParkId":"1001","CloudInterface":"http://127.0.0.1:18001","CloudManage":"http://127.0.0.1:18001","HighWays":"0","MobileFixRules":"0","FixCarEdit":"0","InductivePay":"0","PlateCorrection":"0","TwoOpen":"0","FieldRules":"0","HolidayRules":"0","HolidayBegin":"","HolidayEnd":"","HolidayInRules":"0","FixCarOpenRules":"0","CloudQrCode":"","NumChargeRules":"0","CloudPayQrCode":"","FixCarQrCode":"","SharedParkingUrl":"","DatabackupRules":"0","DataKeepTime":"90","HighwaysUrl":"http://127.0.0.1:18004","HighwaysApp":"0","HighwaysKey":"highwaykey","HighwaysId":"HW01","InvoiceKey":"invoicekey","Sidentifier":"12345678","InvoiceUrl":"http://127.0.0.1:18005","CMJAccessToken":"cmjtoken","CMJAreaCode":"A01","CMJParkingCode":"P01","CMJUrl":"http://127.0.0.1:18006","GardatiaAPPEnable":"0","GardatiaCloudAPIUrl":"http://127.0.0.1:18007","GardatiaSiteID":"G01","GardatiaAPPOrder":"0","ElvaRaSiteID":"E01","ElvaRaAPPEnable":"0","ElvaRaLocalUsername":"","ElvaRaLocalPassword":"","ElvaRaAPPOrder":"0","ElvaRaAPPEnvMode":"0","ElvaRaCloudUsername":"","ElvaRaCloudPassword":"","PklotAppEnable":"0","PklotAppSiteID":"K01","PklotAppCloudUsername":"","PklotAppCloudPassword":"","PklotAppOrder":"0","PklotAppEnvMode":"0","MultiAppMode":"0","OcppServiceEnable":"0","OcppApiServerUrl":"http://127.0.0.1:18008","OcppApiKey":"","ChargeStationID":"","OcppUsername":"","OcppPassword":""}', 1, '');
+
+-- issue 5: PBusiness small pages (rent types, business types, coupons, discounts, invoices), Highways, self-query display devices
+CREATE TABLE IF NOT EXISTS `r_discountpointstopuprecord` (
+    `TopUpID` VARCHAR(64) NOT NULL,
+    `UpdateAt` DATETIME NULL,
+    `Action` INT NULL,
+    `Operator` TEXT NULL,
+    `Recipient` TEXT NULL,
+    `RecipientID` TEXT NULL,
+    `TopUpDurations` BIGINT NULL,
+    `TopUpPoints` BIGINT NULL,
+    `OriginalDurations` BIGINT NULL,
+    `OriginalPoints` BIGINT NULL,
+    `CurrentDurations` BIGINT NULL,
+    `CurrentPoints` BIGINT NULL,
+    PRIMARY KEY (`TopUpID`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_DownloadRecord` (
+    `Id` VARCHAR(64) NOT NULL,
+    `RecordType` INT NULL,
+    `PlatformId` TEXT NULL,
+    `PlateId` TEXT NULL,
+    `ProductId` TEXT NULL,
+    `ProductInfo` TEXT NULL,
+    `PlatformState` INT NULL,
+    `State` INT NULL,
+    `DealInfo` TEXT NULL,
+    `TimeFrom` DATETIME NULL,
+    `TimeTo` DATETIME NULL,
+    `CreateTime` DATETIME NULL,
+    `UpateTime` DATETIME NULL,
+    `Remark` TEXT NULL,
+    `CarType` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_electronicinvoice` (
+    `Id` VARCHAR(64) NOT NULL,
+    `PlatformId` INT NULL,
+    `TaxNumber` TEXT NULL,
+    `OrderNum` TEXT NULL,
+    `RecordId` TEXT NULL,
+    `OrderId` TEXT NULL,
+    `PlateNo` TEXT NULL,
+    `OpenTime` DATETIME NULL,
+    `CreateTime` DATETIME NULL,
+    `Amount` DOUBLE NULL,
+    `State` INT NULL,
+    `InvalidTime` DATETIME NULL,
+    `InvalidName` TEXT NULL,
+    `Remark` TEXT NULL,
+    `RecordType` INT NULL,
+    `Message` TEXT NULL,
+    `InvoiceType` INT NULL,
+    `MachineNo` TEXT NULL,
+    `VerificationCode` TEXT NULL,
+    `IsUpload` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_invoiceNo` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `MachineNo` TEXT NULL,
+    `InvoiceYear` TEXT NULL,
+    `InvoiceMonth` TEXT NULL,
+    `IvWord` TEXT NULL,
+    `IvSNo` INT NULL,
+    `IvENo` INT NULL,
+    `CreateTime` DATETIME NULL,
+    `PresentNo` TEXT NULL,
+    `Statue` INT NULL,
+    `MachineNoStr` TEXT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `p_deviceinfo` (
+    `IId` INT NOT NULL AUTO_INCREMENT,
+    `Name` TEXT NULL,
+    `DeviceType` INT NULL,
+    `EquipmentType` INT NULL,
+    `IP` TEXT NULL,
+    `Port` INT NULL,
+    `UserName` TEXT NULL,
+    `PassWord` TEXT NULL,
+    `SerialNumber` TEXT NULL,
+    `InOutType` INT NULL,
+    `State` INT NULL,
+    `Remark` TEXT NULL,
+    `Code` TEXT NULL,
+    `Mac` TEXT NULL,
+    `LedNum` TEXT NULL,
+    `ParameterInfo` TEXT NULL,
+    `LANStreamURL` TEXT NULL,
+    `WANStreamURL` TEXT NULL,
+    PRIMARY KEY (`IId`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `y_averagerentaltype` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `TypeName` TEXT NULL,
+    `UnitPrice` DOUBLE NULL,
+    `State` INT NULL,
+    `UpdateId` TEXT NULL,
+    `UpdateTime` DATETIME NULL,
+    `Remark` TEXT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `y_businesstype` (
+    `BId` INT NOT NULL AUTO_INCREMENT,
+    `BusinessName` TEXT NULL,
+    `Describe` TEXT NULL,
+    `OperateType` INT NULL,
+    `State` INT NULL,
+    PRIMARY KEY (`BId`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `p_couponconfig` (
+    `CouponConfigID` INT NOT NULL AUTO_INCREMENT,
+    `CouponConfigName` TEXT NULL,
+    `PayType` INT NULL,
+    `DiscountType` INT NULL,
+    `StoreName` TEXT NULL,
+    `SelfSubmitTimesLimit` INT NULL,
+    `RelatedTotalSubmitTimesLimit` INT NULL,
+    `RelatedCouponConfigIDs` TEXT NULL,
+    `Activated` INT NULL,
+    PRIMARY KEY (`CouponConfigID`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `y_optimalfree` (
+    `Fid` INT NOT NULL AUTO_INCREMENT,
+    `Type` INT NULL,
+    `Name` TEXT NULL,
+    `AmountTime` DOUBLE NULL,
+    `State` INT NULL,
+    `OperateType` INT NULL,
+    `Remark` TEXT NULL,
+    `StartVal` INT NULL,
+    `EndVal` INT NULL,
+    `AvailableUser` TEXT NULL,
+    `DiscountLimitType` INT NULL,
+    `DiscountMaxValue` DOUBLE NULL,
+    `RelatedDiscountLimitID` TEXT NULL,
+    `AutoSwitchDiscountType` INT NULL,
+    `AvailableDay` TEXT NULL,
+    PRIMARY KEY (`Fid`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `y_paytype` (
+    `Pid` INT NOT NULL AUTO_INCREMENT,
+    `PayName` TEXT NULL,
+    `Code` TEXT NULL,
+    `PayState` INT NULL,
+    `Describe` TEXT NULL,
+    PRIMARY KEY (`Pid`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `y_carinfo` (
+    `Id` VARCHAR(64) NOT NULL,
+    `PlateNo` TEXT NULL,
+    `Name` TEXT NULL,
+    `CardNum` TEXT NULL,
+    `Address` TEXT NULL,
+    `Phone` TEXT NULL,
+    `Brand` TEXT NULL,
+    `Color` INT NULL,
+    `PlateType` INT NULL,
+    `PlaceNum` TEXT NULL,
+    `CarType` INT NULL,
+    `BusinessType` INT NULL,
+    `Compatibility` INT NULL,
+    `RecyclingState` INT NULL,
+    `ISShow` INT NULL,
+    `BeginTime` DATETIME NULL,
+    `EndTime` DATETIME NULL,
+    `Remark` TEXT NULL,
+    `BlackWhite` INT NULL,
+    `VipNo` TEXT NULL,
+    `VipMoney` DOUBLE NULL,
+    `CreateId` TEXT NULL,
+    `CreateTime` DATETIME NULL,
+    `Channel` TEXT NULL,
+    `ChannelType` INT NULL,
+    `HourPeriod` TEXT NULL,
+    `OrgId` TEXT NULL,
+    `UpdateId` TEXT NULL,
+    `UpdateTime` DATETIME NULL,
+    `BLastTime` DATETIME NULL,
+    `ELastTime` DATETIME NULL,
+    `Area` TEXT NULL,
+    `AverageType` INT NULL,
+    `Upload` INT NULL,
+    `UHFCode` TEXT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES (1, '現金', '1', 1, ''), (2, '本地網頁折扣', '2', 1, ''), (5, '金額折扣券', '5', 1, ''), (6, '時間折扣券', '6', 1, '');

@@ -1,5 +1,4 @@
 using Renvavex.Entity.FCar;
-using Renvavex.Logic.Equipment;
 using Renvavex.Logic.FCar;
 using Renvavex.Logic.Pbusiness;
 using Renvavex.Utility.Format;
@@ -13,7 +12,7 @@ using Renvavex.WebUI.Filters;
 namespace Renvavex.WebUI.Areas.Highways.Controllers
 {
     [LoginChecked]
-    public class ReservationController : Controllers.BaseController
+    public class ReservationController : WebUI.Controllers.BaseController
     {
         #region 参数定义
 

@@ -1,5 +1,4 @@
 using Renvavex.Entity.PRecord;
-using Renvavex.Logic.Equipment;
 using Renvavex.Logic.PRecord;
 using Renvavex.Utility.Format;
 using Renvavex.Utility.ResponseModels;
@@ -16,7 +15,7 @@ namespace Renvavex.WebUI.Areas.Highways.Controllers
     /// 车辆逃费信息
     /// </summary>
     [LoginChecked]
-    public class StaggerController : Controllers.BaseController
+    public class StaggerController : WebUI.Controllers.BaseController
     {
         #region 参数定义
 
@@ -49,11 +48,11 @@ namespace Renvavex.WebUI.Areas.Highways.Controllers
             }
             if (Btime != string.Empty)
             {
-                sb.Append(string.Format(" and EndTime>='{0}'", SqlValue(Btime)));
+                sb.Append(string.Format(" and TimeTo>='{0}'", SqlValue(Btime)));
             }
             if (Etime != string.Empty)
             {
-                sb.Append(string.Format(" and BeginTime<'{0}'", SqlValue(Etime)));
+                sb.Append(string.Format(" and TimeFrom<'{0}'", SqlValue(Etime)));
             }
             Session["StaggerSearcher"] = sb.ToString();
             List<DownloadRecord> reservationList = dll.GetList(pageIndex, pageSize, ref totalsize, sb.ToString());

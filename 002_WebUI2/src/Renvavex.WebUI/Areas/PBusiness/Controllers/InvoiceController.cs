@@ -142,7 +142,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
 
 
             Session["SearcherInvoice"] = strWhere.ToString();
-            List<ElectronicInvoice> li =electronicInvoiceLogic.GetRecordList(pageIndex, pageSize, out recordCount, strWhere.ToString());
+            List<ElectronicInvoice> li =electronicInvoiceLogic.GetRecordList(pageIndex, pageSize, ref recordCount, strWhere.ToString());
 
             
 
