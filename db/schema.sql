@@ -738,3 +738,110 @@ CREATE TABLE IF NOT EXISTS `y_carinfo` (
 
 -- The app types the app-record report names (y_paytype.Pid = AppType).
 INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES (14, 'Gardatia', '14', 1, ''), (15, '和雲 Pay', '15', 1, ''), (16, '停車大聲公', '16', 1, '');
+
+-- issue 5: PBusiness small pages (rent types, business types, coupons, discounts, invoices), Highways, self-query display devices
+CREATE TABLE IF NOT EXISTS `r_DownloadRecord` (
+    `Id` VARCHAR(64) NOT NULL,
+    `RecordType` INT NULL,
+    `PlatformId` TEXT NULL,
+    `PlateId` TEXT NULL,
+    `ProductId` TEXT NULL,
+    `ProductInfo` TEXT NULL,
+    `PlatformState` INT NULL,
+    `State` INT NULL,
+    `DealInfo` TEXT NULL,
+    `TimeFrom` DATETIME NULL,
+    `TimeTo` DATETIME NULL,
+    `CreateTime` DATETIME NULL,
+    `UpateTime` DATETIME NULL,
+    `Remark` TEXT NULL,
+    `CarType` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_electronicinvoice` (
+    `Id` VARCHAR(64) NOT NULL,
+    `PlatformId` INT NULL,
+    `TaxNumber` TEXT NULL,
+    `OrderNum` TEXT NULL,
+    `RecordId` TEXT NULL,
+    `OrderId` TEXT NULL,
+    `PlateNo` TEXT NULL,
+    `OpenTime` DATETIME NULL,
+    `CreateTime` DATETIME NULL,
+    `Amount` DOUBLE NULL,
+    `State` INT NULL,
+    `InvalidTime` DATETIME NULL,
+    `InvalidName` TEXT NULL,
+    `Remark` TEXT NULL,
+    `RecordType` INT NULL,
+    `Message` TEXT NULL,
+    `InvoiceType` INT NULL,
+    `MachineNo` TEXT NULL,
+    `VerificationCode` TEXT NULL,
+    `IsUpload` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_invoiceNo` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `MachineNo` TEXT NULL,
+    `InvoiceYear` TEXT NULL,
+    `InvoiceMonth` TEXT NULL,
+    `IvWord` TEXT NULL,
+    `IvSNo` INT NULL,
+    `IvENo` INT NULL,
+    `CreateTime` DATETIME NULL,
+    `PresentNo` TEXT NULL,
+    `Statue` INT NULL,
+    `MachineNoStr` TEXT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `p_deviceinfo` (
+    `IId` INT NOT NULL AUTO_INCREMENT,
+    `Name` TEXT NULL,
+    `DeviceType` INT NULL,
+    `EquipmentType` INT NULL,
+    `IP` TEXT NULL,
+    `Port` INT NULL,
+    `UserName` TEXT NULL,
+    `PassWord` TEXT NULL,
+    `SerialNumber` TEXT NULL,
+    `InOutType` INT NULL,
+    `State` INT NULL,
+    `Remark` TEXT NULL,
+    `Code` TEXT NULL,
+    `Mac` TEXT NULL,
+    `LedNum` TEXT NULL,
+    `ParameterInfo` TEXT NULL,
+    `LANStreamURL` TEXT NULL,
+    `WANStreamURL` TEXT NULL,
+    PRIMARY KEY (`IId`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `y_averagerentaltype` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `TypeName` TEXT NULL,
+    `UnitPrice` DOUBLE NULL,
+    `State` INT NULL,
+    `UpdateId` TEXT NULL,
+    `UpdateTime` DATETIME NULL,
+    `Remark` TEXT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `p_couponconfig` (
+    `CouponConfigID` INT NOT NULL AUTO_INCREMENT,
+    `CouponConfigName` TEXT NULL,
+    `PayType` INT NULL,
+    `DiscountType` INT NULL,
+    `StoreName` TEXT NULL,
+    `SelfSubmitTimesLimit` INT NULL,
+    `RelatedTotalSubmitTimesLimit` INT NULL,
+    `RelatedCouponConfigIDs` TEXT NULL,
+    `Activated` INT NULL,
+    PRIMARY KEY (`CouponConfigID`)
+) DEFAULT CHARSET=utf8mb4;
+
+INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES (1, '現金', '1', 1, ''), (2, '本地網頁折扣', '2', 1, ''), (5, '金額折扣券', '5', 1, ''), (6, '時間折扣券', '6', 1, '');
