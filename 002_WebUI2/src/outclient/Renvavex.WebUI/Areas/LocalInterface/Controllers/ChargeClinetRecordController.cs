@@ -30,6 +30,7 @@ using Renvavex.Logic.PConfig;
 using Renvavex.Logic.PRecord;
 using Renvavex.Logic.Pbusiness;
 using Renvavex.Utility;
+using JsonXml = Renvavex.Utility.JsonXml;
 using Renvavex.Utility.Log;
 using Renvavex.Utility.ResponseModels;
 using Renvavex.Utility.SettingOperator;
@@ -595,14 +596,14 @@ public class ChargeClinetRecordController : ApiController
                 }
 
                 CMSLogger.CreateCMSInfoLog(log ?? "", GenericDeviceType.Intelligence, content, LaneType.Other, 0,
-                    BusinessType.ShortTime, CMSLogLevel.Info, CMSLogType.Normal, CMSGenericEventType.PhotoRecapture);
+                    Renvavex.Generic.Enum.BusinessType.ShortTime, CMSLogLevel.Info, CMSLogType.Normal, CMSGenericEventType.PhotoRecapture);
                 return ApiResponseHelper.ToJson(
                     new ApiSuccessResult<int, string, List<SelfHelpInRecord>>(200, "success", list));
             }
 
             log += " / 沒有匹配到相似車牌";
             CMSLogger.CreateCMSInfoLog(log ?? "", GenericDeviceType.Intelligence, content, LaneType.Other, 0,
-                BusinessType.ShortTime, CMSLogLevel.Info, CMSLogType.Normal, CMSGenericEventType.PhotoRecapture);
+                Renvavex.Generic.Enum.BusinessType.ShortTime, CMSLogLevel.Info, CMSLogType.Normal, CMSGenericEventType.PhotoRecapture);
             return ApiResponseHelper.ToJson(new ApiFaileResult<int, string>(202, "沒有找到相關記錄"));
         }
         catch (Exception ex)
@@ -806,7 +807,7 @@ public class ChargeClinetRecordController : ApiController
                         {
                             log +=
                                 $"{mode.InPlate} => 繳費成功 / 金額 {model.CashCost} 元 / 發票號碼 {model.TaxNO} / 隨機碼 {model.TaxCode} / 統一編號 {model.ClientNO} / 載具 [ {model.CarrierNO} ] / 支付方式 [{Renvavex.Generic.Map.PayType.IntToStr[model.PayType]}] / 訂單號 {model.OrederNo}";
-                            CMSLogger.CreateCMSLog(mode.Id, "", BusinessType.ShortTime, mode.InPlate,
+                            CMSLogger.CreateCMSLog(mode.Id, "", Renvavex.Generic.Enum.BusinessType.ShortTime, mode.InPlate,
                                 IdentifierType.OutRecord, SolutionType.ParkingGuidance, CMSLogType.Normal,
                                 CMSLogLevel.Info,
                                 CMSGenericEventType.Nothing, log);
@@ -820,7 +821,7 @@ public class ChargeClinetRecordController : ApiController
                             model.PlateNo +
                             $" => 繳費機交易寫入失敗 已繳金額 {model.PayAmount} / 發票號碼 {model.TaxNO}",
                             GenericDeviceType.Intelligence, model.PlateNo, LaneType.In, -1,
-                            (BusinessType)mode.BusinessType.Value, CMSLogLevel.Info, CMSLogType.Normal,
+                            (Renvavex.Generic.Enum.BusinessType)mode.BusinessType.Value, CMSLogLevel.Info, CMSLogType.Normal,
                             CMSGenericEventType.PhotoRecapture);
 
                     return ApiResponseHelper.ToJson(new ApiFaileResult<int, string>(200, "success"));

@@ -1,0 +1,9 @@
+namespace Renvavex.Logic.PRecord
+{
+    /// <summary>
+    /// 缴费机交易记录
+    /// </summary>
+    public partial class APSTransactionRecordLogic
+    {
+    }
+}
