@@ -367,6 +367,7 @@ CREATE TABLE IF NOT EXISTS `r_indoorrecord` (
     `InTime` DATETIME NULL,
     `InCarImg` TEXT NULL,
     `InPlateImg` TEXT NULL,
+    `InOpen` INT NULL,
     `OutNum` INT NULL,
     `OutPlate` TEXT NULL,
     `OutTime` DATETIME NULL,
@@ -837,7 +838,7 @@ CREATE TABLE IF NOT EXISTS `r_chargerecordbackup` (
 ) DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE IF NOT EXISTS `r_inoutrecordbackup` (
-    `PId` INT NOT NULL,
+    `PId` INT NOT NULL AUTO_INCREMENT,
     `Id` TEXT NULL,
     `IId` TEXT NULL,
     `InTime` DATETIME NULL,
@@ -956,6 +957,7 @@ CREATE TABLE IF NOT EXISTS `m_parkingchargeplan` (
 -- Int keys the entities do not mark as identity are numbered by the database (the code inserts them as 0).
 ALTER TABLE `r_chargerecord` MODIFY `Id` INT NOT NULL AUTO_INCREMENT;
 ALTER TABLE `r_chargerecordbackup` MODIFY `Id` INT NOT NULL AUTO_INCREMENT;
+ALTER TABLE `r_inoutrecordbackup` MODIFY `PId` INT NOT NULL AUTO_INCREMENT;
 ALTER TABLE `m_parkingcharge` MODIFY `Id` INT NOT NULL AUTO_INCREMENT;
 ALTER TABLE `m_parkingchargeplan` MODIFY `PID` INT NOT NULL AUTO_INCREMENT;
 INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES (1, '現金', 'cash', 1, ''), (2, '折扣', 'discount', 1, '');

@@ -36,11 +36,11 @@ namespace Renvavex.Logic.PRecord
         }
 
         /// <summary>
-        /// 按订单号取收费记录
+        /// 按订单号取收费记录 (折扣券的订单号为 券号$消费额, 按券号也找得到)
         /// </summary>
         public ChargeRecord GetChargeRecord(string orderNum)
         {
-            return Query("OrderNum = @orderNum", new { orderNum }).FirstOrDefault();
+            return Query("OrderNum = @orderNum OR OrderNum LIKE @coupon", new { orderNum, coupon = orderNum + "$%" }).FirstOrDefault();
         }
 
         /// <summary>

@@ -1039,7 +1039,7 @@ public class ChargeClinetRecordController : ApiController
 
 
         model.TemporaryCost = int.Parse(info.TemporaryCost.ToString());
-        model.PayTime = model.PayTime;
+        model.PayTime = info.PayTime;
         model.ChargingTime = info.ChargingTime;
         model.SharedLogo = info.SharedLogo.ToString();
         model.FreeLogo = info.FreeLogo.ToString();
@@ -1210,6 +1210,8 @@ public class ChargeClinetRecordController : ApiController
                 if (mode.PayTimes.ToString() != "")
                     model.PayTime = mode.PayTimes.Value.ToString("yyyy-MM-dd HH:mm:ss").Replace('/', '-');
             model.State = mode.State.Value;
+            model.SharedLogo = mode.SharedLogo ?? 0;
+            model.FreeLogo = mode.FreeLogo ?? 0;
             if (mode.ChargingTime != null)
                 model.ChargingTime = mode.ChargingTime.Value.ToString("yyyy-MM-dd HH:mm:ss").Replace('/', '-');
         }
@@ -2119,6 +2121,7 @@ public class ChargeClinetRecordController : ApiController
             electronicInvoice.Remark = model.Remark;
             electronicInvoice.RecordType = model.RecordType;
             electronicInvoice.CreateTime = DateTime.Now;
+            electronicInvoiceLogic.Insert(electronicInvoice);
             return ApiResponseHelper.ToJson(new ApiFaileResult<int, string>(200, "success"));
         }
         catch (Exception ex)
