@@ -11,14 +11,6 @@ namespace Renvavex.Logic.PRecord
     public partial class OrgRecordLogic : BaseLogic<OrgLog>
     {
         /// <summary>
-        /// 组织某日的共享车位记录, 没有则 null
-        /// </summary>
-        public OrgLog GetOrgDataRecord(DateTime day, string orgId)
-        {
-            return Query("Dtime = @day AND OrgId = @orgId", new { day = day.Date, orgId }).FirstOrDefault();
-        }
-
-        /// <summary>
         /// 组织某日记录: 写入车辆记录编号与车牌, 剩余车位减 usedNum
         /// </summary>
         public int UpdateOrgDataRecord(DateTime day, string orgId, string recordIds, int usedNum, string plateInfo)

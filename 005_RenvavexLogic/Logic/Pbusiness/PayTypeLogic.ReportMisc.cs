@@ -9,14 +9,6 @@ namespace Renvavex.Logic.Pbusiness
     public partial class PayTypeLogic : BaseLogic<PayType>
     {
         /// <summary>
-        /// 全部支付方式, 按编号
-        /// </summary>
-        public List<PayType> GetList()
-        {
-            return Query(null, null, "Pid");
-        }
-
-        /// <summary>
         /// 支付方式列表转为 Pid -> 支付方式
         /// </summary>
         public static Dictionary<int, PayType> ListToDict(List<PayType> list)

@@ -30,6 +30,7 @@ using Renvavex.Logic.PConfig;
 using Renvavex.Logic.PRecord;
 using Renvavex.Logic.Pbusiness;
 using Renvavex.Utility;
+using JsonXml = Renvavex.Utility.JsonXml;
 using Renvavex.Utility.Log;
 using Renvavex.Utility.ResponseModels;
 using Renvavex.Utility.SettingOperator;
@@ -595,14 +596,14 @@ public class ChargeClinetRecordController : ApiController
                 }
 
                 CMSLogger.CreateCMSInfoLog(log ?? "", GenericDeviceType.Intelligence, content, LaneType.Other, 0,
-                    BusinessType.ShortTime, CMSLogLevel.Info, CMSLogType.Normal, CMSGenericEventType.PhotoRecapture);
+                    Renvavex.Generic.Enum.BusinessType.ShortTime, CMSLogLevel.Info, CMSLogType.Normal, CMSGenericEventType.PhotoRecapture);
                 return ApiResponseHelper.ToJson(
                     new ApiSuccessResult<int, string, List<SelfHelpInRecord>>(200, "success", list));
             }
 
             log += " / 沒有匹配到相似車牌";
             CMSLogger.CreateCMSInfoLog(log ?? "", GenericDeviceType.Intelligence, content, LaneType.Other, 0,
-                BusinessType.ShortTime, CMSLogLevel.Info, CMSLogType.Normal, CMSGenericEventType.PhotoRecapture);
+                Renvavex.Generic.Enum.BusinessType.ShortTime, CMSLogLevel.Info, CMSLogType.Normal, CMSGenericEventType.PhotoRecapture);
             return ApiResponseHelper.ToJson(new ApiFaileResult<int, string>(202, "沒有找到相關記錄"));
         }
         catch (Exception ex)
@@ -806,7 +807,7 @@ public class ChargeClinetRecordController : ApiController
                         {
                             log +=
                                 $"{mode.InPlate} => 繳費成功 / 金額 {model.CashCost} 元 / 發票號碼 {model.TaxNO} / 隨機碼 {model.TaxCode} / 統一編號 {model.ClientNO} / 載具 [ {model.CarrierNO} ] / 支付方式 [{Renvavex.Generic.Map.PayType.IntToStr[model.PayType]}] / 訂單號 {model.OrederNo}";
-                            CMSLogger.CreateCMSLog(mode.Id, "", BusinessType.ShortTime, mode.InPlate,
+                            CMSLogger.CreateCMSLog(mode.Id, "", Renvavex.Generic.Enum.BusinessType.ShortTime, mode.InPlate,
                                 IdentifierType.OutRecord, SolutionType.ParkingGuidance, CMSLogType.Normal,
                                 CMSLogLevel.Info,
                                 CMSGenericEventType.Nothing, log);
@@ -820,7 +821,7 @@ public class ChargeClinetRecordController : ApiController
                             model.PlateNo +
                             $" => 繳費機交易寫入失敗 已繳金額 {model.PayAmount} / 發票號碼 {model.TaxNO}",
                             GenericDeviceType.Intelligence, model.PlateNo, LaneType.In, -1,
-                            (BusinessType)mode.BusinessType.Value, CMSLogLevel.Info, CMSLogType.Normal,
+                            (Renvavex.Generic.Enum.BusinessType)mode.BusinessType.Value, CMSLogLevel.Info, CMSLogType.Normal,
                             CMSGenericEventType.PhotoRecapture);
 
                     return ApiResponseHelper.ToJson(new ApiFaileResult<int, string>(200, "success"));
@@ -1038,7 +1039,7 @@ public class ChargeClinetRecordController : ApiController
 
 
         model.TemporaryCost = int.Parse(info.TemporaryCost.ToString());
-        model.PayTime = model.PayTime;
+        model.PayTime = info.PayTime;
         model.ChargingTime = info.ChargingTime;
         model.SharedLogo = info.SharedLogo.ToString();
         model.FreeLogo = info.FreeLogo.ToString();
@@ -1209,6 +1210,8 @@ public class ChargeClinetRecordController : ApiController
                 if (mode.PayTimes.ToString() != "")
                     model.PayTime = mode.PayTimes.Value.ToString("yyyy-MM-dd HH:mm:ss").Replace('/', '-');
             model.State = mode.State.Value;
+            model.SharedLogo = mode.SharedLogo ?? 0;
+            model.FreeLogo = mode.FreeLogo ?? 0;
             if (mode.ChargingTime != null)
                 model.ChargingTime = mode.ChargingTime.Value.ToString("yyyy-MM-dd HH:mm:ss").Replace('/', '-');
         }
@@ -2118,6 +2121,7 @@ public class ChargeClinetRecordController : ApiController
             electronicInvoice.Remark = model.Remark;
             electronicInvoice.RecordType = model.RecordType;
             electronicInvoice.CreateTime = DateTime.Now;
+            electronicInvoiceLogic.Insert(electronicInvoice);
             return ApiResponseHelper.ToJson(new ApiFaileResult<int, string>(200, "success"));
         }
         catch (Exception ex)

@@ -3,14 +3,14 @@ using System.Collections.Generic;
 
 namespace Renvavex.Logic.PConfig
 {
-    public partial class ChannelLogic
+    public partial class VoiceContentLogic : BaseLogic<VoiceContent>
     {
         /// <summary>
-        /// 全部车道, 按编号
+        /// 全部语音内容
         /// </summary>
-        public List<Channel> GetList()
+        public List<VoiceContent> GetList()
         {
-            return Query(null, null, "Id");
+            return GetListAll();
         }
     }
 }
