@@ -1,5 +1,7 @@
+using System.IO;
 using System.Net.Http.Formatting;
 using System.Web;
+using System.Web.Hosting;
 using System.Web.Http;
 using System.Web.Mvc;
 using System.Web.Routing;
@@ -13,6 +15,8 @@ namespace Renvavex.WebUI
     {
         protected void Application_Start()
         {
+            Directory.CreateDirectory(HostingEnvironment.MapPath("~/Uploads/PDF/"));
+            Directory.CreateDirectory(HostingEnvironment.MapPath("~/Uploads/File/"));
             AreaRegistration.RegisterAllAreas();
             GlobalConfiguration.Configure(Register);
             RouteTable.Routes.IgnoreRoute("{resource}.axd/{*pathInfo}");

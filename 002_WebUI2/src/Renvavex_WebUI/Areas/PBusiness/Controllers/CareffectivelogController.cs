@@ -10,6 +10,7 @@ using Renvavex.Utility.ResponseModels;
 using Renvavex.WebUI.Areas.PBusiness.Models;
 using Renvavex.WebUI.Controllers;
 using Renvavex.WebUI.Filters;
+using Renvavex.WebUI.WebUtil;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -869,9 +870,9 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             path = path + Tpath;
             FileStream fs = new FileStream(path, FileMode.Create);
             PdfWriter writer = PdfWriter.GetInstance(doc, fs);
-            BaseFont TitleBF = BaseFont.CreateFont("C:\\WINDOWS\\Fonts\\simsun.ttc,1", "Identity-H", false);
-            iTextSharp.text.Font titleK = new iTextSharp.text.Font(TitleBF, 12, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
-            iTextSharp.text.Font contentK = new iTextSharp.text.Font(TitleBF, 8, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
+            BaseFont TitleBF = BaseFont.CreateFont(ConfigComon.PdfFont, "Identity-H", false);
+            iTextSharp.text.Font titleK = new iTextSharp.text.Font(TitleBF, 12, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Black);
+            iTextSharp.text.Font contentK = new iTextSharp.text.Font(TitleBF, 8, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Black);
             iTextSharp.text.Font contentW = new iTextSharp.text.Font(TitleBF, 8);
             doc.Open();
             PdfPTable table = new PdfPTable(13);
@@ -1136,6 +1137,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             }
             doc.Add(table);
             doc.Close();
+            fs.Close();
             PdfReader reader = new PdfReader(path);
             MemoryStream ms = new MemoryStream();
             PdfStamper stamper = new PdfStamper(reader, ms);
@@ -1161,9 +1163,9 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             path = path + Tpath;
             FileStream fs = new FileStream(path, FileMode.Create);
             PdfWriter writer = PdfWriter.GetInstance(doc, fs);
-            BaseFont TitleBF = BaseFont.CreateFont("C:\\WINDOWS\\Fonts\\simsun.ttc,1", "Identity-H", false);
-            iTextSharp.text.Font titleK = new iTextSharp.text.Font(TitleBF, 12, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
-            iTextSharp.text.Font contentK = new iTextSharp.text.Font(TitleBF, 8, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
+            BaseFont TitleBF = BaseFont.CreateFont(ConfigComon.PdfFont, "Identity-H", false);
+            iTextSharp.text.Font titleK = new iTextSharp.text.Font(TitleBF, 12, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Black);
+            iTextSharp.text.Font contentK = new iTextSharp.text.Font(TitleBF, 8, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Black);
             iTextSharp.text.Font contentW = new iTextSharp.text.Font(TitleBF, 8);
             doc.Open();
             PdfPTable table = new PdfPTable(11);
@@ -1388,6 +1390,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             }
             doc.Add(table);
             doc.Close();
+            fs.Close();
             PdfReader reader = new PdfReader(path);
             MemoryStream ms = new MemoryStream();
             PdfStamper stamper = new PdfStamper(reader, ms);
@@ -1462,9 +1465,9 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             path = path + Tpath;
             FileStream fs = new FileStream(path, FileMode.Create);
             PdfWriter writer = PdfWriter.GetInstance(doc, fs);
-            BaseFont TitleBF = BaseFont.CreateFont("C:\\WINDOWS\\Fonts\\simsun.ttc,1", "Identity-H", false);
-            iTextSharp.text.Font titleK = new iTextSharp.text.Font(TitleBF, 12, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
-            iTextSharp.text.Font contentK = new iTextSharp.text.Font(TitleBF, 8, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
+            BaseFont TitleBF = BaseFont.CreateFont(ConfigComon.PdfFont, "Identity-H", false);
+            iTextSharp.text.Font titleK = new iTextSharp.text.Font(TitleBF, 12, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Black);
+            iTextSharp.text.Font contentK = new iTextSharp.text.Font(TitleBF, 8, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Black);
             iTextSharp.text.Font contentW = new iTextSharp.text.Font(TitleBF, 8);
             doc.Open();
             PdfPTable table = new PdfPTable(11);
@@ -1641,6 +1644,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             }
             doc.Add(table);
             doc.Close();
+            fs.Close();
             PdfReader reader = new PdfReader(path);
             MemoryStream ms = new MemoryStream();
             PdfStamper stamper = new PdfStamper(reader, ms);

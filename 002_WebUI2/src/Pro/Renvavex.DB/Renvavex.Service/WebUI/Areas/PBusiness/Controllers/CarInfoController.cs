@@ -15,6 +15,7 @@ using Renvavex.Utility.ResponseModels;
 using Renvavex.Utility.SettingOperator;
 using Renvavex.WebUI.Controllers;
 using Renvavex.WebUI.Filters;
+using Renvavex.WebUI.WebUtil;
 using ExcelDataReader;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
@@ -34,7 +35,6 @@ using System.Web.Mvc;
 using Renvavex.CMS;
 using Renvavex.Generic.Enum.CMS;
 using Renvavex.Generic.Enum;
-using Renvavex.Logic.CMS.Log;
 
 namespace Renvavex.WebUI.Areas.PBusiness.Controllers
 {
@@ -322,9 +322,9 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             fileDir += filename;
             FileStream fs = new FileStream(fileDir, FileMode.Create);
             PdfWriter writer = PdfWriter.GetInstance(document, fs);
-            BaseFont bfSong = BaseFont.CreateFont(@"C:\WINDOWS\Fonts\simsun.ttc,1", "Identity-H", false);
-            Font fontFirstTitle = new Font(bfSong, 12, Font.NORMAL, BaseColor.BLACK);
-            Font fontTwoTitle = new Font(bfSong, 8, Font.NORMAL, BaseColor.BLACK);
+            BaseFont bfSong = BaseFont.CreateFont(ConfigComon.PdfFont, "Identity-H", false);
+            Font fontFirstTitle = new Font(bfSong, 12, Font.NORMAL, BaseColor.Black);
+            Font fontTwoTitle = new Font(bfSong, 8, Font.NORMAL, BaseColor.Black);
             Font fontContext = new Font(bfSong, 8);
             document.Open();
             PdfPTable table = new PdfPTable(11);//创建一个11列的表格
@@ -517,6 +517,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             }
             document.Add(table);
             document.Close();
+            fs.Close();
             PdfReader pdfReader = new PdfReader(fileDir);
             MemoryStream stream = new MemoryStream();
             PdfStamper ps = new PdfStamper(pdfReader, stream) { FormFlattening = true };//PdfStamper新建，指向开始创建的文件
@@ -962,7 +963,8 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
                                     }
                                 }
                                 mode.OrgId = orgid;
-                                mode.CardNum = "";
+                                mode.CardNum = ds.Rows[i]["CardNum"].ToString().Trim();
+                                mode.PlaceNum = ds.Rows[i]["PlaceNum"].ToString().Trim();
                                 mode.Address = ds.Rows[i]["Address"].ToString().Trim();
                                 mode.Phone = ds.Rows[i]["Phone"].ToString().Trim();
                                 mode.RecyclingState = 1;
@@ -1039,6 +1041,11 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
         {
             try
             {
+                // Mono has no OleDb: a connection object made there kills the process when it is finalized
+                if (Environment.OSVersion.Platform == PlatformID.Unix)
+                {
+                    throw new PlatformNotSupportedException("OleDb (Jet/ACE) needs Windows");
+                }
                 string strConn = string.Empty;
                 if (!fileName.Contains("xlsx"))
                 {
@@ -1630,9 +1637,9 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             fileDir += filename;
             FileStream fs = new FileStream(fileDir, FileMode.Create);
             PdfWriter writer = PdfWriter.GetInstance(document, fs);
-            BaseFont bfSong = BaseFont.CreateFont(@"C:\WINDOWS\Fonts\simsun.ttc,1", "Identity-H", false);
-            Font fontFirstTitle = new Font(bfSong, 12, Font.NORMAL, BaseColor.BLACK);
-            Font fontTwoTitle = new Font(bfSong, 8, Font.NORMAL, BaseColor.BLACK);
+            BaseFont bfSong = BaseFont.CreateFont(ConfigComon.PdfFont, "Identity-H", false);
+            Font fontFirstTitle = new Font(bfSong, 12, Font.NORMAL, BaseColor.Black);
+            Font fontTwoTitle = new Font(bfSong, 8, Font.NORMAL, BaseColor.Black);
             Font fontContext = new Font(bfSong, 8);
             document.Open();
             PdfPTable table = new PdfPTable(14);//创建一个14列的表格
@@ -1832,6 +1839,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             }
             document.Add(table);
             document.Close();
+            fs.Close();
             PdfReader pdfReader = new PdfReader(fileDir);
             MemoryStream stream = new MemoryStream();
             PdfStamper ps = new PdfStamper(pdfReader, stream) { FormFlattening = true };//PdfStamper新建，指向开始创建的文件
