@@ -606,8 +606,8 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             if (Btime == string.Empty && Etime == string.Empty)
             {
                 var topDatetime = DateTime.Now.AddDays(1 - DateTime.Now.Day).Date;
-                Btime = topDatetime.ToString();
-                Etime = topDatetime.AddMonths(1).AddSeconds(-1).ToString();
+                Btime = topDatetime.ToString("yyyy-MM-dd HH:mm:ss");
+                Etime = topDatetime.AddMonths(1).AddSeconds(-1).ToString("yyyy-MM-dd HH:mm:ss");
             }
             StringBuilder pars = new StringBuilder();
             pars.Append(" 1=1 and BlackWhite=1 and ISShow=1 and B.Describe!='系統預設創建' and BusinessType!=7");
@@ -753,6 +753,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             res.Id = DataType;
             res.RenewalPlate = mode.PlateNo;
             res.PaidNo = md.PaidNo;
+            res.RenewalPrice = md.RenewalPrice;
             res.Btime = md.Btime;
             res.Etime = md.Etime;
             if (md.OperationState == 1)
