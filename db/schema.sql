@@ -266,7 +266,7 @@ CREATE TABLE IF NOT EXISTS `y_careffectivelog` (
 CREATE TABLE IF NOT EXISTS `y_averagerentaltype` (
     `Id` INT NOT NULL AUTO_INCREMENT,
     `TypeName` TEXT NULL,
-    `UnitPrice` INT NULL,
+    `UnitPrice` DOUBLE NULL,
     `State` INT NULL,
     `UpdateId` TEXT NULL,
     `UpdateTime` DATETIME NULL,
