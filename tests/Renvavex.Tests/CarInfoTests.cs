@@ -245,7 +245,7 @@ namespace Renvavex.Tests
                 var answer = Upload(web, "PBusiness/CarInfo/UploadAvatarExcel", "Sheet1.xlsx", header,
                     new[] { plate, newOrg, "王", "0933", "A1", "台北", "2024-01-01", "2024-06-30", "C9", "Honda", "", "" },
                     new[] { plate2, org.FullName, "李", "", "", "", "", "", "", "", "", "" },
-                    new[] { taken, org.FullName, "重複", "", "", "", "", "", "", "", "", "" });
+                    new[] { taken.ToLower(), org.FullName, "重複", "", "", "", "", "", "", "", "", "" });
                 Assert.Contains("上传成功", answer);
 
                 var car = new ParkingCarLogic().GetPlateNum(plate.ToUpper());

@@ -941,7 +941,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
                             bool isAdd = false;
                             foreach (ParkingFixCar tempStr in carList)
                             {
-                                if (ds.Rows[i]["PlateNo"].ToString().Trim() == tempStr.PlateNo)
+                                if (ds.Rows[i]["PlateNo"].ToString().Trim().ToUpper() == tempStr.PlateNo)
                                 {
                                     isAdd = true;
                                     break;
