@@ -1109,3 +1109,15 @@ ALTER TABLE `m_parkingcharge` MODIFY `Id` INT NOT NULL AUTO_INCREMENT;
 ALTER TABLE `m_parkingchargeplan` MODIFY `PID` INT NOT NULL AUTO_INCREMENT;
 
 INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES (1, '現金', 'cash', 1, ''), (2, '折扣', 'discount', 1, '');
+
+CREATE TABLE IF NOT EXISTS `y_fixcarlog` (
+    `Id` VARCHAR(64) NOT NULL,
+    `RecordType` INT NULL,
+    `PlateNo` TEXT NULL,
+    `RecordId` TEXT NULL,
+    `Content` TEXT NULL,
+    `UpdateId` TEXT NULL,
+    `UpdateTime` DATETIME NULL,
+    `OType` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;

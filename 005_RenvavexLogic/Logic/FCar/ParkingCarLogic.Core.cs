@@ -12,19 +12,6 @@ namespace Renvavex.Logic.FCar
     /// </summary>
     public partial class ParkingCarLogic : BaseLogic<ParkingFixCar>
     {
-        public ParkingFixCar GetFixCarInfo(string id)
-        {
-            return Get(id);
-        }
-
-        /// <summary>
-        /// 全部正常的固定车
-        /// </summary>
-        public IList GetParkingCarList()
-        {
-            return Query("RecyclingState = 1", null, "PlateNo");
-        }
-
         /// <summary>
         /// 车牌在 inTime 时的固定车 (有效期内或已过期的, 以结束时间最晚的为准), 没有则 null
         /// </summary>

@@ -16,13 +16,5 @@ namespace Renvavex.Logic.FCar
             return Execute($"UPDATE `{Table}` SET RecyclingState = 2, UpdateId = @operatorAccount, UpdateTime = @now WHERE PlateNo = @plateNo AND RecyclingState = 1",
                 new { plateNo, operatorAccount, now = DateTime.Now });
         }
-
-        /// <summary>
-        /// 新增固定车及其有效期记录 (y_careffectivelog)
-        /// </summary>
-        public int Insert(ParkingFixCar car, Careffectivelog log)
-        {
-            return Insert(car) + new BaseLogic<Careffectivelog>().Insert(log);
-        }
     }
 }

@@ -90,7 +90,7 @@ namespace Renvavex.Logic.PRecord
         /// </summary>
         public List<InOutRecord> GetInList(int pageIndex, int pageSize, ref int total, string where, OrderByType order)
         {
-            var list = QueryPage("State = 1" + (string.IsNullOrWhiteSpace(where) ? "" : " AND " + where), null,
+            var list = QueryPage(where, null,
                 "InTime " + (order == OrderByType.Desc ? "DESC" : "ASC"), pageIndex, pageSize, out int count);
             total = count;
             return list;

@@ -16,10 +16,5 @@ namespace Renvavex.Logic.Pbusiness
             var where = string.IsNullOrEmpty(keyWord) ? null : "TypeName LIKE @keyWord";
             return QueryPage(where, new { keyWord = "%" + keyWord + "%" }, "Id", pageIndex, pageSize, out count);
         }
-
-        public List<Averagerentaltype> GetList()
-        {
-            return Query(null, null, "Id");
-        }
     }
 }

@@ -10,6 +10,7 @@ using Renvavex.Utility.ResponseModels;
 using Renvavex.WebUI.Areas.PBusiness.Models;
 using Renvavex.WebUI.Controllers;
 using Renvavex.WebUI.Filters;
+using Renvavex.WebUI.WebUtil;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -605,8 +606,8 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             if (Btime == string.Empty && Etime == string.Empty)
             {
                 var topDatetime = DateTime.Now.AddDays(1 - DateTime.Now.Day).Date;
-                Btime = topDatetime.ToString();
-                Etime = topDatetime.AddMonths(1).AddSeconds(-1).ToString();
+                Btime = topDatetime.ToString("yyyy-MM-dd HH:mm:ss");
+                Etime = topDatetime.AddMonths(1).AddSeconds(-1).ToString("yyyy-MM-dd HH:mm:ss");
             }
             StringBuilder pars = new StringBuilder();
             pars.Append(" 1=1 and BlackWhite=1 and ISShow=1 and B.Describe!='系統預設創建' and BusinessType!=7");
@@ -752,6 +753,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             res.Id = DataType;
             res.RenewalPlate = mode.PlateNo;
             res.PaidNo = md.PaidNo;
+            res.RenewalPrice = md.RenewalPrice;
             res.Btime = md.Btime;
             res.Etime = md.Etime;
             if (md.OperationState == 1)
@@ -869,9 +871,9 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             path = path + Tpath;
             FileStream fs = new FileStream(path, FileMode.Create);
             PdfWriter writer = PdfWriter.GetInstance(doc, fs);
-            BaseFont TitleBF = BaseFont.CreateFont("C:\\WINDOWS\\Fonts\\simsun.ttc,1", "Identity-H", false);
-            iTextSharp.text.Font titleK = new iTextSharp.text.Font(TitleBF, 12, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
-            iTextSharp.text.Font contentK = new iTextSharp.text.Font(TitleBF, 8, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
+            BaseFont TitleBF = BaseFont.CreateFont(ConfigComon.PdfFont, "Identity-H", false);
+            iTextSharp.text.Font titleK = new iTextSharp.text.Font(TitleBF, 12, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Black);
+            iTextSharp.text.Font contentK = new iTextSharp.text.Font(TitleBF, 8, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Black);
             iTextSharp.text.Font contentW = new iTextSharp.text.Font(TitleBF, 8);
             doc.Open();
             PdfPTable table = new PdfPTable(13);
@@ -1136,6 +1138,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             }
             doc.Add(table);
             doc.Close();
+            fs.Close();
             PdfReader reader = new PdfReader(path);
             MemoryStream ms = new MemoryStream();
             PdfStamper stamper = new PdfStamper(reader, ms);
@@ -1161,9 +1164,9 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             path = path + Tpath;
             FileStream fs = new FileStream(path, FileMode.Create);
             PdfWriter writer = PdfWriter.GetInstance(doc, fs);
-            BaseFont TitleBF = BaseFont.CreateFont("C:\\WINDOWS\\Fonts\\simsun.ttc,1", "Identity-H", false);
-            iTextSharp.text.Font titleK = new iTextSharp.text.Font(TitleBF, 12, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
-            iTextSharp.text.Font contentK = new iTextSharp.text.Font(TitleBF, 8, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
+            BaseFont TitleBF = BaseFont.CreateFont(ConfigComon.PdfFont, "Identity-H", false);
+            iTextSharp.text.Font titleK = new iTextSharp.text.Font(TitleBF, 12, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Black);
+            iTextSharp.text.Font contentK = new iTextSharp.text.Font(TitleBF, 8, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Black);
             iTextSharp.text.Font contentW = new iTextSharp.text.Font(TitleBF, 8);
             doc.Open();
             PdfPTable table = new PdfPTable(11);
@@ -1388,6 +1391,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             }
             doc.Add(table);
             doc.Close();
+            fs.Close();
             PdfReader reader = new PdfReader(path);
             MemoryStream ms = new MemoryStream();
             PdfStamper stamper = new PdfStamper(reader, ms);
@@ -1462,9 +1466,9 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             path = path + Tpath;
             FileStream fs = new FileStream(path, FileMode.Create);
             PdfWriter writer = PdfWriter.GetInstance(doc, fs);
-            BaseFont TitleBF = BaseFont.CreateFont("C:\\WINDOWS\\Fonts\\simsun.ttc,1", "Identity-H", false);
-            iTextSharp.text.Font titleK = new iTextSharp.text.Font(TitleBF, 12, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
-            iTextSharp.text.Font contentK = new iTextSharp.text.Font(TitleBF, 8, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
+            BaseFont TitleBF = BaseFont.CreateFont(ConfigComon.PdfFont, "Identity-H", false);
+            iTextSharp.text.Font titleK = new iTextSharp.text.Font(TitleBF, 12, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Black);
+            iTextSharp.text.Font contentK = new iTextSharp.text.Font(TitleBF, 8, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Black);
             iTextSharp.text.Font contentW = new iTextSharp.text.Font(TitleBF, 8);
             doc.Open();
             PdfPTable table = new PdfPTable(11);
@@ -1641,6 +1645,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             }
             doc.Add(table);
             doc.Close();
+            fs.Close();
             PdfReader reader = new PdfReader(path);
             MemoryStream ms = new MemoryStream();
             PdfStamper stamper = new PdfStamper(reader, ms);
