@@ -158,7 +158,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                             {
                                 InChannelName = it.ChannelName;
                             }
-                            else if (it.Id == mode.OutNum.ToString())
+                            if (it.Id == mode.OutNum.ToString())
                             {
                                 OutChannelName = it.ChannelName;
                             }
@@ -193,13 +193,13 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     inOutRecords.Add(mode);
                 }
             }
-            ExcelPadding<InOutRecord> model = new ExcelPadding<InOutRecord>()
+            ExcelPadding<InOutRecord> result = new ExcelPadding<InOutRecord>()
             {
                 msg = "success",
                 data = inOutRecords,
                 count = totalCount
             };
-            return Content(JsonHelper.ToJson(model));
+            return Content(JsonHelper.ToJson(result));
         }
         [HttpPost]
         [AuthorizeChecked(false)]
@@ -319,7 +319,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                             {
                                 InChannelName = it.ChannelName;
                             }
-                            else if (it.Id == mode.OutNum.ToString())
+                            if (it.Id == mode.OutNum.ToString())
                             {
                                 OutChannelName = it.ChannelName;
                             }
@@ -399,10 +399,6 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                             }
                         }
                     }
-                    mode.TemporaryCost = TemporaryCost;
-                    mode.CashCost = CashCost;
-                    mode.FreeCost = FreeCost;
-                    mode.OtherCost = OtherCost;
                     if (Electronic == "2")
                     {
                         mode.ElectronicCost = mode.Actual - mode.CashCost - mode.FreeCost - mode.MobileCost;
@@ -411,16 +407,20 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                             mode.ElectronicCost = 0;
                         }
                     }
+                    mode.TemporaryCost = TemporaryCost;
+                    mode.CashCost = CashCost;
+                    mode.FreeCost = FreeCost;
+                    mode.OtherCost = OtherCost;
                     inOutRecords.Add(mode);
                 }
             }
-            ExcelPadding<InOutRecord> model = new ExcelPadding<InOutRecord>()
+            ExcelPadding<InOutRecord> result = new ExcelPadding<InOutRecord>()
             {
                 msg = "success",
                 data = inOutRecords,
                 count = totalCount
             };
-            return Content(JsonHelper.ToJson(model));
+            return Content(JsonHelper.ToJson(result));
         }
         /// <summary>
         /// 出场信息
@@ -463,7 +463,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                             {
                                 InChannelName = it.ChannelName;
                             }
-                            else if (it.Id == mode.OutNum.ToString())
+                            if (it.Id == mode.OutNum.ToString())
                             {
                                 OutChannelName = it.ChannelName;
                             }
@@ -492,13 +492,13 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     
                 }
             }
-            ExcelPadding<InOutRecord> model = new ExcelPadding<InOutRecord>()
+            ExcelPadding<InOutRecord> result = new ExcelPadding<InOutRecord>()
             {
                 msg = "success",
                 data = inOutRecords,
                 count = totalCount
             };
-            return Content(JsonHelper.ToJson(model));
+            return Content(JsonHelper.ToJson(result));
         }
 
         [HttpGet]

@@ -1,35 +1,24 @@
-using Renvavex.Entity.Modle;
-using Renvavex.Entity.Modle.Request;
 using Renvavex.Entity.PRecord;
 using Renvavex.Logic;
 using Renvavex.Logic.PConfig;
 using Renvavex.Logic.PRecord;
 using Renvavex.Utility;
-using Renvavex.Utility.Cache;
 using Renvavex.Utility.Format;
 using Renvavex.Utility.JsonXml;
 using Renvavex.Utility.ResponseModels;
-using Renvavex.Utility.SystemTools;
 using Renvavex.WebUI.Areas.Report.Models;
-using Renvavex.WebUI.Common;
 using Renvavex.WebUI.Controllers;
 using Renvavex.WebUI.Filters;
-using Renvavex.WebUI.Models;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Web.Mvc;
-using MessageParse = Renvavex.WebUI.Models.MessageParse;
 
 namespace Renvavex.WebUI.Areas.Report.Controllers
 {
-    public class OutRecordController : BaseController
+    public partial class OutRecordController : BaseController
     {
-        private InOutRecordLogic bll = new InOutRecordLogic();
-        private Logic.Pbusiness.BusinessTypeLogic businessTypeLogic = new Logic.Pbusiness.BusinessTypeLogic();
-        private ChannelLogic channelLogic = new ChannelLogic();
-        public ChargeRecordLogic dll = new ChargeRecordLogic();
 
 
         /// <summary>
@@ -103,7 +92,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                                     {
                                         inChannelName = ittem.ChannelName;
                                     }
-                                    else if (ittem.Id == item.OutNum.ToString())
+                                    if (ittem.Id == item.OutNum.ToString())
                                     {
                                         outChannelName = ittem.ChannelName;
                                     }
@@ -323,7 +312,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                                    {
                                        inChannelName = ittem.ChannelName;
                                    }
-                                   else if (ittem.Id == item.OutNum.ToString())
+                                   if (ittem.Id == item.OutNum.ToString())
                                    {
                                        outChannelName = ittem.ChannelName;
                                    }

@@ -67,7 +67,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
         /// </summary>
         private static string SqlText(string value)
         {
-            return value == null ? null : value.Replace("'", "''");
+            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
         }
 
         /// <summary>
@@ -578,9 +578,9 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             newPdfFilePath += fileName;
             FileStream file = new FileStream(newPdfFilePath, FileMode.Create);
             iTextSharp.text.pdf.PdfWriter.GetInstance(document, file);
-            iTextSharp.text.pdf.BaseFont baseFont1 = iTextSharp.text.pdf.BaseFont.CreateFont(@"C:\WINDOWS\Fonts\simsun.ttc,1", iTextSharp.text.pdf.BaseFont.IDENTITY_H, false);
+            iTextSharp.text.pdf.BaseFont baseFont1 = iTextSharp.text.pdf.BaseFont.CreateFont(WebUtil.ConfigComon.PdfFont, iTextSharp.text.pdf.BaseFont.IDENTITY_H, false);
 
-            Font PTitleF = new Font(baseFont1, 12, Font.NORMAL, BaseColor.BLACK);
+            Font PTitleF = new Font(baseFont1, 12, Font.NORMAL, BaseColor.Black);
             Font PNormalFontF = new Font(baseFont1, 8);
 
             document.Open();
@@ -819,6 +819,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             }
             document.Add(table);
             document.Close();
+            file.Close();
 
             PdfReader reader = new PdfReader(newPdfFilePath);
             MemoryStream ms = new MemoryStream();
@@ -997,7 +998,15 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
                             if (!string.IsNullOrEmpty(val) && cellValue == val && j < dt.Columns.Count - 3)//日期合并
                             {
-                                regionTitle = new CellRangeAddress(i + 1, i + 2, j, j); //判断为空不合并
+                                int first = i + 1;
+                                var last = sheet1.GetMergedRegion(sheet1.NumMergedRegions - 1);
+                                if (last.LastRow == i + 1 && last.FirstColumn == j)
+                                {
+                                    //同一日期的第三行起: 延长上一个合并区域
+                                    first = last.FirstRow;
+                                    sheet1.RemoveMergedRegion(sheet1.NumMergedRegions - 1);
+                                }
+                                regionTitle = new CellRangeAddress(first, i + 2, j, j); //判断为空不合并
                                 sheet1.AddMergedRegion(regionTitle);//合并表头单元格
                             }
                             row.GetCell(j).CellStyle = styleTitle;

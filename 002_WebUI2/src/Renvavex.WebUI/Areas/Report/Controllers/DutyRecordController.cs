@@ -71,7 +71,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
         private static string EscapeSql(string value)
         {
-            return value == null ? null : value.Replace("'", "''");
+            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
         }
 
          /// <summary>
@@ -140,10 +140,10 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
             //iTextSharp使用中文  
             BaseFont innsummingzhenyan;
-            innsummingzhenyan = BaseFont.CreateFont("C:\\WINDOWS\\Fonts\\simsun.ttc,1", BaseFont.IDENTITY_H, false);
+            innsummingzhenyan = BaseFont.CreateFont(WebUtil.ConfigComon.PdfFont, BaseFont.IDENTITY_H, false);
             //字体  
-            Font textFont = new Font(innsummingzhenyan, 12, iTextSharp.text.Font.NORMAL, BaseColor.BLACK);
-            Font moneyFont = new Font(innsummingzhenyan, 8, iTextSharp.text.Font.NORMAL, BaseColor.BLACK);
+            Font textFont = new Font(innsummingzhenyan, 12, iTextSharp.text.Font.NORMAL, BaseColor.Black);
+            Font moneyFont = new Font(innsummingzhenyan, 8, iTextSharp.text.Font.NORMAL, BaseColor.Black);
 
             Font textFons = new Font(innsummingzhenyan, 8);
 
@@ -403,6 +403,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             //设置完成内容以后。将整个table加入到PDF里面
             doc.Add(table);
             doc.Close();
+            stream.Close();
 
             PdfReader pdfReader = new PdfReader(path);
             MemoryStream outputStream = new MemoryStream();//要把PDF写到哪个串流

@@ -1,12 +1,5 @@
-using Combinations;
-using Renvavex.Entity.ev;
-using Renvavex.Entity.ParkData;
 using Renvavex.Entity.PRecord;
-using Renvavex.Logic.ev;
-using Renvavex.Logic.HolidayData;
 using Renvavex.Logic.PRecord;
-using Renvavex.Service.ev;
-using Renvavex.Utilitys;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using System;
@@ -39,9 +32,9 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             FileStream fs = new FileStream(strpath, FileMode.Create);
             PdfWriter.GetInstance(pdfDoc, fs);
 
-            BaseFont CHINESE = BaseFont.CreateFont(@"C:\WINDOWS\Fonts\simsun.ttc,1", "Identity-H", false);
-            Font BFChinese = new Font(CHINESE, 12, Font.NORMAL, BaseColor.BLACK);
-            Font NotFindChinese = new Font(CHINESE, 8, Font.NORMAL, BaseColor.BLACK);
+            BaseFont CHINESE = BaseFont.CreateFont(WebUtil.ConfigComon.PdfFont, "Identity-H", false);
+            Font BFChinese = new Font(CHINESE, 12, Font.NORMAL, BaseColor.Black);
+            Font NotFindChinese = new Font(CHINESE, 8, Font.NORMAL, BaseColor.Black);
 
             Font BFChinese1 = new Font(CHINESE, 8);
 
@@ -295,6 +288,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             pdfDoc.Add(pdfTable);
 
             pdfDoc.Close();
+            fs.Close();
 
             PdfReader pdfReader = new PdfReader(strpath);
 

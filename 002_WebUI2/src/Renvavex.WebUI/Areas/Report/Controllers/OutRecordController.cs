@@ -4,11 +4,8 @@ using Renvavex.Entity.PRecord;
 using Renvavex.Logic.Pbusiness;
 using Renvavex.Logic.PConfig;
 using Renvavex.Logic.PRecord;
-using Renvavex.Utility.Auth.Attributes;
-using Renvavex.Utility.ConstString;
 using Renvavex.Utility.Extension;
 using Renvavex.Utility.Format;
-using Renvavex.Utility.IOSqlXmlFile;
 using Renvavex.Utility.JsonXml;
 using Renvavex.Utility.ResponseModels;
 using Renvavex.Utility.SettingOperator;
@@ -69,7 +66,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                 sb.Append(string.Format(" and (InPlate like '%{0}%' or OutPlate like '%{0}%')", SqlEscape(plateNo)));
             }
             Session["PayCathSearcher"] = sb.ToString();
-            List<InOutRecord> menuList = bll.GetOutList(page, limit, out state, sb.ToString());
+            List<InOutRecord> menuList = bll.GetOutList(page, limit, ref state, sb.ToString());
             List<InOutRecord> listModel = new List<InOutRecord>();
             if (menuList.Count > 0)
             {
@@ -99,7 +96,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                             {
                                 inChannelName = R.ChannelName;
                             }
-                            else if (R.Id == mode.OutNum.ToString())
+                            if (R.Id == mode.OutNum.ToString())
                             {
                                 outChannelName = R.ChannelName;
                             }
@@ -179,7 +176,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                                     {
                                         inChannelName = R.ChannelName;
                                     }
-                                    else if (R.Id == mode.OutNum.ToString())
+                                    if (R.Id == mode.OutNum.ToString())
                                     {
                                         outChannelName = R.ChannelName;
                                     }
@@ -291,7 +288,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     sb.Append(string.Format(" and FreeId='{0}'", SqlEscape(FreeType)));
                 }
                 int state = 0;
-                var menuList = dll.GetPayRecordList(page, limit, out state, sb.ToString());
+                var menuList = dll.GetPayRecordList(page, limit, ref state, sb.ToString());
 
                 var jsondata = new ExcelPadding<PayRecord>
                 {
@@ -312,9 +309,9 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             FileStream filestream = new FileStream(filePath, FileMode.Create);
             iTextSharp.text.pdf.PdfWriter writer = iTextSharp.text.pdf.PdfWriter.GetInstance(document, filestream);
             //設置中文字體，否則中文顯示不出來
-            iTextSharp.text.pdf.BaseFont baseFont = iTextSharp.text.pdf.BaseFont.CreateFont(@"C:\WINDOWS\Fonts\simsun.ttc,1", "Identity-H", false);
-            iTextSharp.text.Font font_12 = new iTextSharp.text.Font(baseFont, 12, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
-            iTextSharp.text.Font font_888 = new iTextSharp.text.Font(baseFont, 8, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
+            iTextSharp.text.pdf.BaseFont baseFont = iTextSharp.text.pdf.BaseFont.CreateFont(WebUtil.ConfigComon.PdfFont, "Identity-H", false);
+            iTextSharp.text.Font font_12 = new iTextSharp.text.Font(baseFont, 12, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Black);
+            iTextSharp.text.Font font_888 = new iTextSharp.text.Font(baseFont, 8, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Black);
             iTextSharp.text.Font font_9 = new iTextSharp.text.Font(baseFont, 8);
 
             // 添加一个pdf文档 
@@ -465,6 +462,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             document.Add(table);
             // 关闭文档
             document.Close();
+            filestream.Close();
 
             //将这个pdf文件装换位 一个二进制数 调用  FormFlattening 让pdf的域的属性的更改起效果
             iTextSharp.text.pdf.PdfReader pdfReader = new iTextSharp.text.pdf.PdfReader(filePath);
@@ -562,7 +560,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
         /// </summary>
         private static string SqlEscape(string value)
         {
-            return value == null ? null : value.Replace("'", "''");
+            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
         }
     }
 }

@@ -1,8 +1,6 @@
 using Renvavex.Entity.PRecord;
 using Renvavex.Logic.PRecord;
-using Renvavex.WebUI.Areas.Report.Models.VM;
 using Renvavex.WebUI.Controllers;
-using Renvavex.WebUI.Models;
 using Newtonsoft.Json;
 using System;
 using System.IO;
@@ -20,12 +18,9 @@ using NPOI.HSSF.Util;
 
 namespace Renvavex.WebUI.Areas.Report.Controllers
 {
-    public class OutRecordController : BaseController
+    public partial class OutRecordController : BaseController
     {
 
-        InOutRecordLogic bll = new InOutRecordLogic();
-        BusinessTypeLogic businessTypeLogic = new BusinessTypeLogic();
-        ChannelLogic channelLogic = new ChannelLogic();
 
         /// <summary>
         /// 導出車輛出場記錄報表
@@ -50,9 +45,9 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             var FS = new FileStream(_Path, FileMode.Create);
             var Writer = PdfWriter.GetInstance(document, FS);
 
-            BaseFont bfChinese = BaseFont.CreateFont("C:\\WINDOWS\\Fonts\\simsun.ttc,1", BaseFont.IDENTITY_H, false);
-            NormalFont = new Font(bfChinese, 12, Font.NORMAL, BaseColor.BLACK);
-            FootFont = new Font(bfChinese, 8, Font.NORMAL, BaseColor.BLACK);
+            BaseFont bfChinese = BaseFont.CreateFont(WebUtil.ConfigComon.PdfFont, BaseFont.IDENTITY_H, false);
+            NormalFont = new Font(bfChinese, 12, Font.NORMAL, BaseColor.Black);
+            FootFont = new Font(bfChinese, 8, Font.NORMAL, BaseColor.Black);
 
             Font SmallFont = new Font(bfChinese, 8);
 
@@ -144,9 +139,9 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             table.AddCell(cell);
             
 
-            if (Session["DutySearcher"] != null)
+            if (Session["OutDutySearcher"] != null)
             {
-                string _BId = Session["DutySearcher"].ToString();
+                string _BId = Session["OutDutySearcher"].ToString();
                 //查詢出入記錄
                 var data = bll.GetOutList(_BId.ToString());
                 if (data.Count > 0)
@@ -361,6 +356,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
             document.Add(table);
             document.Close();
+            FS.Close();
 
 
             PdfReader reader = new PdfReader(_Path);

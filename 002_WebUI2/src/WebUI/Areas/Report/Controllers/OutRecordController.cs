@@ -1,4 +1,3 @@
-using Renvavex.Bll;
 using Renvavex.CMS;
 using Renvavex.Entity.PConfig;
 using Renvavex.Entity.Pbusiness;
@@ -7,12 +6,10 @@ using Renvavex.Generic.Enum;
 using Renvavex.Generic.Enum.CMS;
 using Renvavex.Generic.Function;
 using Renvavex.Logic.BackRecord;
-using Renvavex.Logic.PCarBlackWhite;
 using Renvavex.Logic.Pbusiness;
 using Renvavex.Logic.PConfig;
 using Renvavex.Logic.PRecord;
 using Renvavex.Utility;
-using Renvavex.Utility.DES;
 using Renvavex.Utility.Extension;
 using Renvavex.Utility.Format;
 using Renvavex.Utility.ResponseModels;
@@ -21,6 +18,9 @@ using Renvavex.WebUI.Areas.Report.Models;
 using Renvavex.WebUI.Controllers;
 using Renvavex.WebUI.Filters;
 using Newtonsoft.Json.Linq;
+using BusinessType = Renvavex.Entity.Pbusiness.BusinessType;
+using Format = Renvavex.Utility.Format;
+using PayType = Renvavex.Generic.Enum.PayType;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -205,7 +205,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
         private static string EscapeSql(string value)
         {
-            return value == null ? null : value.Replace("'", "''");
+            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
         }
 
         /// <summary>
@@ -239,7 +239,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     {
                         inName = c.ChannelName;
                     }
-                    else if (c.Id == mode.OutNum.ToString())
+                    if (c.Id == mode.OutNum.ToString())
                     {
                         outName = c.ChannelName;
                     }
@@ -308,7 +308,6 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
         /// <returns></returns>
         public ActionResult GetChargeListWithInvoice(string primaryKey, string type)
         {
-            var count = 0;
             var list = dll.GetList(primaryKey);
             List<ChargeRecordWithInvoice> cwlist = new List<ChargeRecordWithInvoice>();
             string lids = string.Empty;
@@ -375,7 +374,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     result = true,
                     msg = "success",
                     list = cwlist,
-                    count = count
+                    count = cwlist.Count
                 };
                 return Content(Format.JsonHelper.ToJson(laymodel));
             }
@@ -385,7 +384,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                 {
                     msg = "success",
                     data = cwlist,
-                    count = count
+                    count = cwlist.Count
                 };
                 return Content(Format.JsonHelper.ToJson(model));
             }
@@ -400,7 +399,6 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
         [HttpPost]
         public ActionResult GetChargeList(string primaryKey, string type)
         {
-            var count = 0;
             var list = dll.GetList(primaryKey);
 
             if (type == "1")
@@ -410,7 +408,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     result = true,
                     msg = "success",
                     list = list,
-                    count = count
+                    count = list.Count
                 };
                 return Content(Format.JsonHelper.ToJson(laymodel));
             }
@@ -420,7 +418,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                 {
                     msg = "success",
                     data = list,
-                    count = count
+                    count = list.Count
                 };
                 return Content(Format.JsonHelper.ToJson(model));
             }

@@ -14,16 +14,10 @@ using Renvavex.WebUI.Filters;
 using Renvavex.Entity.Pbusiness;
 using Renvavex.Entity.PConfig;
 using Renvavex.Utility.SettingOperator;
-using Renvavex.Entity.PMessage;
-using Renvavex.Utility.PathUtility;
 using Renvavex.Utility.ResponseModels;
-using Renvavex.Logic.PManage;
-using Renvavex.Entity.PManage;
 using Renvavex.Logic.PConfig;
-using Renvavex.Logic.PMessage;
-using Renvavex.WebUI.Areas.Record.Models;
 using Renvavex.WebUI.Areas.Report.Models;
-using Renvavex.Entity.PReport;
+using JsonXml = Renvavex.Utility.JsonXml;
 
 namespace Renvavex.WebUI.Areas.Report.Controllers
 {
@@ -35,11 +29,11 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
         [HttpPost]
         public ActionResult DutyIndex(int page, int limit, string Bouttime, string Eouttime, string plateNo, string userName)
         {
-            Bouttime = Bouttime?.Replace("'", "''");
-            Eouttime = Eouttime?.Replace("'", "''");
-            plateNo = plateNo?.Replace("'", "''");
-            userName = userName?.Replace("'", "''");
-            Session["DutySearcher"] = null;
+            Bouttime = Bouttime?.Replace("\\", "\\\\").Replace("'", "''");
+            Eouttime = Eouttime?.Replace("\\", "\\\\").Replace("'", "''");
+            plateNo = plateNo?.Replace("\\", "\\\\").Replace("'", "''");
+            userName = userName?.Replace("\\", "\\\\").Replace("'", "''");
+            Session["OutDutySearcher"] = null;
             int totalcount = 0;
             StringBuilder Searcher = new StringBuilder();
             Searcher.Append($" State=2 and OperateId='{userName}'");
@@ -55,7 +49,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             {
                 Searcher.Append($" and (InPlate like '%{plateNo}%' or OutPlate like '%{plateNo}%')");
             }
-            Session["DutySearcher"] = Searcher.ToString();
+            Session["OutDutySearcher"] = Searcher.ToString();
             List<Entity.PRecord.InOutRecord> lists = bll.GetOutList(page, limit, ref totalcount, Searcher.ToString());
             List<Entity.PRecord.InOutRecord> userList = new List<InOutRecord>();
             if (lists.Count > 0)
@@ -84,7 +78,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                             {
                                 InChannelName = model.ChannelName;
                             }
-                            else if (model.Id == mode.OutNum.ToString())
+                            if (model.Id == mode.OutNum.ToString())
                             {
                                 OutChannelName = model.ChannelName;
                             }
@@ -121,10 +115,10 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
         [HttpPost]
         public ActionResult DutyPaySummary(string Bouttime, string Eouttime, string plateNo, string userName)
         {
-            Bouttime = Bouttime?.Replace("'", "''");
-            Eouttime = Eouttime?.Replace("'", "''");
-            plateNo = plateNo?.Replace("'", "''");
-            userName = userName?.Replace("'", "''");
+            Bouttime = Bouttime?.Replace("\\", "\\\\").Replace("'", "''");
+            Eouttime = Eouttime?.Replace("\\", "\\\\").Replace("'", "''");
+            plateNo = plateNo?.Replace("\\", "\\\\").Replace("'", "''");
+            userName = userName?.Replace("\\", "\\\\").Replace("'", "''");
             StringBuilder Searcher = new StringBuilder();
             Searcher.Append($" OType=1  and CreateName='{userName}'");
             if (Bouttime != string.Empty)
@@ -231,7 +225,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                                     {
                                         InChannelName = model.ChannelName;
                                     }
-                                    else if (model.Id == mode.OutNum.ToString())
+                                    if (model.Id == mode.OutNum.ToString())
                                     {
                                         OutChannelName = model.ChannelName;
                                     }

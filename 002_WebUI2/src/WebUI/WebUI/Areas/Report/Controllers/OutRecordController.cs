@@ -1,8 +1,6 @@
-using Renvavex.Entity.PAuth;
 using Renvavex.Entity.PConfig;
 using Renvavex.Entity.Pbusiness;
 using Renvavex.Entity.PRecord;
-using Renvavex.Logic.PAuth;
 using Renvavex.Logic.PConfig;
 using Renvavex.Logic.Pbusiness;
 using Renvavex.Logic.PRecord;
@@ -44,9 +42,9 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             PdfWriter.GetInstance(pdfDoc, fs);
 
             // 創建字體
-            BaseFont bfChinese = BaseFont.CreateFont("C:\\WINDOWS\\Fonts\\simsun.ttc,1", BaseFont.IDENTITY_H, BaseFont.NOT_EMBEDDED);
-            Font titleFont = new Font(bfChinese, 12, iTextSharp.text.Font.NORMAL, BaseColor.BLACK);
-            Font columnFont = new Font(bfChinese, 8, iTextSharp.text.Font.NORMAL, BaseColor.BLACK);
+            BaseFont bfChinese = BaseFont.CreateFont(WebUtil.ConfigComon.PdfFont, BaseFont.IDENTITY_H, BaseFont.NOT_EMBEDDED);
+            Font titleFont = new Font(bfChinese, 12, iTextSharp.text.Font.NORMAL, BaseColor.Black);
+            Font columnFont = new Font(bfChinese, 8, iTextSharp.text.Font.NORMAL, BaseColor.Black);
             Font dataFont = new Font(bfChinese, 8);
 
             // 打開 PDF 文件
@@ -322,6 +320,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
             // 關閉文件
             pdfDoc.Close();
+            fs.Close();
 
             // ------- 二次處理PDF文件
             // 讀取原始 PDF 文件

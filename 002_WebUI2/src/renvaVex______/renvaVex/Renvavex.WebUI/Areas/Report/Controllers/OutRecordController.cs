@@ -381,10 +381,10 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             PdfWriter writer = PdfWriter.GetInstance(document, fs);
 
             //文件类型，编码，是否嵌入
-            BaseFont font = BaseFont.CreateFont("C:\\WINDOWS\\Fonts\\simsun.ttc,1", BaseFont.IDENTITY_H, false);
+            BaseFont font = BaseFont.CreateFont(ConfigComon.PdfFont, BaseFont.IDENTITY_H, false);
             //字体大小，字体形式，字体颜色
-            Font font2 = new Font(font, 12, Font.NORMAL, BaseColor.BLACK);
-            Font font3 = new Font(font, 10, Font.NORMAL, BaseColor.BLACK);
+            Font font2 = new Font(font, 12, Font.NORMAL, BaseColor.Black);
+            Font font3 = new Font(font, 10, Font.NORMAL, BaseColor.Black);
             Font font4 = new Font(font, 10);
             document.Open();//開啟
 
@@ -508,6 +508,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
             document.Add(tableInfo);
             document.Close();
+            fs.Close();
 
             PdfReader reader = new PdfReader(PdfPath);
             MemoryStream ms = new MemoryStream();

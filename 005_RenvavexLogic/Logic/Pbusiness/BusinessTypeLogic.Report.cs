@@ -1,0 +1,19 @@
+using Renvavex.Entity.Pbusiness;
+using System.Collections.Generic;
+
+namespace Renvavex.Logic.Pbusiness
+{
+    /// <summary>
+    /// 业务类型 (y_businesstype)
+    /// </summary>
+    public partial class BusinessTypeLogic : BaseLogic<BusinessType>
+    {
+        /// <summary>
+        /// 全部业务类型
+        /// </summary>
+        public List<BusinessType> GetList()
+        {
+            return Query(null, null, "BId");
+        }
+    }
+}
