@@ -511,6 +511,10 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     str = str.Replace("OrgId", "A.OrgId");
                     CMSLogger.CreateCMSDebugLog("Export => " + str, CMSLogLevel.Trace, CMSLogType.Runtime);
                     var lst = dll.GetPayRecordList(str.ToString());
+                    if (lst.Count == 0)
+                    {
+                        return Success("恭喜您，操作成功。", null);
+                    }
 
                     string ids = string.Empty;
                     foreach (var mode in lst)
