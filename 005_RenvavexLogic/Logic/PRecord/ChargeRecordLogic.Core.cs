@@ -108,26 +108,5 @@ namespace Renvavex.Logic.PRecord
             return CoreSql.Table("SELECT DATE_FORMAT(PayTime, '%Y-%m-%d') AS Date, FreeId, SUM(PayAmount) AS tm, SUM(Num) AS Num FROM r_chargerecord " +
                 "WHERE PayTime >= @begin AND PayTime < @end AND PayType = 2 AND ChargeState = 1 GROUP BY DATE_FORMAT(PayTime, '%Y-%m-%d'), FreeId", new { begin, end });
         }
-
-        /// <summary>
-        /// 按收费方式和收费员: Type, OperateName, PaySum, PayCount
-        /// </summary>
-        public object GroupUserPay(string where)
-        {
-            return CoreSql.Table("SELECT PayType AS Type, CreateName AS OperateName, SUM(PayAmount) AS PaySum, COUNT(*) AS PayCount FROM r_chargerecord" +
-                (string.IsNullOrWhiteSpace(where) ? "" : " WHERE " + where) + " GROUP BY PayType, CreateName");
-        }
-
-        /// <summary>
-        /// 记录的收费明细, 带支付方式和优免名称
-        /// </summary>
-        public List<ChargeRecord> GetList(string recordId)
-        {
-            using (var conn = DbContext.Open())
-            {
-                return conn.Query<ChargeRecord>("SELECT c.*, p.PayName, f.Name AS FreeName FROM r_chargerecord c LEFT JOIN y_paytype p ON p.Pid = c.PayType " +
-                    "LEFT JOIN y_optimalfree f ON f.Fid = c.FreeId WHERE c.LogId = @recordId ORDER BY c.PayTime, c.Id", new { recordId }).ToList();
-            }
-        }
     }
 }

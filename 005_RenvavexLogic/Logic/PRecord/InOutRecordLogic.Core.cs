@@ -128,19 +128,6 @@ namespace Renvavex.Logic.PRecord
         }
 
         /// <summary>
-        /// 每日入场车流量: Date, Num 总数, CNum 临时车数
-        /// </summary>
-        public DataTable InTraffic(DateTime begin, DateTime end)
-        {
-            return Traffic("InTime", "%Y-%m-%d", begin, end);
-        }
-
-        public DataTable OutTraffic(DateTime begin, DateTime end)
-        {
-            return Traffic("OutTime", "%Y-%m-%d", begin, end);
-        }
-
-        /// <summary>
         /// 每小时入场车流量: Date (yyyy-MM-dd HH), Num, CNum
         /// </summary>
         public DataTable InHourTraffic(DateTime begin, DateTime end)
