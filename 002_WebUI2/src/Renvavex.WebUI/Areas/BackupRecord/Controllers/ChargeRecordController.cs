@@ -1,5 +1,4 @@
 using Renvavex.Entity.PRecord;
-using Renvavex.Logic.CRecord;
 using Renvavex.Logic.BackRecord;
 using Renvavex.Logic.Pbusiness;
 using Renvavex.Utility.Format;
@@ -23,7 +22,7 @@ using Renvavex.WebUI.Filters;
 namespace Renvavex.WebUI.Areas.BackupRecord.Controllers
 {
     [LoginChecked]
-    public class ChargeRecordController : Controllers.BaseController
+    public class ChargeRecordController : WebUI.Controllers.BaseController
     {
         #region 参数定义
 
@@ -148,11 +147,11 @@ namespace Renvavex.WebUI.Areas.BackupRecord.Controllers
                     }
                     else if (info.State == 2)
                     {
-                        mode.InOutState = "以出場";
+                        mode.InOutState = "已出場";
                     }
                     else
                     {
-                        mode.InOutState = "以回收";
+                        mode.InOutState = "已回收";
                     }
                     if (mode.ORemark != string.Empty)
                     {
@@ -283,9 +282,9 @@ namespace Renvavex.WebUI.Areas.BackupRecord.Controllers
 
             #region 指定字体
             //指定字体
-            BaseFont baseFont = BaseFont.CreateFont(@"C:\WINDOWS\Fonts\simsun.ttc,1", BaseFont.IDENTITY_H, false);
+            BaseFont baseFont = BaseFont.CreateFont(WebUtil.ConfigComon.PdfFont, BaseFont.IDENTITY_H, false);
             //标题字体，颜色黑色
-            Font titleFont = new Font(baseFont, 12, Font.NORMAL, BaseColor.BLACK);
+            Font titleFont = new Font(baseFont, 12, Font.NORMAL, BaseColor.Black);
             //正文字体
             Font textFont = new Font(baseFont, 8);
             #endregion
@@ -417,6 +416,7 @@ namespace Renvavex.WebUI.Areas.BackupRecord.Controllers
             //装载表格
             document.Add(pdfTable);
             document.Close();
+            fileS.Close();
             //**** 必须要先关闭  document 和 fileS 对象,释放对文件的占用
             PdfReader pdfReader = new PdfReader(baseUr);
             MemoryStream memoryStream = new MemoryStream();

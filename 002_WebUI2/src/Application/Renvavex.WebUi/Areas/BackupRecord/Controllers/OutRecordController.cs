@@ -2,7 +2,6 @@ using Renvavex.Generic;
 using Renvavex.Logic.BackRecord;
 using Renvavex.Logic.Pbusiness;
 using Renvavex.Logic.PConfig;
-using Renvavex.Utility.Convert;
 using Renvavex.Utility.Extension;
 using Renvavex.Utility.Format;
 using Renvavex.Utility.ResponseModels;
@@ -347,7 +346,7 @@ namespace Renvavex.WebUI.Areas.BackupRecord.Controllers
                             else
                             {
                                 model.ElectronicCost = mode.OtherCost.ToString();
-                                ElectronicTotal += mode.ElectronicCost.Value;
+                                ElectronicTotal += mode.OtherCost.Value;
                             }
                            
                             model.OperateId = mode.OperateId;
@@ -404,12 +403,12 @@ namespace Renvavex.WebUI.Areas.BackupRecord.Controllers
             Path += FileName;
             FileStream fs = new FileStream(Path, FileMode.Create);
             PdfWriter writer = PdfWriter.GetInstance(document, fs);             //生成pdf   new FileStream用於建立檔案的新檔案串流實例   FileMode.Create指定作業系統建立新檔案 如果檔案已存在，則會被覆寫
-            BaseFont bfChinese = BaseFont.CreateFont("C:\\WINDOWS\\Fonts\\simsun.ttc,1", BaseFont.IDENTITY_H, BaseFont.NOT_EMBEDDED);
+            BaseFont bfChinese = BaseFont.CreateFont(ConfigComon.PdfFont, BaseFont.IDENTITY_H, BaseFont.NOT_EMBEDDED);
 
             //標題字體，中文
-            Font fontChineseTitle = new Font(bfChinese, 12, Font.NORMAL, BaseColor.BLACK);
+            Font fontChineseTitle = new Font(bfChinese, 12, Font.NORMAL, BaseColor.Black);
             //表格標題字體，中文
-            Font fontChineseTableTitle = new Font(bfChinese, 8, Font.NORMAL, BaseColor.BLACK);
+            Font fontChineseTableTitle = new Font(bfChinese, 8, Font.NORMAL, BaseColor.Black);
             //表格內容字體，中文
             Font fontChineseTableContent = new Font(bfChinese, 8);
             document.Open();                                       //打開pdf檔案
@@ -715,6 +714,7 @@ namespace Renvavex.WebUI.Areas.BackupRecord.Controllers
             }
             document.Add(table);
             document.Close();
+            fs.Close();
             PdfReader reader = new PdfReader(Path);
             MemoryStream ms = new MemoryStream();
             PdfStamper stp = new PdfStamper(reader, ms);
