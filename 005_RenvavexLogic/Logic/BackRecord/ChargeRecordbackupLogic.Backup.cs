@@ -20,10 +20,14 @@ namespace Renvavex.Logic.BackRecord
             + " LEFT JOIN `y_paytype` p ON p.Pid = c.PayType LEFT JOIN `y_optimalfree` f ON f.Fid = c.FreeId"
             + " LEFT JOIN `r_inoutrecordbackup` r ON r.Id = c.LogId) t";
 
-        private const string PayColumns = "SELECT CAST(LogId AS CHAR) Id, PlateNo, OrderNum, DATE_FORMAT(InTime, '%Y-%m-%d %H:%i:%s') InTime,"
-            + " DATE_FORMAT(OutTime, '%Y-%m-%d %H:%i:%s') OutTime, CAST(PayAmount AS CHAR) PayAmount, CAST(TimeNum AS CHAR) TimeNum, PayName, MembersId,"
-            + " DATE_FORMAT(PayTime, '%Y-%m-%d %H:%i:%s') PayTime, DATE_FORMAT(CreateTime, '%Y-%m-%d %H:%i:%s') CreateTime, CreateName,"
-            + " ChargeRemark Remark, FreeName, PayType, OrgId, ORemark FROM " + PaySource;
+        /// <summary>
+        /// PayRecord 列 (报表逐栏 ToString, 故文字栏不为 NULL)
+        /// </summary>
+        private const string PayColumns = "SELECT CAST(LogId AS CHAR) Id, PlateNo, OrderNum, IFNULL(DATE_FORMAT(InTime, '%Y-%m-%d %H:%i:%s'), '') InTime,"
+            + " IFNULL(DATE_FORMAT(OutTime, '%Y-%m-%d %H:%i:%s'), '') OutTime, IFNULL(CAST(PayAmount AS CHAR), '') PayAmount, IFNULL(CAST(TimeNum AS CHAR), '') TimeNum,"
+            + " IFNULL(PayName, '') PayName, MembersId, IFNULL(DATE_FORMAT(PayTime, '%Y-%m-%d %H:%i:%s'), '') PayTime,"
+            + " IFNULL(DATE_FORMAT(CreateTime, '%Y-%m-%d %H:%i:%s'), '') CreateTime, IFNULL(CreateName, '') CreateName,"
+            + " ChargeRemark Remark, FreeName, PayType, IFNULL(OrgId, '') OrgId, IFNULL(ORemark, '') ORemark FROM " + PaySource;
 
         /// <summary>
         /// 支付记录分页 (Id 为入出场记录编号)
