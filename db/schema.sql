@@ -227,7 +227,476 @@ INSERT INTO `p_allocation` (`Id`, `XmlStr`, `JsonStr`, `State`, `Remark`) VALUES
 </AllocationInfo>',
 '{"Id":"1","AffirmType":"0","Similarity":"80","StayOutTime":"15","CentralTime":"15","APSPaidZeroBufferTime":"15","MinTime":"0","MaxTime":"0","AccurateUnit":"1","ApiServer":"http://127.0.0.1:8080","FloorLockUrl":"http://127.0.0.1:18003","ManageAddress":"http://127.0.0.1:8080","NetworkAddress":"127.0.0.1","ServerIP":"127.0.0.1","OverdueDay":"0","DiscountRules":"0","DiscountPermissionManagement":"0","DiscountMixedLimitMode":"0","DiscountMixedMaxValue":"0","VouchersMoney":"0","VouchersUnifyNo":"12345678","NoPlateOpenType":"0","NoPlateSpaceRules":"0","OutPayRules":"0","SharedRules":"0","SharedOpenRules":"0","SharedConfirmTime":"5","DutyRules":"0","BookingRules":"0","OutFreeRules":"0","BlackRules":"0","OutFreeRulesPass":"0","CloudParkId":"1001","CloudInterface":"http://127.0.0.1:18001","CloudManage":"http://127.0.0.1:18001","HighWays":"0","MobileFixRules":"0","FixCarEdit":"0","InductivePay":"0","PlateCorrection":"0","TwoOpen":"0","FieldRules":"0","HolidayRules":"0","HolidayBegin":"","HolidayEnd":"","HolidayInRules":"0","FixCarOpenRules":"0","CloudQrCode":"","NumChargeRules":"0","CloudPayQrCode":"","FixCarQrCode":"","SharedParkingUrl":"","DatabackupRules":"0","DataKeepTime":"90","HighwaysUrl":"http://127.0.0.1:18004","HighwaysApp":"0","HighwaysKey":"highwaykey","HighwaysId":"HW01","InvoiceKey":"invoicekey","Sidentifier":"12345678","InvoiceUrl":"http://127.0.0.1:18005","CMJAccessToken":"cmjtoken","CMJAreaCode":"A01","CMJParkingCode":"P01","CMJUrl":"http://127.0.0.1:18006","GardatiaAPPEnable":"0","GardatiaCloudAPIUrl":"http://127.0.0.1:18007","GardatiaSiteID":"G01","GardatiaAPPOrder":"0","ElvaRaSiteID":"E01","ElvaRaAPPEnable":"0","ElvaRaLocalUsername":"","ElvaRaLocalPassword":"","ElvaRaAPPOrder":"0","ElvaRaAPPEnvMode":"0","ElvaRaCloudUsername":"","ElvaRaCloudPassword":"","PklotAppEnable":"0","PklotAppSiteID":"K01","PklotAppCloudUsername":"","PklotAppCloudPassword":"","PklotAppOrder":"0","PklotAppEnvMode":"0","MultiAppMode":"0","OcppServiceEnable":"0","OcppApiServerUrl":"http://127.0.0.1:18008","OcppApiKey":"","ChargeStationID":"","OcppUsername":"","OcppPassword":""}', 1, '');
 
--- BackupRecord area (issue 11): archived in/out and charge records, with the pay types, business types, discounts and cars they are read with.
+-- issue 7: charge plans (with the area and business-type names the plan list shows)
+CREATE TABLE IF NOT EXISTS `m_parkingcharge` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `MID` TEXT NULL,
+    `AreaType` INT NULL,
+    `BusinessId` INT NULL,
+    `Area` TEXT NULL,
+    `CarType` INT NULL,
+    `DayNightDifferent` INT NULL,
+    `DayStart` TEXT NULL,
+    `NightStart` TEXT NULL,
+    `DayType` INT NULL,
+    `DayPrice` DOUBLE NULL,
+    `DayUnit` INT NULL,
+    `HDayPrice` DOUBLE NULL,
+    `HDayUnit` INT NULL,
+    `NDayPrice` DOUBLE NULL,
+    `DayFreeTime` INT NULL,
+    `DayMaxCost` DOUBLE NULL,
+    `NightType` INT NULL,
+    `NightPrice` DOUBLE NULL,
+    `NightUnit` INT NULL,
+    `HNightPrice` DOUBLE NULL,
+    `HNightUnit` INT NULL,
+    `NNightPrice` DOUBLE NULL,
+    `NightFreeTime` INT NULL,
+    `NightMaxCost` DOUBLE NULL,
+    `TimeRound` INT NULL,
+    `ChangeRound` INT NULL,
+    `DivisonType` INT NULL,
+    `Unit` DOUBLE NULL,
+    `MaxTime` DOUBLE NULL,
+    `MaxMoney` DOUBLE NULL,
+    `WrongPeak` INT NULL,
+    `WeekInfo` TEXT NULL,
+    `WFreeDate` TEXT NULL,
+    `Wtime` TEXT NULL,
+    `IsCharge` INT NULL,
+    `BeginTime` DATETIME NULL,
+    `EndTime` DATETIME NULL,
+    `CreateDate` DATETIME NULL,
+    `CreateId` TEXT NULL,
+    `UpdateDate` DATETIME NULL,
+    `UpdateId` TEXT NULL,
+    `State` INT NULL,
+    `RateName` TEXT NULL,
+    `RateGrade` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `m_ParkingUsuallyHoliday` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `MID` TEXT NULL,
+    `AreaType` INT NULL,
+    `BusinessId` INT NULL,
+    `Area` TEXT NULL,
+    `CarType` INT NULL,
+    `ISUsuallyHoliday` INT NULL,
+    `UsuallyWeekInfo` TEXT NULL,
+    `HolidayWeekInfo` TEXT NULL,
+    `UsuallyDate` TEXT NULL,
+    `HolidayDate` TEXT NULL,
+    `BillingStandard` INT NULL,
+    `UsuallyDivisonType` INT NULL,
+    `UsuallyFreeTime` INT NULL,
+    `UsuallyMaxMoney` DOUBLE NULL,
+    `HolidayDivisonType` INT NULL,
+    `HolidayFreeTime` INT NULL,
+    `HolidayMaxMoney` DOUBLE NULL,
+    `UHReckonSplitRule` INT NULL,
+    `UsuallyHeadSplitRule` INT NULL,
+    `HolidHeadSplitRule` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `m_ParkingUsuallyHolidayRule` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `MID` TEXT NULL,
+    `UsuallyHoliday` INT NULL,
+    `BTimeInterval` TEXT NULL,
+    `ETimeInterval` TEXT NULL,
+    `Transsky` INT NULL,
+    `DayType` INT NULL,
+    `DayPrice` DOUBLE NULL,
+    `DayUnit` INT NULL,
+    `HDayPrice` DOUBLE NULL,
+    `HDayUnit` INT NULL,
+    `NDayPrice` DOUBLE NULL,
+    `DayFreeTime` INT NULL,
+    `DayMaxCost` DOUBLE NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `p_area` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `AreaName` TEXT NULL,
+    `TotailNum` INT NULL,
+    `FixedNum` INT NULL,
+    `TemporaryNum` INT NULL,
+    `FRemainingNum` INT NULL,
+    `TRemainingNum` INT NULL,
+    `State` INT NULL,
+    `Remark` TEXT NULL,
+    `CalculationRules` INT NULL,
+    `PresentRules` INT NULL,
+    `ParentAreaID` INT NULL,
+    `AreaCode` TEXT NULL,
+    `VehicleType` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `y_businesstype` (
+    `BId` INT NOT NULL AUTO_INCREMENT,
+    `BusinessName` TEXT NULL,
+    `Describe` TEXT NULL,
+    `OperateType` INT NULL,
+    `State` INT NULL,
+    PRIMARY KEY (`BId`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `m_parkingchargeplan` (
+    `PID` INT NOT NULL AUTO_INCREMENT,
+    `MID` TEXT NULL,
+    `AreaType` INT NULL,
+    `BusinessId` INT NULL,
+    `CarType` INT NULL,
+    `Area` TEXT NULL,
+    `BeginTime` INT NULL,
+    `EndTime` INT NULL,
+    `ChargePrice` DOUBLE NULL,
+    `CreateDate` DATETIME NULL,
+    `CreateId` TEXT NULL,
+    `UpdateDate` DATETIME NULL,
+    `UpdateId` TEXT NULL,
+    PRIMARY KEY (`PID`)
+) DEFAULT CHARSET=utf8mb4;
+
+-- issue 9 (Report: indoor, recognition, shared quota, app, discount points, sign bill, EVSE charging, abnormal records)
+CREATE TABLE IF NOT EXISTS `y_optimalfree` (
+    `Fid` INT NOT NULL AUTO_INCREMENT,
+    `Type` INT NULL,
+    `Name` TEXT NULL,
+    `AmountTime` DOUBLE NULL,
+    `State` INT NULL,
+    `OperateType` INT NULL,
+    `Remark` TEXT NULL,
+    `StartVal` INT NULL,
+    `EndVal` INT NULL,
+    `AvailableUser` TEXT NULL,
+    `DiscountLimitType` INT NULL,
+    `DiscountMaxValue` DOUBLE NULL,
+    `RelatedDiscountLimitID` TEXT NULL,
+    `AutoSwitchDiscountType` INT NULL,
+    `AvailableDay` TEXT NULL,
+    PRIMARY KEY (`Fid`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_chargerecord` (
+    `Id` INT NOT NULL,
+    `Rid` TEXT NULL,
+    `OrderNum` TEXT NULL,
+    `EquipmentNo` TEXT NULL,
+    `LogId` BIGINT NULL,
+    `MembersId` TEXT NULL,
+    `PlateNo` TEXT NULL,
+    `PayAmount` DOUBLE NULL,
+    `OType` INT NULL,
+    `FreeId` TEXT NULL,
+    `PayType` INT NULL,
+    `PayTime` DATETIME NULL,
+    `ChargeState` INT NULL,
+    `CreateTime` DATETIME NULL,
+    `CreateName` TEXT NULL,
+    `ChargeRemark` TEXT NULL,
+    `ORemark` TEXT NULL,
+    `TimeNum` INT NULL,
+    `Num` INT NULL,
+    `Btime` DATETIME NULL,
+    `Etime` DATETIME NULL,
+    `OrgId` TEXT NULL,
+    `ConfirmState` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_discountpointstopuprecord` (
+    `TopUpID` VARCHAR(64) NOT NULL,
+    `UpdateAt` DATETIME NULL,
+    `Action` INT NULL,
+    `Operator` TEXT NULL,
+    `Recipient` TEXT NULL,
+    `RecipientID` TEXT NULL,
+    `TopUpDurations` BIGINT NULL,
+    `TopUpPoints` BIGINT NULL,
+    `OriginalDurations` BIGINT NULL,
+    `OriginalPoints` BIGINT NULL,
+    `CurrentDurations` BIGINT NULL,
+    `CurrentPoints` BIGINT NULL,
+    PRIMARY KEY (`TopUpID`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_ebnormalrecord` (
+    `Id` VARCHAR(64) NOT NULL,
+    `EquipmentNo` TEXT NULL,
+    `InOutNum` INT NULL,
+    `LogId` TEXT NULL,
+    `PlateNo` TEXT NULL,
+    `FreeType` TEXT NULL,
+    `OperateTime` DATETIME NULL,
+    `OperateName` TEXT NULL,
+    `Remark` TEXT NULL,
+    `Attachment` TEXT NULL,
+    `LogType` INT NULL,
+    `Upload` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_indoorrecord` (
+    `IId` INT NOT NULL AUTO_INCREMENT,
+    `InNum` INT NULL,
+    `InPlate` TEXT NULL,
+    `InTime` DATETIME NULL,
+    `InCarImg` TEXT NULL,
+    `InPlateImg` TEXT NULL,
+    `InOpen` INT NULL,
+    `OutNum` INT NULL,
+    `OutPlate` TEXT NULL,
+    `OutTime` DATETIME NULL,
+    `OutCarImg` TEXT NULL,
+    `OutPlateImg` TEXT NULL,
+    `OutOpen` INT NULL,
+    `InOutStatue` INT NULL,
+    `DealWith` INT NULL,
+    `LogId` TEXT NULL,
+    `Area` INT NULL,
+    `Actual` DOUBLE NULL,
+    `MembersId` TEXT NULL,
+    `BusinessType` INT NULL,
+    `Remark` TEXT NULL,
+    `CreateTime` DATETIME NULL,
+    PRIMARY KEY (`IId`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `y_careffectivelog` (
+    `Id` VARCHAR(64) NOT NULL,
+    `IId` TEXT NULL,
+    `RenewalPlate` TEXT NULL,
+    `Btime` DATETIME NULL,
+    `Etime` DATETIME NULL,
+    `Bltime` DATETIME NULL,
+    `Eltime` DATETIME NULL,
+    `RenewalType` INT NULL,
+    `RenewalPrice` DOUBLE NULL,
+    `DayNum` INT NULL,
+    `Accounts` DOUBLE NULL,
+    `PaidNo` DOUBLE NULL,
+    `Describe` TEXT NULL,
+    `CreateTime` DATETIME NULL,
+    `CreateId` TEXT NULL,
+    `UpdateTime` DATETIME NULL,
+    `UpdateId` TEXT NULL,
+    `UpdateRemark` TEXT NULL,
+    `AuditName` TEXT NULL,
+    `AuditTime` DATETIME NULL,
+    `AuditRemark` TEXT NULL,
+    `OperationState` INT NULL,
+    `AuditState` INT NULL,
+    `FinaceName` TEXT NULL,
+    `FinaceTime` DATETIME NULL,
+    `FinaceRemark` TEXT NULL,
+    `OperateType` INT NULL,
+    `BType` INT NULL,
+    `OrderNum` TEXT NULL,
+    `SourceType` INT NULL,
+    `Upload` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_apprecord` (
+    `Id` BIGINT NOT NULL AUTO_INCREMENT,
+    `AppType` INT NULL,
+    `AppEventType` INT NULL,
+    `AppEventDirection` INT NULL,
+    `PlateNo` TEXT NULL,
+    `EventTime` DATETIME NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_inoutrecord` (
+    `PId` INT NOT NULL AUTO_INCREMENT,
+    `Id` TEXT NULL,
+    `IId` TEXT NULL,
+    `InTime` DATETIME NULL,
+    `InPlate` TEXT NULL,
+    `InNum` INT NULL,
+    `InPorrectionPlate` TEXT NULL,
+    `ConfirmState` INT NULL,
+    `CorrectionID` TEXT NULL,
+    `CorrectionTime` DATETIME NULL,
+    `InLogoNo` TEXT NULL,
+    `InPlateImg` TEXT NULL,
+    `InCarImg` TEXT NULL,
+    `CarType` INT NULL,
+    `Area` TEXT NULL,
+    `InOpen` INT NULL,
+    `IsCharge` INT NULL,
+    `ChargingTime` DATETIME NULL,
+    `OrgId` TEXT NULL,
+    `IsNew` INT NULL,
+    `State` INT NULL,
+    `Remark` TEXT NULL,
+    `ORemark` TEXT NULL,
+    `LogType` INT NULL,
+    `ISUpload` INT NULL,
+    `CreateTime` DATETIME NULL,
+    `CreateId` TEXT NULL,
+    `TrafficUpload` INT NULL,
+    `ParkingSpace` TEXT NULL,
+    `ParkingOutSpace` TEXT NULL,
+    `FreeLogo` INT NULL,
+    `SharedLogo` INT NULL,
+    `OId` TEXT NULL,
+    `OutTime` DATETIME NULL,
+    `OutPlate` TEXT NULL,
+    `OutNum` INT NULL,
+    `OutPorrectionPlate` TEXT NULL,
+    `OutLogoNo` TEXT NULL,
+    `OutPlateImg` TEXT NULL,
+    `OutCarImg` TEXT NULL,
+    `InOutSimilar` DOUBLE NULL,
+    `MembersId` TEXT NULL,
+    `OutOpen` INT NULL,
+    `BusinessType` INT NULL,
+    `OperateId` TEXT NULL,
+    `OperateTime` DATETIME NULL,
+    `Payment` DOUBLE NULL,
+    `Actual` DOUBLE NULL,
+    `CashCost` DOUBLE NULL,
+    `FreeCost` DOUBLE NULL,
+    `MobileCost` DOUBLE NULL,
+    `ElectronicCost` DOUBLE NULL,
+    `TemporaryCost` DOUBLE NULL,
+    `OtherCost` DOUBLE NULL,
+    `ElectronicHours` INT NULL,
+    `PayTimes` DATETIME NULL,
+    `CardlessId` TEXT NULL,
+    `DisableSitePay` INT NULL,
+    `ElvaRaStatus` INT NULL,
+    `PklotAppStatus` INT NULL,
+    `GardatiaStatus` INT NULL,
+    `InChannelName` TEXT NULL,
+    PRIMARY KEY (`PId`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_licencerecoginelog` (
+    `Id` VARCHAR(64) NOT NULL,
+    `RecognizeTime` DATETIME NULL,
+    `PlateNo` TEXT NULL,
+    `PlateType` INT NULL,
+    `CarBrand` TEXT NULL,
+    `CarColor` INT NULL,
+    `InOutType` INT NULL,
+    `Channel` INT NULL,
+    `Credibility` DOUBLE NULL,
+    `PlateImg` TEXT NULL,
+    `CarImg` TEXT NULL,
+    `RecognizeType` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_orglog` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `OrgId` TEXT NULL,
+    `Dtime` DATETIME NULL,
+    `RecordId` TEXT NULL,
+    `DistributionNum` INT NULL,
+    `RemainingNum` INT NULL,
+    `SharedRules` INT NULL,
+    `PlateInfo` TEXT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_signbillrecord` (
+    `Id` TEXT NULL,
+    `OrderNo` TEXT NULL,
+    `RecordId` TEXT NULL,
+    `PlateNo` TEXT NULL,
+    `State` INT NULL,
+    `CompanyName` TEXT NULL,
+    `VisitingName` TEXT NULL,
+    `Phone` TEXT NULL,
+    `Reason` TEXT NULL,
+    `VisitingTime` DATETIME NULL,
+    `AuditName` TEXT NULL,
+    `AuditTime` DATETIME NULL,
+    `CreateTime` DATETIME NULL,
+    `Remark` TEXT NULL
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `y_paytype` (
+    `Pid` INT NOT NULL AUTO_INCREMENT,
+    `PayName` TEXT NULL,
+    `Code` TEXT NULL,
+    `PayState` INT NULL,
+    `Describe` TEXT NULL,
+    PRIMARY KEY (`Pid`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `sys_organize` (
+    `Id` VARCHAR(64) NOT NULL,
+    `FullName` TEXT NULL,
+    `EnCode` TEXT NULL,
+    `ParentId` TEXT NULL,
+    `Type` INT NULL,
+    `SpaceNum` INT NULL,
+    `SortCode` INT NULL,
+    `IsEnabled` TEXT NULL,
+    `Address` TEXT NULL,
+    `TelePhone` TEXT NULL,
+    `Email` TEXT NULL,
+    `Fax` TEXT NULL,
+    `ManagerId` TEXT NULL,
+    `Remark` TEXT NULL,
+    `SharedRules` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_evsechargingrecord` (
+    `ChargingRecordID` INT NOT NULL AUTO_INCREMENT,
+    `UniqueChargeBoxID` TEXT NULL,
+    `LocalChargeBoxID` INT NULL,
+    `SlotID` INT NULL,
+    `ChargeStationID` TEXT NULL,
+    `ChargeBoxBrand` TEXT NULL,
+    `ChargeBoxCapability` DOUBLE NULL,
+    `ConnectorType` INT NULL,
+    `EVCCID` TEXT NULL,
+    `MembershipID` TEXT NULL,
+    `MembershipType` INT NULL,
+    `MembershipRecordID` TEXT NULL,
+    `Identifier` TEXT NULL,
+    `IdentifierType` INT NULL,
+    `IdentifierCheckInAt` TEXT NULL,
+    `IdentifierCheckOutAt` TEXT NULL,
+    `Identifier2` TEXT NULL,
+    `IdentifierType2` INT NULL,
+    `IdentifierCheckInAt2` TEXT NULL,
+    `IdentifierCheckOutAt2` TEXT NULL,
+    `ChargingStartAt` TEXT NULL,
+    `ChargingEndAt` TEXT NULL,
+    `ChargedKWH` DOUBLE NULL,
+    `ChargingStartPercent` DOUBLE NULL,
+    `ChargingEndPercent` DOUBLE NULL,
+    `ChargingStartKWH` DOUBLE NULL,
+    `ChargingEndKWH` DOUBLE NULL,
+    `RateType` INT NULL,
+    `RateUnitPrice` DOUBLE NULL,
+    `RateUnits` DOUBLE NULL,
+    `RateUnitPriceIdle` DOUBLE NULL,
+    `RateUnitsIdle` DOUBLE NULL,
+    `RequestAmount` DOUBLE NULL,
+    `Paid` TINYINT(1) NULL,
+    `Base64ImgCheckIn` TEXT NULL,
+    `Base64ImgCheckOut` TEXT NULL,
+    `Base64ImgCrop` TEXT NULL,
+    `ParkingRecordID` TEXT NULL,
+    `PayType` INT NULL,
+    `PayTypeStr` TEXT NULL,
+    PRIMARY KEY (`ChargingRecordID`)
+) DEFAULT CHARSET=utf8mb4;
+
 CREATE TABLE IF NOT EXISTS `y_carinfo` (
     `Id` VARCHAR(64) NOT NULL,
     `PlateNo` TEXT NULL,
@@ -267,43 +736,117 @@ CREATE TABLE IF NOT EXISTS `y_carinfo` (
     PRIMARY KEY (`Id`)
 ) DEFAULT CHARSET=utf8mb4;
 
-CREATE TABLE IF NOT EXISTS `y_businesstype` (
-    `BId` INT NOT NULL AUTO_INCREMENT,
-    `BusinessName` TEXT NULL,
-    `Describe` TEXT NULL,
-    `OperateType` INT NULL,
-    `State` INT NULL,
-    PRIMARY KEY (`BId`)
-) DEFAULT CHARSET=utf8mb4;
+-- The app types the app-record report names (y_paytype.Pid = AppType).
+INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES (14, 'Gardatia', '14', 1, ''), (15, '和雲 Pay', '15', 1, ''), (16, '停車大聲公', '16', 1, '');
 
-CREATE TABLE IF NOT EXISTS `y_optimalfree` (
-    `Fid` INT NOT NULL AUTO_INCREMENT,
-    `Type` INT NULL,
-    `Name` TEXT NULL,
-    `AmountTime` DOUBLE NULL,
+-- issue 5: PBusiness small pages (rent types, business types, coupons, discounts, invoices), Highways, self-query display devices
+CREATE TABLE IF NOT EXISTS `r_DownloadRecord` (
+    `Id` VARCHAR(64) NOT NULL,
+    `RecordType` INT NULL,
+    `PlatformId` TEXT NULL,
+    `PlateId` TEXT NULL,
+    `ProductId` TEXT NULL,
+    `ProductInfo` TEXT NULL,
+    `PlatformState` INT NULL,
     `State` INT NULL,
-    `OperateType` INT NULL,
+    `DealInfo` TEXT NULL,
+    `TimeFrom` DATETIME NULL,
+    `TimeTo` DATETIME NULL,
+    `CreateTime` DATETIME NULL,
+    `UpateTime` DATETIME NULL,
     `Remark` TEXT NULL,
-    `StartVal` INT NULL,
-    `EndVal` INT NULL,
-    `AvailableUser` TEXT NULL,
-    `DiscountLimitType` INT NULL,
-    `DiscountMaxValue` DOUBLE NULL,
-    `RelatedDiscountLimitID` TEXT NULL,
-    `AutoSwitchDiscountType` INT NULL,
-    `AvailableDay` TEXT NULL,
-    PRIMARY KEY (`Fid`)
+    `CarType` INT NULL,
+    PRIMARY KEY (`Id`)
 ) DEFAULT CHARSET=utf8mb4;
 
-CREATE TABLE IF NOT EXISTS `y_paytype` (
-    `Pid` INT NOT NULL AUTO_INCREMENT,
-    `PayName` TEXT NULL,
+CREATE TABLE IF NOT EXISTS `r_electronicinvoice` (
+    `Id` VARCHAR(64) NOT NULL,
+    `PlatformId` INT NULL,
+    `TaxNumber` TEXT NULL,
+    `OrderNum` TEXT NULL,
+    `RecordId` TEXT NULL,
+    `OrderId` TEXT NULL,
+    `PlateNo` TEXT NULL,
+    `OpenTime` DATETIME NULL,
+    `CreateTime` DATETIME NULL,
+    `Amount` DOUBLE NULL,
+    `State` INT NULL,
+    `InvalidTime` DATETIME NULL,
+    `InvalidName` TEXT NULL,
+    `Remark` TEXT NULL,
+    `RecordType` INT NULL,
+    `Message` TEXT NULL,
+    `InvoiceType` INT NULL,
+    `MachineNo` TEXT NULL,
+    `VerificationCode` TEXT NULL,
+    `IsUpload` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_invoiceNo` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `MachineNo` TEXT NULL,
+    `InvoiceYear` TEXT NULL,
+    `InvoiceMonth` TEXT NULL,
+    `IvWord` TEXT NULL,
+    `IvSNo` INT NULL,
+    `IvENo` INT NULL,
+    `CreateTime` DATETIME NULL,
+    `PresentNo` TEXT NULL,
+    `Statue` INT NULL,
+    `MachineNoStr` TEXT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `p_deviceinfo` (
+    `IId` INT NOT NULL AUTO_INCREMENT,
+    `Name` TEXT NULL,
+    `DeviceType` INT NULL,
+    `EquipmentType` INT NULL,
+    `IP` TEXT NULL,
+    `Port` INT NULL,
+    `UserName` TEXT NULL,
+    `PassWord` TEXT NULL,
+    `SerialNumber` TEXT NULL,
+    `InOutType` INT NULL,
+    `State` INT NULL,
+    `Remark` TEXT NULL,
     `Code` TEXT NULL,
-    `PayState` INT NULL,
-    `Describe` TEXT NULL,
-    PRIMARY KEY (`Pid`)
+    `Mac` TEXT NULL,
+    `LedNum` TEXT NULL,
+    `ParameterInfo` TEXT NULL,
+    `LANStreamURL` TEXT NULL,
+    `WANStreamURL` TEXT NULL,
+    PRIMARY KEY (`IId`)
 ) DEFAULT CHARSET=utf8mb4;
 
+CREATE TABLE IF NOT EXISTS `y_averagerentaltype` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `TypeName` TEXT NULL,
+    `UnitPrice` DOUBLE NULL,
+    `State` INT NULL,
+    `UpdateId` TEXT NULL,
+    `UpdateTime` DATETIME NULL,
+    `Remark` TEXT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `p_couponconfig` (
+    `CouponConfigID` INT NOT NULL AUTO_INCREMENT,
+    `CouponConfigName` TEXT NULL,
+    `PayType` INT NULL,
+    `DiscountType` INT NULL,
+    `StoreName` TEXT NULL,
+    `SelfSubmitTimesLimit` INT NULL,
+    `RelatedTotalSubmitTimesLimit` INT NULL,
+    `RelatedCouponConfigIDs` TEXT NULL,
+    `Activated` INT NULL,
+    PRIMARY KEY (`CouponConfigID`)
+) DEFAULT CHARSET=utf8mb4;
+
+INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES (1, '現金', '1', 1, ''), (2, '本地網頁折扣', '2', 1, ''), (5, '金額折扣券', '5', 1, ''), (6, '時間折扣券', '6', 1, '');
+
+-- BackupRecord area (issue 11): archived in/out and charge records
 CREATE TABLE IF NOT EXISTS `r_chargerecordbackup` (
     `Id` INT NOT NULL,
     `Rid` TEXT NULL,
@@ -391,4 +934,3 @@ CREATE TABLE IF NOT EXISTS `r_inoutrecordbackup` (
     `PayTimes` DATETIME NULL,
     PRIMARY KEY (`PId`)
 ) DEFAULT CHARSET=utf8mb4;
-

@@ -6,7 +6,7 @@ namespace Renvavex.Logic.PConfig
     public partial class ChannelLogic
     {
         /// <summary>
-        /// 全部车道
+        /// 全部车道, 按编号
         /// </summary>
         public List<Channel> GetList()
         {
