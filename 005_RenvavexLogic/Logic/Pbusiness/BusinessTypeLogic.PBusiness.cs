@@ -16,10 +16,5 @@ namespace Renvavex.Logic.Pbusiness
             var where = string.IsNullOrEmpty(keyWord) ? null : "BusinessName LIKE @keyWord";
             return QueryPage(where, new { keyWord = "%" + keyWord + "%" }, "BId", pageIndex, pageSize, out count);
         }
-
-        public List<BusinessType> GetList()
-        {
-            return Query(null, null, "BId");
-        }
     }
 }

@@ -17,11 +17,6 @@ namespace Renvavex.Logic.Pbusiness
             return QueryPage(where, new { keyWord = "%" + keyWord + "%" }, "Fid", pageIndex, pageSize, out totalCount);
         }
 
-        public List<OptimalFree> GetList()
-        {
-            return Query(null, null, "Fid");
-        }
-
         /// <summary>
         /// 某类型 (1 通用 / 2 专享) 的启用规则
         /// </summary>

@@ -1,17 +1,17 @@
 namespace Renvavex.WebUI.Areas.Report.Models
 {
     /// <summary>
-    /// 汇总行 (按操作员/支付方式/优惠统计)
+    /// 收费汇总行 (按收费方式/优免/收费员)
     /// </summary>
     public class AggregateInfo
     {
         /// <summary>
-        /// 分类 (1 现金, 2 支付方式, 3 优惠, 99 合计)
+        /// 汇总类别: 2 收费方式, 3 优免, 99 合计
         /// </summary>
         public string TypeId { get; set; }
 
         /// <summary>
-        /// 支付方式或优惠编号
+        /// 收费方式ID 或 优免ID
         /// </summary>
         public string Type { get; set; }
 
@@ -20,18 +20,15 @@ namespace Renvavex.WebUI.Areas.Report.Models
         public string OperateName { get; set; }
 
         /// <summary>
-        /// 应收合计
+        /// 应收
         /// </summary>
         public string Accounts { get; set; }
 
         /// <summary>
-        /// 实收合计
+        /// 实收
         /// </summary>
         public string PaySum { get; set; }
 
-        /// <summary>
-        /// 笔数
-        /// </summary>
         public string PayCount { get; set; }
     }
 }
