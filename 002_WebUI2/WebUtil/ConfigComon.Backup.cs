@@ -3,7 +3,7 @@ namespace Renvavex.WebUI.WebUtil
     public static partial class ConfigComon
     {
         /// <summary>
-        /// 开闸方式名称 (出入记录 InOpen/OutOpen: 0 未开闸, 1 自动, 2 手动, 3 远程, 4 补录)
+        /// 开闸方式名称 (InOpen/OutOpen)
         /// </summary>
         public static string GetOpenGateType(int openType)
         {
@@ -14,7 +14,7 @@ namespace Renvavex.WebUI.WebUtil
                 case 1:
                     return "自動開閘";
                 case 2:
-                    return "手動開閘";
+                    return "強制開閘";
                 case 3:
                     return "遠程開閘";
                 case 4:
