@@ -11,6 +11,8 @@ namespace Renvavex.WebUI
     /// </summary>
     public class MvcApplication : HttpApplication
     {
+        private static readonly Renvavex.Service.CaptionService captionService = new Renvavex.Service.CaptionService();
+
         protected void Application_Start()
         {
             AreaRegistration.RegisterAllAreas();
@@ -22,6 +24,12 @@ namespace Renvavex.WebUI
                 new { controller = "Login", action = "Index", id = UrlParameter.Optional },
                 new[] { "Renvavex.WebUI.Controllers" }
             );
+            captionService.StartCaptionService();
+        }
+
+        protected void Application_End()
+        {
+            captionService.StopCaptionService();
         }
 
         public static void Register(HttpConfiguration config)

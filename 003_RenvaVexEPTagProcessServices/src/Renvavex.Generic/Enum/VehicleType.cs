@@ -15,8 +15,8 @@ namespace Renvavex.Generic.Enum
         MotorcycleRed = 9,
         PoliceCar = Police,
         GovernmentCar = Government,
-        LargeMotorcycle = 10,
+        LargeMotorcycle = MotorcycleYellow,
         LargeMotorcycleRed = MotorcycleRed,
-        NormalMotorcycle = 11
+        NormalMotorcycle = Scooter
     }
 }

@@ -30,10 +30,10 @@ namespace Renvavex.Generic.Enum.Channel
         LCS_Welcome = 63,
         TCS_FiscalEntryThank = 64,
         TCS_FiscalExitThank = 65,
-        LCS_OpenDoor = 66,
-        LCS_OpenDoor_Membership = 67,
-        LCS_Standby = 68,
-        LCS_EntryStandby = 69,
-        LCS_ExitStandby = 70
+        LCS_OpenDoor = TempCarEnter,
+        LCS_OpenDoor_Membership = FixedCarEnter,
+        LCS_Standby = EmptySlot,
+        LCS_EntryStandby = EntranceStandby,
+        LCS_ExitStandby = ExitStandby
     }
 }

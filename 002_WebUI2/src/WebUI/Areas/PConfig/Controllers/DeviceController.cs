@@ -261,11 +261,11 @@ namespace Renvavex.WebUI.Areas.PConfig.Controllers
             foreach (var item in list)
             {
                 CMSLogger.CreateCMSDebugLog($"Channel {channellist}");
-                if (item.DeviceType == (int)DeviceType.RTSPCamera)
+                if (item.DeviceType == (int)Generic.Model.DeviceType.RTSPCamera)
                 {
                     returnlist.Add(item);
                 }
-                else if (item.DeviceType == (int)DeviceType.SR710TriggerDevice)
+                else if (item.DeviceType == (int)Generic.Model.DeviceType.SR710TriggerDevice)
                 {
                     returnlist.Add(item);
                 }

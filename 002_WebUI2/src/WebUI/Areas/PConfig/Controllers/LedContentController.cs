@@ -16,7 +16,7 @@ namespace Renvavex.WebUI.Areas.PConfig.Controllers
     /// LED內容設定
     /// </summary>
     [LoginChecked(true)]
-    public class LedContentController : Controllers.BaseController
+    public class LedContentController : WebUI.Controllers.BaseController
     {
         public LedcontentLogic ledcontentLogic;
 

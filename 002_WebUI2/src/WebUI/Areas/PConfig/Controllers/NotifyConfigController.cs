@@ -13,7 +13,7 @@ namespace Renvavex.WebUI.Areas.PConfig.Controllers
     /// <summary>
     /// 通知設定
     /// </summary>
-    public class NotifyConfigController : Controllers.BaseController
+    public class NotifyConfigController : WebUI.Controllers.BaseController
     {
         NotifyConfigLogic notifyConfigLogic = new NotifyConfigLogic();
         NotifyEventConfigLogic notifyEventConfigLogic = new NotifyEventConfigLogic();

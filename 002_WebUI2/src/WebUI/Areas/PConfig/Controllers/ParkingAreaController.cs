@@ -24,7 +24,7 @@ namespace Renvavex.WebUI.Areas.PConfig.Controllers
 
 
 
-    public class ParkingAreaController : Controllers.BaseController
+    public class ParkingAreaController : WebUI.Controllers.BaseController
     {
         ParkingAreaLogic PAreaLogic;
         //提供給入口一般用

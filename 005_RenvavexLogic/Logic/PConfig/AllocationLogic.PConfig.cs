@@ -1,0 +1,19 @@
+using Renvavex.Entity.PConfig;
+using System.Linq;
+
+namespace Renvavex.Logic.PConfig
+{
+    /// <summary>
+    /// 系统配置 (p_allocation, 一行)
+    /// </summary>
+    public partial class AllocationLogic : BaseLogic<Allocation>
+    {
+        /// <summary>
+        /// 配置行, 没有则 null
+        /// </summary>
+        public Allocation Get()
+        {
+            return Query(null, null, "Id").FirstOrDefault();
+        }
+    }
+}

@@ -1,0 +1,68 @@
+// Stands in for the SR810 I/O box of the lanes (DeviceInfo IP/Port, 127.0.0.1:18009): its RS485 port 1 carries the
+// LED caption board frames (POST /RS485-1), its outputs pulse the barrier (POST /OUT-PULSE). GET /RECEIVED lists
+// the last requests it got, with the caption text read back from each frame.
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Text;
+
+namespace Renvavex.Stubs.Hosts
+{
+    public class SR810Box : HttpHost
+    {
+        private readonly List<object> received = new List<object>();
+
+        protected override int Port => 18009;
+
+        protected override string Answer(HttpListenerRequest request, string body)
+        {
+            var path = request.Url.AbsolutePath.ToUpperInvariant();
+            if (path == "/RECEIVED")
+            {
+                lock (received)
+                {
+                    return JsonConvert.SerializeObject(received);
+                }
+            }
+            var json = JObject.Parse(body);
+            string reply;
+            object record;
+            if (path == "/RS485-1")
+            {
+                var bytes = Enumerable.Range(0, ((string)json["SEND_HEX"]).Length / 2).Select(i => System.Convert.ToByte(((string)json["SEND_HEX"]).Substring(i * 2, 2), 16)).ToArray();
+                var valid = bytes.Length > 16 && bytes[0] == 0x02 && bytes[bytes.Length - 1] == 0x03 && bytes[1] == bytes.Length - 2
+                    && (bytes.Skip(2).Take(bytes.Length - 4).Sum(b => b) & 0xFF) == bytes[bytes.Length - 2];
+                // 02 len 3N screen 08 time 01 | (00 ascii | 01 big5-byte)... | next 00 00 00 00 00 | check 03
+                var text = new List<byte>();
+                for (var i = 7; valid && i + 1 < bytes.Length - 8; i += 2)
+                {
+                    text.Add(bytes[i + 1]);
+                }
+                var ack = valid ? "06" : "15";
+                reply = JsonConvert.SerializeObject(new { REPLY = "OK", RECV = ((char)System.Convert.ToByte(ack, 16)).ToString(), RECV_HEX = ack });
+                record = new { path, body, board = valid ? bytes[2] & 0x0F : -1, units = valid ? text.Count : 0, text = Encoding.GetEncoding("Big5").GetString(text.ToArray()).TrimEnd(' '), valid };
+            }
+            else if (path == "/OUT-PULSE")
+            {
+                var ok = new[] { "OUT1", "OUT2", "OUT3", "OUT4" }.Contains((string)json["PORT"]) && new[] { "ON", "OFF", "1", "0" }.Contains((string)json["SET"]);
+                reply = JsonConvert.SerializeObject(new { REPLY = ok ? "OK" : "ERROR" });
+                record = new { path, body, port = (string)json["PORT"] };
+            }
+            else
+            {
+                throw new System.ArgumentException("unknown path " + path);
+            }
+            lock (received)
+            {
+                received.Add(record);
+                if (received.Count > 200)
+                {
+                    received.RemoveAt(0);
+                }
+            }
+            return reply;
+        }
+    }
+}
