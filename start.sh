@@ -22,7 +22,7 @@ if ! mysql -e "USE \`$DB_NAME\`" 2>/dev/null; then
         GRANT ALL ON \`$DB_NAME\`.* TO 'renvavex'@'127.0.0.1';
         GRANT ALL ON \`$DB_NAME\`.* TO 'renvavex'@'localhost';"
     mysql "$DB_NAME" < db/schema.sql
-    mysql "$DB_NAME" -e "UPDATE p_allocation SET XmlStr = REPLACE(XmlStr, '127.0.0.1:8080', '127.0.0.1:$PORT')"
+    mysql "$DB_NAME" -e "UPDATE p_allocation SET XmlStr = REPLACE(XmlStr, '127.0.0.1:8080', '127.0.0.1:$PORT'), JsonStr = REPLACE(JsonStr, '127.0.0.1:8080', '127.0.0.1:$PORT')"
 fi
 # the settings file the program reads, from the settings row (as ChargeClinet/WriteSystemConfig does)
 mkdir -p 002_WebUI2/Configs

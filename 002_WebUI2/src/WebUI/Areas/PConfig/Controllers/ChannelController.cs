@@ -230,7 +230,7 @@ namespace Renvavex.WebUI.Areas.PConfig.Controllers
 
             model.DeviceId = JsonModel.JavaScriptSerializerToJson(dict);
 
-            if (model.OpenHours == string.Empty)
+            if (string.IsNullOrEmpty(model.OpenHours))
             {
                 model.OpenHours = "00:00:00 - 00:00:00";
             }
@@ -430,7 +430,10 @@ namespace Renvavex.WebUI.Areas.PConfig.Controllers
 
                         var msg = "命令已發送！";
 
-                        floorLockController.LockUpDownOperate(serialNumber.Split('-')[1], type == "1" ? "UP" : "DOWN", ref msg);
+                        if (floorLockController.LockUpDownOperate(serialNumber.Split('-')[1], type == "1" ? "UP" : "DOWN", ref msg) != "200")
+                        {
+                            return Error(msg);
+                        }
 
                         return Success(msg);
                     }
@@ -545,12 +548,12 @@ namespace Renvavex.WebUI.Areas.PConfig.Controllers
 
         public object GetLaneConfig()
         {
-            return ApiResponseHelper.ToJson(new
+            return Content(JsonHelper.ToJson(new
             {
                 Error = "error",
                 Message = "",
                 Data = "未知錯誤",
-            });
+            }));
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using Renvavex.Entity.PConfig;
@@ -175,7 +176,7 @@ namespace Renvavex.WebUI.Areas.PConfig.Controllers
             item.text = "請選擇";
             items.Add(item);
 
-            foreach (Generic.Enum.VehicleType res in Enum.GetValues(typeof(Generic.Enum.VehicleType)))
+            foreach (Generic.Enum.VehicleType res in Enum.GetValues(typeof(Generic.Enum.VehicleType)).Cast<Generic.Enum.VehicleType>().Distinct())
             {
                 string name = "";
 
