@@ -1,6 +1,6 @@
 // Stands in for the SR810 I/O box of the lanes (DeviceInfo IP/Port, 127.0.0.1:18009): its RS485 port 1 carries the
 // LED caption board frames (POST /RS485-1), its outputs pulse the barrier (POST /OUT-PULSE). GET /RECEIVED lists
-// the last requests it got, with the caption text read back from each frame.
+// the last requests it got (numbered n), with the caption text read back from each frame.
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
@@ -13,6 +13,7 @@ namespace Renvavex.Stubs.Hosts
     public class SR810Box : HttpHost
     {
         private readonly List<object> received = new List<object>();
+        private int count;
 
         protected override int Port => 18009;
 
@@ -42,13 +43,13 @@ namespace Renvavex.Stubs.Hosts
                 }
                 var ack = valid ? "06" : "15";
                 reply = JsonConvert.SerializeObject(new { REPLY = "OK", RECV = ((char)System.Convert.ToByte(ack, 16)).ToString(), RECV_HEX = ack });
-                record = new { path, body, board = valid ? bytes[2] & 0x0F : -1, units = valid ? text.Count : 0, text = Encoding.GetEncoding("Big5").GetString(text.ToArray()).TrimEnd(' '), valid };
+                record = new { n = ++count, path, body, board = valid ? bytes[2] & 0x0F : -1, units = valid ? text.Count : 0, text = Encoding.GetEncoding("Big5").GetString(text.ToArray()).TrimEnd(' '), valid };
             }
             else if (path == "/OUT-PULSE")
             {
                 var ok = new[] { "OUT1", "OUT2", "OUT3", "OUT4" }.Contains((string)json["PORT"]) && new[] { "ON", "OFF", "1", "0" }.Contains((string)json["SET"]);
                 reply = JsonConvert.SerializeObject(new { REPLY = ok ? "OK" : "ERROR" });
-                record = new { path, body, port = (string)json["PORT"] };
+                record = new { n = ++count, path, body, port = (string)json["PORT"] };
             }
             else
             {
@@ -57,7 +58,7 @@ namespace Renvavex.Stubs.Hosts
             lock (received)
             {
                 received.Add(record);
-                if (received.Count > 200)
+                if (received.Count > 500)
                 {
                     received.RemoveAt(0);
                 }
