@@ -101,6 +101,7 @@ namespace Renvavex.Tests
             {
                 var name = "入口" + Mark();
                 var id = Lane(web, name, "1", "1", "5", "0");
+                Assert.Contains("\"state\":\"success\"", web.Post("PConfig/Channel/Form", new Dictionary<string, string> { { "Id", id }, { "ChannelName", name }, { "InOutType", "1" }, { "Area", "1" }, { "RailingMachine", "5" } }, "PConfig/Channel/Form"));
                 var loaded = web.Post("PConfig/Channel/GetForm", new Dictionary<string, string> { { "primaryKey", id } });
                 Assert.Contains("\"RailingMachine\":\"5\"", loaded);
                 Assert.Contains("\"OpenHours\":\"00:00:00 - 00:00:00\"", loaded);
@@ -177,7 +178,8 @@ namespace Renvavex.Tests
             {
                 var mark = Mark();
                 var camera = Device(web, "相機" + mark, "9", "CAM-" + mark);
-                Assert.Contains("\"IP\":\"127.0.0.1\"", web.Post("PConfig/Device/GetForm", new Dictionary<string, string> { { "primaryKey", camera } }));
+                Assert.Contains("\"state\":\"success\"", web.Post("PConfig/Device/Form", new Dictionary<string, string> { { "IId", camera }, { "Name", "相機" + mark }, { "DeviceType", "9" }, { "IP", "127.0.0.1 " }, { "Port", "554" } }, "PConfig/Device/Form"));
+                Assert.Contains("\"IP\":\"127.0.0.1\",\"Port\":554", web.Post("PConfig/Device/GetForm", new Dictionary<string, string> { { "primaryKey", camera } }));
                 Assert.Contains("\"name\":\"SR810\"", web.Post("PConfig/Device/GetListTree", new Dictionary<string, string>()));
                 Assert.Contains("\"text\":\"車位鎖\"", web.Post("PConfig/Device/GetListSelectTree", new Dictionary<string, string>()));
                 Assert.Contains("請選擇", web.Post("PConfig/Device/GetEquipmentType", new Dictionary<string, string> { { "itemId", "9" } }));
@@ -237,7 +239,9 @@ namespace Renvavex.Tests
             using (var web = new WebSession())
             {
                 var name = "區" + Mark();
-                var id = Area(web, name, "1");
+                var id = Area(web, name + "x", "1");
+                Assert.Contains("\"state\":\"success\"", web.Post("PConfig/ParkingArea/Form", new Dictionary<string, string> { { "Id", id }, { "AreaName", name }, { "TotailNum", "30" }, { "FixedNum", "10" },
+                    { "TemporaryNum", "20" }, { "FRemainingNum", "10" }, { "TRemainingNum", "20" }, { "VehicleType", "1" } }, "PConfig/ParkingArea/Form"));
                 Assert.Contains($"{{\"id\":\"{id}\",\"text\":\"{name}\"", web.Get("PConfig/ParkingArea/GetAreaList"));
                 var types = web.Get("PConfig/ParkingArea/GetVehicleType");
                 Assert.Single(Regex.Matches(types, "\"text\":\"警車\"").Cast<Match>());
