@@ -1121,3 +1121,53 @@ CREATE TABLE IF NOT EXISTS `y_fixcarlog` (
     `OType` INT NULL,
     PRIMARY KEY (`Id`)
 ) DEFAULT CHARSET=utf8mb4;
+
+-- PConfig area and the caption service (issue 4)
+CREATE TABLE IF NOT EXISTS `p_appcloudserverconfig` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `AppType` INT NULL,
+    `CloudUsername` TEXT NULL,
+    `CloudPassword` TEXT NULL,
+    `SiteID` TEXT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `p_devicetype` (
+    `DId` INT NOT NULL AUTO_INCREMENT,
+    `Name` TEXT NULL,
+    `State` INT NULL,
+    `Remark` TEXT NULL,
+    `Code` TEXT NULL,
+    `ParentId` INT NULL,
+    PRIMARY KEY (`DId`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `p_equipmenttype` (
+    `EId` INT NOT NULL AUTO_INCREMENT,
+    `Name` TEXT NULL,
+    `State` INT NULL,
+    `Remark` TEXT NULL,
+    `Company` TEXT NULL,
+    `DeviceType` INT NULL,
+    PRIMARY KEY (`EId`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `p_notifyconfig` (
+    `NotifyConfigID` INT NOT NULL AUTO_INCREMENT,
+    `NotifyConfigName` TEXT NULL,
+    `NotifyType` INT NULL,
+    `Sender` TEXT NULL,
+    `Password` TEXT NULL,
+    `Receiver` TEXT NULL,
+    `Activated` INT NULL,
+    PRIMARY KEY (`NotifyConfigID`)
+) DEFAULT CHARSET=utf8mb4;
+
+-- Device types and IC-card pay types the device and settings pages offer.
+INSERT IGNORE INTO `p_devicetype` (`DId`, `Name`, `State`, `Remark`, `Code`, `ParentId`) VALUES
+(2, '車牌辨識相機', 1, '', 'LPR', 0), (5, '柵欄機', 1, '', 'Barrier', 0), (7, '自動繳費機', 1, '', 'APS', 0),
+(9, 'RTSP 攝影機', 1, '', 'CCTV', 0), (14, 'SR810', 1, '', 'SR810', 0), (15, '車位鎖', 1, '', 'Flap', 0),
+(16, 'SR710', 1, '', 'SR710', 0), (23, '字幕機', 1, '', 'Caption', 0);
+
+INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES
+(13, '悠遊卡', 'EasyCard', 1, ''), (20, '一卡通', 'iCash', 1, '');
