@@ -12,13 +12,5 @@ namespace Renvavex.Logic.Pbusiness
         {
             return Query(null, null, "Fid");
         }
-
-        /// <summary>
-        /// 某类型的规则 (2.车辆类型 3.优免类型)
-        /// </summary>
-        public List<OptimalFree> GetList(int type)
-        {
-            return Query("Type = @type", new { type }, "Fid");
-        }
     }
 }
