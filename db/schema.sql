@@ -1171,3 +1171,56 @@ INSERT IGNORE INTO `p_devicetype` (`DId`, `Name`, `State`, `Remark`, `Code`, `Pa
 
 INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES
 (13, '悠遊卡', 'EasyCard', 1, ''), (20, '一卡通', 'iCash', 1, '');
+
+-- issue 15 (LocalInterface payments and invoices): mobile pay orders, platform members; Taipei Pay (HighwaysUrl/Id/Key) at
+-- its stand-in 127.0.0.1:18013 with a numeric park id (the controller reads HighwaysId as an int)
+CREATE TABLE IF NOT EXISTS `m_mobilepayorder` (
+    `Id` BIGINT NOT NULL AUTO_INCREMENT,
+    `ParkId` BIGINT NULL,
+    `McrchantsId` TEXT NULL,
+    `AppId` TEXT NULL,
+    `SubAppID` TEXT NULL,
+    `SubMcrchantsId` TEXT NULL,
+    `BusinessType` INT NULL,
+    `RecordId` TEXT NULL,
+    `MerchantsNum` TEXT NULL,
+    `GoodsDescribe` TEXT NULL,
+    `OpenID` TEXT NULL,
+    `PayMoney` DECIMAL(18,2) NULL,
+    `PayOrderNum` TEXT NULL,
+    `PlatformNum` TEXT NULL,
+    `PayChannel` INT NULL,
+    `PayType` INT NULL,
+    `PayStatue` INT NULL,
+    `OrderStatue` INT NULL,
+    `PayValidTime` DATETIME NULL,
+    `PushBTime` DATETIME NULL,
+    `PushETime` DATETIME NULL,
+    `PushStatue` INT NULL,
+    `PushOneUrl` TEXT NULL,
+    `PushTwoUrl` TEXT NULL,
+    `CreateTime` DATETIME NULL,
+    `PayTime` DATETIME NULL,
+    `CallBackTime` DATETIME NULL,
+    `Remark` TEXT NULL,
+    `PayAddress` TEXT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `y_platformmember` (
+    `Id` VARCHAR(64) NOT NULL,
+    `PlatformId` INT NULL,
+    `MemberId` TEXT NULL,
+    `PlateNo` TEXT NULL,
+    `PhoneNo` TEXT NULL,
+    `MailBox` TEXT NULL,
+    `State` INT NULL,
+    `UpdateTime` DATETIME NULL,
+    `CreateTime` DATETIME NULL,
+    `Remark` TEXT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+UPDATE `p_allocation` SET
+    XmlStr = REPLACE(REPLACE(XmlStr, '<HighwaysUrl>http://127.0.0.1:18004<', '<HighwaysUrl>http://127.0.0.1:18013<'), '<HighwaysId>HW01<', '<HighwaysId>1001<'),
+    JsonStr = REPLACE(REPLACE(JsonStr, '"HighwaysUrl":"http://127.0.0.1:18004"', '"HighwaysUrl":"http://127.0.0.1:18013"'), '"HighwaysId":"HW01"', '"HighwaysId":"1001"');

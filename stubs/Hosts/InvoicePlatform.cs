@@ -1,9 +1,13 @@
 // Stands in for the Taiwan e-invoice value-added platform (setting InvoiceUrl): POS machines take invoice number rolls
-// and confirm them. multipart/form-data posts to /<Group>/<Api>.aspx, dispatched on the path.
+// and confirm them, send heartbeats, upload issued/voided invoices and allowances, and check their rolls and a day's
+// invoices. multipart/form-data posts to /<Group>/<Api>.aspx, dispatched on the path. An invoice is accepted only with
+// a number of a roll handed out here, once.
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Renvavex.Stubs.Hosts
 {
@@ -15,10 +19,16 @@ namespace Renvavex.Stubs.Hosts
         private const int RollSize = 50;
 
         /// <summary>
-        /// Next free number per period (YYYY+MM), and the rolls handed out ("MachineNo|IvWord|IvSNo|IvENo")
+        /// Next free number per period (YYYY+MM), the rolls handed out, the invoices uploaded (by number)
         /// </summary>
         private readonly Dictionary<string, int> next = new Dictionary<string, int>();
-        private readonly HashSet<string> handedOut = new HashSet<string>();
+        private readonly List<Roll> handedOut = new List<Roll>();
+        private readonly Dictionary<string, JObject> invoices = new Dictionary<string, JObject>();
+
+        private class Roll
+        {
+            public string MachineNo, YYYY, MM, IvWord, IvSNo, IvENo;
+        }
 
         protected override int Port => 18005;
 
@@ -47,19 +57,79 @@ namespace Renvavex.Stubs.Hosts
                         next[period] = start + RollSize * volume;
                         // the two letters of a period's track follow from its year and month
                         var word = "" + (char)('A' + int.Parse(year) % 26) + (char)('A' + int.Parse(month));
-                        var roll = new { ReturnInfo = "100", MachineNo = machineNo, YYYY = year, MM = month, InvoiceType = "07", IvWord = word,
-                            IvSNo = start.ToString("D8"), IvENo = (start + RollSize * volume - 1).ToString("D8"), RemainVolume = 0 };
-                        handedOut.Add($"{machineNo}|{word}|{roll.IvSNo}|{roll.IvENo}");
-                        return JsonConvert.SerializeObject(new[] { roll });
+                        var roll = new Roll { MachineNo = machineNo, YYYY = year, MM = month, IvWord = word, IvSNo = start.ToString("D8"), IvENo = (start + RollSize * volume - 1).ToString("D8") };
+                        handedOut.Add(roll);
+                        return JsonConvert.SerializeObject(new[] { new { ReturnInfo = "100", roll.MachineNo, roll.YYYY, roll.MM, InvoiceType = "07", roll.IvWord, roll.IvSNo, roll.IvENo, RemainVolume = 0 } });
                     case "/GetEInvoiceNo/IvNoReceiveOKAPI.aspx":
                         form.TryGetValue("IvWord", out var ivWord);
                         form.TryGetValue("IvSNo", out var ivSNo);
                         form.TryGetValue("IvENo", out var ivENo);
-                        return valid && handedOut.Contains($"{machineNo}|{ivWord}|{ivSNo}|{ivENo}") ? "100" : "201";
+                        return valid && handedOut.Any(r => r.MachineNo == machineNo && r.IvWord == ivWord && r.IvSNo == ivSNo && r.IvENo == ivENo) ? "100" : "201";
+                    case "/ReceiveEInvoice/PostHeartJumpAPI.aspx":
+                        // an empty answer: the machine is registered (it took rolls here); else 402 POS機號未登入系統
+                        return handedOut.Any(r => r.MachineNo == machineNo) ? "" : "402";
+                    case "/GetInfo/GetRangeCheckAPI.aspx":
+                        var rolls = handedOut.Where(r => r.MachineNo == machineNo && r.YYYY == year && r.MM == month).ToList();
+                        return rolls.Count == 0 ? "404" : JsonConvert.SerializeObject(rolls.Select(r => new { SIdentifier = form["Sidentifier"], r.MachineNo, r.YYYY, r.MM, r.IvWord, r.IvSNo, r.IvENo,
+                            Volume = (int.Parse(r.IvENo) - int.Parse(r.IvSNo) + 1) / RollSize }));
+                    case "/GetInfo/GetIvCheckInfoAPI.aspx":
+                        var day = Day(form["InvoiceDate"]);
+                        var found = invoices.Values.Where(i => (string)i["MachineNo"] == machineNo && Day((string)i["InvoiceDate"]) == day
+                            && !(form["ReturnCancel"] == "1" && (string)i["InvoiceState"] == "2")).ToList();
+                        return found.Count == 0 ? "405" : JsonConvert.SerializeObject(found.Select(i => new { InvoiceNumber = (string)i["InvoiceNumber"], InvoiceState = (string)i["InvoiceState"], InvoiceDate = day,
+                            SIdentifier = (string)i["SIdentifier"], BIdentifier = (string)i["BIdentifier"], InvoiceType = (string)i["InvoiceType"], TotalAMT = (int)i["TotalAMT"] }));
+                    case "/ReceiveEInvoice/PostWebAPI.aspx":
+                    case "/ReceiveEInvoice/PostAceWebAPI.aspx":
+                        return Upload(request.Url.AbsolutePath.Contains("Ace"), form);
                     default:
                         throw new KeyNotFoundException("no such API: " + request.Url.AbsolutePath);
                 }
             }
+        }
+
+        /// <summary>
+        /// A date (yyyyMMdd, yyyy/M/d, yyyy-MM-dd) as yyyyMMdd
+        /// </summary>
+        private static string Day(string date)
+        {
+            return System.DateTime.TryParseExact(date, new[] { "yyyyMMdd", "yyyy/M/d", "yyyy-M-d" }, null, System.Globalization.DateTimeStyles.None, out var d) ? d.ToString("yyyyMMdd") : date;
+        }
+
+        /// <summary>
+        /// Invoices (or allowances against uploaded invoices) in JsonMain: each accepted or refused with its reason
+        /// </summary>
+        private string Upload(bool allowance, Dictionary<string, string> form)
+        {
+            var done = new List<string>();
+            var errors = new List<object>();
+            bool known = form.TryGetValue("Sidentifier", out var seller) && seller != "" && form.TryGetValue("ApiKey", out var key) && key != "";
+            foreach (JObject main in known ? JArray.Parse(form["JsonMain"]) : new JArray())
+            {
+                var number = (string)main[allowance ? "AceNumber" : "InvoiceNumber"];
+                var roll = handedOut.FirstOrDefault(r => number != null && number.Length == 10 && number.StartsWith(r.IvWord)
+                    && string.CompareOrdinal(number.Substring(2), r.IvSNo) >= 0 && string.CompareOrdinal(number.Substring(2), r.IvENo) <= 0);
+                string error = allowance ? (invoices.ContainsKey(number ?? "") ? null : "發票不存在")
+                    : roll == null ? "發票號碼不在配號區間" : invoices.TryGetValue(number, out var old) && (string)old["InvoiceState"] == (string)main["InvoiceState"] ? "發票重複" : null;
+                if (error != null)
+                {
+                    errors.Add(new { SIdentifier = seller, InvoiceNumber = number, InvoiceDate = (string)main[allowance ? "AceDate" : "InvoiceDate"], InvoiceState = (string)main[allowance ? "AceState" : "InvoiceState"], ErrMsg = error });
+                    continue;
+                }
+                if (!allowance)
+                {
+                    main["MachineNo"] = roll.MachineNo;
+                    invoices[number] = main;
+                }
+                done.Add(number);
+            }
+            var postError = known ? "" : "Y";
+            var errorInfo = known ? JsonConvert.SerializeObject(errors) : "Sidentifier/ApiKey 錯誤";
+            var postTime = System.DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss");
+            if (allowance)
+            {
+                return JsonConvert.SerializeObject(new { PostID = postTime, PostError = postError, AceSuccessMsg = string.Join(",", done), AceErrorMsgCount = errors.Count.ToString(), AceErrorMsgInfo = errorInfo, PostTime = postTime });
+            }
+            return JsonConvert.SerializeObject(new[] { new { PostID = postTime, PostError = postError, IvSuccessMsg = string.Join(",", done), IvErrorMsgCount = errors.Count.ToString(), IvErrorMsgInfo = errorInfo, PostTime = postTime } });
         }
     }
 }

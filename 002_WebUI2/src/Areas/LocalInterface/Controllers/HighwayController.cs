@@ -20,6 +20,7 @@ using System.Threading;
 using Renvavex.Logic.FCar;
 using Renvavex.Entity.FCar;
 using Renvavex.Utility.Format;
+using MyLog = Renvavex.Utility.MyLog;
 
 namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
 {
@@ -164,7 +165,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
             {
                 InOutRecordLogic inoutLogic = new InOutRecordLogic();
                 int total = 0;
-                List<InOutRecord> result = inoutLogic.GetInList(0, 10, out total, string.Format(" State=1 and TrafficUpload=0 and InTime>='{0}' and InTime<='{1}'", DateTime.Now.AddSeconds(-28), DateTime.Now.AddSeconds(-2)), 0);
+                List<InOutRecord> result = inoutLogic.GetInList(0, 10, ref total, string.Format(" State=1 and TrafficUpload=0 and InTime>='{0}' and InTime<='{1}'", DateTime.Now.AddSeconds(-28), DateTime.Now.AddSeconds(-2)), 0);
 
 
                 if (result.Count > 0)
@@ -274,7 +275,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
             {
                 InOutRecordLogic inoutLogic = new InOutRecordLogic();
                 int total = 0;
-                List<InOutRecord> result = inoutLogic.GetOutList(0, 10, out total, string.Format(" State=2 and TrafficUpload=1 and OutTime>='{0}' and OutTime<='{1}'", DateTime.Now.AddSeconds(-28), DateTime.Now.AddSeconds(-2))).OrderBy(t => t.OutTime).ToList().Distinct(new LambdaComparer<InOutRecord>((a, b) => a.PId == b.PId, (obj) => obj.ToString().GetHashCode())).ToList();
+                List<InOutRecord> result = inoutLogic.GetOutList(0, 10, ref total, string.Format(" State=2 and TrafficUpload=1 and OutTime>='{0}' and OutTime<='{1}'", DateTime.Now.AddSeconds(-28), DateTime.Now.AddSeconds(-2))).OrderBy(t => t.OutTime).ToList().Distinct(new LambdaComparer<InOutRecord>((a, b) => a.PId == b.PId, (obj) => obj.ToString().GetHashCode())).ToList();
 
                 if (result.Count > 0)
                 {
@@ -402,7 +403,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
             {
                 InOutRecordLogic inoutLogic = new InOutRecordLogic();
                 int total = 0;
-                List<InOutRecord> result = inoutLogic.GetOutList(0, 80, out total, string.Format(@" State=2 and (TrafficUpload=0 or TrafficUpload=3 or TrafficUpload=1) "))
+                List<InOutRecord> result = inoutLogic.GetOutList(0, 80, ref total, string.Format(@" State=2 and (TrafficUpload=0 or TrafficUpload=3 or TrafficUpload=1) "))
                     .OrderBy(t => t.OutTime).ToList();
 
                 if (result.Count > 0)
@@ -807,7 +808,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                                 Model.Bltime = Convert.ToDateTime(ReserveStart);
                                 Model.Eltime = ReserveEnd;
                                 Model.Btime = Model.Bltime;
-                                Model.Etime = Model.Bltime;
+                                Model.Etime = Model.Eltime;
                                 Model.RenewalType = 0;
                                 Model.DayNum = 0;
                                 Model.Accounts = 0.0;
@@ -825,6 +826,9 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                                     CareffectiveLogic ca_Log = new CareffectiveLogic();
                                     if (ca_Log.GetCareffectivelog(fixModel.Id, ReserveStart, ReserveEnd) == null)
                                     {
+                                        Model.IId = fixModel.Id;
+                                        fixModel.BeginTime = ReserveStart;
+                                        fixModel.EndTime = ReserveEnd;
                                         ca_Log.Insert(Model, fixModel);
                                     }
 
@@ -1460,18 +1464,18 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                             {
                                 double coupon = Convert.ToDouble(SettingHelper.GetXmlFileNodeValue("VouchersMoney"));
 
-                                parking.CalculateCharge(inModel, out payMoney, out SalesType, out DiscType, out FreeCost);
+                                parking.CalculateCharge(inModel, ref payMoney, ref SalesType, ref DiscType, ref FreeCost);
                                 payMoney = payMoney - coupon;
                             }
                         }
                         else
                         {
-                            parking.CalculateCharge(inModel, out payMoney, out SalesType, out DiscType, out FreeCost);
+                            parking.CalculateCharge(inModel, ref payMoney, ref SalesType, ref DiscType, ref FreeCost);
                         }
                     }
                     else
                     {
-                        parking.CalculateCharge(inModel, out payMoney, out SalesType, out DiscType, out FreeCost);
+                        parking.CalculateCharge(inModel, ref payMoney, ref SalesType, ref DiscType, ref FreeCost);
                     }
                     
                     model.parkingId = request.parkingId;

@@ -9,13 +9,9 @@ using Renvavex.Entity.MobilePay;
 using Renvavex.Logic.MobilePay;
 using Renvavex.Logic.PRecord;
 using Renvavex.Utility;
-using Renvavex.Utility.EnumExtensions;
 using Renvavex.Utility.Log;
 using Renvavex.Utility.ResponseModels;
-using Renvavex.Utility.RestSharp;
-using Renvavex.Utility.Rsa;
 using Renvavex.Utility.SettingOperator;
-using Renvavex.Utility.StringOperator;
 using Renvavex.Utility.JsonXml;
 using System.Net;
 using Newtonsoft.Json;
@@ -262,7 +258,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                     GoodsDescribe = record.InPlate,
                     OpenID = string.Empty,
                     PayMoney = Convert.ToDecimal(amount),
-                    PayOrderNum = DateTime.Now.ToString("yyyyMMddHHmmssfff") + record.Id.Substring(1, 4),
+                    PayOrderNum = DateTime.Now.ToString("yyyyMMddHHmmssfff") + record.Id.PadLeft(5, '0').Substring(1, 4),
                     PlatformNum = string.Empty,
                     PayChannel = 3,
                     PayType = (int)PayType.CMJ,

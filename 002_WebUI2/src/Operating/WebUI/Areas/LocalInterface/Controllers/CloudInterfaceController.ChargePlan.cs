@@ -11,5 +11,10 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
         {
             throw new NotImplementedException("cloud interface: issue 13");
         }
+
+        public string MobilePayOperate(string plateNo, string recordId, string payType, string payable, string payTime, string orderNum, string payWay)
+        {
+            throw new NotImplementedException("cloud interface: issue 13");
+        }
     }
 }
