@@ -30,7 +30,7 @@ namespace Renvavex.Logic.FCar
         /// </summary>
         public DataTable ParkingCarShare()
         {
-            return CoreSql.Table("SELECT c.Id, c.AverageType, a.UnitPrice FROM y_carinfo c JOIN y_averagerentaltype a ON a.Id = c.AverageType WHERE c.RecyclingState = 1 AND c.AverageType > 0");
+            return DataTableQuery.Table("SELECT c.Id, c.AverageType, a.UnitPrice FROM y_carinfo c JOIN y_averagerentaltype a ON a.Id = c.AverageType WHERE c.RecyclingState = 1 AND c.AverageType > 0");
         }
     }
 }

@@ -70,7 +70,7 @@ namespace Renvavex.Logic.PRecord
         /// </summary>
         public DataTable GroupFreeDisDutyCharge(string userName, DateTime begin, DateTime end, int operateType, int kind)
         {
-            return CoreSql.Table("SELECT SUM(PayAmount) AS Amount, COALESCE(SUM(Num), 0) AS Num FROM r_chargerecord WHERE ChargeState = 1 AND PayType = 2 " +
+            return DataTableQuery.Table("SELECT SUM(PayAmount) AS Amount, COALESCE(SUM(Num), 0) AS Num FROM r_chargerecord WHERE ChargeState = 1 AND PayType = 2 " +
                 "AND CreateName = @userName AND PayTime >= @begin AND PayTime <= @end AND OType = @operateType AND ORemark = @remark",
                 new { userName, begin, end, operateType, remark = kind == 1 ? "抵扣" : "折扣" });
         }
@@ -96,7 +96,7 @@ namespace Renvavex.Logic.PRecord
         /// </summary>
         public DataTable GroupPayType(DateTime begin, DateTime end, string extraWhere)
         {
-            return CoreSql.Table("SELECT DATE_FORMAT(PayTime, '%Y-%m-%d') AS Date, PayType, SUM(PayAmount) AS tm, COUNT(*) AS Num FROM r_chargerecord " +
+            return DataTableQuery.Table("SELECT DATE_FORMAT(PayTime, '%Y-%m-%d') AS Date, PayType, SUM(PayAmount) AS tm, COUNT(*) AS Num FROM r_chargerecord " +
                 $"WHERE PayTime >= @begin AND PayTime < @end {extraWhere} GROUP BY DATE_FORMAT(PayTime, '%Y-%m-%d'), PayType", new { begin, end });
         }
 
@@ -105,7 +105,7 @@ namespace Renvavex.Logic.PRecord
         /// </summary>
         public DataTable GroupFreeDiscount(DateTime begin, DateTime end)
         {
-            return CoreSql.Table("SELECT DATE_FORMAT(PayTime, '%Y-%m-%d') AS Date, FreeId, SUM(PayAmount) AS tm, SUM(Num) AS Num FROM r_chargerecord " +
+            return DataTableQuery.Table("SELECT DATE_FORMAT(PayTime, '%Y-%m-%d') AS Date, FreeId, SUM(PayAmount) AS tm, SUM(Num) AS Num FROM r_chargerecord " +
                 "WHERE PayTime >= @begin AND PayTime < @end AND PayType = 2 AND ChargeState = 1 GROUP BY DATE_FORMAT(PayTime, '%Y-%m-%d'), FreeId", new { begin, end });
         }
     }

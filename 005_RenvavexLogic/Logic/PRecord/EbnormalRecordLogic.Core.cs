@@ -14,7 +14,7 @@ namespace Renvavex.Logic.PRecord
         /// </summary>
         public DataTable GroupFreeEbnormalRecord(string userName, DateTime begin, DateTime end, int type)
         {
-            return CoreSql.Table("SELECT COUNT(*) AS Num FROM r_ebnormalrecord WHERE OperateName = @userName AND OperateTime >= @begin AND OperateTime <= @end AND LogType = @type",
+            return DataTableQuery.Table("SELECT COUNT(*) AS Num FROM r_ebnormalrecord WHERE OperateName = @userName AND OperateTime >= @begin AND OperateTime <= @end AND LogType = @type",
                 new { userName, begin, end, type });
         }
     }
