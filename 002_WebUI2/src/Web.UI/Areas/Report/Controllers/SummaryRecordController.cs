@@ -7,7 +7,6 @@ using System.Web;
 using System.Web.Mvc;
 using Renvavex.Logic.PRecord;
 using Renvavex.Utility.Format;
-using Renvavex.Utility.Params;
 using Renvavex.Utility.ResponseModels;
 using Renvavex.WebUI.Areas.Report.Models;
 using Renvavex.WebUI.Controllers;
@@ -16,10 +15,7 @@ using Renvavex.WebUI.WebUtil;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
 using NPOI.SS.Util;
-using Renvavex.WebUI.Areas.Order.Models;
-using Renvavex.WebUI.Areas.Authority.Models;
 using Newtonsoft.Json;
-using Renvavex.Entity.Procedure;
 
 namespace Renvavex.WebUI.Areas.Report.Controllers
 {

@@ -1,0 +1,110 @@
+using Dapper;
+using Renvavex.Entity.PRecord;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+
+namespace Renvavex.Logic.PRecord
+{
+    /// <summary>
+    /// 支付记录 (r_chargerecord)
+    /// </summary>
+    public partial class ChargeRecordLogic : BaseLogic<ChargeRecord>
+    {
+        /// <summary>
+        /// 支付记录连同支付方式名称、优惠名称及入出场时间, 条件用其列名
+        /// </summary>
+        private const string PayRecordSource = "(SELECT c.*, p.PayName, f.Name FreeName, r.InTime, r.OutTime FROM `r_chargerecord` c"
+            + " LEFT JOIN `y_paytype` p ON p.Pid = c.PayType LEFT JOIN `y_optimalfree` f ON f.Fid = c.FreeId"
+            + " LEFT JOIN `r_inoutrecord` r ON r.Id = CAST(c.LogId AS CHAR)) t";
+
+        private const string PayRecordColumns = "SELECT CAST(LogId AS CHAR) Id, PlateNo, OrderNum, DATE_FORMAT(InTime, '%Y-%m-%d %H:%i:%s') InTime,"
+            + " DATE_FORMAT(OutTime, '%Y-%m-%d %H:%i:%s') OutTime, CAST(PayAmount AS CHAR) PayAmount, CAST(TimeNum AS CHAR) TimeNum, PayName, MembersId,"
+            + " DATE_FORMAT(PayTime, '%Y-%m-%d %H:%i:%s') PayTime, DATE_FORMAT(CreateTime, '%Y-%m-%d %H:%i:%s') CreateTime, CreateName,"
+            + " ChargeRemark Remark, FreeName, IFNULL(PayType, 0) PayType, OrgId, ORemark FROM " + PayRecordSource;
+
+        /// <summary>
+        /// 时段内 (含结束日) 的有效支付, 连同其发票号码 (TaxID, 电子发票按入出场记录与订单号对应); posName 为设备号, area 为入场区域, 空则不限
+        /// </summary>
+        public List<PayRecordDateTime> GetPayRecordsWithInvoice(DateTime begin, DateTime end, string posName, string area)
+        {
+            var sql = "SELECT CAST(c.Id AS CHAR) Id, c.PlateNo, c.OrderNum, CAST(c.PayAmount AS CHAR) PayAmount, c.PayTime, c.CreateTime, c.CreateName,"
+                + " IFNULL(c.PayType, 0) PayType, c.OrgId, c.ORemark, e.TaxNumber TaxID, e.VerificationCode FROM `r_chargerecord` c"
+                + " LEFT JOIN `r_electronicinvoice` e ON e.RecordId = CAST(c.LogId AS CHAR) AND e.OrderNum = c.OrderNum"
+                + " LEFT JOIN `r_inoutrecord` r ON r.Id = CAST(c.LogId AS CHAR)"
+                + " WHERE c.ChargeState = 1 AND c.PayTime >= @begin AND c.PayTime < @end"
+                + (string.IsNullOrEmpty(posName) ? "" : " AND c.EquipmentNo = @posName")
+                + (string.IsNullOrEmpty(area) ? "" : " AND r.Area = @area") + " ORDER BY c.PayTime";
+            using (var conn = DbContext.Open())
+            {
+                return conn.Query<PayRecordDateTime>(sql, new { begin, end = end.Date.AddDays(1), posName, area }).ToList();
+            }
+        }
+
+        /// <summary>
+        /// 按 groupColumn (操作员) 统计: OperateName, PaySum, PayCount
+        /// </summary>
+        public DataTable GroupOperatorCash(string where, string groupColumn)
+        {
+            return SummaryTable.Fill($"SELECT {groupColumn} OperateName, CAST(SUM(PayAmount) AS CHAR) PaySum, COUNT(*) PayCount FROM `{Table}`"
+                + Where(where) + $" GROUP BY {groupColumn} ORDER BY {groupColumn}");
+        }
+
+        /// <summary>
+        /// 按操作员与优惠 (FreeId) 统计: Type, OperateName, PaySum, PayCount
+        /// </summary>
+        public DataTable GroupOperatorFree(string where)
+        {
+            return SummaryTable.Fill($"SELECT FreeId Type, CreateName OperateName, CAST(SUM(PayAmount) AS CHAR) PaySum, COUNT(*) PayCount FROM `{Table}`"
+                + Where(where) + " GROUP BY CreateName, FreeId ORDER BY CreateName, FreeId");
+        }
+
+        /// <summary>
+        /// 按支付方式统计: Type (支付方式编号), PaySum, PayCount
+        /// </summary>
+        public DataTable GroupPayType(string where)
+        {
+            return SummaryTable.Fill($"SELECT CAST(PayType AS CHAR) Type, CAST(SUM(PayAmount) AS CHAR) PaySum, COUNT(*) PayCount FROM `{Table}`"
+                + Where(where) + " GROUP BY PayType ORDER BY PayType");
+        }
+
+        /// <summary>
+        /// 支付记录分页 (Id 为入出场记录编号)
+        /// </summary>
+        public List<PayRecord> GetPayRecordList(int page, int limit, ref int total, string where)
+        {
+            using (var conn = DbContext.Open())
+            {
+                total = conn.ExecuteScalar<int>("SELECT COUNT(*) FROM " + PayRecordSource + Where(where));
+                var sql = PayRecordColumns + Where(where) + " ORDER BY PayTime DESC";
+                if (limit > 0)
+                {
+                    sql += $" LIMIT {Math.Max(page - 1, 0) * (long)limit}, {limit}";
+                }
+                return conn.Query<PayRecord>(sql).ToList();
+            }
+        }
+
+        /// <summary>
+        /// 支付记录 (导出)
+        /// </summary>
+        public List<PayRecord> GetPayRecordList(string where)
+        {
+            int total = 0;
+            return GetPayRecordList(1, 0, ref total, where);
+        }
+
+        /// <summary>
+        /// 优惠/免费支付记录, 连同优惠名称 (FreeName)
+        /// </summary>
+        public List<ChargeRecord> GetPayFreeList(string where)
+        {
+            using (var conn = DbContext.Open())
+            {
+                return conn.Query<ChargeRecord>("SELECT * FROM (SELECT c.*, f.Name FreeName FROM `r_chargerecord` c"
+                    + " LEFT JOIN `y_optimalfree` f ON f.Fid = c.FreeId) t" + Where(where) + " ORDER BY PayTime").ToList();
+            }
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using Renvavex.Entity.Pbusiness;
+using System.Collections.Generic;
+
+namespace Renvavex.Logic.Pbusiness
+{
+    /// <summary>
+    /// 优惠规则 (y_optimalfree)
+    /// </summary>
+    public partial class OptimalFreeLogic : BaseLogic<OptimalFree>
+    {
+        public List<OptimalFree> GetList()
+        {
+            return Query(null, null, "Fid");
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using Renvavex.Entity.Pbusiness;
+using System.Collections.Generic;
+
+namespace Renvavex.Logic.Pbusiness
+{
+    /// <summary>
+    /// 支付方式 (y_paytype)
+    /// </summary>
+    public partial class PayTypeLogic : BaseLogic<PayType>
+    {
+        /// <summary>
+        /// 全部支付方式, 按编号
+        /// </summary>
+        public List<PayType> GetList()
+        {
+            return Query(null, null, "Pid");
+        }
+    }
+}
