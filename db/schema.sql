@@ -738,3 +738,70 @@ CREATE TABLE IF NOT EXISTS `y_carinfo` (
 
 -- The app types the app-record report names (y_paytype.Pid = AppType).
 INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES (14, 'Gardatia', '14', 1, ''), (15, '和雲 Pay', '15', 1, ''), (16, '停車大聲公', '16', 1, '');
+
+-- Report summaries (issue 10): charge details, e-invoices, daily summary rows
+CREATE TABLE IF NOT EXISTS `r_chargecustomrecord` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `Rid` TEXT NULL,
+    `LogId` BIGINT NULL,
+    `RecordId` TEXT NULL,
+    `PlateNo` TEXT NULL,
+    `Actual` DOUBLE NULL,
+    `PayAmount` DOUBLE NULL,
+    `FreeCost` DOUBLE NULL,
+    `PreferentialCost` DOUBLE NULL,
+    `ElectronicCost` DOUBLE NULL,
+    `OtherCost` DOUBLE NULL,
+    `OType` INT NULL,
+    `PayType` INT NULL,
+    `DiscountFree` INT NULL,
+    `PayTime` DATETIME NULL,
+    `LastTime` DATETIME NULL,
+    `ChargeState` INT NULL,
+    `CreateTime` DATETIME NULL,
+    `CreateName` TEXT NULL,
+    `ChargeRemark` TEXT NULL,
+    `ORemark` TEXT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_electronicinvoice` (
+    `Id` VARCHAR(64) NOT NULL,
+    `PlatformId` INT NULL,
+    `TaxNumber` TEXT NULL,
+    `OrderNum` TEXT NULL,
+    `RecordId` TEXT NULL,
+    `OrderId` TEXT NULL,
+    `PlateNo` TEXT NULL,
+    `OpenTime` DATETIME NULL,
+    `CreateTime` DATETIME NULL,
+    `Amount` DOUBLE NULL,
+    `State` INT NULL,
+    `InvalidTime` DATETIME NULL,
+    `InvalidName` TEXT NULL,
+    `Remark` TEXT NULL,
+    `RecordType` INT NULL,
+    `Message` TEXT NULL,
+    `InvoiceType` INT NULL,
+    `MachineNo` TEXT NULL,
+    `VerificationCode` TEXT NULL,
+    `IsUpload` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_recordsummary` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `Date` DATETIME NULL,
+    `BeginTime` DATETIME NULL,
+    `EndTime` DATETIME NULL,
+    `OperateType` INT NULL,
+    `DataType` INT NULL,
+    `DataTypeName` TEXT NULL,
+    `Amount` DOUBLE NULL,
+    `Count` INT NULL,
+    `OperateName` TEXT NULL,
+    `CreateTime` DATETIME NULL,
+    `Upload` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+

@@ -1,9 +1,7 @@
-using Dapper;
 using Renvavex.Entity.PRecord;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Linq;
 
 namespace Renvavex.Logic.PRecord
 {
@@ -22,16 +20,11 @@ namespace Renvavex.Logic.PRecord
         /// </summary>
         public List<ChargePayRecordInfo> GeCustomRecordList(int page, int limit, ref int count, string where)
         {
-            var sql = "SELECT CAST(LogId AS CHAR) Id, IFNULL(RecordId, '') OrderNo, PlateNo, CAST(Actual AS CHAR) Actual, CAST(PayAmount AS CHAR) PayAmount,"
-                + " CAST(FreeCost AS CHAR) FreeCost, CAST(PreferentialCost AS CHAR) PreferentialCost, CAST(ElectronicCost AS CHAR) ElectronicCost, PayName,"
-                + " DATE_FORMAT(PayTime, '%Y-%m-%d %H:%i:%s') PayTime, IFNULL(DATE_FORMAT(LastTime, '%Y-%m-%d %H:%i:%s'), '') LastTime,"
-                + " DATE_FORMAT(CreateTime, '%Y-%m-%d %H:%i:%s') CreateTime, CreateName, ChargeRemark Remark, IFNULL(PayType, 0) PayType, ORemark"
-                + " FROM " + CustomSource + Where(where) + $" ORDER BY PayTime DESC LIMIT {Math.Max(page - 1, 0) * (long)limit}, {limit}";
-            using (var conn = DbContext.Open())
-            {
-                count = conn.ExecuteScalar<int>("SELECT COUNT(*) FROM " + CustomSource + Where(where));
-                return conn.Query<ChargePayRecordInfo>(sql).ToList();
-            }
+            return JoinQuery.Page<ChargePayRecordInfo>("CAST(LogId AS CHAR) Id, IFNULL(RecordId, '') OrderNo, PlateNo, CAST(Actual AS CHAR) Actual,"
+                + " CAST(PayAmount AS CHAR) PayAmount, CAST(FreeCost AS CHAR) FreeCost, CAST(PreferentialCost AS CHAR) PreferentialCost,"
+                + " CAST(ElectronicCost AS CHAR) ElectronicCost, PayName, DATE_FORMAT(PayTime, '%Y-%m-%d %H:%i:%s') PayTime,"
+                + " IFNULL(DATE_FORMAT(LastTime, '%Y-%m-%d %H:%i:%s'), '') LastTime, DATE_FORMAT(CreateTime, '%Y-%m-%d %H:%i:%s') CreateTime,"
+                + " CreateName, ChargeRemark Remark, IFNULL(PayType, 0) PayType, ORemark", CustomSource, where, null, "PayTime DESC", page, limit, out count);
         }
 
         /// <summary>

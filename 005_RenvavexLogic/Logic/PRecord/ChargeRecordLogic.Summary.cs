@@ -19,10 +19,10 @@ namespace Renvavex.Logic.PRecord
             + " LEFT JOIN `y_paytype` p ON p.Pid = c.PayType LEFT JOIN `y_optimalfree` f ON f.Fid = c.FreeId"
             + " LEFT JOIN `r_inoutrecord` r ON r.Id = CAST(c.LogId AS CHAR)) t";
 
-        private const string PayRecordColumns = "SELECT CAST(LogId AS CHAR) Id, PlateNo, OrderNum, DATE_FORMAT(InTime, '%Y-%m-%d %H:%i:%s') InTime,"
+        private const string PayRecordColumns = "CAST(LogId AS CHAR) Id, PlateNo, OrderNum, DATE_FORMAT(InTime, '%Y-%m-%d %H:%i:%s') InTime,"
             + " DATE_FORMAT(OutTime, '%Y-%m-%d %H:%i:%s') OutTime, CAST(PayAmount AS CHAR) PayAmount, CAST(TimeNum AS CHAR) TimeNum, PayName, MembersId,"
             + " DATE_FORMAT(PayTime, '%Y-%m-%d %H:%i:%s') PayTime, DATE_FORMAT(CreateTime, '%Y-%m-%d %H:%i:%s') CreateTime, CreateName,"
-            + " ChargeRemark Remark, FreeName, IFNULL(PayType, 0) PayType, OrgId, ORemark FROM " + PayRecordSource;
+            + " ChargeRemark Remark, FreeName, IFNULL(PayType, 0) PayType, OrgId, ORemark";
 
         /// <summary>
         /// 时段内 (含结束日) 的有效支付, 连同其发票号码 (TaxID, 电子发票按入出场记录与订单号对应); posName 为设备号, area 为入场区域, 空则不限
@@ -74,16 +74,7 @@ namespace Renvavex.Logic.PRecord
         /// </summary>
         public List<PayRecord> GetPayRecordList(int page, int limit, ref int total, string where)
         {
-            using (var conn = DbContext.Open())
-            {
-                total = conn.ExecuteScalar<int>("SELECT COUNT(*) FROM " + PayRecordSource + Where(where));
-                var sql = PayRecordColumns + Where(where) + " ORDER BY PayTime DESC";
-                if (limit > 0)
-                {
-                    sql += $" LIMIT {Math.Max(page - 1, 0) * (long)limit}, {limit}";
-                }
-                return conn.Query<PayRecord>(sql).ToList();
-            }
+            return JoinQuery.Page<PayRecord>(PayRecordColumns, PayRecordSource, where, null, "PayTime DESC", page, limit, out total);
         }
 
         /// <summary>

@@ -8,6 +8,7 @@ using Renvavex.Utility.Log;
 using Renvavex.Utility.ResponseModels;
 using Renvavex.WebUI.Areas.Report.Models;
 using Renvavex.WebUI.Filters;
+using Renvavex.WebUI.WebUtil;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using NPOI.HSSF.UserModel;
@@ -624,9 +625,9 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
             #region 設置文件參數並生成
             //文档格式设置
-            BaseFont songsong = BaseFont.CreateFont(@"C:\WINDOWS\Fonts\simsun.ttc,1", BaseFont.IDENTITY_H, false);
-            Font fontTitle = new Font(songsong, 12, 0, BaseColor.BLACK);
-            Font fontTitleE = new Font(songsong, 10, 0, BaseColor.BLACK);
+            BaseFont songsong = BaseFont.CreateFont(ConfigComon.PdfFont, BaseFont.IDENTITY_H, false);
+            Font fontTitle = new Font(songsong, 12, 0, BaseColor.Black);
+            Font fontTitleE = new Font(songsong, 10, 0, BaseColor.Black);
             Font fontE = new Font(songsong, 10);
 
             //打开文档

@@ -19,6 +19,7 @@ using Renvavex.Utility.Format;
 using Renvavex.Utility.ResponseModels;
 using Renvavex.WebUI.Controllers;
 using Renvavex.WebUI.Filters;
+using Renvavex.WebUI.WebUtil;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using NPOI.HSSF.UserModel;
@@ -613,8 +614,8 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             
 
             // 載入支援中文的字型
-            BaseFont baseFont = BaseFont.CreateFont("C:\\WINDOWS\\Fonts\\msjh.ttc,1", BaseFont.IDENTITY_H, false);
-            Font headerFont = new Font(baseFont, 12, Font.NORMAL, BaseColor.BLACK);
+            BaseFont baseFont = BaseFont.CreateFont(ConfigComon.PdfFont, BaseFont.IDENTITY_H, false);
+            Font headerFont = new Font(baseFont, 12, Font.NORMAL, BaseColor.Black);
             Font columnFont = new Font(baseFont, 10);
 
             document.Open();
