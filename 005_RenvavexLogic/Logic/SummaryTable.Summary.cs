@@ -4,7 +4,7 @@ using System.Data;
 namespace Renvavex.Logic
 {
     /// <summary>
-    /// 统计查询 (GROUP BY) 的结果表
+    /// 统计查询 (GROUP BY) 的结果表, 行按查询的顺序
     /// </summary>
     internal static class SummaryTable
     {
@@ -14,7 +14,16 @@ namespace Renvavex.Logic
             using (var reader = conn.ExecuteReader(sql, param))
             {
                 var table = new DataTable();
-                table.Load(reader);
+                for (int i = 0; i < reader.FieldCount; i++)
+                {
+                    table.Columns.Add(reader.GetName(i), reader.GetFieldType(i));
+                }
+                while (reader.Read())
+                {
+                    var values = new object[reader.FieldCount];
+                    reader.GetValues(values);
+                    table.Rows.Add(values);
+                }
                 return table;
             }
         }

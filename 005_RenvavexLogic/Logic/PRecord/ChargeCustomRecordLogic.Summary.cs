@@ -41,7 +41,7 @@ namespace Renvavex.Logic.PRecord
         }
 
         /// <summary>
-        /// 每日停车合计: Date, stayTime (秒, 自上次缴费或入场起), CNum (车次); payType "0" 不限
+        /// 每日每支付方式停车合计: Date, PayType, stayTime (秒, 自上次缴费或入场起), CNum (车次); payType "0" 不限
         /// </summary>
         public DataTable GroupDayParkingSum(DateTime begin, DateTime end, string payType)
         {
@@ -69,9 +69,9 @@ namespace Renvavex.Logic.PRecord
 
         private DataTable ParkingSum(string dateFormat, DateTime begin, DateTime end, string payType)
         {
-            return SummaryTable.Fill($"SELECT DATE_FORMAT(c.PayTime, {dateFormat}) `Date`,"
+            return SummaryTable.Fill($"SELECT DATE_FORMAT(c.PayTime, {dateFormat}) `Date`, IFNULL(c.PayType, 0) PayType,"
                 + " CAST(SUM(IFNULL(TIMESTAMPDIFF(SECOND, IFNULL(c.LastTime, r.InTime), c.PayTime), 0)) AS SIGNED) stayTime, COUNT(DISTINCT c.LogId) CNum"
-                + $" FROM `{Table}` c LEFT JOIN `r_inoutrecord` r ON r.Id = CAST(c.LogId AS CHAR)" + Range(payType) + " GROUP BY 1 ORDER BY 1", new { begin, end });
+                + $" FROM `{Table}` c LEFT JOIN `r_inoutrecord` r ON r.Id = CAST(c.LogId AS CHAR)" + Range(payType) + " GROUP BY 1, 2 ORDER BY 1, 2", new { begin, end });
         }
     }
 }

@@ -756,7 +756,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                                     if (j < (dataSource.Columns.Count - 3))
                                     {
                                         range = new CellRangeAddress(i + 1, i + 2, j, j);
-                                        sheet.AddMergedRegion(range);
+                                        sheet.AddMergedRegionUnsafe(range);
                                     }
                                 }
                             }
@@ -913,7 +913,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                                     if (j < (dataSource.Columns.Count - 3))
                                     {
                                         range = new CellRangeAddress(i + 1, i + 2, j, j);
-                                        sheet.AddMergedRegion(range);
+                                        sheet.AddMergedRegionUnsafe(range);
                                     }
                                 }
                             }
@@ -1078,7 +1078,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                                     if (j < (dataSource.Columns.Count - 3))
                                     {
                                         range = new CellRangeAddress(i + 1, i + 2, j, j);
-                                        sheet.AddMergedRegion(range);
+                                        sheet.AddMergedRegionUnsafe(range);
                                     }
                                 }
                             }

@@ -87,11 +87,11 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                 Searcher.Append(" 1=1 and ChargeState=1 ");
                 if (Btime == string.Empty)
                 {
-                    Btime = DateTime.Now.ToShortDateString();
+                    Btime = DateTime.Now.ToString("yyyy-MM-dd");
                 }
                 if (Etime == string.Empty)
                 {
-                    Etime = DateTime.Now.AddDays(1).ToShortDateString();
+                    Etime = DateTime.Now.AddDays(1).ToString("yyyy-MM-dd");
                 }
                 Searcher.Append(string.Format(" and PayTime>='{0}'", SqlText(Btime)));
                 Searcher.Append(string.Format(" and PayTime<='{0}'", SqlText(Etime)));
@@ -126,7 +126,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     }
                     AggregateInfo modelCash = new AggregateInfo();
                     modelCash.TypeId = "99";
-                    modelCash.TypeName = "總合計";
+                    modelCash.TypeName = "合計";
                     modelCash.OperateName = "-";
                     modelCash.Accounts = CashCount.ToString();
                     modelCash.PaySum = CashPaySum.ToString();
@@ -565,7 +565,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                                 if (value == prevValue && j < (myDataTable.Columns.Count - 3))
                                 {
                                     CellRangeAddress region = new CellRangeAddress(i + 1, i + 2, j, j);
-                                    sheet.AddMergedRegion(region);
+                                    sheet.AddMergedRegionUnsafe(region);
                                 }
                             }
                             //应付合计样式
@@ -709,6 +709,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             doc.Add(table);
 
             doc.Close();
+            fs.Close();
             #endregion
 
             #region 設置編輯

@@ -91,7 +91,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             StringBuilder strWhere = new StringBuilder();
             if (Btime == string.Empty && PayType == "0" && plateNo == string.Empty && userName == string.Empty)
             {
-                Btime = DateTime.Now.ToShortDateString();
+                Btime = DateTime.Now.ToString("yyyy-MM-dd");
             }
             strWhere.Append(" 1=1 ");
 
@@ -215,7 +215,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             StringBuilder strWhere = new StringBuilder();
             if (Btime == string.Empty && plateNo == string.Empty && userName == string.Empty)
             {
-                Btime = DateTime.Now.ToShortDateString();
+                Btime = DateTime.Now.ToString("yyyy-MM-dd");
             }
 
             strWhere.Append(" 1=1 and (PreferentialCost!=0 || ElectronicCost!=0)");
@@ -339,7 +339,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             StringBuilder strWhere = new StringBuilder();
             if (Btime == string.Empty && plateNo == string.Empty && userName == string.Empty)
             {
-                Btime = DateTime.Now.ToShortDateString();
+                Btime = DateTime.Now.ToString("yyyy-MM-dd");
             }
             strWhere.Append(" 1=1 and FreeCost!=0");
 
@@ -539,7 +539,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             }
 
 
-            if (dt.Rows.Count > 0)
+            if (dt != null && dt.Rows.Count > 0)
             {
                 Session["ChargeSummaryInfo"] = dateStr;
                 List<ChargeSummaryInfo> list = new List<ChargeSummaryInfo>();
@@ -567,19 +567,19 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     }
                     else if (item["PayType"].ToString() == "3")
                     {
-                        objMode.PayName = "微信支付";
+                        objMode.PayName = "車麻吉";
                     }
                     else if (item["PayType"].ToString() == "4")
                     {
-                        objMode.PayName = "支付宝支付";
+                        objMode.PayName = "台北 Pay";
                     }
                     else if (item["PayType"].ToString() == "12")
                     {
-                        objMode.PayName = "路政支付宝";
+                        objMode.PayName = "Line Pay";
                     }
                     else if (item["PayType"].ToString() == "13")
                     {
-                        objMode.PayName = "路政微信";
+                        objMode.PayName = "悠遊卡";
                     }
                     else
                     {
@@ -590,7 +590,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     objMode.FreeCost = Convert.ToDouble(item["FreeCost"].ToString());
                     objMode.PreferentialCost = Convert.ToDouble(item["PreferentialCost"].ToString());
                     objMode.ChargeNum = int.Parse(item["Num"].ToString());
-                    var models = dt1.Select(" Date='" + item["Date"].ToString() + "'");
+                    var models = dt1.Select(" Date='" + item["Date"].ToString() + "' and PayType=" + item["PayType"]);
                     for (int i = 0; i < models.Length; i++)
                     {
                         objMode.SumTime = ConvertHelper.SecToHms(int.Parse(models[i]["stayTime"].ToString()));
@@ -977,21 +977,22 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     cell.Padding = 5;
                     pdfTalbe.AddCell(cell);
                 }
-                document.Add(pdfTalbe);
-                document.Close();
-
-                iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(urlfile);
-                var ms = new MemoryStream();
-                var file = new iTextSharp.text.pdf.PdfStamper(reader, ms) { FormFlattening = true };
-                file.Close();
-                reader.Close();
-
-                var buf = ms.ToArray();
-                var fs = new FileStream(urlfile, FileMode.Create, FileAccess.Write);
-                fs.Write(buf, 0, buf.Length);
-                fs.Flush();
-                fs.Close();
             }
+            document.Add(pdfTalbe);
+            document.Close();
+            stream.Close();
+
+            iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(urlfile);
+            var ms = new MemoryStream();
+            var file = new iTextSharp.text.pdf.PdfStamper(reader, ms) { FormFlattening = true };
+            file.Close();
+            reader.Close();
+
+            var buf = ms.ToArray();
+            var fs = new FileStream(urlfile, FileMode.Create, FileAccess.Write);
+            fs.Write(buf, 0, buf.Length);
+            fs.Flush();
+            fs.Close();
             return File(urlfile, "application/pdf", Url.Encode(filesname));
         }
 
@@ -1154,6 +1155,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
             document.Add(pdfTalbe);
             document.Close();
+            stream.Close();
 
             iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(urlfile);
             var ms = new MemoryStream();
@@ -1471,21 +1473,22 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     cell.Padding = 5;
                     pdfTalbe.AddCell(cell);
                 }
-                document.Add(pdfTalbe);
-                document.Close();
-
-                iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(urlfile);
-                var ms = new MemoryStream();
-                var file = new iTextSharp.text.pdf.PdfStamper(reader, ms) { FormFlattening = true };
-                file.Close();
-                reader.Close();
-
-                var buf = ms.ToArray();
-                var fs = new FileStream(urlfile, FileMode.Create, FileAccess.Write);
-                fs.Write(buf, 0, buf.Length);
-                fs.Flush();
-                fs.Close();
             }
+            document.Add(pdfTalbe);
+            document.Close();
+            stream.Close();
+
+            iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(urlfile);
+            var ms = new MemoryStream();
+            var file = new iTextSharp.text.pdf.PdfStamper(reader, ms) { FormFlattening = true };
+            file.Close();
+            reader.Close();
+
+            var buf = ms.ToArray();
+            var fs = new FileStream(urlfile, FileMode.Create, FileAccess.Write);
+            fs.Write(buf, 0, buf.Length);
+            fs.Flush();
+            fs.Close();
             return File(urlfile, "application/pdf", Url.Encode(filesname));
 
         }
@@ -1755,21 +1758,22 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     cell.Padding = 5;
                     pdfTalbe.AddCell(cell);
                 }
-                document.Add(pdfTalbe);
-                document.Close();
-
-                iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(urlfile);
-                var ms = new MemoryStream();
-                var file = new iTextSharp.text.pdf.PdfStamper(reader, ms) { FormFlattening = true };
-                file.Close();
-                reader.Close();
-
-                var buf = ms.ToArray();
-                var fs = new FileStream(urlfile, FileMode.Create, FileAccess.Write);
-                fs.Write(buf, 0, buf.Length);
-                fs.Flush();
-                fs.Close();
             }
+            document.Add(pdfTalbe);
+            document.Close();
+            stream.Close();
+
+            iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(urlfile);
+            var ms = new MemoryStream();
+            var file = new iTextSharp.text.pdf.PdfStamper(reader, ms) { FormFlattening = true };
+            file.Close();
+            reader.Close();
+
+            var buf = ms.ToArray();
+            var fs = new FileStream(urlfile, FileMode.Create, FileAccess.Write);
+            fs.Write(buf, 0, buf.Length);
+            fs.Flush();
+            fs.Close();
             return File(urlfile, "application/pdf", Url.Encode(filesname));
 
         }

@@ -78,12 +78,12 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
                 if (Btime == string.Empty)
                 {
-                    Btime = DateTime.Now.ToShortDateString();
+                    Btime = DateTime.Today.ToString("yyyy-MM-dd HH:mm:ss");
                 }
 
                 if (Etime == string.Empty)
                 {
-                    Etime = DateTime.Now.AddDays(30).ToShortDateString();
+                    Etime = DateTime.Today.AddDays(30).ToString("yyyy-MM-dd HH:mm:ss");
                 }
 
                 if (!DateTime.TryParseExact(Btime, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture, DateTimeStyles.None, out beginTime))
@@ -198,8 +198,8 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                         }
                     }
 
-                    invoiceReportRecord.invoiceStart = startString + invoiceStart.ToString();
-                    invoiceReportRecord.invoiceEnd = startString + invoiceEnd.ToString();
+                    invoiceReportRecord.invoiceStart = startString + (invoiceStart == -1 ? "-1" : invoiceStart.ToString("D8"));
+                    invoiceReportRecord.invoiceEnd = startString + (invoiceEnd == -1 ? "-1" : invoiceEnd.ToString("D8"));
 
                     if (invoiceReportRecord.invoiceAmount > 0)
                     {
@@ -255,7 +255,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                 int totalInvoiceCount = Int32.Parse(totalInvoiceCountStr);
                 int totalNonInvoiceCount = Int32.Parse(totalNonInvoiceCountStr);
                 int totalDiscountCount = Int32.Parse(totalDiscountCountStr);
-                int totalTaxCount = Int32.Parse(totalTaxAmountStr);
+                double totalTaxCount = Double.Parse(totalTaxAmountStr);
 
                 HSSFWorkbook hssfworkbook = new HSSFWorkbook();
 
@@ -599,7 +599,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             int totalInvoiceCount = Int32.Parse(totalInvoiceCountStr);
             int totalNonInvoiceCount = Int32.Parse(totalNonInvoiceCountStr);
             int totalDiscountCount = Int32.Parse(totalDiscountCountStr);
-            int totalTaxCount = Int32.Parse(totalTaxAmountStr);
+            double totalTaxCount = Double.Parse(totalTaxAmountStr);
 
             //建立 PDF 文件物件 (橫向頁面)
             Document document = new Document(PageSize.A4.Rotate(),-50,-50,20,10);
@@ -826,13 +826,13 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                         table.AddCell(cell);
                     }
                     CMSLogger.CreateCMSDebugLog($"[{item.invoiceStart}]", CMSLogLevel.Debug, CMSLogType.CMS, SolutionType.Renvavex_Web, CMSGenericEventType.Research);
-                    cell = new PdfPCell(new Phrase($"{(item.invoiceStart == null ? "" : item.invoiceStart.ToString())}", columnFont));
+                    cell = new PdfPCell(new Phrase($"{(item.invoiceStart == null || item.invoiceStart == "-1" ? "" : item.invoiceStart.ToString())}", columnFont));
                     cell.HorizontalAlignment = Element.ALIGN_CENTER;
                     cell.VerticalAlignment = Element.ALIGN_MIDDLE;
                     cell.Padding = 5;
                     table.AddCell(cell);
 
-                    cell = new PdfPCell(new Phrase($"{(item.invoiceEnd == null ? "" : item.invoiceEnd.ToString())}", columnFont));
+                    cell = new PdfPCell(new Phrase($"{(item.invoiceEnd == null || item.invoiceEnd == "-1" ? "" : item.invoiceEnd.ToString())}", columnFont));
                     cell.HorizontalAlignment = Element.ALIGN_CENTER;
                     cell.VerticalAlignment = Element.ALIGN_MIDDLE;
                     cell.Padding = 5;
@@ -851,6 +851,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             document.Add(table);
 
             document.Close();
+            output.Close();
 
             PdfReader reader = new PdfReader(pdfPath);
 
