@@ -225,6 +225,7 @@ namespace Renvavex.Tests
         {
             string a = Ids.Next(100000000, int.MaxValue).ToString(), b = a + "1", plate = Name(), free = Ids.Next(100000, 999999).ToString();
             Sql("INSERT INTO y_optimalfree (Fid, Type, Name, State) VALUES (@free, 1, @name, 1)", new { free, name = "折抵" + free });
+            Sql("INSERT IGNORE INTO y_paytype (Pid, PayName) VALUES (1, '現金')");
             Car(a, "2041-07-01 08:00:00", "2041-07-01 10:00:00", payTimes: "2041-07-01 09:58:00");
             Car(b, "2041-07-01 09:00:00", "2041-07-01 12:30:00", payTimes: "2041-07-01 12:28:00");
             Pay(b, "2041-07-01 12:20:00", 30, 2, "cus", freeId: free);
