@@ -127,6 +127,7 @@ CREATE TABLE IF NOT EXISTS `p_allocation` (
 -- The operator account for the login: admin / admin (Password = md5(pwd).DESEncrypt(SecretKey).MD5Encrypt()).
 INSERT INTO `sys_user` (`Id`, `Account`, `RealName`, `DepartmentId`, `CurrentDiscountPoints`, `CurrentDiscountDurations`, `DiscountPreTopUpMode`)
 VALUES ('9f2b6a0c1d3e4f5a8b7c6d5e4f3a2b1c', 'admin', '管理員', '', 0, 0, 0);
+
 INSERT INTO `sys_userlogon` (`Id`, `UserId`, `Password`, `SecretKey`)
 VALUES ('1c2b3a4f5e6d7c8b9a0f1e2d3c4b5a69', '9f2b6a0c1d3e4f5a8b7c6d5e4f3a2b1c', 'df8d0c23d64dc1f6de8707a67b0d32ea', '4a7d1ed414474e40');
 
@@ -385,7 +386,7 @@ CREATE TABLE IF NOT EXISTS `y_optimalfree` (
 ) DEFAULT CHARSET=utf8mb4;
 
 CREATE TABLE IF NOT EXISTS `r_chargerecord` (
-    `Id` INT NOT NULL,
+    `Id` INT NOT NULL AUTO_INCREMENT,
     `Rid` TEXT NULL,
     `OrderNum` TEXT NULL,
     `EquipmentNo` TEXT NULL,
@@ -739,29 +740,23 @@ CREATE TABLE IF NOT EXISTS `y_carinfo` (
 -- The app types the app-record report names (y_paytype.Pid = AppType).
 INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES (14, 'Gardatia', '14', 1, ''), (15, '和雲 Pay', '15', 1, ''), (16, '停車大聲公', '16', 1, '');
 
--- Report summaries (issue 10): charge details, e-invoices, daily summary rows
-CREATE TABLE IF NOT EXISTS `r_chargecustomrecord` (
-    `Id` INT NOT NULL AUTO_INCREMENT,
-    `Rid` TEXT NULL,
-    `LogId` BIGINT NULL,
-    `RecordId` TEXT NULL,
-    `PlateNo` TEXT NULL,
-    `Actual` DOUBLE NULL,
-    `PayAmount` DOUBLE NULL,
-    `FreeCost` DOUBLE NULL,
-    `PreferentialCost` DOUBLE NULL,
-    `ElectronicCost` DOUBLE NULL,
-    `OtherCost` DOUBLE NULL,
-    `OType` INT NULL,
-    `PayType` INT NULL,
-    `DiscountFree` INT NULL,
-    `PayTime` DATETIME NULL,
-    `LastTime` DATETIME NULL,
-    `ChargeState` INT NULL,
+-- issue 5: PBusiness small pages (rent types, business types, coupons, discounts, invoices), Highways, self-query display devices
+CREATE TABLE IF NOT EXISTS `r_DownloadRecord` (
+    `Id` VARCHAR(64) NOT NULL,
+    `RecordType` INT NULL,
+    `PlatformId` TEXT NULL,
+    `PlateId` TEXT NULL,
+    `ProductId` TEXT NULL,
+    `ProductInfo` TEXT NULL,
+    `PlatformState` INT NULL,
+    `State` INT NULL,
+    `DealInfo` TEXT NULL,
+    `TimeFrom` DATETIME NULL,
+    `TimeTo` DATETIME NULL,
     `CreateTime` DATETIME NULL,
-    `CreateName` TEXT NULL,
-    `ChargeRemark` TEXT NULL,
-    `ORemark` TEXT NULL,
+    `UpateTime` DATETIME NULL,
+    `Remark` TEXT NULL,
+    `CarType` INT NULL,
     PRIMARY KEY (`Id`)
 ) DEFAULT CHARSET=utf8mb4;
 
@@ -789,6 +784,193 @@ CREATE TABLE IF NOT EXISTS `r_electronicinvoice` (
     PRIMARY KEY (`Id`)
 ) DEFAULT CHARSET=utf8mb4;
 
+CREATE TABLE IF NOT EXISTS `r_invoiceNo` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `MachineNo` TEXT NULL,
+    `InvoiceYear` TEXT NULL,
+    `InvoiceMonth` TEXT NULL,
+    `IvWord` TEXT NULL,
+    `IvSNo` INT NULL,
+    `IvENo` INT NULL,
+    `CreateTime` DATETIME NULL,
+    `PresentNo` TEXT NULL,
+    `Statue` INT NULL,
+    `MachineNoStr` TEXT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `p_deviceinfo` (
+    `IId` INT NOT NULL AUTO_INCREMENT,
+    `Name` TEXT NULL,
+    `DeviceType` INT NULL,
+    `EquipmentType` INT NULL,
+    `IP` TEXT NULL,
+    `Port` INT NULL,
+    `UserName` TEXT NULL,
+    `PassWord` TEXT NULL,
+    `SerialNumber` TEXT NULL,
+    `InOutType` INT NULL,
+    `State` INT NULL,
+    `Remark` TEXT NULL,
+    `Code` TEXT NULL,
+    `Mac` TEXT NULL,
+    `LedNum` TEXT NULL,
+    `ParameterInfo` TEXT NULL,
+    `LANStreamURL` TEXT NULL,
+    `WANStreamURL` TEXT NULL,
+    PRIMARY KEY (`IId`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `y_averagerentaltype` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `TypeName` TEXT NULL,
+    `UnitPrice` DOUBLE NULL,
+    `State` INT NULL,
+    `UpdateId` TEXT NULL,
+    `UpdateTime` DATETIME NULL,
+    `Remark` TEXT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `p_couponconfig` (
+    `CouponConfigID` INT NOT NULL AUTO_INCREMENT,
+    `CouponConfigName` TEXT NULL,
+    `PayType` INT NULL,
+    `DiscountType` INT NULL,
+    `StoreName` TEXT NULL,
+    `SelfSubmitTimesLimit` INT NULL,
+    `RelatedTotalSubmitTimesLimit` INT NULL,
+    `RelatedCouponConfigIDs` TEXT NULL,
+    `Activated` INT NULL,
+    PRIMARY KEY (`CouponConfigID`)
+) DEFAULT CHARSET=utf8mb4;
+
+INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES (1, '現金', '1', 1, ''), (2, '本地網頁折扣', '2', 1, ''), (5, '金額折扣券', '5', 1, ''), (6, '時間折扣券', '6', 1, '');
+
+-- issue 12 (LocalInterface parking core): records, charges, duties, areas, devices, fixed cars, charge plans.
+CREATE TABLE IF NOT EXISTS `r_chargecustomrecord` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `Rid` TEXT NULL,
+    `LogId` BIGINT NULL,
+    `RecordId` TEXT NULL,
+    `PlateNo` TEXT NULL,
+    `Actual` DOUBLE NULL,
+    `PayAmount` DOUBLE NULL,
+    `FreeCost` DOUBLE NULL,
+    `PreferentialCost` DOUBLE NULL,
+    `ElectronicCost` DOUBLE NULL,
+    `OtherCost` DOUBLE NULL,
+    `OType` INT NULL,
+    `PayType` INT NULL,
+    `DiscountFree` INT NULL,
+    `PayTime` DATETIME NULL,
+    `LastTime` DATETIME NULL,
+    `ChargeState` INT NULL,
+    `CreateTime` DATETIME NULL,
+    `CreateName` TEXT NULL,
+    `ChargeRemark` TEXT NULL,
+    `ORemark` TEXT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_chargeduty` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `DutyName` TEXT NULL,
+    `Btime` DATETIME NULL,
+    `Etime` DATETIME NULL,
+    `Payment` DOUBLE NULL,
+    `Actual` DOUBLE NULL,
+    `CNum` INT NULL,
+    `FreeMoney` DOUBLE NULL,
+    `FreeNum` INT NULL,
+    `PreferentialMoney` DOUBLE NULL,
+    `PreferentialNum` INT NULL,
+    `Describe` TEXT NULL,
+    `Remark` TEXT NULL,
+    `CreateTime` DATETIME NULL,
+    `DutyTime` DATETIME NULL,
+    `AuditName` TEXT NULL,
+    `AuditTime` DATETIME NULL,
+    `AuditRemark` TEXT NULL,
+    `DState` INT NULL,
+    `FinanceName` TEXT NULL,
+    `FinanceTime` DATETIME NULL,
+    `FinanceRemark` TEXT NULL,
+    `LogType` INT NULL,
+    `Upload` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_hourtraffic` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `Date` DATETIME NULL,
+    `Hour` TEXT NULL,
+    `Traffic` INT NULL,
+    `Temporary` INT NULL,
+    `Fixed` INT NULL,
+    `CreateTime` DATETIME NULL,
+    `DataType` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_invoiceallocationrecord` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `InvoiceAllocationID` TEXT NULL,
+    `SN` TEXT NULL,
+    `PosID` INT NULL,
+    `YM` TEXT NULL,
+    `InvoiceHD` TEXT NULL,
+    `SNo` TEXT NULL,
+    `ENo` TEXT NULL,
+    `Qty` INT NULL,
+    `Flag` TEXT NULL,
+    `FMT` TEXT NULL,
+    `NOW` TEXT NULL,
+    `Remark` TEXT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `p_heartbeat` (
+    `Id` VARCHAR(64) NOT NULL,
+    `Location` INT NULL,
+    `Type` INT NULL,
+    `Name` TEXT NULL,
+    `UploadTime` DATETIME NULL,
+    `IP` TEXT NULL,
+    `State` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `p_ledcontent` (
+    `Lid` INT NOT NULL AUTO_INCREMENT,
+    `Type` INT NULL,
+    `OneType` INT NULL,
+    `OneContent` TEXT NULL,
+    `TwoType` INT NULL,
+    `TwoContent` TEXT NULL,
+    `ThreeType` INT NULL,
+    `ThreeContent` TEXT NULL,
+    `FourType` INT NULL,
+    `FourContent` TEXT NULL,
+    `Trajectory` INT NULL,
+    `FontColor` INT NULL,
+    `Status` INT NULL,
+    PRIMARY KEY (`Lid`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_outpayrecord` (
+    `Id` VARCHAR(64) NOT NULL,
+    `RecordId` TEXT NULL,
+    `PlateNo` TEXT NULL,
+    `Channel` INT NULL,
+    `Payment` DOUBLE NULL,
+    `Accounts` DOUBLE NULL,
+    `CreateTime` DATETIME NULL,
+    `OperateType` INT NULL,
+    `Remark` TEXT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
 CREATE TABLE IF NOT EXISTS `r_recordsummary` (
     `Id` INT NOT NULL AUTO_INCREMENT,
     `Date` DATETIME NULL,
@@ -805,3 +987,137 @@ CREATE TABLE IF NOT EXISTS `r_recordsummary` (
     PRIMARY KEY (`Id`)
 ) DEFAULT CHARSET=utf8mb4;
 
+CREATE TABLE IF NOT EXISTS `r_waterlevelrecord` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `DeviceId` TEXT NULL,
+    `DeviceName` TEXT NULL,
+    `CashType` INT NULL,
+    `Num` INT NULL,
+    `CreateTime` DATETIME NULL,
+    `UpdateTime` DATETIME NULL,
+    `Remark` TEXT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_uploadrecord` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `RecordId` TEXT NULL,
+    `RecordType` INT NULL,
+    `State` INT NULL,
+    `CreateTime` DATETIME NULL,
+    `UpdateTime` DATETIME NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_chargerecordbackup` (
+    `Id` INT NOT NULL AUTO_INCREMENT,
+    `Rid` TEXT NULL,
+    `OrderNum` TEXT NULL,
+    `EquipmentNo` TEXT NULL,
+    `LogId` BIGINT NULL,
+    `MembersId` TEXT NULL,
+    `PlateNo` TEXT NULL,
+    `PayAmount` DOUBLE NULL,
+    `OType` INT NULL,
+    `FreeId` TEXT NULL,
+    `PayType` INT NULL,
+    `PayTime` DATETIME NULL,
+    `ChargeState` INT NULL,
+    `CreateTime` DATETIME NULL,
+    `CreateName` TEXT NULL,
+    `ChargeRemark` TEXT NULL,
+    `ORemark` TEXT NULL,
+    `TimeNum` INT NULL,
+    `Num` INT NULL,
+    `Btime` DATETIME NULL,
+    `Etime` DATETIME NULL,
+    `OrgId` TEXT NULL,
+    `ConfirmState` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_inoutrecordbackup` (
+    `PId` INT NOT NULL AUTO_INCREMENT,
+    `Id` TEXT NULL,
+    `IId` TEXT NULL,
+    `InTime` DATETIME NULL,
+    `InPlate` TEXT NULL,
+    `InNum` INT NULL,
+    `InPorrectionPlate` TEXT NULL,
+    `ConfirmState` INT NULL,
+    `CorrectionID` TEXT NULL,
+    `CorrectionTime` DATETIME NULL,
+    `InLogoNo` TEXT NULL,
+    `InPlateImg` TEXT NULL,
+    `InCarImg` TEXT NULL,
+    `CarType` INT NULL,
+    `Area` TEXT NULL,
+    `InOpen` INT NULL,
+    `IsCharge` INT NULL,
+    `ChargingTime` DATETIME NULL,
+    `OrgId` TEXT NULL,
+    `IsNew` INT NULL,
+    `State` INT NULL,
+    `Remark` TEXT NULL,
+    `ORemark` TEXT NULL,
+    `LogType` INT NULL,
+    `ISUpload` INT NULL,
+    `CreateTime` DATETIME NULL,
+    `CreateId` TEXT NULL,
+    `TrafficUpload` INT NULL,
+    `ParkingSpace` TEXT NULL,
+    `ParkingOutSpace` TEXT NULL,
+    `FreeLogo` INT NULL,
+    `SharedLogo` INT NULL,
+    `OId` TEXT NULL,
+    `OutTime` DATETIME NULL,
+    `OutPlate` TEXT NULL,
+    `OutNum` INT NULL,
+    `OutPorrectionPlate` TEXT NULL,
+    `OutLogoNo` TEXT NULL,
+    `OutPlateImg` TEXT NULL,
+    `OutCarImg` TEXT NULL,
+    `InOutSimilar` DOUBLE NULL,
+    `MembersId` TEXT NULL,
+    `OutOpen` INT NULL,
+    `BusinessType` INT NULL,
+    `OperateId` TEXT NULL,
+    `OperateTime` DATETIME NULL,
+    `Payment` DOUBLE NULL,
+    `Actual` DOUBLE NULL,
+    `CashCost` DOUBLE NULL,
+    `FreeCost` DOUBLE NULL,
+    `MobileCost` DOUBLE NULL,
+    `ElectronicCost` DOUBLE NULL,
+    `TemporaryCost` DOUBLE NULL,
+    `OtherCost` DOUBLE NULL,
+    `ElectronicHours` INT NULL,
+    `CardlessId` TEXT NULL,
+    `PayTimes` DATETIME NULL,
+    PRIMARY KEY (`PId`)
+) DEFAULT CHARSET=utf8mb4;
+
+-- Int keys the entities do not mark as identity are numbered by the database (the code inserts them as 0).
+ALTER TABLE `r_chargerecord` MODIFY `Id` INT NOT NULL AUTO_INCREMENT;
+
+ALTER TABLE `r_chargerecordbackup` MODIFY `Id` INT NOT NULL AUTO_INCREMENT;
+
+ALTER TABLE `r_inoutrecordbackup` MODIFY `PId` INT NOT NULL AUTO_INCREMENT;
+
+ALTER TABLE `m_parkingcharge` MODIFY `Id` INT NOT NULL AUTO_INCREMENT;
+
+ALTER TABLE `m_parkingchargeplan` MODIFY `PID` INT NOT NULL AUTO_INCREMENT;
+
+INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES (1, '現金', 'cash', 1, ''), (2, '折扣', 'discount', 1, '');
+
+CREATE TABLE IF NOT EXISTS `y_fixcarlog` (
+    `Id` VARCHAR(64) NOT NULL,
+    `RecordType` INT NULL,
+    `PlateNo` TEXT NULL,
+    `RecordId` TEXT NULL,
+    `Content` TEXT NULL,
+    `UpdateId` TEXT NULL,
+    `UpdateTime` DATETIME NULL,
+    `OType` INT NULL,
+    PRIMARY KEY (`Id`)
+) DEFAULT CHARSET=utf8mb4;

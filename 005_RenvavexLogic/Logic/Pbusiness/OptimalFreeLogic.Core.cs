@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Renvavex.Logic.Pbusiness
 {
     /// <summary>
-    /// 优惠规则 (y_optimalfree)
+    /// 优免规则 (y_optimalfree)
     /// </summary>
     public partial class OptimalFreeLogic : BaseLogic<OptimalFree>
     {
