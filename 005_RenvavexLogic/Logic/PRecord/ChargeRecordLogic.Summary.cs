@@ -13,18 +13,6 @@ namespace Renvavex.Logic.PRecord
     public partial class ChargeRecordLogic : BaseLogic<ChargeRecord>
     {
         /// <summary>
-        /// 支付记录连同支付方式名称、优惠名称及入出场时间, 条件用其列名
-        /// </summary>
-        private const string PayRecordSource = "(SELECT c.*, p.PayName, f.Name FreeName, r.InTime, r.OutTime FROM `r_chargerecord` c"
-            + " LEFT JOIN `y_paytype` p ON p.Pid = c.PayType LEFT JOIN `y_optimalfree` f ON f.Fid = c.FreeId"
-            + " LEFT JOIN `r_inoutrecord` r ON r.Id = CAST(c.LogId AS CHAR)) t";
-
-        private const string PayRecordColumns = "CAST(LogId AS CHAR) Id, PlateNo, OrderNum, DATE_FORMAT(InTime, '%Y-%m-%d %H:%i:%s') InTime,"
-            + " DATE_FORMAT(OutTime, '%Y-%m-%d %H:%i:%s') OutTime, CAST(PayAmount AS CHAR) PayAmount, CAST(TimeNum AS CHAR) TimeNum, PayName, MembersId,"
-            + " DATE_FORMAT(PayTime, '%Y-%m-%d %H:%i:%s') PayTime, DATE_FORMAT(CreateTime, '%Y-%m-%d %H:%i:%s') CreateTime, CreateName,"
-            + " ChargeRemark Remark, FreeName, IFNULL(PayType, 0) PayType, OrgId, ORemark";
-
-        /// <summary>
         /// 时段内 (含结束日) 的有效支付, 连同其发票号码 (TaxID, 电子发票按入出场记录与订单号对应); posName 为设备号, area 为入场区域, 空则不限
         /// </summary>
         public List<PayRecordDateTime> GetPayRecordsWithInvoice(DateTime begin, DateTime end, string posName, string area)
@@ -67,35 +55,6 @@ namespace Renvavex.Logic.PRecord
         {
             return SummaryTable.Fill($"SELECT CAST(PayType AS CHAR) Type, CAST(SUM(PayAmount) AS CHAR) PaySum, COUNT(*) PayCount FROM `{Table}`"
                 + Where(where) + " GROUP BY PayType ORDER BY PayType");
-        }
-
-        /// <summary>
-        /// 支付记录分页 (Id 为入出场记录编号)
-        /// </summary>
-        public List<PayRecord> GetPayRecordList(int page, int limit, ref int total, string where)
-        {
-            return JoinQuery.Page<PayRecord>(PayRecordColumns, PayRecordSource, where, null, "PayTime DESC", page, limit, out total);
-        }
-
-        /// <summary>
-        /// 支付记录 (导出)
-        /// </summary>
-        public List<PayRecord> GetPayRecordList(string where)
-        {
-            int total = 0;
-            return GetPayRecordList(1, 0, ref total, where);
-        }
-
-        /// <summary>
-        /// 优惠/免费支付记录, 连同优惠名称 (FreeName)
-        /// </summary>
-        public List<ChargeRecord> GetPayFreeList(string where)
-        {
-            using (var conn = DbContext.Open())
-            {
-                return conn.Query<ChargeRecord>("SELECT * FROM (SELECT c.*, f.Name FreeName FROM `r_chargerecord` c"
-                    + " LEFT JOIN `y_optimalfree` f ON f.Fid = c.FreeId) t" + Where(where) + " ORDER BY PayTime").ToList();
-            }
         }
     }
 }

@@ -1,17 +1,17 @@
 namespace Renvavex.WebUI.Areas.Report.Models
 {
     /// <summary>
-    /// 收费汇总行 (按收费方式/优免/收费员)
+    /// 按支付方式/优惠/操作人汇总的金额与笔数
     /// </summary>
     public class AggregateInfo
     {
         /// <summary>
-        /// 汇总类别: 2 收费方式, 3 优免, 99 合计
+        /// 2 支付方式, 3 优惠
         /// </summary>
         public string TypeId { get; set; }
 
         /// <summary>
-        /// 收费方式ID 或 优免ID
+        /// 支付方式或优惠的编号
         /// </summary>
         public string Type { get; set; }
 
@@ -19,16 +19,10 @@ namespace Renvavex.WebUI.Areas.Report.Models
 
         public string OperateName { get; set; }
 
-        /// <summary>
-        /// 应收
-        /// </summary>
-        public string Accounts { get; set; }
-
-        /// <summary>
-        /// 实收
-        /// </summary>
         public string PaySum { get; set; }
 
         public string PayCount { get; set; }
+
+        public string Accounts { get; set; }
     }
 }
