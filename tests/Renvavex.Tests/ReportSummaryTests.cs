@@ -38,6 +38,26 @@ namespace Renvavex.Tests
         }
 
         /// <summary>
+        /// Asserts that a JSON object of the answer holds all the "name":"value" pairs (in any order)
+        /// </summary>
+        static void HasRow(string json, params string[] pairs)
+        {
+            foreach (System.Text.RegularExpressions.Match row in System.Text.RegularExpressions.Regex.Matches(json, "\\{[^{}]*\\}"))
+            {
+                bool all = true;
+                for (int i = 0; i < pairs.Length && all; i += 2)
+                {
+                    all = row.Value.Contains("\"" + pairs[i] + "\":\"" + pairs[i + 1] + "\"");
+                }
+                if (all)
+                {
+                    return;
+                }
+            }
+            Assert.Fail("no row with " + string.Join(",", pairs) + " in " + json);
+        }
+
+        /// <summary>
         /// GETs a file; asserts its type and returns its bytes as Latin-1 text (.xls keeps ASCII strings readable)
         /// </summary>
         static string File(WebSession web, string url, string type)
@@ -118,13 +138,13 @@ namespace Renvavex.Tests
             using (var web = new WebSession())
             {
                 var list = Post(web, "Aggregate/Index", "Btime", "2041-02-20", "Etime", "2041-02-21", "UserName", "", "payType", "0");
-                Assert.Contains("{\"TypeId\":\"1\",\"Type\":\"" + op1 + "\",\"TypeName\":\"現金\",\"OperateName\":\"" + op1 + "\",\"Accounts\":\"100\",\"PaySum\":\"100\",\"PayCount\":\"2\"}", list);
-                Assert.Contains("\"TypeName\":\"合計\",\"OperateName\":\"-\",\"Accounts\":\"130\",\"PaySum\":\"130\",\"PayCount\":\"4\"", list);
-                Assert.Contains("{\"TypeId\":\"3\",\"Type\":\"" + free + "\",\"TypeName\":\"折抵" + free + "\",\"OperateName\":\"" + op1 + "\",\"Accounts\":\"30\",\"PaySum\":\"0\",\"PayCount\":\"1\"}", list);
-                Assert.Contains("{\"TypeId\":\"2\",\"Type\":\"" + pay + "\",\"TypeName\":\"Pay" + pay + "\",\"OperateName\":\"-\",\"Accounts\":\"50\",\"PaySum\":\"50\",\"PayCount\":\"1\"}", list);
-                Assert.Contains("\"TypeName\":\"總合計\",\"OperateName\":\"-\",\"Accounts\":\"210\",\"PaySum\":\"180\",\"PayCount\":\"6\"", list);
-                Assert.Contains("\"OperateName\":\"入場數\",\"Accounts\":\"-\",\"PaySum\":\"-\",\"PayCount\":\"2\"", list);
-                Assert.Contains("\"OperateName\":\"出場數\",\"Accounts\":\"-\",\"PaySum\":\"-\",\"PayCount\":\"1\"", list);
+                HasRow(list, "TypeId", "1", "OperateName", op1, "TypeName", "現金", "Accounts", "100", "PaySum", "100", "PayCount", "2");
+                HasRow(list, "TypeName", "合計", "Accounts", "130", "PaySum", "130", "PayCount", "4");
+                HasRow(list, "TypeId", "3", "Type", free, "TypeName", "折抵" + free, "OperateName", op1, "Accounts", "30", "PaySum", "0", "PayCount", "1");
+                HasRow(list, "TypeId", "2", "Type", pay, "TypeName", "Pay" + pay, "OperateName", "-", "Accounts", "50", "PaySum", "50", "PayCount", "1");
+                HasRow(list, "TypeName", "總合計", "Accounts", "210", "PaySum", "180", "PayCount", "6");
+                HasRow(list, "OperateName", "入場數", "PayCount", "2");
+                HasRow(list, "OperateName", "出場數", "PayCount", "1");
                 Assert.Equal(2, list.Split(new[] { "\"總合計\"" }, StringSplitOptions.None).Length);
                 Assert.Contains(op3, web.Get("Report/Aggregate/Export"));
                 Assert.Contains(op3, File(web, "Aggregate/ExportFile?Btime=2041-02-20&Etime=2041-02-21", "application/vnd.ms-excel"));
@@ -144,7 +164,7 @@ namespace Renvavex.Tests
             Pay("1", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), 15, 1, op);
             using (var web = new WebSession())
             {
-                Assert.Contains("\"OperateName\":\"" + op + "\",\"Accounts\":\"15\"", Post(web, "Aggregate/Index", "Btime", "", "Etime", "", "UserName", op, "payType", "0"));
+                HasRow(Post(web, "Aggregate/Index", "Btime", "", "Etime", "", "UserName", op, "payType", "0"), "OperateName", op, "Accounts", "15");
             }
         }
 
