@@ -62,14 +62,14 @@ namespace Renvavex.Logic.PRecord
 
         private DataTable ChargeSum(string dateFormat, DateTime begin, DateTime end, string payType)
         {
-            return SummaryTable.Fill($"SELECT DATE_FORMAT(c.PayTime, {dateFormat}) `Date`, IFNULL(c.PayType, 0) PayType, SUM(IFNULL(c.Actual, 0)) Actual,"
+            return DataTableQuery.Table($"SELECT DATE_FORMAT(c.PayTime, {dateFormat}) `Date`, IFNULL(c.PayType, 0) PayType, SUM(IFNULL(c.Actual, 0)) Actual,"
                 + " SUM(IFNULL(c.PayAmount, 0)) PayAmount, SUM(IFNULL(c.FreeCost, 0)) FreeCost, SUM(IFNULL(c.PreferentialCost, 0)) PreferentialCost,"
                 + $" COUNT(*) Num FROM `{Table}` c" + Range(payType) + " GROUP BY 1, 2 ORDER BY 1, 2", new { begin, end });
         }
 
         private DataTable ParkingSum(string dateFormat, DateTime begin, DateTime end, string payType)
         {
-            return SummaryTable.Fill($"SELECT DATE_FORMAT(c.PayTime, {dateFormat}) `Date`, IFNULL(c.PayType, 0) PayType,"
+            return DataTableQuery.Table($"SELECT DATE_FORMAT(c.PayTime, {dateFormat}) `Date`, IFNULL(c.PayType, 0) PayType,"
                 + " CAST(SUM(IFNULL(TIMESTAMPDIFF(SECOND, IFNULL(c.LastTime, r.InTime), c.PayTime), 0)) AS SIGNED) stayTime, COUNT(DISTINCT c.LogId) CNum"
                 + $" FROM `{Table}` c LEFT JOIN `r_inoutrecord` r ON r.Id = CAST(c.LogId AS CHAR)" + Range(payType) + " GROUP BY 1, 2 ORDER BY 1, 2", new { begin, end });
         }

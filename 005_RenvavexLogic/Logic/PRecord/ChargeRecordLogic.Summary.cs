@@ -35,7 +35,7 @@ namespace Renvavex.Logic.PRecord
         /// </summary>
         public DataTable GroupOperatorCash(string where, string groupColumn)
         {
-            return SummaryTable.Fill($"SELECT {groupColumn} OperateName, CAST(SUM(PayAmount) AS CHAR) PaySum, COUNT(*) PayCount FROM `{Table}`"
+            return DataTableQuery.Table($"SELECT {groupColumn} OperateName, CAST(SUM(PayAmount) AS CHAR) PaySum, COUNT(*) PayCount FROM `{Table}`"
                 + Where(where) + $" GROUP BY {groupColumn} ORDER BY {groupColumn}");
         }
 
@@ -44,7 +44,7 @@ namespace Renvavex.Logic.PRecord
         /// </summary>
         public DataTable GroupOperatorFree(string where)
         {
-            return SummaryTable.Fill($"SELECT FreeId Type, CreateName OperateName, CAST(SUM(PayAmount) AS CHAR) PaySum, COUNT(*) PayCount FROM `{Table}`"
+            return DataTableQuery.Table($"SELECT FreeId Type, CreateName OperateName, CAST(SUM(PayAmount) AS CHAR) PaySum, COUNT(*) PayCount FROM `{Table}`"
                 + Where(where) + " GROUP BY CreateName, FreeId ORDER BY CreateName, FreeId");
         }
 
@@ -53,7 +53,7 @@ namespace Renvavex.Logic.PRecord
         /// </summary>
         public DataTable GroupPayType(string where)
         {
-            return SummaryTable.Fill($"SELECT CAST(PayType AS CHAR) Type, CAST(SUM(PayAmount) AS CHAR) PaySum, COUNT(*) PayCount FROM `{Table}`"
+            return DataTableQuery.Table($"SELECT CAST(PayType AS CHAR) Type, CAST(SUM(PayAmount) AS CHAR) PaySum, COUNT(*) PayCount FROM `{Table}`"
                 + Where(where) + " GROUP BY PayType ORDER BY PayType");
         }
     }

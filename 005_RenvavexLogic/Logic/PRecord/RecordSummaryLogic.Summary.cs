@@ -70,7 +70,7 @@ namespace Renvavex.Logic.PRecord
         {
             var date = dateFormat == null ? "" : $"DATE_FORMAT(`Date`, {dateFormat}) `Date`, ";
             var group = dateFormat == null ? "" : "1, ";
-            return SummaryTable.Fill($"SELECT {date}SUM(IFNULL(Amount, 0)) tm, CAST(SUM(IFNULL(`Count`, 0)) AS SIGNED) Num, DataTypeName FROM `{Table}`"
+            return DataTableQuery.Table($"SELECT {date}SUM(IFNULL(Amount, 0)) tm, CAST(SUM(IFNULL(`Count`, 0)) AS SIGNED) Num, DataTypeName FROM `{Table}`"
                 + " WHERE OperateType = @operateType AND `Date` >= @begin AND `Date` < @end"
                 + $" GROUP BY {group}DataType, DataTypeName ORDER BY {group}DataType",
                 new { operateType, begin = begin.Date, end = end.Date.AddDays(1) });
