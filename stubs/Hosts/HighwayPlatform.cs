@@ -72,13 +72,14 @@ namespace Renvavex.Stubs.Hosts
                         if (pay != null)
                         {
                             pay["payTime"] = pay["payTime"] ?? now;
+                            pay["orderId"] = pay["orderId"] ?? json["orderId"];
                         }
                         return Reply(0, new { parkingId, businessId = (string)json["bussinessId"] ?? (string)json["businessId"], orderId = (string)json["orderId"], plateId = (string)pay?["plateId"],
                             vehicleType = 1, payMoney = (int?)pay?["payMoney"] ?? 0, payStatus = pay == null ? 0 : 1, payType = (int?)pay?["payType"] ?? 0, payTime = (long?)pay?["payTime"] ?? 0, dataTime = now });
                     case "parkinglot/download/payresults":
-                        return Reply(0, Paid((long)json["payDate"]).Select(p => new { parkingId, businessId = (string)p["businessId"], orderId = (string)p["businessId"], paidMoney = (int)p["payMoney"], payType = (int)p["payType"], payTime = (long)p["payTime"] / 1000 }));
+                        return Reply(0, Paid((long)json["payDate"]).Select(p => new { parkingId, businessId = (string)p["businessId"], orderId = (string)p["orderId"], paidMoney = (int)p["payMoney"], payType = (int)p["payType"], payTime = (long)p["payTime"] / 1000 }));
                     case "parkinglot/download/billinfos":
-                        return Reply(0, Paid((long)json["billDate"]).Select(p => new { orderId = (string)p["businessId"], billId = "B" + (long)p["payTime"], paidMoney = (int)p["payMoney"], payType = (int)p["payType"], payTime = (long)p["payTime"] }));
+                        return Reply(0, Paid((long)json["billDate"]).Select(p => new { orderId = (string)p["orderId"], billId = "B" + (long)p["payTime"], paidMoney = (int)p["payMoney"], payType = (int)p["payType"], payTime = (long)p["payTime"] }));
                     default:
                         throw new KeyNotFoundException("no such API: " + api);
                 }

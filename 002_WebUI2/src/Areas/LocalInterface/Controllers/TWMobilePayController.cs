@@ -371,7 +371,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
             try
             {
                 MyLog.WriteLog.WriteLogMessage("平台支付扣款请求:" + JsonModel.Serialize(model));
-                string PayOrderNum = model.TransNO;
+                string PayOrderNum = model.CustomNo;
                 string RecordId = model.CustomNo;
 
                 //同步平台扣款
