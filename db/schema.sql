@@ -1224,3 +1224,6 @@ CREATE TABLE IF NOT EXISTS `y_platformmember` (
 UPDATE `p_allocation` SET
     XmlStr = REPLACE(REPLACE(XmlStr, '<HighwaysUrl>http://127.0.0.1:18004<', '<HighwaysUrl>http://127.0.0.1:18013<'), '<HighwaysId>HW01<', '<HighwaysId>1001<'),
     JsonStr = REPLACE(REPLACE(JsonStr, '"HighwaysUrl":"http://127.0.0.1:18004"', '"HighwaysUrl":"http://127.0.0.1:18013"'), '"HighwaysId":"HW01"', '"HighwaysId":"1001"');
+-- pay types the payment controllers book (CloudInterfaceController.MobilePayOperate finds them by Code): 3 車麻吉, 4 台北 Pay,
+-- 99 other payments of the highway platform's H5 pay
+INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES (3, '車麻吉', '3', 1, ''), (4, '台北 Pay', '4', 1, ''), (99, '路政平台', '99', 1, '');
