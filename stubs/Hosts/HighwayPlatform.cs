@@ -1,7 +1,8 @@
 // Stands in for the road-administration parking platform (路政平台, 127.0.0.1:18004; the caller passes it as requestUrl):
-// JSON posts to /service/<group>/<api>/{parkingId}, answered {code, message, data}. It counts the entries/exits it is sent
-// and hands out what tests gave it: POST /set/reserve (PReservedInfo), /set/stagger (StaggerInfo) and /set/pay
-// ({businessId: "...V<record id>", plateId, payMoney (cents), payType}). A record without a test's pay stays unpaid.
+// JSON posts to /service/<group>/<api>/{parkingId}, answered {code, message, data}. It counts the entries, exits and fee
+// quotes it is sent (parking/query/data lists them) and hands out what tests gave it: POST /set/reserve (PReservedInfo),
+// /set/stagger (StaggerInfo), /set/pay ({businessId: "...V<record id>", plateId, payMoney (cents), payType}).
+// A record without a test's pay stays unpaid.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -32,7 +33,7 @@ namespace Renvavex.Stubs.Hosts
                 var parkingId = parts.Last();
                 if (!lots.TryGetValue(parkingId, out var lot))
                 {
-                    lots[parkingId] = lot = new JObject { ["arrived"] = 0, ["left"] = 0 };
+                    lots[parkingId] = lot = new JObject { ["arrived"] = 0, ["left"] = 0, ["quoted"] = 0 };
                 }
                 var now = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
                 var api = string.Join("/", parts.Skip(1).Take(parts.Length - 2));
@@ -66,6 +67,7 @@ namespace Renvavex.Stubs.Hosts
                     case "parkinglot/download/reduces":
                         return Reply(0, new { parkingId, plateId = (string)json["plateId"], vehicleType = (string)json["vehicleType"], reducesList = new object[0] });
                     case "parkinglot/submit/payment":
+                        lot["quoted"] = (int)lot["quoted"] + 1;
                         return Reply(0, new { parkingId, passwordFree = Pay((string)json["businessId"]) != null, description = "" });
                     case "parkinglot/query/payresult":
                         var pay = Pay((string)json["bussinessId"] ?? (string)json["businessId"]);
