@@ -204,7 +204,7 @@ namespace Renvavex.Tests
                 ListCharges(web);
                 var all = web.Post("BackupRecord/ChargeRecord/PaySummary", new Dictionary<string, string> { { "FreePreferential", "0" } });
                 Assert.Contains("\"count\":3", all);
-                Assert.Contains("\"Type\":\"" + Cash.Pid + "\",\"TypeName\":\"P" + Mark + "\",\"OperateName\":\"admin\",\"Accounts\":null,\"PaySum\":\"60\",\"PayCount\":\"1\"", all);
+                Assert.Contains("\"Type\":\"" + Cash.Pid + "\",\"TypeName\":\"P" + Mark + "\",\"OperateName\":\"admin\",\"PaySum\":\"60\",\"PayCount\":\"1\"", all);
                 Assert.Contains("\"TypeName\":\"Q" + Mark + "\",\"OperateName\":\"/\"", all);
                 ListCharges(web, "1");
                 var discounts = web.Post("BackupRecord/ChargeRecord/PaySummary", new Dictionary<string, string> { { "FreePreferential", "1" } });

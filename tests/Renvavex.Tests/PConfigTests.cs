@@ -49,7 +49,7 @@ namespace Renvavex.Tests
         private static string Area(WebSession web, string name, string vehicleType = "1")
         {
             return Add(web, "ParkingArea", new Dictionary<string, string> { { "Id", "" }, { "AreaName", name }, { "TotailNum", "30" }, { "FixedNum", "10" }, { "TemporaryNum", "20" },
-                { "FRemainingNum", "10" }, { "TRemainingNum", "20" }, { "VehicleType", vehicleType } }, name, "Id");
+                { "FRemainingNum", "10" }, { "TRemainingNum", "20" }, { "CalculationRules", "0" }, { "PresentRules", "0" }, { "VehicleType", vehicleType } }, name, "Id");
         }
 
         private static int LastReceived()
@@ -241,7 +241,7 @@ namespace Renvavex.Tests
                 var name = "區" + Mark();
                 var id = Area(web, name + "x", "1");
                 Assert.Contains("\"state\":\"success\"", web.Post("PConfig/ParkingArea/Form", new Dictionary<string, string> { { "Id", id }, { "AreaName", name }, { "TotailNum", "30" }, { "FixedNum", "10" },
-                    { "TemporaryNum", "20" }, { "FRemainingNum", "10" }, { "TRemainingNum", "20" }, { "VehicleType", "1" } }, "PConfig/ParkingArea/Form"));
+                    { "TemporaryNum", "20" }, { "FRemainingNum", "10" }, { "TRemainingNum", "20" }, { "CalculationRules", "0" }, { "PresentRules", "0" }, { "VehicleType", "1" } }, "PConfig/ParkingArea/Form"));
                 Assert.Contains($"{{\"id\":\"{id}\",\"text\":\"{name}\"", web.Get("PConfig/ParkingArea/GetAreaList"));
                 var types = web.Get("PConfig/ParkingArea/GetVehicleType");
                 Assert.Single(Regex.Matches(types, "\"text\":\"警車\"").Cast<Match>());

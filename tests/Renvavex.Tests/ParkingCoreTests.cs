@@ -215,7 +215,7 @@ namespace Renvavex.Tests
         [Fact]
         public void ManualOpeningIsLogged()
         {
-            Assert.Contains("\"code\":200", Post(R + "InOutManualRecord", $"{{\"EquipmentNo\":\"C1\",\"InOutNum\":\"2\",\"LogId\":\"1\",\"PlateNo\":\"M{site.Tag}\",\"FreeType\":\"0\",\"OperateName\":\"op1\",\"Remark\":\"\",\"Attachment\":\"\",\"LogType\":2}}"));
+            Assert.Contains("\"code\":200", Post(R + "InOutManualRecord", $"{{\"EquipmentNo\":\"C1\",\"InOutNum\":\"2\",\"LogId\":\"\",\"PlateNo\":\"M{site.Tag}\",\"FreeType\":\"0\",\"OperateName\":\"op1\",\"Remark\":\"\",\"Attachment\":\"\",\"LogType\":2}}"));
             Assert.Equal(1, ParkingSite.Db<int>("SELECT COUNT(*) FROM r_ebnormalrecord WHERE PlateNo = @plate AND LogType = 2", new { plate = "M" + site.Tag }));
         }
 
@@ -314,10 +314,11 @@ namespace Renvavex.Tests
         [Fact]
         public void KioskCashLevelReplacesTheOldOne()
         {
-            var body = $"{{\"PosID\":\"{site.Tag}\",\"Total6\":\"10\",\"Total1\":\"5\",\"Total2\":\"20\",\"Total3\":\"30\",\"PlateNum\":\"\"}}";
+            var pos = new Random().Next(100000, 999999).ToString();
+            var body = $"{{\"PosID\":\"{pos}\",\"Total6\":\"10\",\"Total1\":\"5\",\"Total2\":\"20\",\"Total3\":\"30\",\"PlateNum\":\"\"}}";
             Assert.Contains("\"code\":200", Post(R + "PushAPSTransaction", body));
             Assert.Contains("\"code\":200", Post(R + "PushAPSTransaction", body.Replace("\"10\"", "\"11\"")));
-            Assert.Equal("100:11,50:5,10:20,5:30", ParkingSite.Db<string>("SELECT GROUP_CONCAT(CONCAT(CashType, ':', Num) ORDER BY CashType DESC) FROM r_waterlevelrecord WHERE DeviceId = @Tag", site));
+            Assert.Equal("100:11,50:5,10:20,5:30", ParkingSite.Db<string>("SELECT GROUP_CONCAT(CONCAT(CashType, ':', Num) ORDER BY CashType DESC) FROM r_waterlevelrecord WHERE DeviceId = @pos", new { pos }));
         }
 
         [Fact]
