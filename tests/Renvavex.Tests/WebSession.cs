@@ -4,6 +4,10 @@ using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Text.RegularExpressions;
+using Xunit;
+
+// One started program serves all tests: run them one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Renvavex.Tests
 {
