@@ -1,3 +1,4 @@
+using Newtonsoft.Json.Linq;
 using Renvavex.Utility.JsonXml;
 using Renvavex.Utility.Log;
 using Renvavex.Utility.ResponseModels;
@@ -12,9 +13,9 @@ namespace Renvavex.Bll.GARDATIA
     public partial class Gardatia
     {
         /// <summary>
-        /// 通知 Gardatia 车辆已缴清
+        /// 通知 Gardatia 车辆已缴清 (POST {GardatiaCloudAPIUrl}/notify/app/paid); 云端答 result success 则为 true
         /// </summary>
-        public void NotifyAPPPaid(string plateNo, DateTime inTime, DateTime payTime)
+        public bool NotifyAPPPaid(string plateNo, DateTime inTime, DateTime payTime)
         {
             var request = new
             {
@@ -25,12 +26,14 @@ namespace Renvavex.Bll.GARDATIA
             };
             try
             {
-                var answer = RequestPost.PostDataToUrl(JsonModel.Serialize(request), SettingHelper.GetXmlFileNodeValue("GardatiaCloudAPIUrl") + "/NotifyAPPPaid", 10000);
+                var answer = RequestPost.PostDataToUrl(JsonModel.Serialize(request), SettingHelper.GetXmlFileNodeValue("GardatiaCloudAPIUrl").TrimEnd('/') + "/notify/app/paid", 10000);
                 LogHelper.WriteLog($"[gardatia] {plateNo} 通知已繳費 => {answer}");
+                return (string)JObject.Parse(answer)["result"] == "success";
             }
             catch (Exception ex)
             {
                 LogHelper.WriteLog($"[gardatia] {plateNo} 通知已繳費失敗 => {ex.Message}");
+                return false;
             }
         }
     }

@@ -338,6 +338,14 @@ namespace Renvavex.Entity.PConfig
         /// </summary>
         public string PklotAppEnvMode { get; set; }
         /// <summary>
+        /// 英雷(hms)云端Api地址
+        /// </summary>
+        public string HMSCloudAPIHost { get; set; }
+        /// <summary>
+        /// Pklot云端Api地址
+        /// </summary>
+        public string PklotAppCloudAPIHost { get; set; }
+        /// <summary>
         /// Multi-Integrated Mode(0Legacy1MergeMyPCPark2MergeGardatia3MergeMyPCPark+Gardatia)(应用模式中增加模式)Fullpassword,License,QRCode,RFIDetc.frommul
         /// </summary>
         public string MultiAppMode { get; set; }

@@ -1,13 +1,11 @@
 using System;
 using Renvavex.Utility.Log;
 using Renvavex.Utility.ResponseModels;
-using Renvavex.Utility.RestSharp;
 using System.Net.Http;
 using Renvavex.CMS;
 using Renvavex.Generic.Enum.CMS;
 using System.Web.Http;
 using Renvavex.Generic.Model;
-using Renvavex.Utility.StringOperator;
 
 namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
 {

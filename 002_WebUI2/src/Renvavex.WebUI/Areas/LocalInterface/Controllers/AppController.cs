@@ -1,30 +1,22 @@
 using Renvavex.Bll.Auth;
 using Renvavex.Bll.App;
-using Renvavex.Bll.Notify;
 using Renvavex.Bll.PRecord;
 using Renvavex.CMS;
-using Renvavex.CMS.Mode;
 using Renvavex.Generic.Enum;
 using Renvavex.Generic.Enum.CMS;
 using Renvavex.Generic.Model;
 using Renvavex.Logic.PRecord;
-using Renvavex.Utility.FileManager;
 using Renvavex.Utility.Log;
 using Renvavex.Utility.ResponseModels;
 using Renvavex.Utility.Utility;
-using Renvavex.Utility.XmlParser;
 using Renvavex.WebUI.Areas.LocalInterface.Models.ChargeClinet;
-using Renvavex.WebUI.Areas.WebAPI.Models.StayCarChargingPrint;
-using Renvavex.WebUI.TokenHelper;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Net;
 using System.Web.Http;
-using ClientSettingHelper = Renvavex.Generic.Settings.ClientSettingHelper;
 using Renvavex.Bll.Device;
 using Renvavex.Entity.PRecord;
-using Renvavex.Utility.HttpHelper;
 using System.Net.Http;
 using Newtonsoft.Json;
 
@@ -42,7 +34,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
 	    private BarrierExecutor _barrierExecutor;
 	    private FixedCarExecutor _fixedCarExecutor;
         #endregion
-        protected AppController()
+        public AppController()
         {
             _authLocalExecutor = new Bll.Auth.AuthLocalExecutor();
             _appExecutor = new Bll.App.AppExecutor();
@@ -510,7 +502,6 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
 
                         record.PayTimes = DateTime.Now;
                         record.TemporaryCost = 0;
-                        record.InPorrectionPlate = mode.PlateNo;
                         record.OperateTime = DateTime.Now;
                         record.OperateId = $"{request.appType} app";
 

@@ -1,22 +1,16 @@
-using Renvavex.Bll.HardwareOperator;
 using Renvavex.Bll.PRecord;
 using Renvavex.CMS;
-using Renvavex.Entity.Hardware;
 using Renvavex.Entity.PConfig;
 using Renvavex.Entity.PRecord;
 using Renvavex.Generic.Enum;
 using Renvavex.Generic.Enum.CMS;
 using Renvavex.Logic.PConfig;
-using Renvavex.Utility.DelegateManager;
 using Renvavex.Utility.JsonXml;
 using Renvavex.Utility.Log;
 using Renvavex.Utility.ResponseModels;
 using Renvavex.Utility.SettingOperator;
-using Renvavex.Utility.WebSerivce;
 using Renvavex.WebUI.Areas.LocalInterface.Models.ChargeClinet;
 using Renvavex.WebUI.Areas.LocalInterface.Models.ElvaRa;
-using Renvavex.WebUI.Areas.LocalInterface.Models.LicenceRecogineData;
-using Renvavex.WebUI.Areas.StaticPages.Models;
 using Newtonsoft.Json;
 using System;
 using System.Globalization;
@@ -197,10 +191,9 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
 
                     ioData.PayTimes = DateTime.Now;
                     ioData.TemporaryCost = 0;
-                    ioData.InPorrectionPlate = choninfo.PlateNo;
                     ioData.OperateTime = DateTime.Now;
                     ioData.OperateId = "hms app";
-                    ioData.Actual = ioData.Payment;
+                    ioData.Actual = hmsPayment;
 
                     if (choninfo.TaxNO == "")
                     {

@@ -9,7 +9,6 @@ using Renvavex.CMS;
 using Renvavex.Entity.PRecord;
 using Renvavex.Generic.Enum;
 using Renvavex.Generic.Enum.CMS;
-using Renvavex.Generic.Util;
 using Renvavex.Logic.PConfig;
 using Renvavex.Logic.PRecord;
 using Renvavex.Service;
@@ -20,15 +19,9 @@ using Renvavex.Utility.ResponseModels;
 using Renvavex.Utility.SettingOperator;
 using Renvavex.WebUI.Areas.LocalInterface.Models.ChargeClinet;
 using Renvavex.WebUI.Areas.LocalInterface.Models.FloorLock;
-using Renvavex.WebUI.Areas.LocalInterface.Models.Park;
 using Renvavex.WebUI.Areas.LocalInterface.Models.GARDATIA;
-using Renvavex.WebUI.Common;
-using Renvavex.WebUI.ExportState;
-using Renvavex.WebUI.Utils;
-using Swashbuckle.Swagger.Annotations;
 using Renvavex.Utility.MyLog;
 using Renvavex.Utility.Security;
-using Renvavex.WebUI.ApiControllers;
 
 namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
 {
@@ -492,10 +485,9 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                     CMSLogger.CreateCMSDebugLog(string.Format("[gardatia] 欠費 {0} 以 gardatia app 方式繳清", haveToPay), CMSLogLevel.Debug, CMSLogType.Debug, SolutionType.ALLInOne, CMSGenericEventType.Else);
                     queryResult.PayTimes = DateTime.Now;
                     queryResult.TemporaryCost = 0;
-                    queryResult.InPorrectionPlate = chargeInfo.PlateNo;
                     queryResult.OperateTime = DateTime.Now;
                     queryResult.OperateId = "gardatia app";
-                    queryResult.Actual = queryResult.Payment;
+                    queryResult.Actual = haveToPay;
                     if (chargeInfo.TaxNO == "")
                     {
                         chargeInfo.TaxNO = null;

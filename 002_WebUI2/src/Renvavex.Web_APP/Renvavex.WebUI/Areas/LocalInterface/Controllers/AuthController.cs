@@ -1,6 +1,5 @@
 using Renvavex.Bll.Auth;
 using Renvavex.CMS;
-using Renvavex.Entity.UserInfo;
 using Renvavex.Generic.Model;
 using Renvavex.Utility.ResponseModels;
 using Renvavex.Utility.Utility;
@@ -24,7 +23,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
 
         #region -- ctor --
 
-        protected AuthController()
+        public AuthController()
         {
             this._jwt = new JWT();
             this._authLocalExecutor = new AuthLocalExecutor();
@@ -121,7 +120,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
 
                 var result2 = new
                 {
-                    status = "success",
+                    status = response.status,
                     message = "",
                     detail = response.message
                 };
