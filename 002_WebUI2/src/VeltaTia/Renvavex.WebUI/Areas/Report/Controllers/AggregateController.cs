@@ -8,6 +8,7 @@ using Renvavex.Utility.Log;
 using Renvavex.Utility.ResponseModels;
 using Renvavex.WebUI.Areas.Report.Models;
 using Renvavex.WebUI.Filters;
+using Renvavex.WebUI.WebUtil;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using NPOI.HSSF.UserModel;
@@ -86,11 +87,11 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                 Searcher.Append(" 1=1 and ChargeState=1 ");
                 if (Btime == string.Empty)
                 {
-                    Btime = DateTime.Now.ToShortDateString();
+                    Btime = DateTime.Now.ToString("yyyy-MM-dd");
                 }
                 if (Etime == string.Empty)
                 {
-                    Etime = DateTime.Now.AddDays(1).ToShortDateString();
+                    Etime = DateTime.Now.AddDays(1).ToString("yyyy-MM-dd");
                 }
                 Searcher.Append(string.Format(" and PayTime>='{0}'", SqlText(Btime)));
                 Searcher.Append(string.Format(" and PayTime<='{0}'", SqlText(Etime)));
@@ -125,7 +126,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     }
                     AggregateInfo modelCash = new AggregateInfo();
                     modelCash.TypeId = "99";
-                    modelCash.TypeName = "總合計";
+                    modelCash.TypeName = "合計";
                     modelCash.OperateName = "-";
                     modelCash.Accounts = CashCount.ToString();
                     modelCash.PaySum = CashPaySum.ToString();
@@ -564,7 +565,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                                 if (value == prevValue && j < (myDataTable.Columns.Count - 3))
                                 {
                                     CellRangeAddress region = new CellRangeAddress(i + 1, i + 2, j, j);
-                                    sheet.AddMergedRegion(region);
+                                    sheet.AddMergedRegionUnsafe(region);
                                 }
                             }
                             //应付合计样式
@@ -624,9 +625,9 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
             #region 設置文件參數並生成
             //文档格式设置
-            BaseFont songsong = BaseFont.CreateFont(@"C:\WINDOWS\Fonts\simsun.ttc,1", BaseFont.IDENTITY_H, false);
-            Font fontTitle = new Font(songsong, 12, 0, BaseColor.BLACK);
-            Font fontTitleE = new Font(songsong, 10, 0, BaseColor.BLACK);
+            BaseFont songsong = BaseFont.CreateFont(ConfigComon.PdfFont, BaseFont.IDENTITY_H, false);
+            Font fontTitle = new Font(songsong, 12, 0, BaseColor.Black);
+            Font fontTitleE = new Font(songsong, 10, 0, BaseColor.Black);
             Font fontE = new Font(songsong, 10);
 
             //打开文档
@@ -708,6 +709,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             doc.Add(table);
 
             doc.Close();
+            fs.Close();
             #endregion
 
             #region 設置編輯
