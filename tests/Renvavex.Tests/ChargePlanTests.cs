@@ -69,6 +69,9 @@ namespace Renvavex.Tests
                 var loaded = web.Post("PBusiness/ChargePlan/GetForm", Fields("primaryKey=" + id));
                 Assert.Contains("\"DayPrice\":\"40\"", loaded);
                 Assert.Contains("\"CheckCycleInfo\":\"1,3,7\"", loaded);
+                var trial = "PBusiness/ChargePlan/CFormInfo?Intime=2026-01-05 08:00:00&OutTime=2026-01-05 10:30:00&primaryKey=" + id + "&singleType=";
+                Assert.Equal("100", web.Get(trial + "1"));
+                Assert.Equal("100", web.Get(trial + "0"));
             }
         }
 
