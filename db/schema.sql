@@ -1227,3 +1227,9 @@ UPDATE `p_allocation` SET
 -- pay types the payment controllers book (CloudInterfaceController.MobilePayOperate finds them by Code): 3 車麻吉, 4 台北 Pay,
 -- 99 other payments of the highway platform's H5 pay
 INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES (3, '車麻吉', '3', 1, ''), (4, '台北 Pay', '4', 1, ''), (99, '路政平台', '99', 1, '');
+
+-- issue 16: the ElvaRa (hms) and Pklot app clouds' addresses (their stand-ins)
+UPDATE `p_allocation` SET
+    `XmlStr` = REPLACE(`XmlStr`, '  <MultiAppMode>', '  <HMSCloudAPIHost>http://127.0.0.1:18017</HMSCloudAPIHost>\n  <PklotAppCloudAPIHost>http://127.0.0.1:18018</PklotAppCloudAPIHost>\n  <MultiAppMode>'),
+    `JsonStr` = REPLACE(`JsonStr`, '"MultiAppMode":', '"HMSCloudAPIHost":"http://127.0.0.1:18017","PklotAppCloudAPIHost":"http://127.0.0.1:18018","MultiAppMode":')
+WHERE `Id` = 1 AND `XmlStr` NOT LIKE '%HMSCloudAPIHost%';
