@@ -193,12 +193,12 @@ namespace Renvavex.Tests
         }
 
         /// <summary>
-        /// A car in the park 90 min whose platform payment (60.50, other pay type) a test set; returns its record id
+        /// A car in the park 90 min whose platform payment (60, other pay type) a test set; returns its record id
         /// </summary>
         private string PaidOnPlatform(string plate)
         {
             var id = Enter(plate, 5400);
-            Call(Highway + "/set/pay", $"{{\"businessId\":\"V{id}\",\"plateId\":\"{plate}\",\"payMoney\":6050,\"payType\":1}}");
+            Call(Highway + "/set/pay", $"{{\"businessId\":\"V{id}\",\"plateId\":\"{plate}\",\"payMoney\":6000,\"payType\":1}}");
             Hw("QueryPayResult", $"&recordId={id}&plateNo=");
             return id;
         }
@@ -211,7 +211,7 @@ namespace Renvavex.Tests
             Hw("QueryPayResult", $"&recordId={unpaid}&plateNo=");
             Assert.Equal(0, Db<int>("SELECT COUNT(*) FROM r_chargerecord WHERE LogId = @unpaid", new { unpaid }));
             PaidOnPlatform(plate);
-            Assert.Equal("60.5/99", Charged(plate));
+            Assert.Equal("60/99", Charged(plate));
         }
 
         [Fact]
@@ -254,7 +254,7 @@ namespace Renvavex.Tests
         {
             var plate = Plate("HV");
             PaidOnPlatform(plate);
-            Assert.Contains("\"paidMoney\":6050.0,\"payType\":99", Call("api/Highway/QueryInvoice", $"{{\"plateId\":\"{plate}\"}}"));
+            Assert.Contains("\"paidMoney\":6000.0,\"payType\":99", Call("api/Highway/QueryInvoice", $"{{\"plateId\":\"{plate}\"}}"));
         }
 
         [Fact]
@@ -268,7 +268,7 @@ namespace Renvavex.Tests
         {
             var plate = Plate("HH");
             var id = Enter(plate, 5400);
-            var pay = $"{{\"businessId\":\"120000V{id}\",\"orderId\":\"H{plate}\",\"plateId\":\"{plate}\",\"payMoney\":6050,\"payStatus\":STATUS,\"payType\":1,\"payTime\":{Ms(DateTime.Now)}}}";
+            var pay = $"{{\"businessId\":\"120000V{id}\",\"orderId\":\"H{plate}\",\"plateId\":\"{plate}\",\"payMoney\":6050,\"payStatus\":STATUS,\"payType\":1,\"payTime\":{Ms(new DateTime(2020, 1, 2))}}}";
             Assert.Contains("\"code\":202", Call("api/Highway/MobilePayResult", pay.Replace("STATUS", "0")));
             Assert.Contains("\"code\":0", Call("api/Highway/MobilePayResult", pay.Replace("STATUS", "1")));
             Assert.Equal("60.5/99", Charged(plate));
