@@ -1171,3 +1171,22 @@ INSERT IGNORE INTO `p_devicetype` (`DId`, `Name`, `State`, `Remark`, `Code`, `Pa
 
 INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES
 (13, '悠遊卡', 'EasyCard', 1, ''), (20, '一卡通', 'iCash', 1, '');
+
+-- issue 13: cloud interface (coupon discounts pushed by the cloud)
+CREATE TABLE IF NOT EXISTS `r_coupondiscountrecord` (
+    `CouponID` INT NOT NULL AUTO_INCREMENT,
+    `Identifier` TEXT NULL,
+    `ParkingRecordID` TEXT NULL,
+    `PrintUUID` TEXT NULL,
+    `DiscountType` INT NULL,
+    `StoreName` TEXT NULL,
+    `PayType` INT NULL,
+    `DiscountedAt` DATETIME NULL,
+    `DiscountedBy` TEXT NULL,
+    `DiscountCount` INT NULL,
+    `DiscountValue` DOUBLE NULL,
+    `EquivalentDiscountFee` DOUBLE NULL,
+    `BusinessType` INT NULL,
+    PRIMARY KEY (`CouponID`)
+) DEFAULT CHARSET=utf8mb4;
+

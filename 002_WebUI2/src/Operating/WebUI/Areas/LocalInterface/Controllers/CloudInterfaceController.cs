@@ -20,7 +20,6 @@ using Renvavex.Logic.Pbusiness;
 using Renvavex.Logic.PCharge;
 using Renvavex.Logic.PRecord;
 using Renvavex.Utility.Format;
-using Renvavex.Utility.Image;
 using Renvavex.Utility.JsonXml;
 using Renvavex.Utility.Log;
 using Renvavex.Utility.Operator;
@@ -200,7 +199,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                     if (ioRecord.OutNum != null && ioRecord.OutNum != 0)
                     {
                         OutPayRecordLogic pcrdLogic = new OutPayRecordLogic();
-                        OutPayRecord payOutRecord = pcrdLogic.GetOutPayRecord(ioRecord.Id, ioRecord.OutNum.Value);
+                        Renvavex.Entity.PRecord.OutPayRecord payOutRecord = pcrdLogic.GetOutPayRecord(ioRecord.Id, ioRecord.OutNum.Value);
                         if (payOutRecord != null)
                         {
                             if (payOutRecord.CreateTime >= DateTime.Now.AddMinutes(-4))
@@ -451,7 +450,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                             chrlg.TimeNum = 0;
                             chrlg.Num = 0;
                             chrlg.EquipmentNo = "System-Server";
-                            if (pcrdLogic.MobilePayOperates(mode, chrlg, null) > 0)
+                            if (pcrdLogic.MobilePayOperate(mode, chrlg, null) > 0)
                             {
                                 if (!string.IsNullOrEmpty(mode.OutPlate))
                                 {
@@ -462,7 +461,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                                             if (mode.Payment != 0)
                                             {
                                                 OutPayRecordLogic pcrdLogic1 = new OutPayRecordLogic();
-                                                OutPayRecord payOutRecord = pcrdLogic1.GetOutPayRecord(recordId, mode.OutNum.Value);
+                                                Renvavex.Entity.PRecord.OutPayRecord payOutRecord = pcrdLogic1.GetOutPayRecord(recordId, mode.OutNum.Value);
                                                 if (payOutRecord != null)
                                                 {
                                                     if (payOutRecord.CreateTime >= DateTime.Now.AddMinutes(-6))
@@ -1127,7 +1126,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                     InOutRecord mode = new InOutRecord();
 
                     mode = ilogc.GetOutRecord(recordId);
-                    if (mode.Id != null)
+                    if (mode != null && mode.Id != null)
                     {
                         double payamount = 0;
                         int ChargeRemark = (int)PayType.integralpay;
@@ -1237,7 +1236,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                                         if (mode.Payment != 0)
                                         {
                                             OutPayRecordLogic pcrdLogic1 = new OutPayRecordLogic();
-                                            OutPayRecord payOutRecord = pcrdLogic1.GetOutPayRecord(recordId, mode.OutNum.Value);
+                                            Renvavex.Entity.PRecord.OutPayRecord payOutRecord = pcrdLogic1.GetOutPayRecord(recordId, mode.OutNum.Value);
                                             if (payOutRecord != null)
                                             {
                                                 if (payOutRecord.CreateTime >= DateTime.Now.AddMinutes(-5))
@@ -1536,7 +1535,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                 entity.Remark = mode.Remark == null ? "" : mode.Remark;
                 entity.Phone = mode.Phone == null ? "" : mode.Phone;
                 entity.Address = mode.Address == null ? "" : mode.Address;
-                entity.Brand = entity.Brand == null ? "" : entity.Brand;
+                entity.Brand = mode.Brand == null ? "" : mode.Brand;
                 entity.Name = mode.Name;
                 entity.Color = 0;
                 entity.PlaceNum = mode.PlaceNum;
@@ -1620,7 +1619,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                         {
                             string manualplateno = "flap-" + mode.PlateNo;
                             string plateno = "flap-" + mode.PlateNo + "-on";
-                            CMSLogger.CreateCMSDebugLog($@"手動新增入場紀錄 / 操作人 : {OperatorProvider.Instance.Current.Account} / 車號 : {manualplateno}", CMSLogLevel.Debug, CMSLogType.UseFul, SolutionType.SmartParkCMS, CMSGenericEventType.Task);
+                            CMSLogger.CreateCMSDebugLog($@"手動新增入場紀錄 / 操作人 : {mode.Operator} / 車號 : {manualplateno}", CMSLogLevel.Debug, CMSLogType.UseFul, SolutionType.SmartParkCMS, CMSGenericEventType.Task);
 
                             var deviceInfo = SettingHelper.GetInOutDeviceInfo(plateno, "", deviceID.ToString());
                             var arr = deviceInfo.Split('|');
@@ -1628,7 +1627,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                             inNum = arr[6];
                             CMSLogger.CreateCMSDebugLog("laneID = " + inNum, CMSLogLevel.Debug, CMSLogType.UseFul, SolutionType.SmartParkCMS, CMSGenericEventType.Task);
                             bool init = false;
-                            chargeController.ManualAddInRecord(manualplateno, inTime, inNum, area, OperatorProvider.Instance.Current.Account, init);
+                            chargeController.ManualAddInRecord(manualplateno, inTime, inNum, area, mode.Operator, init);
                         }
                     }
                     catch (Exception ex)
@@ -1969,7 +1968,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
         public object GetOutPayRecord(string channel, string parkId)
         {
             OutPayRecordLogic bll = new OutPayRecordLogic();
-            OutPayRecord outmode = bll.GetOutPayRecord(int.Parse(channel == string.Empty ? "0" : channel));
+            Renvavex.Entity.PRecord.OutPayRecord outmode = bll.GetOutPayRecord(int.Parse(channel == string.Empty ? "0" : channel));
             if (outmode != null)
             {
                 if (outmode.CreateTime >= DateTime.Now.AddMinutes(-3))
@@ -2272,8 +2271,8 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                         Dutyinfo info = new Dutyinfo();
                         info.ParkId = ParkId;
                         info.DutyName = mode.DutyName;
-                        info.Btime = mode.Btime.Value.ToString("yyyy-MM-dd HH:mm;ss");
-                        info.Etime = mode.Etime.Value.ToString("yyyy-MM-dd HH:mm;ss");
+                        info.Btime = mode.Btime.Value.ToString("yyyy-MM-dd HH:mm:ss");
+                        info.Etime = mode.Etime.Value.ToString("yyyy-MM-dd HH:mm:ss");
                         info.Payment = mode.Payment.Value;
                         info.Actual = mode.Actual.Value;
                         info.CNum = mode.CNum.Value;
@@ -2282,7 +2281,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                         info.PreferentialMoney = mode.PreferentialMoney;
                         info.PreferentialNum = mode.PreferentialNum.Value;
                         info.Describe = mode.Describe;
-                        info.CreateTime = mode.DutyTime.Value.ToString("yyyy-MM-dd HH:mm;ss");
+                        info.CreateTime = mode.DutyTime.Value.ToString("yyyy-MM-dd HH:mm:ss");
                         info.AuditName = mode.AuditName == null ? "" : mode.AuditName;
                         if (mode.AuditTime.HasValue)
                             info.AuditTime = mode.AuditTime.ToString();
@@ -2292,7 +2291,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                         info.DState = mode.DState.Value;
                         info.FinanceName = mode.FinanceName == null ? "" : mode.FinanceName;
                         if (mode.FinanceTime.HasValue)
-                            info.FinanceTime = mode.FinanceTime.Value.ToString("yyyy-MM-dd HH:mm;ss");
+                            info.FinanceTime = mode.FinanceTime.Value.ToString("yyyy-MM-dd HH:mm:ss");
                         else
                             info.FinanceTime = "";
                         info.FinanceRemark = mode.FinanceRemark == null ? "" : mode.FinanceRemark;
@@ -2714,13 +2713,13 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                         info.UpdateRemark = mode.UpdateRemark;
                         info.AuditName = mode.AuditName;
                         if (mode.AuditTime.HasValue)
-                            info.AuditTime = mode.AuditTime.Value.ToString("yyyy-MM-dd HH:mm;ss");
+                            info.AuditTime = mode.AuditTime.Value.ToString("yyyy-MM-dd HH:mm:ss");
                         info.AuditRemark = mode.AuditRemark;
                         info.OperationState = mode.OperationState;
                         info.AuditState = mode.AuditState;
                         info.FinaceName = mode.FinaceName;
                         if (mode.FinaceTime.HasValue)
-                            info.FinaceTime = mode.FinaceTime.Value.ToString("yyyy-MM-dd HH:mm;ss");
+                            info.FinaceTime = mode.FinaceTime.Value.ToString("yyyy-MM-dd HH:mm:ss");
                         info.FinaceRemark = mode.FinaceRemark;
                         info.OperateType = mode.OperateType;
                         info.OrderNum = mode.OrderNum;
@@ -2886,7 +2885,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
         {
             CareffectiveLogic bll = new CareffectiveLogic();
             ParkingCarLogic pkbll = new ParkingCarLogic();
-            ParkingFixCar entity = new ParkingFixCar();
+            ParkingFixCar entity = null;
             if (recordId != null && recordId != string.Empty)
             {
                 entity = pkbll.Get(recordId);
@@ -2903,7 +2902,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
             {
                 if (entity.RecyclingState == 1 && entity.BlackWhite == 1)
                 {
-                    Careffectivelog model = bll.GetCareffectivelog(recordId);
+                    Careffectivelog model = bll.GetCareffectivelog(entity.Id);
                     var listAverage = new AverageRentalLogic().GetList();
                     CarEffective info = new CarEffective();
                     info.EndTime = ((model.Etime).ToString() == null ? DateTime.Now.ToShortDateString() + " 00:00:00" : (model.Etime).ToString()).Replace('/', '-');
