@@ -335,7 +335,7 @@ namespace Renvavex.Tests
             site.Insert("INSERT INTO r_chargerecord (Rid, LogId, PlateNo, PayAmount, PayTime, ChargeState, PayType, OType, CreateName) VALUES "
                 + "(@Tag, 1, @Tag, 50, @t, 1, 1, 1, @Tag), (@Tag, 1, @Tag, 30, @t, 1, 1, 1, @Tag), (@Tag, 1, @Tag, 20, @t, 1, 12, 3, 'cloud')", new { site.Tag, t = day + " 10:00:00" });
             var aggregate = Get(Api + $"DayAggregate?beginTime={day} 00:00&endTime={day} 23:59");
-            Assert.Contains($"\"TypeName\":\"现金\",\"OperateName\":\"{site.Tag}\",\"Accounts\":\"80.0\",\"PaySum\":\"80.0\",\"PayCount\":\"2\"", aggregate);
+            Assert.Contains($"\"TypeName\":\"现金\",\"OperateName\":\"{site.Tag}\",\"Accounts\":\"80\",\"PaySum\":\"80\",\"PayCount\":\"2\"", aggregate);
             Assert.Contains("\"TypeName\":\"合计\",\"OperateName\":\"/\",\"Accounts\":\"100\",\"PaySum\":\"100\",\"PayCount\":\"3\"", aggregate);
         }
 

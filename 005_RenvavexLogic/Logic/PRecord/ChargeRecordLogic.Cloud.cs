@@ -39,29 +39,5 @@ namespace Renvavex.Logic.PRecord
                 + "IF(C.Code REGEXP '^[0-9]+$', C.Code, IFNULL(A.PayType, '')) AS Code, A.FreeId, A.EquipmentNo, A.OrderNum, A.CreateName, A.CreateTime, A.PayTime, A.ChargeRemark, A.ORemark, A.OrgId "
                 + "FROM r_chargerecord A LEFT JOIN y_paytype C ON C.Pid = A.PayType WHERE A.ChargeState = 1 AND A.LogId IN @ids", new { ids = logIds.Split(',') });
         }
-
-        /// <summary>
-        /// 按 groupBy 分组的现金: OperateName, PaySum, PayCount
-        /// </summary>
-        public object GroupOperatorCash(string where, string groupBy)
-        {
-            return DataTableQuery.Table($"SELECT {groupBy} AS OperateName, SUM(PayAmount) AS PaySum, COUNT(*) AS PayCount FROM r_chargerecord WHERE {where} GROUP BY {groupBy}");
-        }
-
-        /// <summary>
-        /// 按收费员和优免分组: Type (优免编号), OperateName, PaySum, PayCount
-        /// </summary>
-        public object GroupOperatorFree(string where)
-        {
-            return DataTableQuery.Table($"SELECT FreeId AS Type, CreateName AS OperateName, SUM(PayAmount) AS PaySum, COUNT(*) AS PayCount FROM r_chargerecord WHERE {where} GROUP BY FreeId, CreateName");
-        }
-
-        /// <summary>
-        /// 按支付方式分组: Type (支付方式), PaySum, PayCount
-        /// </summary>
-        public object GroupPayType(string where)
-        {
-            return DataTableQuery.Table($"SELECT PayType AS Type, SUM(PayAmount) AS PaySum, COUNT(*) AS PayCount FROM r_chargerecord WHERE {where} GROUP BY PayType");
-        }
     }
 }

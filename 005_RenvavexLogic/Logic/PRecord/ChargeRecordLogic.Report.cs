@@ -68,9 +68,16 @@ namespace Renvavex.Logic.PRecord
             return PayRecords(where, new { area }, page, limit, out count, false);
         }
 
+        /// <summary>
+        /// 符合条件的收费记录, 带优惠名称 (FreeName)
+        /// </summary>
         public List<ChargeRecord> GetPayFreeList(string where)
         {
-            return Query(where, null, "PayTime");
+            using (var conn = DbContext.Open())
+            {
+                return conn.Query<ChargeRecord>("SELECT * FROM (SELECT A.*, D.Name AS FreeName FROM r_chargerecord A LEFT JOIN y_optimalfree D ON D.Fid = A.FreeId) T"
+                    + Where(where) + " ORDER BY PayTime").ToList();
+            }
         }
 
         /// <summary>

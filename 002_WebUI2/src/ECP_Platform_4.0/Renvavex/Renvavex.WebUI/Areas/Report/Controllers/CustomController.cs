@@ -91,7 +91,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             StringBuilder strWhere = new StringBuilder();
             if (Btime == string.Empty && PayType == "0" && plateNo == string.Empty && userName == string.Empty)
             {
-                Btime = DateTime.Now.ToShortDateString();
+                Btime = DateTime.Now.ToString("yyyy-MM-dd");
             }
             strWhere.Append(" 1=1 ");
 
@@ -215,7 +215,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             StringBuilder strWhere = new StringBuilder();
             if (Btime == string.Empty && plateNo == string.Empty && userName == string.Empty)
             {
-                Btime = DateTime.Now.ToShortDateString();
+                Btime = DateTime.Now.ToString("yyyy-MM-dd");
             }
 
             strWhere.Append(" 1=1 and (PreferentialCost!=0 || ElectronicCost!=0)");
@@ -339,7 +339,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             StringBuilder strWhere = new StringBuilder();
             if (Btime == string.Empty && plateNo == string.Empty && userName == string.Empty)
             {
-                Btime = DateTime.Now.ToShortDateString();
+                Btime = DateTime.Now.ToString("yyyy-MM-dd");
             }
             strWhere.Append(" 1=1 and FreeCost!=0");
 
@@ -539,7 +539,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             }
 
 
-            if (dt.Rows.Count > 0)
+            if (dt != null && dt.Rows.Count > 0)
             {
                 Session["ChargeSummaryInfo"] = dateStr;
                 List<ChargeSummaryInfo> list = new List<ChargeSummaryInfo>();
@@ -567,19 +567,19 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     }
                     else if (item["PayType"].ToString() == "3")
                     {
-                        objMode.PayName = "微信支付";
+                        objMode.PayName = "車麻吉";
                     }
                     else if (item["PayType"].ToString() == "4")
                     {
-                        objMode.PayName = "支付宝支付";
+                        objMode.PayName = "台北 Pay";
                     }
                     else if (item["PayType"].ToString() == "12")
                     {
-                        objMode.PayName = "路政支付宝";
+                        objMode.PayName = "Line Pay";
                     }
                     else if (item["PayType"].ToString() == "13")
                     {
-                        objMode.PayName = "路政微信";
+                        objMode.PayName = "悠遊卡";
                     }
                     else
                     {
@@ -590,7 +590,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     objMode.FreeCost = Convert.ToDouble(item["FreeCost"].ToString());
                     objMode.PreferentialCost = Convert.ToDouble(item["PreferentialCost"].ToString());
                     objMode.ChargeNum = int.Parse(item["Num"].ToString());
-                    var models = dt1.Select(" Date='" + item["Date"].ToString() + "'");
+                    var models = dt1.Select(" Date='" + item["Date"].ToString() + "' and PayType=" + item["PayType"]);
                     for (int i = 0; i < models.Length; i++)
                     {
                         objMode.SumTime = ConvertHelper.SecToHms(int.Parse(models[i]["stayTime"].ToString()));
@@ -663,10 +663,10 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
             FileStream stream = new FileStream(urlfile, FileMode.Create);
             iTextSharp.text.pdf.PdfWriter.GetInstance(document, stream);
-            iTextSharp.text.pdf.BaseFont baseFont = iTextSharp.text.pdf.BaseFont.CreateFont("C:\\WINDOWS\\Fonts\\simsun.ttc,1", iTextSharp.text.pdf.BaseFont.IDENTITY_H, iTextSharp.text.pdf.BaseFont.NOT_EMBEDDED);
+            iTextSharp.text.pdf.BaseFont baseFont = iTextSharp.text.pdf.BaseFont.CreateFont(ConfigComon.PdfFont, iTextSharp.text.pdf.BaseFont.IDENTITY_H, iTextSharp.text.pdf.BaseFont.NOT_EMBEDDED);
             //设置显示字体及大小
-            var font1 = new iTextSharp.text.Font(baseFont, 12, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
-            var font3 = new iTextSharp.text.Font(baseFont, 10, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
+            var font1 = new iTextSharp.text.Font(baseFont, 12, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Black);
+            var font3 = new iTextSharp.text.Font(baseFont, 10, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Black);
             var font2 = new iTextSharp.text.Font(baseFont, 10); ;
 
 
@@ -977,21 +977,22 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     cell.Padding = 5;
                     pdfTalbe.AddCell(cell);
                 }
-                document.Add(pdfTalbe);
-                document.Close();
-
-                iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(urlfile);
-                var ms = new MemoryStream();
-                var file = new iTextSharp.text.pdf.PdfStamper(reader, ms) { FormFlattening = true };
-                file.Close();
-                reader.Close();
-
-                var buf = ms.ToArray();
-                var fs = new FileStream(urlfile, FileMode.Create, FileAccess.Write);
-                fs.Write(buf, 0, buf.Length);
-                fs.Flush();
-                fs.Close();
             }
+            document.Add(pdfTalbe);
+            document.Close();
+            stream.Close();
+
+            iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(urlfile);
+            var ms = new MemoryStream();
+            var file = new iTextSharp.text.pdf.PdfStamper(reader, ms) { FormFlattening = true };
+            file.Close();
+            reader.Close();
+
+            var buf = ms.ToArray();
+            var fs = new FileStream(urlfile, FileMode.Create, FileAccess.Write);
+            fs.Write(buf, 0, buf.Length);
+            fs.Flush();
+            fs.Close();
             return File(urlfile, "application/pdf", Url.Encode(filesname));
         }
 
@@ -1009,10 +1010,10 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
             FileStream stream = new FileStream(urlfile, FileMode.Create);
             iTextSharp.text.pdf.PdfWriter.GetInstance(document, stream);
-            iTextSharp.text.pdf.BaseFont baseFont = iTextSharp.text.pdf.BaseFont.CreateFont("C:\\WINDOWS\\Fonts\\simsun.ttc,1", iTextSharp.text.pdf.BaseFont.IDENTITY_H, iTextSharp.text.pdf.BaseFont.NOT_EMBEDDED);
+            iTextSharp.text.pdf.BaseFont baseFont = iTextSharp.text.pdf.BaseFont.CreateFont(ConfigComon.PdfFont, iTextSharp.text.pdf.BaseFont.IDENTITY_H, iTextSharp.text.pdf.BaseFont.NOT_EMBEDDED);
             //设置显示字体及大小
-            var font1 = new iTextSharp.text.Font(baseFont, 12, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
-            var font3 = new iTextSharp.text.Font(baseFont, 10, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
+            var font1 = new iTextSharp.text.Font(baseFont, 12, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Black);
+            var font3 = new iTextSharp.text.Font(baseFont, 10, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Black);
             var font2 = new iTextSharp.text.Font(baseFont, 10); ;
 
 
@@ -1154,6 +1155,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
             document.Add(pdfTalbe);
             document.Close();
+            stream.Close();
 
             iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(urlfile);
             var ms = new MemoryStream();
@@ -1185,10 +1187,10 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
             FileStream stream = new FileStream(urlfile, FileMode.Create);
             iTextSharp.text.pdf.PdfWriter.GetInstance(document, stream);
-            iTextSharp.text.pdf.BaseFont baseFont = iTextSharp.text.pdf.BaseFont.CreateFont("C:\\WINDOWS\\Fonts\\simsun.ttc,1", iTextSharp.text.pdf.BaseFont.IDENTITY_H, iTextSharp.text.pdf.BaseFont.NOT_EMBEDDED);
+            iTextSharp.text.pdf.BaseFont baseFont = iTextSharp.text.pdf.BaseFont.CreateFont(ConfigComon.PdfFont, iTextSharp.text.pdf.BaseFont.IDENTITY_H, iTextSharp.text.pdf.BaseFont.NOT_EMBEDDED);
             //设置显示字体及大小
-            var font1 = new iTextSharp.text.Font(baseFont, 12, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
-            var font3 = new iTextSharp.text.Font(baseFont, 10, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
+            var font1 = new iTextSharp.text.Font(baseFont, 12, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Black);
+            var font3 = new iTextSharp.text.Font(baseFont, 10, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Black);
             var font2 = new iTextSharp.text.Font(baseFont, 10); ;
 
 
@@ -1471,21 +1473,22 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     cell.Padding = 5;
                     pdfTalbe.AddCell(cell);
                 }
-                document.Add(pdfTalbe);
-                document.Close();
-
-                iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(urlfile);
-                var ms = new MemoryStream();
-                var file = new iTextSharp.text.pdf.PdfStamper(reader, ms) { FormFlattening = true };
-                file.Close();
-                reader.Close();
-
-                var buf = ms.ToArray();
-                var fs = new FileStream(urlfile, FileMode.Create, FileAccess.Write);
-                fs.Write(buf, 0, buf.Length);
-                fs.Flush();
-                fs.Close();
             }
+            document.Add(pdfTalbe);
+            document.Close();
+            stream.Close();
+
+            iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(urlfile);
+            var ms = new MemoryStream();
+            var file = new iTextSharp.text.pdf.PdfStamper(reader, ms) { FormFlattening = true };
+            file.Close();
+            reader.Close();
+
+            var buf = ms.ToArray();
+            var fs = new FileStream(urlfile, FileMode.Create, FileAccess.Write);
+            fs.Write(buf, 0, buf.Length);
+            fs.Flush();
+            fs.Close();
             return File(urlfile, "application/pdf", Url.Encode(filesname));
 
         }
@@ -1505,10 +1508,10 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
             FileStream stream = new FileStream(urlfile, FileMode.Create);
             iTextSharp.text.pdf.PdfWriter.GetInstance(document, stream);
-            iTextSharp.text.pdf.BaseFont baseFont = iTextSharp.text.pdf.BaseFont.CreateFont("C:\\WINDOWS\\Fonts\\simsun.ttc,1", iTextSharp.text.pdf.BaseFont.IDENTITY_H, iTextSharp.text.pdf.BaseFont.NOT_EMBEDDED);
+            iTextSharp.text.pdf.BaseFont baseFont = iTextSharp.text.pdf.BaseFont.CreateFont(ConfigComon.PdfFont, iTextSharp.text.pdf.BaseFont.IDENTITY_H, iTextSharp.text.pdf.BaseFont.NOT_EMBEDDED);
             //设置显示字体及大小
-            var font1 = new iTextSharp.text.Font(baseFont, 12, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
-            var font3 = new iTextSharp.text.Font(baseFont, 10, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.BLACK);
+            var font1 = new iTextSharp.text.Font(baseFont, 12, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Black);
+            var font3 = new iTextSharp.text.Font(baseFont, 10, iTextSharp.text.Font.NORMAL, iTextSharp.text.BaseColor.Black);
             var font2 = new iTextSharp.text.Font(baseFont, 10); ;
 
 
@@ -1755,21 +1758,22 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     cell.Padding = 5;
                     pdfTalbe.AddCell(cell);
                 }
-                document.Add(pdfTalbe);
-                document.Close();
-
-                iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(urlfile);
-                var ms = new MemoryStream();
-                var file = new iTextSharp.text.pdf.PdfStamper(reader, ms) { FormFlattening = true };
-                file.Close();
-                reader.Close();
-
-                var buf = ms.ToArray();
-                var fs = new FileStream(urlfile, FileMode.Create, FileAccess.Write);
-                fs.Write(buf, 0, buf.Length);
-                fs.Flush();
-                fs.Close();
             }
+            document.Add(pdfTalbe);
+            document.Close();
+            stream.Close();
+
+            iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(urlfile);
+            var ms = new MemoryStream();
+            var file = new iTextSharp.text.pdf.PdfStamper(reader, ms) { FormFlattening = true };
+            file.Close();
+            reader.Close();
+
+            var buf = ms.ToArray();
+            var fs = new FileStream(urlfile, FileMode.Create, FileAccess.Write);
+            fs.Write(buf, 0, buf.Length);
+            fs.Flush();
+            fs.Close();
             return File(urlfile, "application/pdf", Url.Encode(filesname));
 
         }
