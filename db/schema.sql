@@ -1177,3 +1177,22 @@ UPDATE `p_allocation` SET
     `XmlStr` = REPLACE(`XmlStr`, '  <MultiAppMode>', '  <HMSCloudAPIHost>http://127.0.0.1:18017</HMSCloudAPIHost>\n  <PklotAppCloudAPIHost>http://127.0.0.1:18018</PklotAppCloudAPIHost>\n  <MultiAppMode>'),
     `JsonStr` = REPLACE(`JsonStr`, '"MultiAppMode":', '"HMSCloudAPIHost":"http://127.0.0.1:18017","PklotAppCloudAPIHost":"http://127.0.0.1:18018","MultiAppMode":')
 WHERE `Id` = 1 AND `XmlStr` NOT LIKE '%HMSCloudAPIHost%';
+
+-- issue 13: cloud interface (coupon discounts pushed by the cloud)
+CREATE TABLE IF NOT EXISTS `r_coupondiscountrecord` (
+    `CouponID` INT NOT NULL AUTO_INCREMENT,
+    `Identifier` TEXT NULL,
+    `ParkingRecordID` TEXT NULL,
+    `PrintUUID` TEXT NULL,
+    `DiscountType` INT NULL,
+    `StoreName` TEXT NULL,
+    `PayType` INT NULL,
+    `DiscountedAt` DATETIME NULL,
+    `DiscountedBy` TEXT NULL,
+    `DiscountCount` INT NULL,
+    `DiscountValue` DOUBLE NULL,
+    `EquivalentDiscountFee` DOUBLE NULL,
+    `BusinessType` INT NULL,
+    PRIMARY KEY (`CouponID`)
+) DEFAULT CHARSET=utf8mb4;
+
