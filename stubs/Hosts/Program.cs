@@ -34,28 +34,40 @@ namespace Renvavex.Stubs.Hosts
                 while (true)
                 {
                     var context = listener.GetContext();
-                    string body;
-                    using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-                    {
-                        body = reader.ReadToEnd();
-                    }
-                    string answer;
                     try
                     {
-                        answer = Answer(context.Request, body);
+                        Serve(context);
                     }
                     catch (Exception ex)
                     {
-                        context.Response.StatusCode = 500;
-                        answer = ex.Message;
+                        Console.WriteLine($"{GetType().Name} {context.Request.RawUrl}: {ex.Message}");
                     }
-                    Console.WriteLine($"{GetType().Name} {context.Request.HttpMethod} {context.Request.RawUrl} {body} -> {answer}");
-                    var bytes = Encoding.UTF8.GetBytes(answer ?? "");
-                    context.Response.ContentType = "application/json; charset=utf-8";
-                    context.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    context.Response.Close();
                 }
             }) { IsBackground = true }.Start();
+        }
+
+        private void Serve(HttpListenerContext context)
+        {
+            string body;
+            using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+            {
+                body = reader.ReadToEnd();
+            }
+            string answer;
+            try
+            {
+                answer = Answer(context.Request, body);
+            }
+            catch (Exception ex)
+            {
+                context.Response.StatusCode = 500;
+                answer = ex.Message;
+            }
+            Console.WriteLine($"{GetType().Name} {context.Request.HttpMethod} {context.Request.RawUrl} {body} -> {answer}");
+            var bytes = Encoding.UTF8.GetBytes(answer ?? "");
+            context.Response.ContentType = "application/json; charset=utf-8";
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
         }
     }
 
