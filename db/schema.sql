@@ -1171,3 +1171,29 @@ INSERT IGNORE INTO `p_devicetype` (`DId`, `Name`, `State`, `Remark`, `Code`, `Pa
 
 INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES
 (13, '悠遊卡', 'EasyCard', 1, ''), (20, '一卡通', 'iCash', 1, '');
+
+-- issue 14: kiosk (APS) printer status, parking-space camera records
+CREATE TABLE IF NOT EXISTS `r_apsstatusrecord` (
+    `PosID` INT NOT NULL,
+    `PrinterEnable1` INT NULL,
+    `PrinterEnable2` INT NULL,
+    `PrinterRemain1` INT NULL,
+    `PrinterRemain2` INT NULL,
+    `CurrentPrinterID` INT NULL,
+    `CurrentInvoiceType` INT NULL,
+    `ExpectedInvoiceType` INT NULL,
+    PRIMARY KEY (`PosID`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_pgsrecord` (
+    `GlobalSlotID` INT NOT NULL AUTO_INCREMENT,
+    `DeviceID` INT NULL,
+    `SerialNo` TEXT NULL,
+    `AreaID` INT NULL,
+    `LocalSlotID` TEXT NULL,
+    `AreaCode` TEXT NULL,
+    `Identifier` TEXT NULL,
+    `LEDStatus` TEXT NULL,
+    PRIMARY KEY (`GlobalSlotID`)
+) DEFAULT CHARSET=utf8mb4;
+

@@ -7,8 +7,6 @@ using Renvavex.Utility.Log;
 using Renvavex.Utility.ResponseModels;
 using Renvavex.Logic.Pbusiness;
 using Renvavex.Entity.Pbusiness;
-using Renvavex.Logic.ReportForms;
-using Renvavex.Entity.ReportForms;
 using Renvavex.CMS;
 using Renvavex.Generic.Enum.CMS;
 

@@ -5,7 +5,6 @@ using Renvavex.Generic.Enum.CMS;
 using Renvavex.Generic.Model;
 using Renvavex.Logic.Invoice;
 using Renvavex.Utility.ResponseModels;
-using Renvavex.Utility.Util;
 using System;
 using System.Web.Http;
 

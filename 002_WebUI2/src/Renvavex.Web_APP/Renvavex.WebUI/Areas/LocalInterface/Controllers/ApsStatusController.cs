@@ -8,7 +8,6 @@ using Renvavex.Logic.Invoice;
 using Renvavex.Logic.PConfig;
 using Renvavex.Logic.PRecord;
 using Renvavex.Utility.ResponseModels;
-using Renvavex.WebUI.Services.Logic;
 using System;
 using System.Collections.Generic;
 using System.Linq;
