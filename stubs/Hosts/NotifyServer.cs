@@ -121,7 +121,9 @@ namespace Renvavex.Stubs.Hosts
                         data.AppendLine(line);
                     }
                     var subject = Regex.Match(data.ToString(), "^Subject: (.*)$", RegexOptions.Multiline).Groups[1].Value.Trim();
-                    subject = Regex.Replace(subject, @"=\?utf-8\?B\?([^?]*)\?=", m => Encoding.UTF8.GetString(Convert.FromBase64String(m.Groups[1].Value)), RegexOptions.IgnoreCase);
+                    subject = Regex.Replace(subject, @"=\?utf-8\?([BQ])\?([^?]*)\?=", m => Encoding.UTF8.GetString(m.Groups[1].Value.ToUpperInvariant() == "B"
+                        ? Convert.FromBase64String(m.Groups[2].Value)
+                        : Regex.Replace(m.Groups[2].Value.Replace('_', ' '), "=([0-9A-F]{2})", h => ((char)Convert.ToByte(h.Groups[1].Value, 16)).ToString()).Select(c => (byte)c).ToArray()), RegexOptions.IgnoreCase);
                     Keep($"MAIL {user} {from} -> {string.Join(",", to)} {subject}");
                     writer.WriteLine("250 OK queued");
                 }

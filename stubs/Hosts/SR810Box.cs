@@ -83,7 +83,7 @@ namespace Renvavex.Stubs.Hosts
                     {
                         buffer.Add((string)json["DATA"]);
                     }
-                    reply = JsonConvert.SerializeObject(new { REPLY = "OK", COUNT = buffer.Count.ToString(), DATA = string.Join(",", buffer) + "\r" });
+                    reply = JsonConvert.SerializeObject(new { REPLY = "OK", COUNT = buffer.Count.ToString(), DATA = string.Join(",", buffer) });
                     if (path.EndsWith("-AUTOBUF") && (string)json["CLEAR_BUFFER"] == "1")
                     {
                         buffer.Clear();

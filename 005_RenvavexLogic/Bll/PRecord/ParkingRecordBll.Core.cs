@@ -39,7 +39,7 @@ namespace Renvavex.Bll.PRecord
         }
 
         /// <summary>
-        /// 相机 (序列号优先, 其次 IP) 所在的车道 (车道的相机或辅助相机)
+        /// 相机 (序列号优先, 其次 IP) 所在的车道 (车道的相机、辅助相机或 eTag 读取器)
         /// </summary>
         private static Channel FindLane(LicencerecogineRecord record, string deviceType)
         {
@@ -52,7 +52,7 @@ namespace Renvavex.Bll.PRecord
                 return null;
             }
             var id = int.Parse(device.IId);
-            return new ChannelLogic().GetList().FirstOrDefault(c => c.Camera == id || c.BallotBoxes == id);
+            return new ChannelLogic().GetList().FirstOrDefault(c => c.Camera == id || c.BallotBoxes == id || c.ETagID == id);
         }
 
         private bool Enter(LicencerecogineRecord record, Channel lane)

@@ -11,6 +11,18 @@ namespace Renvavex.Logic.Invoice
     public partial class InvoiceAllocationRecordLogic
     {
         /// <summary>
+        /// 新增配发, 返回 1; 同一配号 (InvoiceAllocationID: 字轨-起号-迄号) 已有则不新增, 返回 0
+        /// </summary>
+        public new int Insert(InvoiceAllocationRecord record)
+        {
+            if (Query("InvoiceAllocationID = @InvoiceAllocationID", new { record.InvoiceAllocationID }).Any())
+            {
+                return 0;
+            }
+            return base.Insert(record);
+        }
+
+        /// <summary>
         /// 每台缴费机最新一次的配发
         /// </summary>
         public List<InvoiceAllocationRecord> GetLatestInvoiceStatus()

@@ -124,7 +124,10 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                 else
                 {
                     imgfilePath = UtilCommon.InOutImgSmaller(ImgFullName + ImgName, "無", ImgFullName);
-                    PlateResult.license = "無牌車";
+                    if (PlateResult.license.Contains('无'))
+                    {
+                        PlateResult.license = "無牌車";
+                    }
                 }
             }
 

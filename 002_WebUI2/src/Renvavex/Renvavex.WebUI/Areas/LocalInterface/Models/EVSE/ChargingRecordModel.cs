@@ -51,6 +51,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Models.EVSE
             chargeBoxInfo.localChargeBoxID = r.localChargeBoxID;
             chargeBoxInfo.uniqueChargeBoxID = r.uniqueChargeBoxID;
             chargeBoxInfo.slotID = r.slotID;
+            chargeBoxInfo.chargeStationID = r.chargeStationID;
             chargeBoxInfo.capability = r.chargeBoxCapability;
             m.chargeBoxInfo = chargeBoxInfo;
             m.chargingRecordID = r.chargingRecordID;
