@@ -32,9 +32,12 @@ namespace Renvavex.Logic.PConfig
             return list;
         }
 
+        /// <summary>
+        /// 启用的 (State 1) 某类设备
+        /// </summary>
         public List<DeviceInfo> GetList(Generic.Model.DeviceType deviceType)
         {
-            return GetList((int)deviceType);
+            return Query("DeviceType = @deviceType AND State = 1", new { deviceType = (int)deviceType }, "IId");
         }
 
         /// <summary>
