@@ -17,7 +17,7 @@ namespace Renvavex.Tests
     /// </summary>
     public class DeviceInterfaceTests
     {
-        private const string Box = "http://127.0.0.1:18009/";
+        private const string Box = "http://127.0.0.1:18030/";
         private readonly string tag = Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
         private readonly int number = new Random().Next(100000, 999999);
 
@@ -166,7 +166,7 @@ namespace Renvavex.Tests
         [Fact]
         public void SR810ETagOfAFixedCarEntersAndRaisesTheBarrier()
         {
-            var box = Device(14, "ET" + tag, "127.0.0.1", 18009);
+            var box = Device(14, "ET" + tag, "127.0.0.1", 18030);
             var reader = Device(19, $"ET{tag}-ETAG", "127.0.0.1");
             var lane = Lane(1, Area(), ",SR810ID,SR810Mode,ETagMode,ETagID,RemoteControlProtocol|,@box,2,1,@reader,2", new { box, reader });
             Insert("INSERT INTO y_carinfo (Id, PlateNo, RecyclingState, BlackWhite, BusinessType, BeginTime, EndTime, CarType, UHFCode) VALUES (@tag, @plate, 1, 1, 2, '2020-01-01', '2099-01-01', 1, @code)", new { tag, plate = "E" + tag, code = "E200" + tag });
