@@ -222,11 +222,11 @@ INSERT INTO `p_allocation` (`Id`, `XmlStr`, `JsonStr`, `State`, `Remark`) VALUES
   <OcppServiceEnable>0</OcppServiceEnable>
   <OcppApiServerUrl>http://127.0.0.1:18008</OcppApiServerUrl>
   <OcppApiKey></OcppApiKey>
-  <ChargeStationID></ChargeStationID>
+  <ChargeStationID>1</ChargeStationID>
   <OcppUsername></OcppUsername>
   <OcppPassword></OcppPassword>
 </AllocationInfo>',
-'{"Id":"1","AffirmType":"0","Similarity":"80","StayOutTime":"15","CentralTime":"15","APSPaidZeroBufferTime":"15","MinTime":"0","MaxTime":"0","AccurateUnit":"1","ApiServer":"http://127.0.0.1:8080","FloorLockUrl":"http://127.0.0.1:18003","ManageAddress":"http://127.0.0.1:8080","NetworkAddress":"127.0.0.1","ServerIP":"127.0.0.1","OverdueDay":"0","DiscountRules":"0","DiscountPermissionManagement":"0","DiscountMixedLimitMode":"0","DiscountMixedMaxValue":"0","VouchersMoney":"0","VouchersUnifyNo":"12345678","NoPlateOpenType":"0","NoPlateSpaceRules":"0","OutPayRules":"0","SharedRules":"0","SharedOpenRules":"0","SharedConfirmTime":"5","DutyRules":"0","BookingRules":"0","OutFreeRules":"0","BlackRules":"0","OutFreeRulesPass":"0","CloudParkId":"1001","CloudInterface":"http://127.0.0.1:18001","CloudManage":"http://127.0.0.1:18001","HighWays":"0","MobileFixRules":"0","FixCarEdit":"0","InductivePay":"0","PlateCorrection":"0","TwoOpen":"0","FieldRules":"0","HolidayRules":"0","HolidayBegin":"","HolidayEnd":"","HolidayInRules":"0","FixCarOpenRules":"0","CloudQrCode":"","NumChargeRules":"0","CloudPayQrCode":"","FixCarQrCode":"","SharedParkingUrl":"","DatabackupRules":"0","DataKeepTime":"90","HighwaysUrl":"http://127.0.0.1:18004","HighwaysApp":"0","HighwaysKey":"highwaykey","HighwaysId":"HW01","InvoiceKey":"invoicekey","Sidentifier":"12345678","InvoiceUrl":"http://127.0.0.1:18005","CMJAccessToken":"cmjtoken","CMJAreaCode":"A01","CMJParkingCode":"P01","CMJUrl":"http://127.0.0.1:18006","GardatiaAPPEnable":"0","GardatiaCloudAPIUrl":"http://127.0.0.1:18007","GardatiaSiteID":"G01","GardatiaAPPOrder":"0","ElvaRaSiteID":"E01","ElvaRaAPPEnable":"0","ElvaRaLocalUsername":"","ElvaRaLocalPassword":"","ElvaRaAPPOrder":"0","ElvaRaAPPEnvMode":"0","ElvaRaCloudUsername":"","ElvaRaCloudPassword":"","PklotAppEnable":"0","PklotAppSiteID":"K01","PklotAppCloudUsername":"","PklotAppCloudPassword":"","PklotAppOrder":"0","PklotAppEnvMode":"0","MultiAppMode":"0","OcppServiceEnable":"0","OcppApiServerUrl":"http://127.0.0.1:18008","OcppApiKey":"","ChargeStationID":"","OcppUsername":"","OcppPassword":""}', 1, '');
+'{"Id":"1","AffirmType":"0","Similarity":"80","StayOutTime":"15","CentralTime":"15","APSPaidZeroBufferTime":"15","MinTime":"0","MaxTime":"0","AccurateUnit":"1","ApiServer":"http://127.0.0.1:8080","FloorLockUrl":"http://127.0.0.1:18003","ManageAddress":"http://127.0.0.1:8080","NetworkAddress":"127.0.0.1","ServerIP":"127.0.0.1","OverdueDay":"0","DiscountRules":"0","DiscountPermissionManagement":"0","DiscountMixedLimitMode":"0","DiscountMixedMaxValue":"0","VouchersMoney":"0","VouchersUnifyNo":"12345678","NoPlateOpenType":"0","NoPlateSpaceRules":"0","OutPayRules":"0","SharedRules":"0","SharedOpenRules":"0","SharedConfirmTime":"5","DutyRules":"0","BookingRules":"0","OutFreeRules":"0","BlackRules":"0","OutFreeRulesPass":"0","CloudParkId":"1001","CloudInterface":"http://127.0.0.1:18001","CloudManage":"http://127.0.0.1:18001","HighWays":"0","MobileFixRules":"0","FixCarEdit":"0","InductivePay":"0","PlateCorrection":"0","TwoOpen":"0","FieldRules":"0","HolidayRules":"0","HolidayBegin":"","HolidayEnd":"","HolidayInRules":"0","FixCarOpenRules":"0","CloudQrCode":"","NumChargeRules":"0","CloudPayQrCode":"","FixCarQrCode":"","SharedParkingUrl":"","DatabackupRules":"0","DataKeepTime":"90","HighwaysUrl":"http://127.0.0.1:18004","HighwaysApp":"0","HighwaysKey":"highwaykey","HighwaysId":"HW01","InvoiceKey":"invoicekey","Sidentifier":"12345678","InvoiceUrl":"http://127.0.0.1:18005","CMJAccessToken":"cmjtoken","CMJAreaCode":"A01","CMJParkingCode":"P01","CMJUrl":"http://127.0.0.1:18006","GardatiaAPPEnable":"0","GardatiaCloudAPIUrl":"http://127.0.0.1:18007","GardatiaSiteID":"G01","GardatiaAPPOrder":"0","ElvaRaSiteID":"E01","ElvaRaAPPEnable":"0","ElvaRaLocalUsername":"","ElvaRaLocalPassword":"","ElvaRaAPPOrder":"0","ElvaRaAPPEnvMode":"0","ElvaRaCloudUsername":"","ElvaRaCloudPassword":"","PklotAppEnable":"0","PklotAppSiteID":"K01","PklotAppCloudUsername":"","PklotAppCloudPassword":"","PklotAppOrder":"0","PklotAppEnvMode":"0","MultiAppMode":"0","OcppServiceEnable":"0","OcppApiServerUrl":"http://127.0.0.1:18008","OcppApiKey":"","ChargeStationID":"1","OcppUsername":"","OcppPassword":""}', 1, '');
 
 -- issue 7: charge plans (with the area and business-type names the plan list shows)
 CREATE TABLE IF NOT EXISTS `m_parkingcharge` (
@@ -1233,3 +1233,49 @@ UPDATE `p_allocation` SET
     `XmlStr` = REPLACE(`XmlStr`, '  <MultiAppMode>', '  <HMSCloudAPIHost>http://127.0.0.1:18017</HMSCloudAPIHost>\n  <PklotAppCloudAPIHost>http://127.0.0.1:18018</PklotAppCloudAPIHost>\n  <MultiAppMode>'),
     `JsonStr` = REPLACE(`JsonStr`, '"MultiAppMode":', '"HMSCloudAPIHost":"http://127.0.0.1:18017","PklotAppCloudAPIHost":"http://127.0.0.1:18018","MultiAppMode":')
 WHERE `Id` = 1 AND `XmlStr` NOT LIKE '%HMSCloudAPIHost%';
+
+-- issue 13: cloud interface (coupon discounts pushed by the cloud)
+CREATE TABLE IF NOT EXISTS `r_coupondiscountrecord` (
+    `CouponID` INT NOT NULL AUTO_INCREMENT,
+    `Identifier` TEXT NULL,
+    `ParkingRecordID` TEXT NULL,
+    `PrintUUID` TEXT NULL,
+    `DiscountType` INT NULL,
+    `StoreName` TEXT NULL,
+    `PayType` INT NULL,
+    `DiscountedAt` DATETIME NULL,
+    `DiscountedBy` TEXT NULL,
+    `DiscountCount` INT NULL,
+    `DiscountValue` DOUBLE NULL,
+    `EquivalentDiscountFee` DOUBLE NULL,
+    `BusinessType` INT NULL,
+    PRIMARY KEY (`CouponID`)
+) DEFAULT CHARSET=utf8mb4;
+
+-- The settings row: AllocationInfo as XML (written to 002_WebUI2/Configs/SystemConfig.xml at the start, as UtilCommon.WriteConfig does) and as JSON.
+-- The outside hosts point at the stand-ins in stubs/Hosts on 127.0.0.1.
+
+-- issue 14: kiosk (APS) printer status, parking-space camera records
+CREATE TABLE IF NOT EXISTS `r_apsstatusrecord` (
+    `PosID` INT NOT NULL,
+    `PrinterEnable1` INT NULL,
+    `PrinterEnable2` INT NULL,
+    `PrinterRemain1` INT NULL,
+    `PrinterRemain2` INT NULL,
+    `CurrentPrinterID` INT NULL,
+    `CurrentInvoiceType` INT NULL,
+    `ExpectedInvoiceType` INT NULL,
+    PRIMARY KEY (`PosID`)
+) DEFAULT CHARSET=utf8mb4;
+
+CREATE TABLE IF NOT EXISTS `r_pgsrecord` (
+    `GlobalSlotID` INT NOT NULL AUTO_INCREMENT,
+    `DeviceID` INT NULL,
+    `SerialNo` TEXT NULL,
+    `AreaID` INT NULL,
+    `LocalSlotID` TEXT NULL,
+    `AreaCode` TEXT NULL,
+    `Identifier` TEXT NULL,
+    `LEDStatus` TEXT NULL,
+    PRIMARY KEY (`GlobalSlotID`)
+) DEFAULT CHARSET=utf8mb4;
