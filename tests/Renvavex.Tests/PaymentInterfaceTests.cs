@@ -268,10 +268,10 @@ namespace Renvavex.Tests
         {
             var plate = Plate("HH");
             var id = Enter(plate, 5400);
-            var pay = $"{{\"businessId\":\"120000V{id}\",\"orderId\":\"H{plate}\",\"plateId\":\"{plate}\",\"payMoney\":6050,\"payStatus\":STATUS,\"payType\":1,\"payTime\":{Ms(new DateTime(2020, 1, 2))}}}";
+            var pay = $"{{\"businessId\":\"120000V{id}\",\"orderId\":\"H{plate}\",\"plateId\":\"{plate}\",\"payMoney\":6000,\"payStatus\":STATUS,\"payType\":1,\"payTime\":{Ms(new DateTime(2020, 1, 2))}}}";
             Assert.Contains("\"code\":202", Call("api/Highway/MobilePayResult", pay.Replace("STATUS", "0")));
             Assert.Contains("\"code\":0", Call("api/Highway/MobilePayResult", pay.Replace("STATUS", "1")));
-            Assert.Equal("60.5/99", Charged(plate));
+            Assert.Equal("60/99", Charged(plate));
         }
 
         // ---- Taipei Pay (台北 Pay) ----

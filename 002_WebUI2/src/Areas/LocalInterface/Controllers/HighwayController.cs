@@ -1696,7 +1696,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                         PayType = 12;
                     }
 
-                    status = Interface.MobilePayOperate(mode.plateId, id, PayType.ToString(), (mode.payMoney/100d).ToString(), paytime, mode.orderId, "H5支付").ToString();
+                    status = Interface.MobilePayOperate(mode.plateId, id, PayType.ToString(), (mode.payMoney/100).ToString(), paytime, mode.orderId, "H5支付").ToString();
                    
                 }
 
