@@ -6,7 +6,7 @@ namespace Renvavex.Logic.PConfig
     /// <summary>
     /// 语音内容 (p_voicecontent)
     /// </summary>
-    public partial class VoiceContentLogic : BaseLogic<VoiceContent>
+    public class VoiceContentLogic : BaseLogic<VoiceContent>
     {
         /// <summary>
         /// 分页查询, keyWord 匹配内容
@@ -16,5 +16,15 @@ namespace Renvavex.Logic.PConfig
             var where = string.IsNullOrEmpty(keyWord) ? null : "Content LIKE @keyWord";
             return QueryPage(where, new { keyWord = "%" + keyWord + "%" }, "Vid", pageIndex, pageSize, out count);
         }
+    
+
+        /// <summary>
+        /// 全部语音内容
+        /// </summary>
+        public List<VoiceContent> GetList()
+        {
+            return GetListAll();
+        }
+    
     }
 }

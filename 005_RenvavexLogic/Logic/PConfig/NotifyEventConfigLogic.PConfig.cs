@@ -1,9 +1,0 @@
-namespace Renvavex.Logic.PConfig
-{
-    /// <summary>
-    /// 通知事件设定
-    /// </summary>
-    public partial class NotifyEventConfigLogic
-    {
-    }
-}

@@ -1,9 +1,0 @@
-namespace Renvavex.Logic.PRecord
-{
-    /// <summary>
-    /// 缴费机交易记录
-    /// </summary>
-    public partial class APSTransactionRecordLogic
-    {
-    }
-}
