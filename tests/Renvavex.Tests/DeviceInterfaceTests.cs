@@ -111,8 +111,8 @@ namespace Renvavex.Tests
         [Fact]
         public void NeurelliCameraKeepsAPlateSentWithoutItsPlateImage()
         {
-            var lane = Lane(1, Area(), ",Camera|,@camera", new { camera = Device(2, "NR" + tag + "-cam1", "10.0.0.1") });
-            Assert.Contains("\"info\":\"ok\"", Api("NRCamera/SIOIdentify", Plate("10.0.0.1", "NR" + tag, "N" + tag, "\"Model\":\"Neurelli\",")));
+            var lane = Lane(1, Area(), ",Camera|,@camera", new { camera = Device(2, "NR" + tag + "-cam1", "127.0.0.41") });
+            Assert.Contains("\"info\":\"ok\"", Api("NRCamera/SIOIdentify", Plate("127.0.0.41", "NR" + tag, "N" + tag, "\"Model\":\"Neurelli\",")));
             Assert.Equal("N" + tag, ParkingSite.Db<string>("SELECT InPlate FROM r_inoutrecord WHERE InNum = @lane", new { lane }));
         }
 
@@ -237,7 +237,7 @@ namespace Renvavex.Tests
         [Fact]
         public void KioskReportsAllocationAndPrinterStatusThatTheConsoleReads()
         {
-            Device(7, $"1-{number}-1", "10.0.0.7");
+            Device(7, $"1-{number}-1", "127.0.0.47");
             var first = number * 100L;
             var allocation = $"{{\"SN\":\"S\",\"PosID\":\"{number}\",\"YM\":\"11001\",\"InvoiceHD\":\"AB\",\"SNo\":\"{first:D8}\",\"ENo\":\"{first + 49:D8}\",\"Qty\":50,\"Flag\":\"0\",\"FMT\":\"\",\"NOW\":\"AB{first + 10:D8}\",\"Remark\":\"\"}}";
             Assert.Contains("\"code\":200", Api("InvoiceAllocationRecord/AddInvoiceAllocationRecord", allocation));
