@@ -192,16 +192,12 @@ namespace Renvavex.Tests
         }
 
         [Fact]
-        public void ConsoleAccountLogsInForAnAppToken()
+        public void ConsoleAccountLogsInForATokenValidatedForItsApp()
         {
-            Assert.Matches("\"status\":\"success\",\"message\":\"success\",\"expires\":\"[-0-9: ]+\",\"access_token\":\"[\\w-]+\\.[\\w-]+\\.[\\w-]+\",\"code\":200", Post("Auth/Login", "{\"AppType\":15,\"Username\":\"admin\",\"Password\":\"admin\"}"));
+            var login = Post("Auth/Login", "{\"AppType\":15,\"Username\":\"admin\",\"Password\":\"admin\"}");
+            Assert.Matches("\"status\":\"success\",\"message\":\"success\",\"expires\":\"[-0-9: ]+\",\"access_token\":\"[\\w-]+\\.[\\w-]+\\.[\\w-]+\",\"code\":200", login);
             Assert.Contains("\"code\":202", Post("Auth/Login", "{\"AppType\":15,\"Username\":\"admin\",\"Password\":\"x\"}"));
-        }
-
-        [Fact]
-        public void TokenIsValidatedForItsAppAndABadOneRefused()
-        {
-            var token = Regex.Match(Post("Auth/Login", "{\"AppType\":15,\"Username\":\"admin\",\"Password\":\"admin\"}"), "\"access_token\":\"([^\"]+)\"").Groups[1].Value;
+            var token = Regex.Match(login, "\"access_token\":\"([^\"]+)\"").Groups[1].Value;
             Assert.Contains("\"status\":\"success\",\"message\":\"\",\"detail\":\"token 有效\"", Post("Auth/ValidateToken", "{\"AppType\":15}", "Bearer " + token));
             Assert.Contains("\"status\":\"failed\",\"message\":\"\",\"detail\":\"token 無效\"", Post("Auth/ValidateToken", "{\"AppType\":15}", "Bearer " + token.Substring(0, token.Length - 2) + "xx"));
             Assert.Contains("\"status\":\"failed\"", Post("Auth/ValidateToken", "{\"AppType\":16}", "Bearer " + token));

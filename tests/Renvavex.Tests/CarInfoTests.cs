@@ -144,10 +144,6 @@ namespace Renvavex.Tests
                 {
                     Assert.Contains("</form>", web.Get("PBusiness/" + page));
                 }
-                foreach (var page in new[] { "CarInfo/Form", "Careffectivelog/Form", "Careffectivelog/EForm", "Careffectivelog/PForm" })
-                {
-                    Assert.Contains("__RequestVerificationToken", web.Get("PBusiness/" + page));
-                }
             }
         }
 

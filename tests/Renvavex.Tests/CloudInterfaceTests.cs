@@ -269,7 +269,7 @@ namespace Renvavex.Tests
         [Fact]
         public void BarrierCommandGoesToTheLaneForLaneDevices()
         {
-            var ip = "10.0.0." + site.Tag;
+            var ip = "127.0.0." + site.Tag;
             Assert.Contains("\"Code\":200", Get(Api + $"RailingMachineOpenClose?channel={site.LaneIn}&ipInfo={ip}&operateType=1&deviceType=5"));
             Assert.Contains("\"Code\":200", Get(Api + $"RailingMachineOpenClose?channel={site.LaneIn}&ipInfo={ip}&operateType=0&deviceType=1"));
             var sent = Lane($"RailingMachine_{site.LaneIn}_{ip}_");
@@ -331,7 +331,7 @@ namespace Renvavex.Tests
         [Fact]
         public void DayAggregateSumsTheDayByOperatorAndPayType()
         {
-            var day = new DateTime(2040, 1, 1).AddDays(new Random().Next(0, 3000)).ToString("yyyy-MM-dd");
+            var day = new DateTime(2050, 1, 1).AddDays(new Random().Next(0, 3000)).ToString("yyyy-MM-dd");
             site.Insert("INSERT INTO r_chargerecord (Rid, LogId, PlateNo, PayAmount, PayTime, ChargeState, PayType, OType, CreateName) VALUES "
                 + "(@Tag, 1, @Tag, 50, @t, 1, 1, 1, @Tag), (@Tag, 1, @Tag, 30, @t, 1, 1, 1, @Tag), (@Tag, 1, @Tag, 20, @t, 1, 12, 3, 'cloud')", new { site.Tag, t = day + " 10:00:00" });
             var aggregate = Get(Api + $"DayAggregate?beginTime={day} 00:00&endTime={day} 23:59");

@@ -93,7 +93,7 @@ namespace Renvavex.Tests
         public void CameraEntriesAndExitsAreRecordedWithTheirImages()
         {
             var area = Area();
-            var ip = $"10.{number % 250}.{number / 1000 % 250}.";
+            var ip = $"127.{number % 250}.{number / 1000 % 250}.";
             Lane(1, area, ",Camera|,@camera", new { camera = Device(2, "IN" + tag, ip + "1") });
             Lane(2, area, ",Camera|,@camera", new { camera = Device(2, "OUT" + tag, ip + "2") });
             Assert.Contains("\"info\":\"ok\"", Api("RCamera/SIOIdentify", Plate(ip + "1", "IN" + tag, "A" + tag)));

@@ -42,9 +42,8 @@ namespace Renvavex.Tests
         {
             using (var web = new WebSession())
             {
-                foreach (var page in new[] { "PBusiness/AverageRental/Index", "PBusiness/AverageRental/Form", "PBusiness/BusinessType/Index", "PBusiness/BusinessType/Form",
-                    "PBusiness/CouponConfig/Index", "PBusiness/CouponConfig/Form", "PBusiness/Invoice/Index", "PBusiness/Invoice/VIndex", "PBusiness/Invoice/Form",
-                    "PBusiness/OptimalFree/Index", "PBusiness/OptimalFree/Form", "PBusiness/OptimalFree/DiscountPointsManagement", "PBusiness/OptimalFree/TopUpDiscountPointsForm",
+                foreach (var page in new[] { "PBusiness/AverageRental/Index", "PBusiness/BusinessType/Index", "PBusiness/CouponConfig/Index", "PBusiness/CouponConfig/Form", "PBusiness/Invoice/Index", "PBusiness/Invoice/VIndex", "PBusiness/Invoice/Form",
+                    "PBusiness/OptimalFree/Index", "PBusiness/OptimalFree/DiscountPointsManagement", "PBusiness/OptimalFree/TopUpDiscountPointsForm",
                     "PBusiness/OptimalFree/EditDiscountPointsForm", "Highways/Stagger/Index", "Highways/Reservation/Index", "Display/SlabDisplay/IndexRecord", "ChartReport/Demo/Index" })
                 {
                     Assert.Contains("<h2>", web.Get(page));

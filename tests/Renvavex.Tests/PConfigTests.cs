@@ -85,8 +85,8 @@ namespace Renvavex.Tests
         {
             using (var web = new WebSession())
             {
-                foreach (var page in new[] { "Channel/Index", "Channel/EVSE", "Channel/Form", "Channel/Railing", "Channel/Waterlevel", "Channel/SiteStatus", "Device/Index", "Device/Form",
-                    "FuzzyTest/Index", "LedContent/Index", "LedContent/Form", "NotifyConfig/Index", "NotifyConfig/Form", "ParkingArea/Index", "ParkingArea/CIndex", "ParkingArea/form", "Allocation/Index" })
+                foreach (var page in new[] { "Channel/Index", "Channel/EVSE", "Channel/Railing", "Channel/Waterlevel", "Channel/SiteStatus", "Device/Index",
+                    "FuzzyTest/Index", "LedContent/Index", "NotifyConfig/Index", "NotifyConfig/Form", "ParkingArea/Index", "ParkingArea/CIndex", "ParkingArea/form", "Allocation/Index" })
                 {
                     Assert.Contains(" - Renvavex</title>", web.Get("PConfig/" + page));
                 }

@@ -24,8 +24,8 @@ namespace Renvavex.Tests
         public ParkingSite()
         {
             var random = new Random();
-            IpIn = $"10.{random.Next(1, 250)}.{random.Next(1, 250)}.1";
-            IpOut = IpIn.Replace(".1", ".2");
+            IpIn = $"127.{random.Next(1, 250)}.{random.Next(1, 250)}.1";
+            IpOut = IpIn.Substring(0, IpIn.Length - 1) + "2";
             FixedPlate = "F" + Tag;
             Area = Insert("INSERT INTO p_area (AreaName, TotailNum, FixedNum, TemporaryNum, FRemainingNum, TRemainingNum, State, CalculationRules, PresentRules, VehicleType) VALUES (@Tag, 60, 10, 50, 10, 50, 1, 1, 1, 1)");
             var camIn = Insert("INSERT INTO p_deviceinfo (Name, DeviceType, IP, Port, SerialNumber, InOutType, State) VALUES ('in', 1, @IpIn, 80, CONCAT('IN', @Tag), 1, 1)");

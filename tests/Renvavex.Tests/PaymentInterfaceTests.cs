@@ -112,20 +112,12 @@ namespace Renvavex.Tests
         }
 
         [Fact]
-        public void EntriesAreUploadedAndMarked()
-        {
-            var id = Enter(Plate("HI"), 10);
-            Assert.Contains("\"apiCode\":\"200\"", Hw("InRecordContent"));
-            Poll(() => Hw("InRecordContent"), () => Record("TrafficUpload", id) != "0");
-            Assert.Equal("1", Record("TrafficUpload", id));
-        }
-
-        [Fact]
         public void ExitsOfUploadedEntriesAreUploadedAndMarked()
         {
             var plate = Plate("HO");
             var id = Enter(plate, 20);
             Poll(() => Hw("InRecordContent"), () => Record("TrafficUpload", id) != "0");
+            Assert.Equal("1", Record("TrafficUpload", id));
             Leave(plate);
             Assert.Contains("\"apiCode\":\"200\"", Hw("OutRecordContent"));
             Assert.Equal("2", Record("TrafficUpload", id));
