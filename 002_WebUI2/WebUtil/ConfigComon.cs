@@ -16,7 +16,6 @@ namespace Renvavex.WebUI.WebUtil
         {
             get { return ConfigurationManager.AppSettings["PdfFont"]; }
         }
-    
 
         /// <summary>
         /// 开闸方式名称 (InOpen/OutOpen)
@@ -39,7 +38,6 @@ namespace Renvavex.WebUI.WebUtil
                     return "其他";
             }
         }
-    
 
         /// <summary>
         /// 星期勾選的編號 1 (Monday) ... 7 (Sunday), 與存儲用的英文星期名對應
@@ -63,6 +61,5 @@ namespace Renvavex.WebUI.WebUtil
             return string.Join(",", weekNums.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
                 .Select(n => WeekNames[int.Parse(n.Trim()) - 1]));
         }
-    
     }
 }

@@ -38,6 +38,5 @@ namespace Renvavex.WebUI.WebUtil
             }
             return doc;
         }
-    
     }
 }

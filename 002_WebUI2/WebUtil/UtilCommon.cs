@@ -43,7 +43,6 @@ namespace Renvavex.WebUI.WebUtil
             File.WriteAllBytes(dir + fileName + ".jpg", Convert.FromBase64String(data));
             return fileName + ".jpg";
         }
-    
 
         /// <summary>
         /// 网址上的图片转 Base64, 取不到则 null
@@ -62,7 +61,6 @@ namespace Renvavex.WebUI.WebUtil
                 return null;
             }
         }
-    
 
         /// <summary>
         /// 从识别图片 srcFile 截取车牌 (plate) 区域 width x height (左上角 x, y, 超出图片的部分不计) 存入 dir, 返回文件名
@@ -105,7 +103,6 @@ namespace Renvavex.WebUI.WebUtil
             image.Save(dir + name, ImageFormat.Jpeg);
             return name;
         }
-    
 
         /// <summary>
         /// 日期在当年的周数 (ISO 8601, 周一为一周的第一天)
@@ -129,6 +126,5 @@ namespace Renvavex.WebUI.WebUtil
             DateTime monday = jan4.AddDays(-(((int)jan4.DayOfWeek + 6) % 7)).AddDays((week - 1) * 7);
             return Tuple.Create(monday, monday.AddDays(7).AddSeconds(-1));
         }
-    
     }
 }

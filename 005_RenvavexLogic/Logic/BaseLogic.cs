@@ -105,16 +105,7 @@ namespace Renvavex.Logic
         /// </summary>
         public List<T> QueryPage(string where, object param, string orderBy, int pageIndex, int pageSize, out int total)
         {
-            using (var conn = DbContext.Open())
-            {
-                total = conn.ExecuteScalar<int>($"SELECT COUNT(*) FROM `{Table}`{Where(where)}", param);
-                var sql = $"SELECT {SelectColumns} FROM `{Table}`{Where(where)}" + (string.IsNullOrEmpty(orderBy) ? "" : " ORDER BY " + orderBy);
-                if (pageSize > 0)
-                {
-                    sql += $" LIMIT {Math.Max(pageIndex - 1, 0) * pageSize}, {pageSize}";
-                }
-                return conn.Query<T>(sql, param).ToList();
-            }
+            return JoinQuery.Page<T>(SelectColumns, $"`{Table}`", where, param, orderBy, pageIndex, pageSize, out total);
         }
 
         /// <summary>

@@ -28,6 +28,5 @@ namespace Renvavex.Logic
                 return table;
             }
         }
-    
     }
 }

@@ -11,7 +11,7 @@ namespace Renvavex.Logic
     internal static class JoinQuery
     {
         /// <summary>
-        /// select ... from ... [where] order by ..., total 为总数; limit 小于等于 0 不分页
+        /// select ... from ... [where] [order by ...], total 为总数; limit 小于等于 0 不分页
         /// </summary>
         public static List<T> Page<T>(string select, string from, string where, object param, string orderBy, int page, int limit, out int total)
         {
@@ -19,7 +19,7 @@ namespace Renvavex.Logic
             using (var conn = DbContext.Open())
             {
                 total = conn.ExecuteScalar<int>("SELECT COUNT(*)" + body, param);
-                var sql = "SELECT " + select + body + " ORDER BY " + orderBy;
+                var sql = "SELECT " + select + body + (string.IsNullOrEmpty(orderBy) ? "" : " ORDER BY " + orderBy);
                 if (limit > 0)
                 {
                     sql += $" LIMIT {Math.Max(page - 1, 0) * (long)limit}, {limit}";
@@ -27,6 +27,5 @@ namespace Renvavex.Logic
                 return conn.Query<T>(sql, param).ToList();
             }
         }
-    
     }
 }

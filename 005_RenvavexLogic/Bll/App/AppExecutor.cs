@@ -35,7 +35,6 @@ namespace Renvavex.Bll.App
                 }
             }
         }
-    
 
         /// <summary>
         /// 重新通知已启用的 App 尚未成功送达的缴费记录
@@ -113,6 +112,5 @@ namespace Renvavex.Bll.App
             }
             return ok;
         }
-    
     }
 }

@@ -17,7 +17,6 @@ namespace Renvavex.Bll.App
                 || SettingHelper.GetXmlFileNodeValue("PklotAppEnable") == "1"
                 || SettingHelper.GetXmlFileNodeValue("GardatiaAPPEnable") == "1";
         }
-    
 
         /// <summary>
         /// 该 App 是否启用 (ElvaRaAPPEnable, PklotAppEnable, GardatiaAPPEnable)
@@ -34,6 +33,5 @@ namespace Renvavex.Bll.App
         {
             return SettingHelper.GetXmlFileNodeValue(app == AppType.ElvaRa ? "HMSCloudAPIHost" : app == AppType.PklotApp ? "PklotAppCloudAPIHost" : "GardatiaCloudAPIUrl").TrimEnd('/');
         }
-    
     }
 }

@@ -92,6 +92,5 @@ namespace Renvavex.Bll.Auth
         {
             return Convert.ToBase64String(bytes).TrimEnd('=').Replace('+', '-').Replace('/', '_');
         }
-    
     }
 }

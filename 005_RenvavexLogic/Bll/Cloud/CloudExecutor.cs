@@ -60,6 +60,5 @@ namespace Renvavex.Bll.Cloud
                 return 0;
             }
         }
-    
     }
 }

@@ -60,6 +60,5 @@ namespace Renvavex.Bll.Device
                 return false;
             }
         }
-    
     }
 }

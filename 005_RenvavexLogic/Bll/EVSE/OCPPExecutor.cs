@@ -34,6 +34,5 @@ namespace Renvavex.Bll.EVSE
                 return false;
             }
         }
-    
     }
 }

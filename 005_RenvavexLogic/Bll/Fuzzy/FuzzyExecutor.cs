@@ -34,6 +34,5 @@ namespace Renvavex.Bll.Fuzzy
             }
             return best;
         }
-    
     }
 }

@@ -36,6 +36,5 @@ namespace Renvavex.Bll.GARDATIA
                 return false;
             }
         }
-    
     }
 }

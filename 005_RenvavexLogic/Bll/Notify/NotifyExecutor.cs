@@ -70,6 +70,5 @@ namespace Renvavex.Bll.Notify
                 LogHelper.WriteLog($"Email 通知 {config.NotifyConfigName} 已寄給 {config.Receiver}");
             }
         }
-    
     }
 }

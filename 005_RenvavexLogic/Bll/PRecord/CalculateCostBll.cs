@@ -121,7 +121,6 @@ namespace Renvavex.Bll.PRecord
             var minutes = ((aEnd < bEnd ? aEnd : bEnd) - (aBegin > bBegin ? aBegin : bBegin)).TotalMinutes;
             return minutes > 0 ? Math.Ceiling(minutes) : 0;
         }
-    
 
         /// <summary>
         /// 按一個收費方案試算: 以該方案的車場, 車輛類型, 業態計算
@@ -131,6 +130,5 @@ namespace Renvavex.Bll.PRecord
             var plan = new ChargePlanLogic().Get(planId);
             return CalculateChargeAmount(inTime, outTime, int.Parse(plan.Area), plan.CarType.Value, plan.BusinessId.Value, logo, freeId);
         }
-    
     }
 }

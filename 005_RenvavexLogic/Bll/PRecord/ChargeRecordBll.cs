@@ -91,6 +91,5 @@ namespace Renvavex.Bll.PRecord
                 ConfirmState = 1
             };
         }
-    
     }
 }

@@ -67,6 +67,5 @@ namespace Renvavex.Bll.PRecord
             message = $"刪除固定車輛 {identifier} 成功";
             return parkingCarLogic.UpdateState(car.Id, operatorName, 1) > 0;
         }
-    
     }
 }

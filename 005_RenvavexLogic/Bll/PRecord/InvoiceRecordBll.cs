@@ -29,6 +29,5 @@ namespace Renvavex.Bll.PRecord
                 Remark = "發票類別 " + invoiceType
             });
         }
-    
     }
 }

@@ -8,6 +8,5 @@ namespace Renvavex.Bll.PRecord
         public int loop_a { get; set; }
 
         public int loop_b { get; set; }
-    
     }
 }

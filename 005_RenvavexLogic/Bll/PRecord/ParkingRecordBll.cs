@@ -334,7 +334,6 @@ namespace Renvavex.Bll.PRecord
                 logic.RecyclingInRecord(plate, "系统");
             }
         }
-    
 
         /// <summary>
         /// 无人值守出场闭环 (已缴清): 记录出场, 车位加一; payment 为出场时另收的现金. 返回保存的行数
@@ -357,7 +356,6 @@ namespace Renvavex.Bll.PRecord
             }
             return rows;
         }
-    
 
         /// <summary>
         /// 延迟写入的入场: 车道 laneID 最新一条识别 (record 没有识别ID时) 还没有在场记录则生成, 入场开闸方式为 status
@@ -442,6 +440,5 @@ namespace Renvavex.Bll.PRecord
             }
             return status;
         }
-    
     }
 }

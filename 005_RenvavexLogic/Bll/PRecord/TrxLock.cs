@@ -6,6 +6,5 @@ namespace Renvavex.Bll.PRecord
     public class TrxLock
     {
         public static readonly object Lock = new object();
-    
     }
 }

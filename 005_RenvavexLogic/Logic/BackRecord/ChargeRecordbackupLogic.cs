@@ -26,7 +26,6 @@ namespace Renvavex.Logic.BackRecord
                 }
             }
         }
-    
 
         /// <summary>
         /// 支付记录连同支付方式名称与优惠 (Type = 优惠类型) 及入出场时间, 条件用其列名
@@ -38,27 +37,20 @@ namespace Renvavex.Logic.BackRecord
         /// <summary>
         /// PayRecord 列 (报表逐栏 ToString, 故文字栏不为 NULL)
         /// </summary>
-        private const string PayColumns = "SELECT CAST(LogId AS CHAR) Id, PlateNo, OrderNum, IFNULL(DATE_FORMAT(InTime, '%Y-%m-%d %H:%i:%s'), '') InTime,"
+        private const string PayColumns = "CAST(LogId AS CHAR) Id, PlateNo, OrderNum, IFNULL(DATE_FORMAT(InTime, '%Y-%m-%d %H:%i:%s'), '') InTime,"
             + " IFNULL(DATE_FORMAT(OutTime, '%Y-%m-%d %H:%i:%s'), '') OutTime, IFNULL(CAST(PayAmount AS CHAR), '') PayAmount, IFNULL(CAST(TimeNum AS CHAR), '') TimeNum,"
             + " IFNULL(PayName, '') PayName, MembersId, IFNULL(DATE_FORMAT(PayTime, '%Y-%m-%d %H:%i:%s'), '') PayTime,"
             + " IFNULL(DATE_FORMAT(CreateTime, '%Y-%m-%d %H:%i:%s'), '') CreateTime, IFNULL(CreateName, '') CreateName,"
-            + " ChargeRemark Remark, FreeName, PayType, IFNULL(OrgId, '') OrgId, IFNULL(ORemark, '') ORemark FROM " + PaySource;
+            + " ChargeRemark Remark, FreeName, PayType, IFNULL(OrgId, '') OrgId, IFNULL(ORemark, '') ORemark";
 
         /// <summary>
         /// 支付记录分页 (Id 为入出场记录编号)
         /// </summary>
         public List<PayRecord> PGetPayRecordList(int page, int limit, ref int total, string where)
         {
-            using (var conn = DbContext.Open())
-            {
-                total = conn.ExecuteScalar<int>("SELECT COUNT(*) FROM " + PaySource + Where(where));
-                var sql = PayColumns + Where(where) + " ORDER BY PayTime DESC";
-                if (limit > 0)
-                {
-                    sql += $" LIMIT {Math.Max(page - 1, 0) * limit}, {limit}";
-                }
-                return conn.Query<PayRecord>(sql).ToList();
-            }
+            var list = JoinQuery.Page<PayRecord>(PayColumns, PaySource, where, null, "PayTime DESC", page, limit, out int count);
+            total = count;
+            return list;
         }
 
         /// <summary>
@@ -68,7 +60,7 @@ namespace Renvavex.Logic.BackRecord
         {
             using (var conn = DbContext.Open())
             {
-                return conn.Query<PayRecord>(PayColumns + Where(where) + " ORDER BY PayTime DESC").ToList();
+                return conn.Query<PayRecord>("SELECT " + PayColumns + " FROM " + PaySource + Where(where) + " ORDER BY PayTime DESC").ToList();
             }
         }
 
@@ -90,13 +82,8 @@ namespace Renvavex.Logic.BackRecord
 
         private static DataTable Group(string source, string where)
         {
-            var table = new DataTable();
-            using (var conn = DbContext.Open())
-            {
-                table.Load(conn.ExecuteReader("SELECT CAST(PayType AS CHAR) Type, CreateName OperateName, CAST(SUM(PayAmount) AS CHAR) PaySum, CAST(COUNT(*) AS CHAR) PayCount FROM "
-                    + source + Where(where) + " GROUP BY CreateName, PayType"));
-            }
-            return table;
+            return DataTableQuery.Table("SELECT CAST(PayType AS CHAR) Type, CreateName OperateName, CAST(SUM(PayAmount) AS CHAR) PaySum, CAST(COUNT(*) AS CHAR) PayCount FROM "
+                + source + Where(where) + " GROUP BY CreateName, PayType");
         }
 
         /// <summary>
@@ -110,7 +97,6 @@ namespace Renvavex.Logic.BackRecord
                     + " LEFT JOIN `y_optimalfree` f ON f.Fid = c.FreeId WHERE c.LogId = @recordId ORDER BY c.PayTime", new { recordId }).ToList();
             }
         }
-    
 
         /// <summary>
         /// 时间段内每天每种支付方式的笔数 Num 与金额 tm, 每天另有一行小计 (PayType 为空); andWhere 以 " and " 开头
@@ -129,6 +115,5 @@ namespace Renvavex.Logic.BackRecord
         {
             return DataTableQuery.Table("SELECT PayType AS Type, SUM(PayAmount) AS PaySum, COUNT(*) AS PayCount FROM r_chargerecordbackup" + Where(where) + " GROUP BY PayType");
         }
-    
     }
 }

@@ -25,7 +25,6 @@ namespace Renvavex.Logic.BackRecord
                 }
             }
         }
-    
 
         /// <summary>
         /// 按条件查询历史记录
@@ -56,13 +55,8 @@ namespace Renvavex.Logic.BackRecord
         /// </summary>
         public DataTable GetPaySummary(string where)
         {
-            var table = new DataTable();
-            using (var conn = DbContext.Open())
-            {
-                table.Load(conn.ExecuteReader("SELECT COUNT(*) Num, SUM(Actual) Actual, SUM(CashCost) CashCost, SUM(FreeCost) FreeCost, SUM(MobileCost) MobileCost, "
-                    + $"SUM(OtherCost) OtherCost, SUM(ElectronicCost) ElectronicCost FROM `{Table}`{Where(where)}"));
-            }
-            return table;
+            return DataTableQuery.Table("SELECT COUNT(*) Num, SUM(Actual) Actual, SUM(CashCost) CashCost, SUM(FreeCost) FreeCost, SUM(MobileCost) MobileCost, "
+                + $"SUM(OtherCost) OtherCost, SUM(ElectronicCost) ElectronicCost FROM `{Table}`{Where(where)}");
         }
 
         /// <summary>
@@ -72,7 +66,6 @@ namespace Renvavex.Logic.BackRecord
         {
             return Query("Id = @id", new { id }).FirstOrDefault();
         }
-    
 
         /// <summary>
         /// 时间段内出场记录按日期 (format) 的 应收/现金/折扣/行动/电子 合计, 车次 Num, 平均停留秒数 stayTime
@@ -94,6 +87,5 @@ namespace Renvavex.Logic.BackRecord
         {
             return ParkingSum("%Y-%m", begin, end);
         }
-    
     }
 }

@@ -20,7 +20,6 @@ namespace Renvavex.Logic.EVSERecord
             }
             return Query(where, new { identifier, identifierType = (int)identifierType, identifierCheckInAfter }, "ChargingRecordID DESC");
         }
-    
 
         /// <summary>
         /// 全部充电记录, 新的在前
@@ -37,6 +36,5 @@ namespace Renvavex.Logic.EVSERecord
         {
             return Query("ParkingRecordID = @parkingRecordId", new { parkingRecordId }, "ChargingRecordID DESC");
         }
-    
     }
 }

@@ -18,9 +18,8 @@ namespace Renvavex.Logic.FCar
         {
             Execute("UPDATE y_careffectivelog SET RenewalPrice = @unitPrice WHERE IId = @id AND OperationState = 1 AND Etime >= NOW()", new { id, unitPrice });
         }
-    
 
-        private const string LogJoin = " FROM `y_careffectivelog` B JOIN `y_carinfo` A ON A.Id = B.IId"
+        private const string LogJoin = "`y_careffectivelog` B JOIN `y_carinfo` A ON A.Id = B.IId"
             + " LEFT JOIN `sys_organize` O ON O.Id = A.OrgId LEFT JOIN `y_businesstype` T ON T.BId = A.BusinessType"
             + " LEFT JOIN `y_averagerentaltype` R ON R.Id = B.RenewalType";
 
@@ -78,18 +77,14 @@ namespace Renvavex.Logic.FCar
 
         public List<Careffectivelog> GetList(int pageIndex, int pageSize, string where, ref int total)
         {
-            total = Scalar<int>("SELECT COUNT(*)" + LogJoin + Where(where));
-            var sql = $"SELECT {LogColumns(false)}{LogJoin}{Where(where)} ORDER BY B.CreateTime DESC";
-            if (pageSize > 0)
-            {
-                sql += $" LIMIT {Math.Max(pageIndex - 1, 0) * pageSize}, {pageSize}";
-            }
-            return Select(sql);
+            var list = JoinQuery.Page<Careffectivelog>(LogColumns(false), LogJoin, where, null, "B.CreateTime DESC", pageIndex, pageSize, out int count);
+            total = count;
+            return list;
         }
 
         public List<Careffectivelog> GetList(string where)
         {
-            return Select($"SELECT {LogColumns(false)}{LogJoin}{Where(where)} ORDER BY B.CreateTime DESC");
+            return Select($"SELECT {LogColumns(false)} FROM {LogJoin}{Where(where)} ORDER BY B.CreateTime DESC");
         }
 
         /// <summary>
@@ -97,7 +92,7 @@ namespace Renvavex.Logic.FCar
         /// </summary>
         public List<Careffectivelog> StatisticalGetList(string where)
         {
-            return Select($"SELECT {LogColumns(true)}{LogJoin}{Where(where)} ORDER BY B.Btime DESC");
+            return Select($"SELECT {LogColumns(true)} FROM {LogJoin}{Where(where)} ORDER BY B.Btime DESC");
         }
 
         /// <summary>
@@ -107,7 +102,6 @@ namespace Renvavex.Logic.FCar
         {
             return Execute("UPDATE `y_careffectivelog` SET OperationState = 2, UpdateId = @account, UpdateTime = NOW(), Upload = 1 WHERE Id = @id", new { account, id });
         }
-    
 
         /// <summary>
         /// 续费记录 (where 为 y_careffectivelog 的条件)
@@ -124,7 +118,6 @@ namespace Renvavex.Logic.FCar
         {
             Execute("UPDATE `y_careffectivelog` SET Upload = 2 WHERE Id = @id", new { id });
         }
-    
 
         /// <summary>
         /// 车辆与 begin..end 重叠的有效续费, 无则 null
@@ -133,6 +126,5 @@ namespace Renvavex.Logic.FCar
         {
             return Query("IId = @carId AND OperationState = 1 AND Bltime < @end AND Eltime > @begin", new { carId, begin, end }).FirstOrDefault();
         }
-    
     }
 }

@@ -29,6 +29,5 @@ namespace Renvavex.Logic.FCar
         {
             return Query("RecordId = @recordId AND UpdateTime < @time", new { recordId, time = DateTime.Parse(updateTime) }, "UpdateTime DESC LIMIT 1").FirstOrDefault();
         }
-    
     }
 }

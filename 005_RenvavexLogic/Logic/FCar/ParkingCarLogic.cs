@@ -34,7 +34,6 @@ namespace Renvavex.Logic.FCar
         {
             return DataTableQuery.Table("SELECT c.Id, c.AverageType, a.UnitPrice FROM y_carinfo c JOIN y_averagerentaltype a ON a.Id = c.AverageType WHERE c.RecyclingState = 1 AND c.AverageType > 0");
         }
-    
 
         private const string CarView = "(SELECT A.*, O.FullName, T.BusinessName, R.TypeName AS AverageName, R.UnitPrice FROM `y_carinfo` A"
             + " LEFT JOIN `sys_organize` O ON O.Id = A.OrgId LEFT JOIN `y_businesstype` T ON T.BId = A.BusinessType"
@@ -46,17 +45,9 @@ namespace Renvavex.Logic.FCar
         public List<ParkingFixCar> GetList(int pageIndex, int pageSize, List<IConditionalModel> conditions, ref int totalCount)
         {
             var param = new DynamicParameters();
-            var where = Where(ConditionsToWhere(conditions, param));
-            var sql = $"SELECT * FROM {CarView}{where} ORDER BY CreateTime DESC";
-            if (pageSize > 0)
-            {
-                sql += $" LIMIT {Math.Max(pageIndex - 1, 0) * pageSize}, {pageSize}";
-            }
-            using (var conn = DbContext.Open())
-            {
-                totalCount = conn.ExecuteScalar<int>($"SELECT COUNT(*) FROM {CarView}{where}", param);
-                return conn.Query<ParkingFixCar>(sql, param).ToList();
-            }
+            var list = JoinQuery.Page<ParkingFixCar>("*", CarView, ConditionsToWhere(conditions, param), param, "CreateTime DESC", pageIndex, pageSize, out int count);
+            totalCount = count;
+            return list;
         }
 
         /// <summary>
@@ -146,7 +137,6 @@ namespace Renvavex.Logic.FCar
         {
             return Execute("UPDATE `y_carinfo` SET EndTime = @endTime, UpdateTime = NOW(), Upload = 1 WHERE Id = @id", new { endTime, id });
         }
-    
 
         /// <summary>
         /// 该车牌的有效 (未回收) 车辆, 无则 null
@@ -163,7 +153,6 @@ namespace Renvavex.Logic.FCar
         {
             Execute("UPDATE `y_carinfo` SET Upload = 2 WHERE Id = @id", new { id });
         }
-    
 
         /// <summary>
         /// 电子标签 (eTag) 为 uhfCode 的 (未回收) 固定车, 结束时间晚的在前; 没有读到标签 (空) 则没有
@@ -176,7 +165,6 @@ namespace Renvavex.Logic.FCar
             }
             return Query("UHFCode = @uhfCode AND RecyclingState = 1", new { uhfCode }, "EndTime DESC");
         }
-    
 
         /// <summary>
         /// 注销车牌的现有固定车 (RecyclingState 1 → 2)
@@ -186,6 +174,5 @@ namespace Renvavex.Logic.FCar
             return Execute($"UPDATE `{Table}` SET RecyclingState = 2, UpdateId = @operatorAccount, UpdateTime = @now WHERE PlateNo = @plateNo AND RecyclingState = 1",
                 new { plateNo, operatorAccount, now = DateTime.Now });
         }
-    
     }
 }

@@ -16,6 +16,5 @@ namespace Renvavex.Logic.FCar
         {
             return Query("PlateNo = @plateNo AND PlatformId = @platformId AND State = @state", new { plateNo, platformId, state = (int)PlatformState.Startup }, "CreateTime DESC").FirstOrDefault();
         }
-    
     }
 }

@@ -19,7 +19,6 @@ namespace Renvavex.Logic.Invoice
             var ym = (now.Year - 1911).ToString() + ((now.Month + 1) / 2 * 2).ToString("00");
             return Query("PosID = @posId AND YM = @ym", new { posId, ym }, "Id DESC").FirstOrDefault();
         }
-    
 
         /// <summary>
         /// 新增配发, 返回 1; 同一配号 (InvoiceAllocationID: 字轨-起号-迄号) 已有则不新增, 返回 0
@@ -63,6 +62,5 @@ namespace Renvavex.Logic.Invoice
             var ym = (next.Year - 1911).ToString() + ((next.Month + 1) / 2 * 2).ToString("00");
             return Query("PosID = @posId AND YM = @ym", new { posId, ym }, "Id DESC").FirstOrDefault();
         }
-    
     }
 }

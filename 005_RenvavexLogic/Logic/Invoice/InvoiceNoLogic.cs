@@ -30,6 +30,5 @@ namespace Renvavex.Logic.Invoice
         {
             return list.Sum(item => Insert(item));
         }
-    
     }
 }

@@ -38,6 +38,5 @@ namespace Renvavex.Logic.MobilePay
             return Query("PayType = @payType AND PayStatue = @payStatue AND OrderStatue = @orderStatue AND PayValidTime >= NOW()",
                 new { payType = (int)PayType.Twpay, payStatue = (int)PayStatue.NotPayment, orderStatue = (int)OrderStatue.NotPayment }, "CreateTime");
         }
-    
     }
 }

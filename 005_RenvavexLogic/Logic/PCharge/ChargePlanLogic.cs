@@ -44,7 +44,6 @@ namespace Renvavex.Logic.PCharge
         {
             return new BaseLogic<UsuallyHolidayRule>().Query("MID = @mid", new { mid }, "Id");
         }
-    
 
         private static readonly BaseLogic<Chargeplan> stepLogic = new BaseLogic<Chargeplan>();
         private static readonly BaseLogic<UsuallyHoliday> usuallyLogic = new BaseLogic<UsuallyHoliday>();
@@ -55,17 +54,10 @@ namespace Renvavex.Logic.PCharge
         /// </summary>
         public List<ChargePlanInfo> GetChargePlanInfoList(int pageIndex, int pageSize, ref int total, int type)
         {
-            using (var conn = DbContext.Open())
-            {
-                total = conn.ExecuteScalar<int>("SELECT COUNT(*) FROM `m_parkingcharge` WHERE `AreaType` = @type", new { type });
-                var sql = "SELECT c.*, a.`AreaName`, b.`BusinessName` FROM `m_parkingcharge` c LEFT JOIN `p_area` a ON a.`Id` = c.`Area`"
-                    + " LEFT JOIN `y_businesstype` b ON b.`BId` = c.`BusinessId` WHERE c.`AreaType` = @type ORDER BY c.`Id`";
-                if (pageSize > 0)
-                {
-                    sql += $" LIMIT {(System.Math.Max(pageIndex, 1) - 1) * pageSize}, {pageSize}";
-                }
-                return conn.Query<ChargePlanInfo>(sql, new { type }).ToList();
-            }
+            var list = JoinQuery.Page<ChargePlanInfo>("c.*, a.`AreaName`, b.`BusinessName`", "`m_parkingcharge` c LEFT JOIN `p_area` a ON a.`Id` = c.`Area`"
+                + " LEFT JOIN `y_businesstype` b ON b.`BId` = c.`BusinessId`", "c.`AreaType` = @type", new { type }, "c.`Id`", pageIndex, pageSize, out int count);
+            total = count;
+            return list;
         }
 
         /// <summary>
@@ -147,7 +139,6 @@ namespace Renvavex.Logic.PCharge
         {
             return Execute("DELETE FROM `m_ParkingUsuallyHolidayRule` WHERE `MID` = @mid", new { mid });
         }
-    
 
         /// <summary>
         /// 云端的特殊日期 (逗号分隔的 yyyy-MM-dd) 写入全部平假日方案: dataType 1 平日日期, 2 假日日期
@@ -156,6 +147,5 @@ namespace Renvavex.Logic.PCharge
         {
             Execute($"UPDATE m_ParkingUsuallyHoliday SET {(dataType == 1 ? "UsuallyDate" : "HolidayDate")} = @specialData", new { specialData });
         }
-    
     }
 }

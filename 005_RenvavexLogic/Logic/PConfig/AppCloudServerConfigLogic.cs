@@ -15,6 +15,5 @@ namespace Renvavex.Logic.PConfig
         {
             return Query("AppType = @appType", new { appType = (int)appType }, "Id").FirstOrDefault();
         }
-    
     }
 }

@@ -42,7 +42,6 @@ namespace Renvavex.Logic.PConfig
             }
             return QueryPage(string.Join(" AND ", where), param, "logAt DESC, cmsLogRecordID DESC", page, page > 0 ? limit : 0, out total);
         }
-    
 
         /// <summary>
         /// 最近 x 条日志中的第 page 页 (每页 limit 条)
@@ -52,6 +51,5 @@ namespace Renvavex.Logic.PConfig
             int skip = Math.Max(page - 1, 0) * limit;
             return Query(null, new { skip, take = Math.Max(Math.Min(limit, x - skip), 0) }, "logAt DESC, cmsLogRecordID DESC LIMIT @skip, @take");
         }
-    
     }
 }

@@ -20,7 +20,6 @@ namespace Renvavex.Logic.PConfig
             }
             return map;
         }
-    
 
         /// <summary>
         /// 车道列表
@@ -29,7 +28,6 @@ namespace Renvavex.Logic.PConfig
         {
             return Query(null, null, "Id");
         }
-    
 
         public void DisableChannelByID(int id)
         {
@@ -40,7 +38,6 @@ namespace Renvavex.Logic.PConfig
         {
             Execute("UPDATE p_channel SET State = 1 WHERE Id = @id", new { id });
         }
-    
 
         /// <summary>
         /// 分页查询, keyWord 匹配车道名称
@@ -60,6 +57,5 @@ namespace Renvavex.Logic.PConfig
         {
             return Query("InOutType = 1", null, "Id");
         }
-    
     }
 }

@@ -16,13 +16,11 @@ namespace Renvavex.Logic.PConfig
         {
             return Query("DeviceType = @deviceType", new { deviceType }, "IId");
         }
-    
 
         public DeviceInfo GetDeviceInfoBySerialNumber(string serialNumber)
         {
             return Query("SerialNumber = @serialNumber", new { serialNumber }).FirstOrDefault();
         }
-    
 
         /// <summary>
         /// 设备ID -> 设备
@@ -36,7 +34,6 @@ namespace Renvavex.Logic.PConfig
             }
             return map;
         }
-    
 
         public List<DeviceInfo> GetList()
         {
@@ -77,6 +74,5 @@ namespace Renvavex.Logic.PConfig
         {
             Execute("UPDATE p_deviceinfo SET ParameterInfo = @parameterJson WHERE IId = @deviceId", new { deviceId, parameterJson });
         }
-    
     }
 }

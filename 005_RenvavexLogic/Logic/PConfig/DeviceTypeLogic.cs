@@ -12,6 +12,5 @@ namespace Renvavex.Logic.PConfig
         {
             return Query(null, null, "DId");
         }
-    
     }
 }

@@ -15,6 +15,5 @@ namespace Renvavex.Logic.PConfig
         {
             return Query("DeviceType = @deviceType", new { deviceType }, "EId");
         }
-    
     }
 }

@@ -9,6 +9,5 @@ namespace Renvavex.Logic.PConfig
         {
             return Query(where, null, "Name");
         }
-    
     }
 }

@@ -13,7 +13,6 @@ namespace Renvavex.Logic.PConfig
         {
             return Query(null, null, "Lid");
         }
-    
 
         /// <summary>
         /// 分页查询, keyWord 匹配各行内容
@@ -31,6 +30,5 @@ namespace Renvavex.Logic.PConfig
         {
             return Query("Type = @type", new { type = (int)status }, "Lid").FirstOrDefault();
         }
-    
     }
 }

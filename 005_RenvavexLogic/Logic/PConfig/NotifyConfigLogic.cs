@@ -25,6 +25,5 @@ namespace Renvavex.Logic.PConfig
             }
             return dict;
         }
-    
     }
 }

@@ -5,6 +5,5 @@ namespace Renvavex.Logic.PConfig
     /// </summary>
     public class NotifyEventConfigLogic
     {
-
     }
 }

@@ -40,7 +40,6 @@ namespace Renvavex.Logic.PConfig
                 : "UPDATE p_area SET TRemainingNum = LEAST(GREATEST(TRemainingNum + @change, 0), TemporaryNum) WHERE Id = @areaId";
             return Execute(sql, new { areaId, change });
         }
-    
 
         /// <summary>
         /// 全部区域的剩余车位数: 临时, 合计, 固定
@@ -51,7 +50,6 @@ namespace Renvavex.Logic.PConfig
             fixedCount = Scalar<int>("SELECT COALESCE(SUM(FRemainingNum), 0) FROM p_area");
             totalCount = temporaryCount + fixedCount;
         }
-    
 
         /// <summary>
         /// 分页查询, keyWord 匹配区域名称
@@ -79,6 +77,5 @@ namespace Renvavex.Logic.PConfig
         {
             return Execute("UPDATE p_area SET FRemainingNum = @value WHERE Id = @areaId", new { value, areaId });
         }
-    
     }
 }

@@ -16,7 +16,6 @@ namespace Renvavex.Logic.PConfig
             var where = string.IsNullOrEmpty(keyWord) ? null : "Content LIKE @keyWord";
             return QueryPage(where, new { keyWord = "%" + keyWord + "%" }, "Vid", pageIndex, pageSize, out count);
         }
-    
 
         /// <summary>
         /// 全部语音内容
@@ -25,6 +24,5 @@ namespace Renvavex.Logic.PConfig
         {
             return GetListAll();
         }
-    
     }
 }

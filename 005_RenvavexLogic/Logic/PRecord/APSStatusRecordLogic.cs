@@ -14,6 +14,5 @@ namespace Renvavex.Logic.PRecord
         {
             return Get(posId);
         }
-    
     }
 }

@@ -5,6 +5,5 @@ namespace Renvavex.Logic.PRecord
     /// </summary>
     public class APSTransactionRecordLogic
     {
-
     }
 }

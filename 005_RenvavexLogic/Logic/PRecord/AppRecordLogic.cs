@@ -44,6 +44,5 @@ namespace Renvavex.Logic.PRecord
             }
             return QueryPage(string.Join(" AND ", where), new { btime, etime, plate = "%" + plateNo + "%", appType = (int)appType }, "EventTime DESC, Id DESC", page, limit, out total);
         }
-    
     }
 }

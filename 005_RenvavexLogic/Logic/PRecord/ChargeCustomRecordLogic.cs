@@ -17,7 +17,6 @@ namespace Renvavex.Logic.PRecord
         {
             return Query("LogId = @logId AND ChargeState = 1", new { logId }, "PayTime DESC");
         }
-    
 
         /// <summary>
         /// 收费明细连同支付方式名称, 条件用其列名
@@ -82,6 +81,5 @@ namespace Renvavex.Logic.PRecord
                 + " CAST(SUM(IFNULL(TIMESTAMPDIFF(SECOND, IFNULL(c.LastTime, r.InTime), c.PayTime), 0)) AS SIGNED) stayTime, COUNT(DISTINCT c.LogId) CNum"
                 + $" FROM `{Table}` c LEFT JOIN `r_inoutrecord` r ON r.Id = CAST(c.LogId AS CHAR)" + Range(payType) + " GROUP BY 1, 2 ORDER BY 1, 2", new { begin, end });
         }
-    
     }
 }

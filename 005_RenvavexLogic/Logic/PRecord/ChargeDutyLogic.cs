@@ -35,7 +35,6 @@ namespace Renvavex.Logic.PRecord
         {
             return Query("DutyName = @userName AND LogType = @operateType AND DState = 1", new { userName, operateType }, "Btime DESC, Id DESC").FirstOrDefault();
         }
-    
 
         /// <summary>
         /// 按 SQL 条件分页, 交班时间倒序
@@ -52,6 +51,5 @@ namespace Renvavex.Logic.PRecord
         {
             return Query(where, null, "Etime DESC");
         }
-    
     }
 }

@@ -108,7 +108,6 @@ namespace Renvavex.Logic.PRecord
             return DataTableQuery.Table("SELECT DATE_FORMAT(PayTime, '%Y-%m-%d') AS Date, FreeId, SUM(PayAmount) AS tm, SUM(Num) AS Num FROM r_chargerecord " +
                 "WHERE PayTime >= @begin AND PayTime < @end AND PayType = 2 AND ChargeState = 1 GROUP BY DATE_FORMAT(PayTime, '%Y-%m-%d'), FreeId", new { begin, end });
         }
-    
 
         /// <summary>
         /// 移动支付/积分: 新增收费记录 (及自定义收费记录) 并修改出入记录
@@ -144,7 +143,6 @@ namespace Renvavex.Logic.PRecord
                 + "IF(C.Code REGEXP '^[0-9]+$', C.Code, IFNULL(A.PayType, '')) AS Code, A.FreeId, A.EquipmentNo, A.OrderNum, A.CreateName, A.CreateTime, A.PayTime, A.ChargeRemark, A.ORemark, A.OrgId "
                 + "FROM r_chargerecord A LEFT JOIN y_paytype C ON C.Pid = A.PayType WHERE A.ChargeState = 1 AND A.LogId IN @ids", new { ids = logIds.Split(',') });
         }
-    
 
         /// <summary>
         /// 收费记录 (Id 以逗号分隔) 的发票已通知台北 Pay: 确认状态 2
@@ -153,18 +151,16 @@ namespace Renvavex.Logic.PRecord
         {
             return Execute("UPDATE r_chargerecord SET ConfirmState = 2 WHERE Id IN @ids", new { ids = ids.Split(',') });
         }
-    
 
         private const string Time = "'%Y-%m-%d %H:%i:%s'";
 
         /// <summary>
         /// 支付记录的列: Id 为出入场记录编号 (LogId); withInOut 时带出入场时间 (连接 r_inoutrecord B)
         /// </summary>
-        private static string PayRecordSql(string columns, bool withInOut, string where)
+        private static string PayRecordSource(bool withInOut)
         {
-            return $"SELECT {columns} FROM r_chargerecord A"
-                + (withInOut ? " LEFT JOIN r_inoutrecord B ON B.Id = A.LogId" : "")
-                + " LEFT JOIN y_paytype C ON C.Pid = A.PayType LEFT JOIN y_optimalfree D ON D.Fid = A.FreeId" + Where(where);
+            return "r_chargerecord A" + (withInOut ? " LEFT JOIN r_inoutrecord B ON B.Id = A.LogId" : "")
+                + " LEFT JOIN y_paytype C ON C.Pid = A.PayType LEFT JOIN y_optimalfree D ON D.Fid = A.FreeId";
         }
 
         private static string PayRecordColumns(bool withInOut)
@@ -177,13 +173,7 @@ namespace Renvavex.Logic.PRecord
 
         private static List<PayRecord> PayRecords(string where, object param, int page, int limit, out int count, bool withInOut)
         {
-            using (var conn = DbContext.Open())
-            {
-                count = conn.ExecuteScalar<int>(PayRecordSql("COUNT(*)", withInOut, where), param);
-                string sql = PayRecordSql(PayRecordColumns(withInOut), withInOut, where) + " ORDER BY A.PayTime DESC"
-                    + (limit > 0 ? $" LIMIT {Math.Max(page - 1, 0) * limit}, {limit}" : "");
-                return conn.Query<PayRecord>(sql, param).ToList();
-            }
+            return JoinQuery.Page<PayRecord>(PayRecordColumns(withInOut), PayRecordSource(withInOut), where, param, "A.PayTime DESC", page, limit, out count);
         }
 
         /// <summary>
@@ -290,7 +280,6 @@ namespace Renvavex.Logic.PRecord
         {
             return DataTableQuery.Table("SELECT DISTINCT OrgId FROM r_chargerecord WHERE OrgId IS NOT NULL AND OrgId <> '' ORDER BY OrgId");
         }
-    
 
         /// <summary>
         /// 时段内 (含结束日) 的有效支付, 连同其发票号码 (TaxID, 电子发票按入出场记录与订单号对应); posName 为设备号, area 为入场区域, 空则不限
@@ -336,6 +325,5 @@ namespace Renvavex.Logic.PRecord
             return DataTableQuery.Table($"SELECT CAST(PayType AS CHAR) Type, CAST(SUM(PayAmount) AS CHAR) PaySum, COUNT(*) PayCount FROM `{Table}`"
                 + Where(where) + " GROUP BY PayType ORDER BY PayType");
         }
-    
     }
 }

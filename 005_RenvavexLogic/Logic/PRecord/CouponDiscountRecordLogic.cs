@@ -22,6 +22,5 @@ namespace Renvavex.Logic.PRecord
         {
             return Query("ParkingRecordID = @recordId", new { recordId });
         }
-    
     }
 }

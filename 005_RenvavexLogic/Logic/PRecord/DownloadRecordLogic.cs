@@ -15,12 +15,10 @@ namespace Renvavex.Logic.PRecord
         {
             return QueryPage(where, null, "CreateTime DESC", pageIndex, pageSize, out total);
         }
-    
 
         public List<DownloadRecord> GetList(string where)
         {
             return Query(where, null, "CreateTime DESC");
         }
-    
     }
 }

@@ -19,7 +19,6 @@ namespace Renvavex.Logic.PRecord
             return DataTableQuery.Table("SELECT COUNT(*) AS Num FROM r_ebnormalrecord WHERE OperateName = @userName AND OperateTime >= @begin AND OperateTime <= @end AND LogType = @type",
                 new { userName, begin, end, type });
         }
-    
 
         /// <summary>
         /// 上传状态 (Upload): 1 待上传, 2 已上传
@@ -28,7 +27,6 @@ namespace Renvavex.Logic.PRecord
         {
             Execute("UPDATE r_ebnormalrecord SET Upload = @upload WHERE Id = @id", new { upload, id });
         }
-    
 
         /// <summary>
         /// 分页查询异常记录 (A) 及车道名称、优惠名称; where 为 SQL 条件
@@ -58,6 +56,5 @@ namespace Renvavex.Logic.PRecord
         {
             return Get(id);
         }
-    
     }
 }

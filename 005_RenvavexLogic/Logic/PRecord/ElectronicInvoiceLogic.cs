@@ -30,7 +30,6 @@ namespace Renvavex.Logic.PRecord
             return Execute($"UPDATE `{Table}` SET Message = @message" + (state == 1 ? ", IsUpload = 2" : "") + " WHERE Id IN @ids",
                 new { message, ids = ids.Split(',') });
         }
-    
 
         /// <summary>
         /// 新增; 未给出上传状态的为 1 未上传 (待上传到电子发票平台)
@@ -48,6 +47,5 @@ namespace Renvavex.Logic.PRecord
         {
             return Query("OrderNum = @orderNum", new { orderNum }, "CreateTime DESC").FirstOrDefault();
         }
-    
     }
 }

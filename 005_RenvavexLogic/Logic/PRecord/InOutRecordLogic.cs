@@ -189,7 +189,6 @@ namespace Renvavex.Logic.PRecord
             var column = app == AppType.Gardatia ? "GardatiaStatus" : app == AppType.ElvaRa ? "ElvaRaStatus" : "PklotAppStatus";
             return Execute($"UPDATE r_inoutrecord SET {column} = @status WHERE Id = @recordId", new { recordId, status = (int)status });
         }
-    
 
         /// <summary>
         /// 在场记录查询 (见两参数的 SearchInRecord); inTime (yyyy-MM-dd HH:mm:ss) 给出时只取该时间入场的
@@ -227,7 +226,6 @@ namespace Renvavex.Logic.PRecord
         {
             return DateTime.SpecifyKind(utc, DateTimeKind.Utc).ToLocalTime();
         }
-    
 
         /// <summary>
         /// 按车牌与会员统计进场次数 (列 InPlate, Num, MembersId), page 从 0 起; total 为分组数
@@ -235,20 +233,14 @@ namespace Renvavex.Logic.PRecord
         public DataTable GetFixTraffic(int page, int limit, string where, ref int total)
         {
             var group = $"SELECT InPlate, COUNT(*) AS Num, MembersId FROM `{Table}`{Where(where)} GROUP BY InPlate, MembersId";
-            var dt = new DataTable();
-            using (var conn = DbContext.Open())
-            {
-                total = conn.ExecuteScalar<int>($"SELECT COUNT(*) FROM ({group}) G");
-                dt.Load(conn.ExecuteReader($"{group} ORDER BY Num DESC, InPlate LIMIT {Math.Max(page, 0) * limit}, {limit}"));
-            }
-            return dt;
+            total = Scalar<int>($"SELECT COUNT(*) FROM ({group}) G");
+            return DataTableQuery.Table($"{group} ORDER BY Num DESC, InPlate LIMIT {Math.Max(page, 0) * limit}, {limit}");
         }
 
         public List<InOutRecord> GetFixRecordList(string where)
         {
             return Query(where);
         }
-    
 
         /// <summary>
         /// 按记录ID或无牌车编号取最新的记录
@@ -297,7 +289,6 @@ namespace Renvavex.Logic.PRecord
         {
             return Query("State = 1 AND (InPlate LIKE @plate OR InPorrectionPlate LIKE @plate)", new { plate = "%" + plateNo + "%" }, "InTime DESC");
         }
-    
 
         /// <summary>
         /// 在场记录分页 (where 为 SQL 条件), 入场时间顺序
@@ -331,7 +322,6 @@ namespace Renvavex.Logic.PRecord
         {
             return Execute("UPDATE r_inoutrecord SET InLogoNo = @parkingRecordId, TrafficUpload = @trafficUpload WHERE PId = @pId", new { pId, parkingRecordId, trafficUpload });
         }
-    
 
         /// <summary>
         /// 按 SQL 条件分页, 出场时间倒序; count 为总数
@@ -404,7 +394,6 @@ namespace Renvavex.Logic.PRecord
         {
             return DataTableQuery.Table("SELECT COUNT(*) AS Num, IFNULL(SUM(Actual), 0) AS Actual, IFNULL(SUM(ElectronicCost), 0) AS PaySum FROM r_inoutrecord" + Where(where));
         }
-    
 
         /// <summary>
         /// 按记录编号 (Id) 取记录, 没有则 null
@@ -413,6 +402,5 @@ namespace Renvavex.Logic.PRecord
         {
             return GetOutRecord(id);
         }
-    
     }
 }

@@ -16,7 +16,6 @@ namespace Renvavex.Logic.PRecord
         {
             return Query("InPlate = @plateNo", new { plateNo }, "InTime DESC").FirstOrDefault();
         }
-    
 
         /// <summary>
         /// 分页查询, where 为 SQL 条件
@@ -41,6 +40,5 @@ namespace Renvavex.Logic.PRecord
         {
             return Query("InPlate = @plate AND InTime >= @inTime AND InTime <= @outTime", new { plate, inTime, outTime }, "InTime DESC").FirstOrDefault();
         }
-    
     }
 }

@@ -17,7 +17,6 @@ namespace Renvavex.Logic.PRecord
         {
             return Query("RecognizeTime >= @begin AND RecognizeTime <= @end AND InOutType = @type", new { begin, end, type }, "RecognizeTime");
         }
-    
 
         /// <summary>
         /// 分页查询识别日志 (A) 及其车道名称; where 为 SQL 条件
@@ -33,14 +32,8 @@ namespace Renvavex.Logic.PRecord
         /// </summary>
         public DataTable Traffic(string where)
         {
-            var table = new DataTable();
-            using (var conn = DbContext.Open())
-            using (var reader = Dapper.SqlMapper.ExecuteReader(conn, $"SELECT DATE_FORMAT(RecognizeTime, '%Y-%m-%d') AS Date, COUNT(*) AS Num, Channel FROM `{Table}`{Where(where)} GROUP BY DATE_FORMAT(RecognizeTime, '%Y-%m-%d'), Channel ORDER BY Date, Channel"))
-            {
-                table.Load(reader);
-            }
-            return table;
+            return DataTableQuery.Table($"SELECT DATE_FORMAT(RecognizeTime, '%Y-%m-%d') AS Date, COUNT(*) AS Num, Channel FROM `{Table}`{Where(where)}"
+                + " GROUP BY DATE_FORMAT(RecognizeTime, '%Y-%m-%d'), Channel ORDER BY Date, Channel");
         }
-    
     }
 }

@@ -17,7 +17,6 @@ namespace Renvavex.Logic.PRecord
         {
             return Query("OrgId = @orgId AND DATE(Dtime) = DATE(@date)", new { orgId, date }).FirstOrDefault();
         }
-    
 
         /// <summary>
         /// 组织某日记录: 写入车辆记录编号与车牌, 剩余车位减 usedNum
@@ -44,6 +43,5 @@ namespace Renvavex.Logic.PRecord
         {
             return Execute($"UPDATE `{Table}` SET RemainingNum = @num WHERE Id = @id", new { id, num });
         }
-    
     }
 }

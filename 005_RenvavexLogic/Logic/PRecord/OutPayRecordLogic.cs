@@ -22,7 +22,6 @@ namespace Renvavex.Logic.PRecord
                     "WHERE o.CreateTime = (SELECT MAX(x.CreateTime) FROM r_outpayrecord x WHERE x.Channel = o.Channel) ORDER BY o.CreateTime DESC").ToList();
             }
         }
-    
 
         /// <summary>
         /// 记录在出口 outNum 最新的待缴费识别, 没有则 null
@@ -39,6 +38,5 @@ namespace Renvavex.Logic.PRecord
         {
             return Query("Channel = @channel", new { channel }, "CreateTime DESC LIMIT 1").FirstOrDefault();
         }
-    
     }
 }

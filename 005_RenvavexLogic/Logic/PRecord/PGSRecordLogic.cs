@@ -15,6 +15,5 @@ namespace Renvavex.Logic.PRecord
         {
             return Query("SerialNo = @serialNo", new { serialNo }, "GlobalSlotID");
         }
-    
     }
 }

@@ -29,7 +29,6 @@ namespace Renvavex.Logic.PRecord
             }
             return 1;
         }
-    
 
         /// <summary>
         /// 每日每类车流量: Date, tm, Num, DataTypeName (begin、end 所在日都含)
@@ -97,6 +96,5 @@ namespace Renvavex.Logic.PRecord
                 + $" GROUP BY {group}DataType, DataTypeName ORDER BY {group}DataType",
                 new { operateType, begin = begin.Date, end = end.Date.AddDays(1) });
         }
-    
     }
 }

@@ -28,6 +28,5 @@ namespace Renvavex.Logic.PRecord
         {
             return JoinQuery.Page<SignbillRecord>("A.*", From, where, null, "A.VisitingTime DESC", 1, 0, out _);
         }
-    
     }
 }

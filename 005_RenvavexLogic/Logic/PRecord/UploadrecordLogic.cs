@@ -17,6 +17,5 @@ namespace Renvavex.Logic.PRecord
         {
             Execute("UPDATE r_uploadrecord SET RecordId = @recordId, State = @state, UpdateTime = NOW() WHERE Id = @id", new { id, recordId, state });
         }
-    
     }
 }

@@ -23,7 +23,6 @@ namespace Renvavex.Logic.PRecord
                 Insert(item);
             }
         }
-    
 
         /// <summary>
         /// 各缴费机 (DeviceId) 各币种 (CashType) 的水位
@@ -32,6 +31,5 @@ namespace Renvavex.Logic.PRecord
         {
             return Query(null, null, "DeviceId, CashType DESC");
         }
-    
     }
 }

@@ -12,7 +12,6 @@ namespace Renvavex.Logic.Pbusiness
         {
             return Query(null, null, "Id");
         }
-    
 
         /// <summary>
         /// 分页查询, keyWord 匹配种类名称
@@ -22,6 +21,5 @@ namespace Renvavex.Logic.Pbusiness
             var where = string.IsNullOrEmpty(keyWord) ? null : "TypeName LIKE @keyWord";
             return QueryPage(where, new { keyWord = "%" + keyWord + "%" }, "Id", pageIndex, pageSize, out count);
         }
-    
     }
 }

@@ -12,7 +12,6 @@ namespace Renvavex.Logic.Pbusiness
         {
             return Query(null, null, "BId");
         }
-    
 
         /// <summary>
         /// 分页查询, keyWord 匹配业务名称
@@ -22,6 +21,5 @@ namespace Renvavex.Logic.Pbusiness
             var where = string.IsNullOrEmpty(keyWord) ? null : "BusinessName LIKE @keyWord";
             return QueryPage(where, new { keyWord = "%" + keyWord + "%" }, "BId", pageIndex, pageSize, out count);
         }
-    
     }
 }

@@ -19,7 +19,6 @@ namespace Renvavex.Logic.Pbusiness
             return Query("Activated = 1 AND PayType = @payType AND DiscountType = @discountType AND StoreName = @storeName",
                 new { payType = (int)payType, discountType = (int)discountType, storeName }).FirstOrDefault();
         }
-    
 
         public List<CouponConfig> GetList()
         {
@@ -38,6 +37,5 @@ namespace Renvavex.Logic.Pbusiness
             }
             return map;
         }
-    
     }
 }

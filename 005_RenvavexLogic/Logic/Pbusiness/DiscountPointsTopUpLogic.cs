@@ -20,7 +20,6 @@ namespace Renvavex.Logic.Pbusiness
             }
             return base.Insert(record);
         }
-    
 
         /// <summary>
         /// 最近 x 条记录中的第 page 页 (每页 limit 条)
@@ -39,6 +38,5 @@ namespace Renvavex.Logic.Pbusiness
             var where = "1=1" + (string.IsNullOrEmpty(btime) ? "" : " AND UpdateAt >= @btime") + (string.IsNullOrEmpty(etime) ? "" : " AND UpdateAt <= @etime");
             return QueryPage(where, new { btime, etime }, "UpdateAt DESC", page, limit, out total);
         }
-    
     }
 }

@@ -12,7 +12,6 @@ namespace Renvavex.Logic.Pbusiness
         {
             return Query(null, null, "Fid");
         }
-    
 
         /// <summary>
         /// 分页查询, keyWord 匹配活动名称
@@ -30,6 +29,5 @@ namespace Renvavex.Logic.Pbusiness
         {
             return Query("Type = @type AND State = 1", new { type }, "Fid");
         }
-    
     }
 }

@@ -12,7 +12,6 @@ namespace Renvavex.Logic.Pbusiness
         {
             return Query(null, null, "Pid");
         }
-    
 
         /// <summary>
         /// 支付方式列表转为 Pid -> 支付方式
@@ -26,6 +25,5 @@ namespace Renvavex.Logic.Pbusiness
             }
             return map;
         }
-    
     }
 }

@@ -16,7 +16,6 @@ namespace Renvavex.Logic.Sys
         {
             return Query("Type = @type", new { type }, "SortCode");
         }
-    
 
         public List<SysOrganize> GetList()
         {
@@ -42,6 +41,5 @@ namespace Renvavex.Logic.Sys
             }
             return base.Insert(org);
         }
-    
     }
 }

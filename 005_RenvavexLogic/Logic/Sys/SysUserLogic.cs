@@ -13,12 +13,10 @@ namespace Renvavex.Logic.Sys
         {
             return Query("Account = @userName", new { userName }).FirstOrDefault();
         }
-    
 
         public List<SysUser> GetAllUser()
         {
             return Query(null, null, "Account");
         }
-    
     }
 }

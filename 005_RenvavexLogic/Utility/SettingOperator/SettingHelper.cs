@@ -71,7 +71,6 @@ namespace Renvavex.Utility.SettingOperator
         {
             return GetXmlFileNodeValue("ApiServer").TrimEnd('/');
         }
-    
 
         /// <summary>
         /// 车道的开闸规则, 没有该车道为 ""
@@ -90,7 +89,6 @@ namespace Renvavex.Utility.SettingOperator
             var device = new DeviceInfoLogic().GetListAll().FirstOrDefault(d => d.SerialNumber == serialNumber);
             return Tuple.Create(device?.IId ?? "", device?.Name ?? "");
         }
-    
 
         private static string CloudScalar(string sql, object param)
         {
@@ -166,7 +164,6 @@ namespace Renvavex.Utility.SettingOperator
                 Statue = d.State == 1 ? "在线" : "离线"
             }).ToList();
         }
-    
 
         /// <summary>
         /// SR810 设备 (p_deviceinfo) 的 (IP, 端口)
@@ -176,7 +173,6 @@ namespace Renvavex.Utility.SettingOperator
             var device = new DeviceInfoLogic().Get(sr810ID);
             return Tuple.Create(device.IP, device.Port ?? 80);
         }
-    
 
         /// <summary>
         /// 收费电脑 (IP 为 ip, 某通道的 Computer) 所在通道上类型为 deviceType 的设备 IP, 没有则 ""
@@ -190,7 +186,6 @@ namespace Renvavex.Utility.SettingOperator
                     + " WHERE pc.IP = @ip AND d.DeviceType = @deviceType LIMIT 1", new { ip, deviceType }) ?? "";
             }
         }
-    
 
         /// <summary>
         /// 车道绑定的设备 ID (Channel.DeviceId 的 JSON {"RailingMachine","TicketMachine","CardReader"} 中 key 的值), 没有则 ""
@@ -224,6 +219,5 @@ namespace Renvavex.Utility.SettingOperator
             var camera = channel?.Camera == null ? null : new DeviceInfoLogic().Get(channel.Camera.Value);
             return camera?.IP ?? string.Empty;
         }
-    
     }
 }
