@@ -55,7 +55,7 @@ namespace Renvavex.WebUI.Areas.BackupRecord.Controllers
             StringBuilder sb = new StringBuilder();
             if (Btime == string.Empty && PayType == "0" && plateNo == string.Empty && userName == string.Empty && FreeType == "0" && OrderNo == string.Empty)
             {
-                Btime = DateTime.Now.ToString("yyyy-MM-dd");
+                Btime = DateTime.Now.ToShortDateString();
             }
             sb.Append(" 1=1 and ChargeState=1 ");
             if (Btime != string.Empty)

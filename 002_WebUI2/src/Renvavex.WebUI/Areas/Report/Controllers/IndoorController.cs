@@ -52,7 +52,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
             if(Bouttime==string.Empty && Bintime == string.Empty && plateNo == string.Empty)
             {
-                Bintime = DateTime.Now.ToString("yyyy-MM-dd");
+                Bintime = DateTime.Now.ToShortDateString();
             }
             StringBuilder parms = new StringBuilder();
 

@@ -246,7 +246,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             if (Btime != string.Empty)
                 strWhere.Append(string.Format(" and Dtime>='{0}'", EscapeSql(Btime)));
             else
-                strWhere.Append(string.Format(" and Dtime>='{0}'", DateTime.Now.ToString("yyyy-MM-dd")));
+                strWhere.Append(string.Format(" and Dtime>='{0}'", DateTime.Now.ToShortDateString()));
             if (Etime != string.Empty)
                 strWhere.Append(string.Format(" and Dtime<='{0}'", EscapeSql(Etime)));
             if (OrgName != string.Empty)

@@ -99,7 +99,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             var builder = new StringBuilder();
             if (Btime == string.Empty && plateNo == string.Empty && userName == string.Empty && FreeType == "0")
             {
-                Btime = DateTime.Now.ToString("yyyy-MM-dd");
+                Btime = DateTime.Now.ToShortDateString();
             }
             builder.Append(" 1=1 and LogType=2");
             if (Btime != string.Empty)
@@ -216,7 +216,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             var builder = new StringBuilder();
             if (Btime == string.Empty && plateNo == string.Empty)
             {
-                Btime = DateTime.Now.ToString("yyyy-MM-dd");
+                Btime = DateTime.Now.ToShortDateString();
             }
             builder.Append(" 1=1 and LogType=5");
             if (Btime != string.Empty)
@@ -265,7 +265,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             {
                 var news = DateTime.Now;
                 news = news.AddDays(-2);
-                Btime = news.ToString("yyyy-MM-dd");
+                Btime = news.ToShortDateString();
             }
             builder.Append(" 1=1");
             if (plateNo != string.Empty)

@@ -66,7 +66,7 @@ namespace Renvavex.WebUI.Areas.BackupRecord.Controllers
             #region 条件
             if (Bouttime == string.Empty && Bintime == string.Empty && BPaytime == string.Empty && BusinessTypes == "0" && plateNo == string.Empty && RecordType == "0" && Channels == "0" && Electronic == "1")
             {
-                Bouttime = DateTime.Now.ToString("yyyy-MM-dd");
+                Bouttime = DateTime.Now.ToShortDateString();
             }
 
             var serarh = new StringBuilder();

@@ -52,7 +52,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             int count = 0;
             if (ABtime == string.Empty && Btime == string.Empty && plateNo == string.Empty)
             {
-                Btime = DateTime.Now.ToString("yyyy-MM-dd");
+                Btime = DateTime.Now.ToShortDateString();
             }
             StringBuilder sb = new StringBuilder();
             sb.Append(" 1=1 ");

@@ -87,11 +87,11 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                 Searcher.Append(" 1=1 and ChargeState=1 ");
                 if (Btime == string.Empty)
                 {
-                    Btime = DateTime.Now.ToString("yyyy-MM-dd");
+                    Btime = DateTime.Now.ToShortDateString();
                 }
                 if (Etime == string.Empty)
                 {
-                    Etime = DateTime.Now.AddDays(1).ToString("yyyy-MM-dd");
+                    Etime = DateTime.Now.AddDays(1).ToShortDateString();
                 }
                 Searcher.Append(string.Format(" and PayTime>='{0}'", SqlText(Btime)));
                 Searcher.Append(string.Format(" and PayTime<='{0}'", SqlText(Etime)));

@@ -91,7 +91,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             StringBuilder strWhere = new StringBuilder();
             if (Btime == string.Empty && PayType == "0" && plateNo == string.Empty && userName == string.Empty)
             {
-                Btime = DateTime.Now.ToString("yyyy-MM-dd");
+                Btime = DateTime.Now.ToShortDateString();
             }
             strWhere.Append(" 1=1 ");
 
@@ -215,7 +215,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             StringBuilder strWhere = new StringBuilder();
             if (Btime == string.Empty && plateNo == string.Empty && userName == string.Empty)
             {
-                Btime = DateTime.Now.ToString("yyyy-MM-dd");
+                Btime = DateTime.Now.ToShortDateString();
             }
 
             strWhere.Append(" 1=1 and (PreferentialCost!=0 || ElectronicCost!=0)");
@@ -339,7 +339,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             StringBuilder strWhere = new StringBuilder();
             if (Btime == string.Empty && plateNo == string.Empty && userName == string.Empty)
             {
-                Btime = DateTime.Now.ToString("yyyy-MM-dd");
+                Btime = DateTime.Now.ToShortDateString();
             }
             strWhere.Append(" 1=1 and FreeCost!=0");
 
