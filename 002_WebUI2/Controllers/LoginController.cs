@@ -1,6 +1,5 @@
 using Renvavex.Logic.Sys;
 using Renvavex.Utility.Operator;
-using Renvavex.Utility.Security;
 using Renvavex.WebUI.Filters;
 using System.Web.Mvc;
 
@@ -21,8 +20,7 @@ namespace Renvavex.WebUI.Controllers
         public ActionResult Index(string userName, string password)
         {
             var user = new SysUserLogic().GetByUserName(userName);
-            var logOn = user == null ? null : new SysUserLogOnLogic().GetByAccount(user.Id);
-            if (logOn == null || password == null || logOn.Password != password.MD5Encrypt().DESEncrypt(logOn.SecretKey).MD5Encrypt())
+            if (new SysUserLogOnLogic().CheckPassword(user, password) == null)
             {
                 ViewBag.Message = "帳號或密碼錯誤";
                 return View();

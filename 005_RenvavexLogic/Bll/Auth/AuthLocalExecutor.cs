@@ -5,7 +5,6 @@ using Renvavex.Logic.PConfig;
 using Renvavex.Logic.Sys;
 using Renvavex.Utility.JsonXml;
 using Renvavex.Utility.ResponseModels;
-using Renvavex.Utility.Security;
 using System;
 using System.Security.Cryptography;
 using System.Text;
@@ -30,8 +29,8 @@ namespace Renvavex.Bll.Auth
             jwtResult = null;
             message = "帳號或密碼錯誤";
             var user = new SysUserLogic().GetByUserName(request.Username);
-            var logOn = user == null ? null : new SysUserLogOnLogic().GetByAccount(user.Id);
-            if (logOn == null || request.Password == null || logOn.Password != request.Password.MD5Encrypt().DESEncrypt(logOn.SecretKey).MD5Encrypt())
+            var logOn = new SysUserLogOnLogic().CheckPassword(user, request.Password);
+            if (logOn == null)
             {
                 return false;
             }
