@@ -4,6 +4,7 @@ using System.Net.Http;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
+using static Renvavex.Tests.TestDb;
 
 namespace Renvavex.Tests
 {
@@ -53,7 +54,7 @@ namespace Renvavex.Tests
 
         private static T Record<T>(string plate, string column)
         {
-            return ParkingSite.Db<T>($"SELECT {column} FROM r_inoutrecord WHERE InPlate = @plate ORDER BY PId DESC LIMIT 1", new { plate });
+            return Db<T>($"SELECT {column} FROM r_inoutrecord WHERE InPlate = @plate ORDER BY PId DESC LIMIT 1", new { plate });
         }
 
         private static string Range(string plate)
@@ -80,7 +81,7 @@ namespace Renvavex.Tests
             Assert.Contains("\"status\":\"success\",\"message\":\"\",\"code\":200", Post("App/SubmitTransaction", $"{{\"identifier\":\"{plate}\",\"appType\":16,\"appTransactionType\":1,\"currentPaidAmount\":0}}"));
             Assert.Equal(60, Record<double>(plate, "MobileCost"));
             Assert.Equal(60, Record<double>(plate, "Actual"));
-            Assert.Equal(16, ParkingSite.Db<int>("SELECT PayType FROM r_chargerecord WHERE PlateNo = @plate", new { plate }));
+            Assert.Equal(16, Db<int>("SELECT PayType FROM r_chargerecord WHERE PlateNo = @plate", new { plate }));
             Assert.Contains("\"unpaidAmount\":0.0,\"totalPaidAmount\":60.0", Post("App/QueryParkingFee", $"{{\"identifier\":\"{plate}\",\"appType\":16}}"));
             Assert.Contains($"\"InPlate\":\"{plate}\"", Get("ChargeClinetRecord/SelfHelpSearchRecord?type=5&content=" + plate));
 
@@ -109,12 +110,12 @@ namespace Renvavex.Tests
             string Setup(int action, string end = "2099-12-31 23:59:59") => Post("App/SetupFixedCar", $"{{\"identifier\":\"{plate.Insert(2, "-")}\",\"action\":{action},\"vehicleType\":1,\"appType\":15," +
                 $"\"contractStartAt\":\"2024-01-01 00:00:00\",\"contractEndAt\":\"{end}\",\"contractTimeSections\":\"\",\"contractID\":\"C{site.Tag}\",\"contractorName\":\"N\",\"generateEntranceRecord\":1}}");
             Assert.Contains("\"status\":\"success\"", Setup(1));
-            Assert.Equal(1, ParkingSite.Db<int>("SELECT COUNT(*) FROM y_carinfo WHERE PlateNo = @plate AND BlackWhite = 1 AND RecyclingState = 1 AND EndTime = '2099-12-31 23:59:59'", new { plate }));
+            Assert.Equal(1, Db<int>("SELECT COUNT(*) FROM y_carinfo WHERE PlateNo = @plate AND BlackWhite = 1 AND RecyclingState = 1 AND EndTime = '2099-12-31 23:59:59'", new { plate }));
             Assert.Contains("\"unpaidAmount\":0.0", Post("App/QueryParkingFee", $"{{\"identifier\":\"{plate}\",\"appType\":15}}"));
             Assert.Contains("\"code\":201", Setup(1));
             Assert.Contains("\"message\":\"開始時間轉換錯誤\",\"code\":201", Post("App/SetupFixedCar", $"{{\"identifier\":\"{plate}\",\"action\":2,\"contractStartAt\":\"2024/1/1\"}}"));
             Assert.Contains("\"code\":200", Setup(2, "2030-01-01 00:00:00"));
-            Assert.Equal(new DateTime(2030, 1, 1), ParkingSite.Db<DateTime>("SELECT EndTime FROM y_carinfo WHERE PlateNo = @plate", new { plate }));
+            Assert.Equal(new DateTime(2030, 1, 1), Db<DateTime>("SELECT EndTime FROM y_carinfo WHERE PlateNo = @plate", new { plate }));
             Assert.Contains("\"code\":200", Setup(3));
             Assert.Contains("\"code\":202", Setup(3));
             Assert.Contains("\"status\":\"success\"", Setup(1));
@@ -166,7 +167,7 @@ namespace Renvavex.Tests
             var plate = Entered(100);
             Assert.Contains("\"result\":\"success\"", Post("Gardatia/NotifySitePaid", $"{{\"plate\":\"{plate}\",\"entry_time\":\"20240101120000\"}}"));
             Assert.Equal("gardatia app 60 60", Record<string>(plate, "CONCAT(OperateId, ' ', MobileCost, ' ', Actual)"));
-            Assert.Equal(14, ParkingSite.Db<int>("SELECT PayType FROM r_chargerecord WHERE PlateNo = @plate", new { plate }));
+            Assert.Equal(14, Db<int>("SELECT PayType FROM r_chargerecord WHERE PlateNo = @plate", new { plate }));
         }
 
         [Fact]

@@ -5,7 +5,6 @@ using Renvavex.Entity.Pbusiness;
 using Renvavex.Logic;
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using Xunit;
 
 namespace Renvavex.Tests
@@ -53,13 +52,6 @@ namespace Renvavex.Tests
         static string ListCharges(WebSession web, string freePreferential = "0")
         {
             return web.Post("BackupRecord/ChargeRecord/Index", new Dictionary<string, string> { { "page", "1" }, { "limit", "10" }, { "PayType", "0" }, { "Btime", "2024-01-01" }, { "Etime", "" }, { "plateNo", Mark }, { "userName", "" }, { "FreeType", "0" }, { "OrderNo", "" }, { "EquipmentNo", "0" }, { "PayCash", "0" }, { "FreePreferential", freePreferential } });
-        }
-
-        static void AssertPdf(WebSession web, string url)
-        {
-            var answer = web.Client.GetAsync(url).Result;
-            Assert.Equal("application/pdf", answer.Content.Headers.ContentType.MediaType);
-            Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(answer.Content.ReadAsByteArrayAsync().Result.Take(4).ToArray()));
         }
 
         [Fact]
@@ -151,7 +143,7 @@ namespace Renvavex.Tests
             using (var web = new WebSession())
             {
                 ListOut(web);
-                AssertPdf(web, "BackupRecord/OutRecord/OutParkingRecordPDF?Electronic=1");
+                web.AssertPdf("BackupRecord/OutRecord/OutParkingRecordPDF?Electronic=1");
             }
         }
 
@@ -231,7 +223,7 @@ namespace Renvavex.Tests
             using (var web = new WebSession())
             {
                 ListCharges(web);
-                AssertPdf(web, "BackupRecord/ChargeRecord/PayRecordPDF");
+                web.AssertPdf("BackupRecord/ChargeRecord/PayRecordPDF");
             }
         }
     }

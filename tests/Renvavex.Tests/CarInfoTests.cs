@@ -109,13 +109,6 @@ namespace Renvavex.Tests
             return latin.GetString(new PdfReader(pdf).GetPageContent(1)).Contains(shown);
         }
 
-        private static byte[] GetFile(WebSession web, string url, string type)
-        {
-            var answer = web.Client.GetAsync(url).Result;
-            Assert.Equal(type, answer.Content.Headers.ContentType.MediaType);
-            return answer.Content.ReadAsByteArrayAsync().Result;
-        }
-
         private static string Upload(WebSession web, string url, string fileName, params string[][] rows)
         {
             var book = new XSSFWorkbook();
@@ -166,7 +159,7 @@ namespace Renvavex.Tests
                 var export = web.Get("PBusiness/CarInfo/Export");
                 Assert.Contains("\"BlackWhite\":\"黑名單\"", export);
                 Assert.Contains(plate, export);
-                Assert.True(PdfShows(GetFile(web, "PBusiness/CarInfo/CarInfoPDF", "application/pdf"), plate));
+                Assert.True(PdfShows(web.GetFile("PBusiness/CarInfo/CarInfoPDF", "application/pdf"), plate));
             }
         }
 
@@ -296,7 +289,7 @@ namespace Renvavex.Tests
                 Assert.Equal(2, log.count);
                 Assert.Contains("\"Other\":\"修改\"", web.Get("PBusiness/CarInfo/FCarLogExport"));
                 // the narrow plate column wraps after the dash
-                Assert.True(PdfShows(GetFile(web, "PBusiness/CarInfo/FCarLogPDF?Btime=&Etime=&OType=2", "application/pdf"), plate.Substring(3)));
+                Assert.True(PdfShows(web.GetFile("PBusiness/CarInfo/FCarLogPDF?Btime=&Etime=&OType=2", "application/pdf"), plate.Substring(3)));
             }
         }
 
@@ -381,7 +374,7 @@ namespace Renvavex.Tests
                 Assert.Equal(org.FullName, row.FullName);
                 Assert.Equal(2L, web.Post("PBusiness/Careffectivelog/RecordInfo", new Dictionary<string, string> { { "pageIndex", "1" }, { "pageSize", "10" }, { "recordId", id } }).ToObject<LayPadding<Careffectivelog>>().count);
                 Assert.Contains("\"Accounts\":1500.0", web.Get("PBusiness/Careffectivelog/Export"));
-                Assert.True(PdfShows(GetFile(web, "PBusiness/Careffectivelog/CareffectivePDF?Btime=&Etime=", "application/pdf"), plate));
+                Assert.True(PdfShows(web.GetFile("PBusiness/Careffectivelog/CareffectivePDF?Btime=&Etime=", "application/pdf"), plate));
             }
         }
 
@@ -399,7 +392,7 @@ namespace Renvavex.Tests
                 Assert.Contains(plate, stats);
                 Assert.DoesNotContain(old, stats);
                 Assert.Contains(plate, web.Get("PBusiness/Careffectivelog/SExport?Etime="));
-                Assert.True(PdfShows(GetFile(web, "PBusiness/Careffectivelog/SCareffectivePDF?Btime=&Etime=", "application/pdf"), plate));
+                Assert.True(PdfShows(web.GetFile("PBusiness/Careffectivelog/SCareffectivePDF?Btime=&Etime=", "application/pdf"), plate));
             }
         }
 
@@ -424,7 +417,7 @@ namespace Renvavex.Tests
                 Assert.Equal(new[] { "新222", "舊111", "新111" }, log.data.Select(r => r.Id + r.PaidNo));
                 var export = web.Get("PBusiness/Careffectivelog/RenewalLogExport").ToObject<ExcelPadding<Careffectivelog>>();
                 Assert.All(export.data, r => Assert.Equal("修改有效1234.5", r.FinaceRemark + r.RecyclingState + r.RenewalPrice));
-                Assert.True(PdfShows(GetFile(web, "PBusiness/Careffectivelog/RenewalLogPDF?Btime=&Etime=&OType=0", "application/pdf"), "1234.5"));
+                Assert.True(PdfShows(web.GetFile("PBusiness/Careffectivelog/RenewalLogPDF?Btime=&Etime=&OType=0", "application/pdf"), "1234.5"));
             }
         }
 

@@ -1,10 +1,9 @@
 using Dapper;
 using Renvavex.Logic;
 using System;
-using System.Collections.Generic;
-using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Renvavex.Tests.WebSession;
 
 namespace Renvavex.Tests
 {
@@ -26,14 +25,9 @@ namespace Renvavex.Tests
             }
         }
 
-        private static Dictionary<string, string> Fields(string query)
-        {
-            return query.Split('&').Select(p => p.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p[1]);
-        }
-
         private static string PlanId(WebSession web, int type, string area)
         {
-            var list = web.Post("PBusiness/ChargePlan/Index", Fields($"pageIndex=1&pageSize=1000&type={type}"));
+            var list = web.Post("PBusiness/ChargePlan/Index", Form($"pageIndex=1&pageSize=1000&type={type}"));
             return Regex.Match(list, "\"Id\":(\\d+),\"MID\":\"\\d+\",\"AreaType\":" + type + ",\"BusinessId\":\\d+,\"Area\":\"" + area + "\"").Groups[1].Value;
         }
 
@@ -58,15 +52,15 @@ namespace Renvavex.Tests
                 var area = NewArea();
                 var plan = $"AreaType=1&BusinessId=0&Area={area}&CarType=1&DayNightDifferent=0&DayType=1&DayPrice=30&DayUnit=60&HDayPrice=30&HDayUnit=60&NDayPrice=0"
                     + "&DayFreeTime=15&DayMaxCost=300&TimeRound=0&ChangeRound=0&DivisonType=0&Unit=0&State=1&WrongPeaks=0&checkDays=";
-                Assert.Contains("\"state\":\"success\"", web.Post("PBusiness/ChargePlan/Form", Fields("Id=&checkWeek=&" + plan)));
-                Assert.Contains("\"state\":\"error\"", web.Post("PBusiness/ChargePlan/Form", Fields("Id=&checkWeek=1,&" + plan)));
+                Assert.Contains("\"state\":\"success\"", web.Post("PBusiness/ChargePlan/Form", Form("Id=&checkWeek=&" + plan)));
+                Assert.Contains("\"state\":\"error\"", web.Post("PBusiness/ChargePlan/Form", Form("Id=&checkWeek=1,&" + plan)));
                 var id = PlanId(web, 1, area);
                 Assert.NotEqual("", id);
 
-                var edit = Fields($"Id={id}&checkWeek=1,3,7,&" + plan);
+                var edit = Form($"Id={id}&checkWeek=1,3,7,&" + plan);
                 edit["DayPrice"] = "40";
                 Assert.Contains("\"state\":\"success\"", web.Post("PBusiness/ChargePlan/Form", edit));
-                var loaded = web.Post("PBusiness/ChargePlan/GetForm", Fields("primaryKey=" + id));
+                var loaded = web.Post("PBusiness/ChargePlan/GetForm", Form("primaryKey=" + id));
                 Assert.Contains("\"DayPrice\":\"40\"", loaded);
                 Assert.Contains("\"CheckCycleInfo\":\"1,3,7\"", loaded);
                 var trial = "PBusiness/ChargePlan/CFormInfo?Intime=2026-01-05 08:00:00&OutTime=2026-01-05 10:30:00&primaryKey=" + id + "&singleType=";
@@ -82,20 +76,20 @@ namespace Renvavex.Tests
             {
                 var area = NewArea();
                 var plan = $"AreaType=5&BusinessId=0&Area={area}&CarType=1&DayFreeTime=10&DayMaxCost=200&TimeRound=0&ChangeRound=0&DivisonType=0&Unit=0&State=1&WrongPeaks=0&checkDays=&checkWeek=";
-                Assert.Contains("\"state\":\"success\"", web.Post("PBusiness/ChargePlan/TForm", Fields("Id=&Btime=0,60&Etime=60,120&PriceInfo=20,30&" + plan)));
+                Assert.Contains("\"state\":\"success\"", web.Post("PBusiness/ChargePlan/TForm", Form("Id=&Btime=0,60&Etime=60,120&PriceInfo=20,30&" + plan)));
                 var id = PlanId(web, 5, area);
-                Assert.Contains("\"count\":2", web.Post("PBusiness/ChargePlan/GetChargePlanTwo", Fields("primaryKey=" + id)));
+                Assert.Contains("\"count\":2", web.Post("PBusiness/ChargePlan/GetChargePlanTwo", Form("primaryKey=" + id)));
 
                 // an edit that moves the plan to another car type: the answer is the plan's update, not the count of old rows deleted
-                var moved = Fields($"Id={id}&Btime=0,30,90&Etime=30,90,180&PriceInfo=10,25,40&" + plan);
+                var moved = Form($"Id={id}&Btime=0,30,90&Etime=30,90,180&PriceInfo=10,25,40&" + plan);
                 moved["CarType"] = "2";
                 Assert.Contains("\"state\":\"success\"", web.Post("PBusiness/ChargePlan/TForm", moved));
-                var rows = web.Post("PBusiness/ChargePlan/GetChargePlanTwo", Fields("primaryKey=" + id));
+                var rows = web.Post("PBusiness/ChargePlan/GetChargePlanTwo", Form("primaryKey=" + id));
                 Assert.Contains("\"count\":3", rows);
                 Assert.Contains("\"ChargePrice\":25.0", rows);
                 Assert.Contains("\"UpdateId\":\"admin\"", rows);
 
-                Assert.Contains("\"state\":\"success\"", web.Post("PBusiness/ChargePlan/Delete", Fields("primaryKey=" + id)));
+                Assert.Contains("\"state\":\"success\"", web.Post("PBusiness/ChargePlan/Delete", Form("primaryKey=" + id)));
                 Assert.Equal("", PlanId(web, 5, area));
                 using (var db = DbContext.Open())
                 {
@@ -110,7 +104,7 @@ namespace Renvavex.Tests
             using (var web = new WebSession())
             {
                 var area = NewArea();
-                var plan = Fields($"Id=&MId=&AreaType=4&Area={area}&CarType=1&BusinessId=0&State=1&RateName=Weekday&RateGrade=1&BeginTime=2024-01-01&EndTime="
+                var plan = Form($"Id=&MId=&AreaType=4&Area={area}&CarType=1&BusinessId=0&State=1&RateName=Weekday&RateGrade=1&BeginTime=2024-01-01&EndTime="
                     + "&TimeRound=0&ChangeRound=0&Unit=0&UHReckonSplitRule=0&UsuallyHeadSplitRule=0&HolidHeadSplitRule=0&iSUsuallyHoliday=2"
                     + "&checkUsuallyWeek=1,2,3,4,5,&checkHolidayWeek=6,7,&UsuallyDate=&HolidayDate=2024-02-10&UsuallyFreeTime=15&UsuallyMaxMoney=200"
                     + "&UsuallyDivisonType=0&HolidayFreeTime=&HolidayMaxMoney=&HolidayDivisonType=0");
@@ -133,7 +127,7 @@ namespace Renvavex.Tests
                 plan["HolidayDayPriceOne"] = "40";
                 Assert.Contains("\"state\":\"success\"", web.Post("PBusiness/ChargePlan/FForm", plan));
                 var id = PlanId(web, 4, area);
-                var loaded = web.Post("PBusiness/ChargePlan/GetFForm", Fields("primaryKey=" + id));
+                var loaded = web.Post("PBusiness/ChargePlan/GetFForm", Form("primaryKey=" + id));
                 Assert.Contains("\"CheckUsuallyWeekInfo\":\"1,2,3,4,5\",\"CheckHolidayWeekInfo\":\"6,7\"", loaded);
                 Assert.Contains("\"HolidayBTimeIntervalOne\":\"09:00\",\"HolidayETimeIntervalOne\":\"18:00\",\"HolidayDayPriceOne\":\"40\"", loaded);
                 Assert.Contains("\"HolidayFreeTime\":\"0\"", loaded);
@@ -147,11 +141,11 @@ namespace Renvavex.Tests
                 plan["MId"] = oldMid;
                 plan["UsuallyDayPriceOne"] = "25";
                 Assert.Contains("\"state\":\"success\"", web.Post("PBusiness/ChargePlan/FForm", plan));
-                loaded = web.Post("PBusiness/ChargePlan/GetFForm", Fields("primaryKey=" + id));
+                loaded = web.Post("PBusiness/ChargePlan/GetFForm", Form("primaryKey=" + id));
                 Assert.Contains("\"UsuallyDayPriceOne\":\"25\"", loaded);
                 var newMid = Regex.Match(loaded, "\"MId\":\"(\\d+)\"").Groups[1].Value;
 
-                Assert.Contains("\"state\":\"success\"", web.Post("PBusiness/ChargePlan/Delete", Fields("primaryKey=" + id)));
+                Assert.Contains("\"state\":\"success\"", web.Post("PBusiness/ChargePlan/Delete", Form("primaryKey=" + id)));
                 using (var db = DbContext.Open())
                 {
                     var mids = new { mids = new[] { oldMid, newMid } };

@@ -7,6 +7,8 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using Xunit;
+using static Renvavex.Tests.TestDb;
+using static Renvavex.Tests.WebSession;
 
 namespace Renvavex.Tests
 {
@@ -54,11 +56,6 @@ namespace Renvavex.Tests
             }
         }
 
-        private static Dictionary<string, string> Fields(params string[] pairs)
-        {
-            return Enumerable.Range(0, pairs.Length / 2).ToDictionary(i => pairs[2 * i], i => pairs[2 * i + 1]);
-        }
-
         private string Plate(string prefix)
         {
             return prefix + site.Tag + Interlocked.Increment(ref serial);
@@ -70,7 +67,7 @@ namespace Renvavex.Tests
         private string Entered(string plate, int minutes)
         {
             Assert.Contains("\"code\":200", Get($"api/ChargeClinetRecord/ManualAddInRecord?plateNo={Uri.EscapeDataString(plate)}&inTime={DateTime.Now.AddMinutes(-minutes):yyyy-MM-dd HH:mm:ss}&inNum={site.LaneIn}&areaId={site.Area}&UserName=c{site.Tag}"));
-            return ParkingSite.Db<string>("SELECT Id FROM r_inoutrecord WHERE InPlate = @plate ORDER BY PId DESC LIMIT 1", new { plate });
+            return Db<string>("SELECT Id FROM r_inoutrecord WHERE InPlate = @plate ORDER BY PId DESC LIMIT 1", new { plate });
         }
 
         /// <summary>
@@ -84,7 +81,7 @@ namespace Renvavex.Tests
 
         private static string Row(string sql, object param)
         {
-            return ParkingSite.Db<string>(sql, param);
+            return Db<string>(sql, param);
         }
 
         private static string Lane(string contains)

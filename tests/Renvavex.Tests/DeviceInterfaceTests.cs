@@ -1,5 +1,4 @@
 using Dapper;
-using Renvavex.Logic;
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
@@ -8,6 +7,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Renvavex.Tests.TestDb;
 
 namespace Renvavex.Tests
 {
@@ -20,15 +20,6 @@ namespace Renvavex.Tests
         private const string Box = "http://127.0.0.1:18030/";
         private readonly string tag = Guid.NewGuid().ToString("N").Substring(0, 8).ToUpper();
         private readonly int number = new Random().Next(100000, 999999);
-
-        private static string Insert(string sql, object param)
-        {
-            using (var conn = DbContext.Open())
-            {
-                conn.Execute(sql, param);
-                return conn.ExecuteScalar<long>("SELECT LAST_INSERT_ID()").ToString();
-            }
-        }
 
         private static string Api(string url, string json = null)
         {
@@ -101,9 +92,9 @@ namespace Renvavex.Tests
             Assert.Contains("\"info\":\"ok\"", Api("RCamera/SIOIdentify", Plate(ip + "2", "OUT" + tag, "A" + tag)));
             Assert.Contains("\"info\":\"No\"", Api("RCamera/SIOIdentify", Plate(ip + "9", "NONE" + tag, "C" + tag)));
 
-            Assert.Equal(2, ParkingSite.Db<int>("SELECT State FROM r_inoutrecord WHERE InPlate = @plate", new { plate = "A" + tag }));
-            Assert.Equal(1, ParkingSite.Db<int>("SELECT State FROM r_inoutrecord WHERE InPlate = @plate", new { plate = "B" + tag }));
-            var image = ParkingSite.Db<string>("SELECT InPlateImg FROM r_inoutrecord WHERE InPlate = @plate", new { plate = "B" + tag });
+            Assert.Equal(2, Db<int>("SELECT State FROM r_inoutrecord WHERE InPlate = @plate", new { plate = "A" + tag }));
+            Assert.Equal(1, Db<int>("SELECT State FROM r_inoutrecord WHERE InPlate = @plate", new { plate = "B" + tag }));
+            var image = Db<string>("SELECT InPlateImg FROM r_inoutrecord WHERE InPlate = @plate", new { plate = "B" + tag });
             Assert.Equal(System.Net.HttpStatusCode.OK, new HttpClient().GetAsync(WebSession.BaseUrl + image.TrimStart('/')).Result.StatusCode);
             Assert.Matches("^\\{\"code\":\"200\",\"msg\":\"success\",\"resultStr\":\"-?\\d+\"\\}$", Api("SpaceNum/GetSpaceNum"));
         }
@@ -113,7 +104,7 @@ namespace Renvavex.Tests
         {
             var lane = Lane(1, Area(), ",Camera|,@camera", new { camera = Device(2, "NR" + tag + "-cam1", "127.0.0.41") });
             Assert.Contains("\"info\":\"ok\"", Api("NRCamera/SIOIdentify", Plate("127.0.0.41", "NR" + tag, "N" + tag, "\"Model\":\"Neurelli\",")));
-            Assert.Equal("N" + tag, ParkingSite.Db<string>("SELECT InPlate FROM r_inoutrecord WHERE InNum = @lane", new { lane }));
+            Assert.Equal("N" + tag, Db<string>("SELECT InPlate FROM r_inoutrecord WHERE InNum = @lane", new { lane }));
         }
 
         [Fact]
@@ -134,7 +125,7 @@ namespace Renvavex.Tests
             Api("LazyInsert/Entrance", $"{{\"laneID\":{laneIn},\"status\":3}}");
             Insert(recognition, new { id = "O" + tag, plate = "L" + tag, lane = laneOut, type = 2 });
             Assert.Contains("\"code\":200", Api("LazyInsert/Exit", $"{{\"laneID\":{laneOut},\"status\":1}}"));
-            Assert.Equal("1 2 3 1", ParkingSite.Db<string>("SELECT CONCAT(COUNT(*), ' ', MAX(State), ' ', MAX(InOpen), ' ', MAX(OutOpen)) FROM r_inoutrecord WHERE InPlate = @plate", new { plate = "L" + tag }));
+            Assert.Equal("1 2 3 1", Db<string>("SELECT CONCAT(COUNT(*), ' ', MAX(State), ' ', MAX(InOpen), ' ', MAX(OutOpen)) FROM r_inoutrecord WHERE InPlate = @plate", new { plate = "L" + tag }));
         }
 
         [Fact]
@@ -144,7 +135,7 @@ namespace Renvavex.Tests
             var box = Device(14, "SR" + tag, "127.0.0.1", 18009);
             Lane(1, area, ",SR810ID,ParkingSlotCountMode|,@box,2", new { box });
             Lane(2, area, ",SR810ID,ParkingSlotCountMode|,@box,2", new { box });
-            Func<int> remaining = () => ParkingSite.Db<int>("SELECT TRemainingNum FROM p_area WHERE Id = @area", new { area });
+            Func<int> remaining = () => Db<int>("SELECT TRemainingNum FROM p_area WHERE Id = @area", new { area });
             Assert.Contains("\"result\":\"success\"", Api("SR810/In2A", $"{{\"USER_DATA\":\"sn=SR{tag}\",\"IN2A_DIR\":\"1\",\"IN2A_MODE\":\"4\"}}"));
             Assert.Contains("IN2_MODE != 4", Api("SR810/In2A", $"{{\"USER_DATA\":\"sn=SR{tag}\",\"IN2A_DIR\":\"1\",\"IN2A_MODE\":\"3\"}}"));
             Api("SR810/In3", $"{{\"USER_DATA\":\"sn=SR{tag}\",\"IN3_DIR\":\"1\",\"IN3_MODE\":\"4\"}}");
@@ -160,7 +151,7 @@ namespace Renvavex.Tests
             var area = Area();
             Lane(2, area, ",SR810ID|,@box", new { box = Device(14, "PW" + tag, "127.0.0.1", 18009) });
             Assert.Contains("\"result\":\"success\"", Api("SR810/STDIO", $"{{\"USER_DATA\":\"sn=PW{tag}\",\"IN1\":\"0\",\"IN3\":\"0\",\"IN7\":\"1\"}}"));
-            Assert.Equal(51, ParkingSite.Db<int>("SELECT TRemainingNum FROM p_area WHERE Id = @area", new { area }));
+            Assert.Equal(51, Db<int>("SELECT TRemainingNum FROM p_area WHERE Id = @area", new { area }));
         }
 
         [Fact]
@@ -175,7 +166,7 @@ namespace Renvavex.Tests
             Func<int> pulses = () => Regex.Matches(Stand(Box + "RECEIVED"), "\"n\":(\\d+),\"path\":\"/OUT-PULSE\"").Cast<Match>().Select(m => int.Parse(m.Groups[1].Value)).DefaultIfEmpty(0).Max();
             var before = pulses();
             Assert.Contains("\"result\":\"success\"", Api("SR810/STDIO", $"{{\"USER_DATA\":\"sn=ET{tag}\",\"IN1\":\"1\",\"IN3\":\"0\",\"IN7\":\"0\"}}"));
-            Assert.Equal("1 " + tag, ParkingSite.Db<string>("SELECT CONCAT(State, ' ', MembersId) FROM r_inoutrecord WHERE InPlate = @plate AND InNum = @lane", new { plate = "E" + tag, lane }));
+            Assert.Equal("1 " + tag, Db<string>("SELECT CONCAT(State, ' ', MembersId) FROM r_inoutrecord WHERE InPlate = @plate AND InNum = @lane", new { plate = "E" + tag, lane }));
             Assert.True(pulses() > before);
         }
 
@@ -187,7 +178,7 @@ namespace Renvavex.Tests
             Assert.Contains("\"code\":200", Api($"FloorLock/LockUpDown?number={number}&execute=DOWN"));
             Assert.Contains("\"code\":\"401\"", Api($"FloorLock/LockUpDown?number=x{number}&execute=UP"));
             Assert.Contains("\"code\":200", Api("FloorLock/LocckStateQuery", ""));
-            Assert.Contains($"\"FLAG_ID\":\"{number}\",\"STATUS\":\"DOWN\"", ParkingSite.Db<string>("SELECT ParameterInfo FROM p_deviceinfo WHERE IId = @device", new { device }));
+            Assert.Contains($"\"FLAG_ID\":\"{number}\",\"STATUS\":\"DOWN\"", Db<string>("SELECT ParameterInfo FROM p_deviceinfo WHERE IId = @device", new { device }));
         }
 
         [Fact]
@@ -201,7 +192,7 @@ namespace Renvavex.Tests
             var manual = Lane(1, "1", ",OpenHours,AutoSwitchLaneConfig|,@hours,0", new { hours = at(2) + " - " + at(3) });
             Insert("UPDATE p_channel SET State = 2 WHERE Id = @open", new { open });
             Assert.Contains("\"code\":200", Api("LaneSwitch/SwitchLaneConfig"));
-            Assert.Equal("1 2 1", ParkingSite.Db<string>("SELECT GROUP_CONCAT(State ORDER BY FIELD(Id, @open, @closed, @manual) SEPARATOR ' ') FROM p_channel WHERE Id IN (@open, @closed, @manual)", new { open, closed, manual }));
+            Assert.Equal("1 2 1", Db<string>("SELECT GROUP_CONCAT(State ORDER BY FIELD(Id, @open, @closed, @manual) SEPARATOR ' ') FROM p_channel WHERE Id IN (@open, @closed, @manual)", new { open, closed, manual }));
         }
 
         [Fact]
@@ -211,7 +202,7 @@ namespace Renvavex.Tests
             var on = Insert("INSERT INTO y_optimalfree (Name, State, AutoSwitchDiscountType, AvailableDay) VALUES (@tag, 2, 1, @days)", new { tag, days = $"{(today + 3) % 7} / {today}" });
             var off = Insert("INSERT INTO y_optimalfree (Name, State, AutoSwitchDiscountType, AvailableDay) VALUES (@tag, 1, 1, @days)", new { tag, days = ((today + 1) % 7).ToString() });
             Assert.Contains("\"code\":200", Api("DiscountSwitch/SwitchDiscountConfig"));
-            Assert.Equal("1 2", ParkingSite.Db<string>("SELECT GROUP_CONCAT(State ORDER BY Fid SEPARATOR ' ') FROM y_optimalfree WHERE Fid IN (@on, @off)", new { on, off }));
+            Assert.Equal("1 2", Db<string>("SELECT GROUP_CONCAT(State ORDER BY Fid SEPARATOR ' ') FROM y_optimalfree WHERE Fid IN (@on, @off)", new { on, off }));
         }
 
         [Fact]
@@ -248,7 +239,7 @@ namespace Renvavex.Tests
             Assert.Contains("\"code\":200", Api("ApsStatus/NotifyApsStatus", status.Replace(":100,", ":90,")));
             Assert.Contains($"{{\"ApsID\":{number},\"ApsName\":\"1-{number}-1\",\"InvoiceStart\":\"CD{first:D8}\",\"InvoiceEnd\":\"CD{first + 99:D8}\",\"InvoiceCurrent\":\"CD{first + 10:D8}\",\"InvoiceRemainNum\":89,\"YM\":\"11001\",\"PrinterEnable1\":true,\"PrinterEnable2\":false,\"PrinterRemain1\":90,",
                 Api("ApsStatus/GetApsStatus", ""));
-            Assert.Equal($"AB-{first:D8}-{first + 49:D8}", ParkingSite.Db<string>("SELECT MIN(InvoiceAllocationID) FROM r_invoiceallocationrecord WHERE PosID = @number", new { number }));
+            Assert.Equal($"AB-{first:D8}-{first + 49:D8}", Db<string>("SELECT MIN(InvoiceAllocationID) FROM r_invoiceallocationrecord WHERE PosID = @number", new { number }));
         }
 
         [Fact]

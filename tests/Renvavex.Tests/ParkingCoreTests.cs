@@ -1,9 +1,8 @@
-using Dapper;
-using Renvavex.Logic;
 using System;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Renvavex.Tests.TestDb;
 
 namespace Renvavex.Tests
 {
@@ -38,19 +37,7 @@ namespace Renvavex.Tests
 
         public string Insert(string sql, object param = null)
         {
-            using (var conn = DbContext.Open())
-            {
-                conn.Execute(sql, param ?? this);
-                return conn.ExecuteScalar<long>("SELECT LAST_INSERT_ID()").ToString();
-            }
-        }
-
-        public static T Db<T>(string sql, object param = null)
-        {
-            using (var conn = DbContext.Open())
-            {
-                return conn.ExecuteScalar<T>(sql, param);
-            }
+            return TestDb.Insert(sql, param ?? this);
         }
     }
 
@@ -106,7 +93,7 @@ namespace Renvavex.Tests
 
         private static string RecordId(string plate)
         {
-            return ParkingSite.Db<string>("SELECT Id FROM r_inoutrecord WHERE InPlate = @plate ORDER BY PId DESC LIMIT 1", new { plate });
+            return Db<string>("SELECT Id FROM r_inoutrecord WHERE InPlate = @plate ORDER BY PId DESC LIMIT 1", new { plate });
         }
 
         private string Plate(string prefix)
@@ -163,14 +150,14 @@ namespace Renvavex.Tests
             Assert.NotEmpty(open);
             Assert.Contains("\"code\":200", Post(C + "SuccessionDutyOperate", $"{{\"Id\":\"{open}\",\"Etime\":\"2025-01-01 16:00:00\",\"Payment\":\"100\",\"Actual\":\"90\",\"CNum\":\"3\",\"FreeMoney\":\"0\",\"FreeNum\":\"0\",\"PreferentialMoney\":\"10\",\"PreferentialNum\":\"1\",\"Describe\":\"\",\"Remark\":\"\",\"LogType\":\"1\"}}"));
             Assert.Contains("\"data\":\"\"", Get(C + $"BoolShiftDutyRecord?userNme={user}&operateType=1"));
-            Assert.Equal("2|90|2025-01-01 08:00:00", ParkingSite.Db<string>("SELECT CONCAT(DState, '|', Actual, '|', Btime) FROM r_chargeduty WHERE Id = @open", new { open }));
+            Assert.Equal("2|90|2025-01-01 08:00:00", Db<string>("SELECT CONCAT(DState, '|', Actual, '|', Btime) FROM r_chargeduty WHERE Id = @open", new { open }));
         }
 
         [Fact]
         public void HeartbeatIsStored()
         {
             Assert.Contains("\"code\":\"200\"", Post(C + $"UploadHeartBeat?Location=1&Type=1&Name=h{site.Tag}", ""));
-            Assert.Equal(1, ParkingSite.Db<int>("SELECT COUNT(*) FROM p_heartbeat WHERE Name = @name AND State = 1", new { name = "h" + site.Tag }));
+            Assert.Equal(1, Db<int>("SELECT COUNT(*) FROM p_heartbeat WHERE Name = @name AND State = 1", new { name = "h" + site.Tag }));
         }
 
         [Fact]
@@ -189,7 +176,7 @@ namespace Renvavex.Tests
             Assert.Contains("\"code\":\"200\"", Get(C + $"ParkingSpaceRectify?areaId={site.Area}&fixedNum=5&temporaryNum=20"));
             Assert.Contains("\"data\":\"True\"", Recognize(temporary, true, start));
             Assert.Contains("\"data\":\"True\"", Recognize(site.FixedPlate, true, start));
-            Assert.Equal("19|4", ParkingSite.Db<string>("SELECT CONCAT(TRemainingNum, '|', FRemainingNum) FROM p_area WHERE Id = @Area", site));
+            Assert.Equal("19|4", Db<string>("SELECT CONCAT(TRemainingNum, '|', FRemainingNum) FROM p_area WHERE Id = @Area", site));
             using (var lane = new HttpClient())
             {
                 Assert.Contains($"RailingMachine_{site.LaneIn}_{site.IpIn}_1_", lane.GetStringAsync($"http://127.0.0.1:18027/?contains=RailingMachine_{site.LaneIn}_").Result);
@@ -197,8 +184,8 @@ namespace Renvavex.Tests
 
             Assert.Contains("\"data\":\"False\"", Recognize(temporary, false, start.AddMinutes(150)));
             Assert.Contains("\"data\":\"True\"", Recognize(site.FixedPlate, false, start.AddMinutes(150)));
-            Assert.Equal("1|90", ParkingSite.Db<string>("SELECT CONCAT(State, '|', Payment) FROM r_inoutrecord WHERE Id = @id", new { id = RecordId(temporary) }));
-            Assert.Equal("2|0|" + site.Tag, ParkingSite.Db<string>("SELECT CONCAT(State, '|', Payment, '|', MembersId) FROM r_inoutrecord WHERE Id = @id", new { id = RecordId(site.FixedPlate) }));
+            Assert.Equal("1|90", Db<string>("SELECT CONCAT(State, '|', Payment) FROM r_inoutrecord WHERE Id = @id", new { id = RecordId(temporary) }));
+            Assert.Equal("2|0|" + site.Tag, Db<string>("SELECT CONCAT(State, '|', Payment, '|', MembersId) FROM r_inoutrecord WHERE Id = @id", new { id = RecordId(site.FixedPlate) }));
             Assert.Contains($"\\\"PlateNo\\\":\\\"{temporary}\\\",\\\"ChannelName\\\":\\\"出口{site.Tag}\\\"", Get(R + "GetOutIdentifyCharge"));
         }
         [Fact]
@@ -209,14 +196,14 @@ namespace Renvavex.Tests
             Assert.Contains("\"data\":\"True\"", Get(R + $"UpdateOutRecord?plateNo={plate}&outNum={site.LaneOut}&fileImg=/p.jpg&identifyId="));
             Assert.Contains("\"data\":\"True\"", Get(R + $"UpdateOutRecordId?plateNo={plate}&outNum={site.LaneOut}&plateImg=/q.jpg&CarImg=/c.jpg&recordId={id}&identifyId="));
             Assert.Contains("\"data\":\"False\"", Get(R + $"UpdateOutRecord?plateNo=NONE{site.Tag}&outNum={site.LaneOut}&fileImg=&identifyId="));
-            Assert.Equal($"{plate}|{site.LaneOut}|/q.jpg|/c.jpg", ParkingSite.Db<string>("SELECT CONCAT(OutPorrectionPlate, '|', OutNum, '|', OutPlateImg, '|', OutCarImg) FROM r_inoutrecord WHERE Id = @id", new { id }));
+            Assert.Equal($"{plate}|{site.LaneOut}|/q.jpg|/c.jpg", Db<string>("SELECT CONCAT(OutPorrectionPlate, '|', OutNum, '|', OutPlateImg, '|', OutCarImg) FROM r_inoutrecord WHERE Id = @id", new { id }));
         }
 
         [Fact]
         public void ManualOpeningIsLogged()
         {
             Assert.Contains("\"code\":200", Post(R + "InOutManualRecord", $"{{\"EquipmentNo\":\"C1\",\"InOutNum\":\"2\",\"LogId\":\"\",\"PlateNo\":\"M{site.Tag}\",\"FreeType\":\"0\",\"OperateName\":\"op1\",\"Remark\":\"\",\"Attachment\":\"\",\"LogType\":2}}"));
-            Assert.Equal(1, ParkingSite.Db<int>("SELECT COUNT(*) FROM r_ebnormalrecord WHERE PlateNo = @plate AND LogType = 2", new { plate = "M" + site.Tag }));
+            Assert.Equal(1, Db<int>("SELECT COUNT(*) FROM r_ebnormalrecord WHERE PlateNo = @plate AND LogType = 2", new { plate = "M" + site.Tag }));
         }
 
         [Fact]
@@ -280,13 +267,13 @@ namespace Renvavex.Tests
             var id = RecordId(plate);
             Assert.Contains("\\\"Payment\\\":90.0", Get(R + $"ArtificialCalculateCharge?recordId={id}&outNum={site.LaneOut}&operateType=1"));
             Assert.Contains("\"code\":200", Charge("ChargeConfirmation", id, plate, 1, 90, 80, 10, "c" + site.Tag));
-            Assert.Equal("2|90|80|10", ParkingSite.Db<string>("SELECT CONCAT(State, '|', Actual, '|', CashCost, '|', FreeCost) FROM r_inoutrecord WHERE Id = @id", new { id }));
+            Assert.Equal("2|90|80|10", Db<string>("SELECT CONCAT(State, '|', Actual, '|', CashCost, '|', FreeCost) FROM r_inoutrecord WHERE Id = @id", new { id }));
             Assert.Contains("\"code\":202", Charge("ChargeConfirmation", "999999999", plate, 1, 90, 80, 0, "c" + site.Tag));
 
             var central = Entered(Plate("Z"), 70);
             Assert.Contains("\"code\":200", Charge("CentralChargeConfirmation", central, plate, 2, 60, 50, 0, "c" + site.Tag));
             Assert.Contains("\"code\":200", Post(R + "PreferentialDisConfirmation", $"{{\"RecordId\":\"{central}\",\"Plate\":\"{plate}\",\"VouchersAmount\":\"10\",\"VouchersId\":\"1\",\"VouchersNum\":\"1\",\"OType\":2,\"OperateName\":\"c{site.Tag}\",\"Remark\":\"\",\"EquipmentNo\":\"Central-1\",\"OrgId\":\"\"}}"));
-            Assert.Equal("1|50|10", ParkingSite.Db<string>("SELECT CONCAT(State, '|', CashCost, '|', FreeCost) FROM r_inoutrecord WHERE Id = @central", new { central }));
+            Assert.Equal("1|50|10", Db<string>("SELECT CONCAT(State, '|', CashCost, '|', FreeCost) FROM r_inoutrecord WHERE Id = @central", new { central }));
         }
 
         [Fact]
@@ -307,7 +294,7 @@ namespace Renvavex.Tests
             var paid = Get(R + $"SelfHelpCalculateCharge?recordId={id}");
             Assert.Contains("\"Payment\":0,\"CashCost\":100,\"FreeCost\":20", paid);
             Assert.Contains($"\"PayTime\":\"{DateTime.Now:yyyy-MM-dd}", paid);
-            Assert.Equal(1, ParkingSite.Db<int>("SELECT COUNT(*) FROM r_electronicinvoice WHERE TaxNumber = @tax", new { tax = "K" + site.Tag }));
+            Assert.Equal(1, Db<int>("SELECT COUNT(*) FROM r_electronicinvoice WHERE TaxNumber = @tax", new { tax = "K" + site.Tag }));
             Assert.Contains("\"data\":\"True\"", Recognize(plate, false, DateTime.Now));
         }
 
@@ -318,7 +305,7 @@ namespace Renvavex.Tests
             var body = $"{{\"PosID\":\"{pos}\",\"Total6\":\"10\",\"Total1\":\"5\",\"Total2\":\"20\",\"Total3\":\"30\",\"PlateNum\":\"\"}}";
             Assert.Contains("\"code\":200", Post(R + "PushAPSTransaction", body));
             Assert.Contains("\"code\":200", Post(R + "PushAPSTransaction", body.Replace("\"10\"", "\"11\"")));
-            Assert.Equal("100:11,50:5,10:20,5:30", ParkingSite.Db<string>("SELECT GROUP_CONCAT(CONCAT(CashType, ':', Num) ORDER BY CashType DESC) FROM r_waterlevelrecord WHERE DeviceId = @pos", new { pos }));
+            Assert.Equal("100:11,50:5,10:20,5:30", Db<string>("SELECT GROUP_CONCAT(CONCAT(CashType, ':', Num) ORDER BY CashType DESC) FROM r_waterlevelrecord WHERE DeviceId = @pos", new { pos }));
         }
 
         [Fact]
@@ -336,12 +323,12 @@ namespace Renvavex.Tests
         [Fact]
         public void ManualEntryCountsASpaceAndACarNotLeavingIsLogged()
         {
-            var before = ParkingSite.Db<int>("SELECT TRemainingNum FROM p_area WHERE Id = @Area", site);
+            var before = Db<int>("SELECT TRemainingNum FROM p_area WHERE Id = @Area", site);
             var plate = Plate("N");
             var id = Entered(plate, 10);
-            Assert.Equal(Math.Max(before - 1, 0), ParkingSite.Db<int>("SELECT TRemainingNum FROM p_area WHERE Id = @Area", site));
+            Assert.Equal(Math.Max(before - 1, 0), Db<int>("SELECT TRemainingNum FROM p_area WHERE Id = @Area", site));
             Assert.Contains("\"code\":200", Get(R + $"CarNoLeave?recordId={id}&plateNo={plate}&operateName=op1&outNum={site.LaneOut}&remark=x"));
-            Assert.Equal(1, ParkingSite.Db<int>("SELECT COUNT(*) FROM r_ebnormalrecord WHERE LogId = @id AND LogType = 3", new { id }));
+            Assert.Equal(1, Db<int>("SELECT COUNT(*) FROM r_ebnormalrecord WHERE LogId = @id AND LogType = 3", new { id }));
             Assert.Contains("\"code\":400", Get(R + "IdentifyToInRecord?beginTime=2025-01-01&endTime=2025-01-02&pwd=wrong"));
         }
 
@@ -355,7 +342,7 @@ namespace Renvavex.Tests
                 var form = new MultipartFormDataContent { { new ByteArrayContent(new byte[] { 1, 2, 3 }), "file", "scan.jpg" } };
                 Assert.Contains("\"code\":200", web.Client.PostAsync(R + $"ScanningCredentialsFileUpload?recordId={id}", form).Result.Content.ReadAsStringAsync().Result);
             }
-            Assert.Matches("^/Images/Scanning/\\d+scan.jpg$", ParkingSite.Db<string>("SELECT ORemark FROM r_chargerecord WHERE LogId = @id", new { id }));
+            Assert.Matches("^/Images/Scanning/\\d+scan.jpg$", Db<string>("SELECT ORemark FROM r_chargerecord WHERE LogId = @id", new { id }));
         }
 
         [Fact]
@@ -380,7 +367,7 @@ namespace Renvavex.Tests
         public void MachinePrintedInvoiceIsStored()
         {
             Assert.Contains("\"code\":200", Post(R + "AddElectronicInvoice", $"{{\"PlatformId\":\"1\",\"TaxNumber\":\"I{site.Tag}\",\"OrderNum\":\"o1\",\"RecordId\":\"1\",\"OrderId\":\"\",\"PlateNo\":\"P\",\"Amount\":\"60\",\"Remark\":\"\",\"RecordType\":2}}"));
-            Assert.Equal(60, ParkingSite.Db<double>("SELECT Amount FROM r_electronicinvoice WHERE TaxNumber = @tax", new { tax = "I" + site.Tag }));
+            Assert.Equal(60, Db<double>("SELECT Amount FROM r_electronicinvoice WHERE TaxNumber = @tax", new { tax = "I" + site.Tag }));
         }
 
         [Fact]
@@ -390,7 +377,7 @@ namespace Renvavex.Tests
             var user = "y" + site.Tag;
             site.Insert("INSERT INTO r_chargerecord (Rid, OrderNum, LogId, PlateNo, PayAmount, OType, PayType, PayTime, ChargeState, CreateName, Num, ConfirmState) VALUES (@user, @user, 1, 'P', 70, 1, 1, @time, 1, @user, 1, 1)", new { user, time = day.AddHours(10) });
             Assert.Contains("\"code\":200", Get(R + $"ParkingDataSummary?beginDate={day:yyyy-MM-dd}&endDate={day.AddDays(1):yyyy-MM-dd}"));
-            Assert.Equal(70, ParkingSite.Db<double>("SELECT Amount FROM r_recordsummary WHERE OperateType = 1 AND OperateName = @user", new { user }));
+            Assert.Equal(70, Db<double>("SELECT Amount FROM r_recordsummary WHERE OperateType = 1 AND OperateName = @user", new { user }));
         }
 
         [Fact]
@@ -402,7 +389,7 @@ namespace Renvavex.Tests
             Entered(plate, 10);
             Assert.Contains("\"code\":200", Post(R + "InRecordDealWith", ""));
             Assert.Contains("\"code\":200", Get(R + "DeletGarbageRecord"));
-            Assert.Equal(1, ParkingSite.Db<int>("SELECT COUNT(*) FROM r_inoutrecord WHERE InPlate = @plate", new { plate }));
+            Assert.Equal(1, Db<int>("SELECT COUNT(*) FROM r_inoutrecord WHERE InPlate = @plate", new { plate }));
         }
 
         [Fact]
@@ -413,8 +400,8 @@ namespace Renvavex.Tests
             site.Insert("INSERT INTO r_inoutrecord (Id, InPlate, State, OperateTime) VALUES (@plate, @plate, 2, @time); INSERT INTO r_chargerecord (Rid, LogId, PlateNo, PayAmount, PayTime, ChargeState, Num, ConfirmState) VALUES (@plate, 1, @plate, 5, @time, 1, 1, 1)", new { plate, time = day.AddDays(1).AddHours(9) });
             Assert.Contains("\"code\":200", Get(R + $"InOutRecordBackup?Dealtime={day:yyyy-MM-dd}"));
             Assert.Contains("\"code\":200", Get(R + $"ChargeRecordBackup?Dealtime={day:yyyy-MM-dd}"));
-            Assert.Equal(1, ParkingSite.Db<int>("SELECT COUNT(*) FROM r_inoutrecordbackup WHERE Id = @plate", new { plate }));
-            Assert.Equal(1, ParkingSite.Db<int>("SELECT COUNT(*) FROM r_chargerecordbackup WHERE Rid = @plate", new { plate }));
+            Assert.Equal(1, Db<int>("SELECT COUNT(*) FROM r_inoutrecordbackup WHERE Id = @plate", new { plate }));
+            Assert.Equal(1, Db<int>("SELECT COUNT(*) FROM r_chargerecordbackup WHERE Rid = @plate", new { plate }));
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using Xunit;
+using static Renvavex.Tests.TestDb;
 
 namespace Renvavex.Tests
 {
@@ -36,11 +37,6 @@ namespace Renvavex.Tests
         private static string Call(string url, string json = null)
         {
             return Send(url, json).Content.ReadAsStringAsync().Result;
-        }
-
-        private static T Db<T>(string sql, object param = null)
-        {
-            return ParkingSite.Db<T>(sql, param);
         }
 
         private string Plate(string prefix)

@@ -1,9 +1,10 @@
 using Dapper;
 using Renvavex.Logic;
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Xunit;
+using static Renvavex.Tests.TestDb;
+using static Renvavex.Tests.WebSession;
 
 namespace Renvavex.Tests
 {
@@ -19,25 +20,12 @@ namespace Renvavex.Tests
             return "T" + Guid.NewGuid().ToString("N").Substring(0, 7).ToUpper();
         }
 
-        static void Sql(string sql, object param = null)
-        {
-            using (var conn = DbContext.Open())
-            {
-                conn.Execute(sql, param);
-            }
-        }
-
         /// <summary>
         /// POST of name=value pairs
         /// </summary>
         static string Post(WebSession web, string url, params string[] pairs)
         {
-            var form = new Dictionary<string, string>();
-            for (int i = 0; i < pairs.Length; i += 2)
-            {
-                form[pairs[i]] = pairs[i + 1];
-            }
-            return web.Post("Report/" + url, form);
+            return web.Post("Report/" + url, Fields(pairs));
         }
 
         static void Lanes()
@@ -252,9 +240,7 @@ namespace Renvavex.Tests
                 Assert.Contains("\"count\":1", list);
                 Assert.Contains("\"CompanyName\":\"甲公司\"", list);
                 Assert.Contains(plate, web.Get("Report/SignBill/Export"));
-                var pdf = web.Client.GetAsync("Report/SignBill/SignBillPDF").Result;
-                Assert.Equal("application/pdf", pdf.Content.Headers.ContentType.MediaType);
-                Assert.StartsWith("%PDF", System.Text.Encoding.ASCII.GetString(pdf.Content.ReadAsByteArrayAsync().Result, 0, 4));
+                web.AssertPdf("Report/SignBill/SignBillPDF");
                 Assert.Contains("電子簽單記錄", web.Get("Report/SignBill/Index"));
             }
         }
@@ -302,8 +288,7 @@ namespace Renvavex.Tests
                 Assert.Contains("\"InTime\":\"", list);
                 Assert.Contains(plate, web.Get("Report/Ebnormal/Export"));
                 Post(web, "Ebnormal/Index", "page", "1", "limit", "10", "Btime", "2030-08-01", "Etime", "2030-08-02", "plateNo", plate, "userName", "", "FreeType", "0", "Channel", "0", "NoPlate", "0");
-                var pdf = web.Client.GetAsync("Report/Ebnormal/OutRecordPDF").Result;
-                Assert.Equal("application/pdf", pdf.Content.Headers.ContentType.MediaType);
+                web.GetFile("Report/Ebnormal/OutRecordPDF", "application/pdf");
             }
         }
 

@@ -1,10 +1,10 @@
-using Dapper;
-using Renvavex.Logic;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
 using Xunit;
+using static Renvavex.Tests.TestDb;
+using static Renvavex.Tests.WebSession;
 
 namespace Renvavex.Tests
 {
@@ -15,14 +15,6 @@ namespace Renvavex.Tests
     public class ReportOutTests
     {
         private const string AllOrgs = "771b628b-e43c-4592-b1ef-70ea23b0e378";
-
-        private static void Sql(string sql, object param = null)
-        {
-            using (var conn = DbContext.Open())
-            {
-                conn.Execute(sql, param);
-            }
-        }
 
         /// <summary>
         /// A car that entered at inAt by lane inLane and left at outAt by lane outLane (State 2), with its amounts.
@@ -56,27 +48,10 @@ namespace Renvavex.Tests
             Sql("INSERT INTO p_channel (Id, ChannelName) VALUES (@id, @name)", new { id, name });
         }
 
-        private static Dictionary<string, string> Form(string fields)
-        {
-            return fields.Split('&').Select(f => f.Split(new[] { '=' }, 2)).ToDictionary(f => f[0], f => f[1]);
-        }
-
         private static string ExitSearch(WebSession web, string day, string electronic = "1", string action = "Index")
         {
             return web.Post("Report/OutRecord/" + action, Form("page=1&limit=20&BusinessType=0&Bintime=&Eintime=&Bouttime=" + day + "&Eouttime=" + day
                 + " 23:59:59&plateNo=&RecordType=0&Channel=0&BPaytime=&EPaytime=&Electronic=" + electronic + "&OrgId=" + AllOrgs + "&PayCash=0&STimeMin=&STimeMax="));
-        }
-
-        private static byte[] File(WebSession web, string url, string type)
-        {
-            var answer = web.Client.GetAsync(url).Result;
-            Assert.Equal(type, answer.Content.Headers.ContentType.MediaType);
-            return answer.Content.ReadAsByteArrayAsync().Result;
-        }
-
-        private static void AssertPdf(WebSession web, string url)
-        {
-            Assert.Equal("%PDF", Encoding.ASCII.GetString(File(web, url, "application/pdf"), 0, 4));
         }
 
         [Fact]
@@ -165,7 +140,7 @@ namespace Renvavex.Tests
             using (var web = new WebSession())
             {
                 ExitSearch(web, "1945-01-01");
-                AssertPdf(web, "Report/OutRecord/OutParkingRecordPDF?Electronic=2");
+                web.AssertPdf("Report/OutRecord/OutParkingRecordPDF?Electronic=2");
             }
         }
 
@@ -294,7 +269,7 @@ namespace Renvavex.Tests
             using (var web = new WebSession())
             {
                 CouponSearch(web, "1954-01-01");
-                AssertPdf(web, "Report/OutRecord/EleRecordPDF");
+                web.AssertPdf("Report/OutRecord/EleRecordPDF");
             }
         }
 
@@ -337,7 +312,7 @@ namespace Renvavex.Tests
             {
                 web.Post("Report/OutRecord/DutyIndex", Form("page=1&limit=10&Bouttime=1957-01-01&Eouttime=&plateNo=&userName=op4117"));
                 web.Post("Report/DutyRecord/Index", Form("page=1&limit=10&Btime=1957-01-01&Etime=&DutyName=op4117&HBtime=&HEtime="));
-                AssertPdf(web, "Report/OutRecord/COutParkingRecordPDF");
+                web.AssertPdf("Report/OutRecord/COutParkingRecordPDF");
                 web.Post("Report/OutRecord/DutyIndex", Form("page=1&limit=10&Bouttime=1957-01-01&Eouttime=&plateNo=&userName=op4117"));
                 Assert.Contains("\"state\":\"success\"", web.Get("Report/DutyRecord/Export"));
             }
@@ -383,7 +358,7 @@ namespace Renvavex.Tests
             Pay(411901, "411901", 30, 2, 1, "1959-01-01 08:50:00");
             using (var web = new WebSession())
             {
-                AssertPdf(web, "Report/OutRecord/CIndexPDF?" + PaymentFlow("1959-01-01"));
+                web.AssertPdf("Report/OutRecord/CIndexPDF?" + PaymentFlow("1959-01-01"));
             }
         }
 
@@ -455,7 +430,7 @@ namespace Renvavex.Tests
                 Assert.Contains("{\"Date\":\"1964/3/1\",\"Num\":2,\"SumTime\":\"01:30:00\",\"Actual\":150.0,\"CashCost\":110.0,\"FreeCost\":10.0,\"MobileCost\":0.0,\"ElectronicCost\":30.0}", summary);
                 Assert.Contains("{\"Date\":\"總合計\",\"Num\":3,\"SumTime\":\"\",\"Actual\":170.0", summary);
                 Assert.Contains("\"count\":3", web.Get("Report/OutRecord/OutParkingSummaryExport"));
-                AssertPdf(web, "Report/OutRecord/OutParkingSummaryPDF");
+                web.AssertPdf("Report/OutRecord/OutParkingSummaryPDF");
             }
         }
 
@@ -532,7 +507,7 @@ namespace Renvavex.Tests
             using (var web = new WebSession())
             {
                 web.Post("Report/ChargeRecord/Index", Form(ChargeSearch("1976-01-01")));
-                AssertPdf(web, "Report/ChargeRecord/PayRecordPDF");
+                web.AssertPdf("Report/ChargeRecord/PayRecordPDF");
             }
         }
 
@@ -565,7 +540,7 @@ namespace Renvavex.Tests
                 web.Post("Report/ChargeRecord/Pay", Form("Btime=1978-01-01&Etime=1978-01-02&PayType=0"));
                 web.Post("Report/ChargeRecord/SummaryPay", Form("Btime=1978-01-01&Etime=1978-01-02&PayType=0"));
                 Assert.Contains("\"tm\":\"4331\"", web.Get("Report/ChargeRecord/PayExport"));
-                var xls = File(web, "Report/ChargeRecord/ExportFile?Btime=1978-01-01&Etime=1978-01-02", "application/vnd.ms-excel");
+                var xls = web.GetFile("Report/ChargeRecord/ExportFile?Btime=1978-01-01&Etime=1978-01-02", "application/vnd.ms-excel");
                 Assert.Equal(new byte[] { 0xD0, 0xCF, 0x11, 0xE0 }, xls.Take(4).ToArray());
                 Assert.Contains("4331", Encoding.ASCII.GetString(xls));
             }
@@ -611,7 +586,7 @@ namespace Renvavex.Tests
             using (var web = new WebSession())
             {
                 web.Post("Report/DutyRecord/Index", Form(search));
-                AssertPdf(web, "Report/DutyRecord/DutyRecordPDF");
+                web.AssertPdf("Report/DutyRecord/DutyRecordPDF");
             }
         }
     }

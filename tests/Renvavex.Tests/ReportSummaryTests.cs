@@ -1,9 +1,8 @@
-using Dapper;
-using Renvavex.Logic;
 using System;
-using System.Collections.Generic;
 using System.Text;
 using Xunit;
+using static Renvavex.Tests.TestDb;
+using static Renvavex.Tests.WebSession;
 
 namespace Renvavex.Tests
 {
@@ -19,22 +18,9 @@ namespace Renvavex.Tests
             return "S" + Guid.NewGuid().ToString("N").Substring(0, 7).ToUpper();
         }
 
-        static void Sql(string sql, object param = null)
-        {
-            using (var conn = DbContext.Open())
-            {
-                conn.Execute(sql, param);
-            }
-        }
-
         static string Post(WebSession web, string url, params string[] pairs)
         {
-            var form = new Dictionary<string, string>();
-            for (int i = 0; i < pairs.Length; i += 2)
-            {
-                form[pairs[i]] = pairs[i + 1];
-            }
-            return web.Post("Report/" + url, form);
+            return web.Post("Report/" + url, Fields(pairs));
         }
 
         /// <summary>
@@ -62,9 +48,7 @@ namespace Renvavex.Tests
         /// </summary>
         static string File(WebSession web, string url, string type)
         {
-            var answer = web.Client.GetAsync("Report/" + url).Result;
-            Assert.Equal(type, answer.Content.Headers.ContentType.MediaType);
-            var text = Encoding.GetEncoding("ISO-8859-1").GetString(answer.Content.ReadAsByteArrayAsync().Result);
+            var text = Encoding.GetEncoding("ISO-8859-1").GetString(web.GetFile("Report/" + url, type));
             if (type == "application/pdf")
             {
                 Assert.StartsWith("%PDF", text);

@@ -1,5 +1,8 @@
 using System;
+using Dapper;
+using Renvavex.Logic;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
@@ -62,14 +65,84 @@ namespace Renvavex.Tests
             return PostForm(url, fields, tokenPage).Content.ReadAsStringAsync().Result;
         }
 
+        /// <summary>
+        /// GETs a file, asserting its content type; returns its bytes
+        /// </summary>
+        public byte[] GetFile(string url, string type)
+        {
+            var answer = Client.GetAsync(url).Result;
+            Assert.Equal(type, answer.Content.Headers.ContentType.MediaType);
+            return answer.Content.ReadAsByteArrayAsync().Result;
+        }
+
+        public void AssertPdf(string url)
+        {
+            Assert.Equal("%PDF", Encoding.ASCII.GetString(GetFile(url, "application/pdf"), 0, 4));
+        }
+
         public string PostJson(string url, string json)
         {
             return Client.PostAsync(url, new StringContent(json, Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
         }
 
+        /// <summary>
+        /// Form fields from name, value, name, value, ...
+        /// </summary>
+        public static Dictionary<string, string> Fields(params string[] pairs)
+        {
+            var form = new Dictionary<string, string>();
+            for (int i = 0; i < pairs.Length; i += 2)
+            {
+                form[pairs[i]] = pairs[i + 1];
+            }
+            return form;
+        }
+
+        /// <summary>
+        /// Form fields from name=value&amp;... (values as written)
+        /// </summary>
+        public static Dictionary<string, string> Form(string query)
+        {
+            return query.Split('&').Select(p => p.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p[1]);
+        }
+
         public void Dispose()
         {
             Client.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// The started program's database (RENVAVEX_DB): the rows a test makes and the values it reads back.
+    /// </summary>
+    public static class TestDb
+    {
+        public static void Sql(string sql, object param = null)
+        {
+            using (var conn = DbContext.Open())
+            {
+                conn.Execute(sql, param);
+            }
+        }
+
+        /// <summary>
+        /// Runs sql and returns LAST_INSERT_ID()
+        /// </summary>
+        public static string Insert(string sql, object param)
+        {
+            using (var conn = DbContext.Open())
+            {
+                conn.Execute(sql, param);
+                return conn.ExecuteScalar<long>("SELECT LAST_INSERT_ID()").ToString();
+            }
+        }
+
+        public static T Db<T>(string sql, object param = null)
+        {
+            using (var conn = DbContext.Open())
+            {
+                return conn.ExecuteScalar<T>(sql, param);
+            }
         }
     }
 }
