@@ -8,27 +8,20 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 
 namespace Renvavex.Stubs.Hosts
 {
     public class NotifyServer : HttpHost, IHost
     {
-        private static readonly List<string> Messages = new List<string>();
-
         protected override int Port => 18028;
 
         protected override string Answer(HttpListenerRequest request, string body)
         {
             if (request.HttpMethod == "GET")
             {
-                lock (Messages)
-                {
-                    return string.Join("\n", Messages.Where(m => m.Contains(request.QueryString["contains"] ?? "")));
-                }
+                return Kept(request.QueryString["contains"]);
             }
             var token = (request.Headers["Authorization"] ?? "").Replace("Bearer", "").Trim();
             if (token == "")
@@ -40,41 +33,16 @@ namespace Renvavex.Stubs.Hosts
             return JsonConvert.SerializeObject(new { status = 200, message = "ok" });
         }
 
-        private static void Keep(string message)
-        {
-            lock (Messages)
-            {
-                Messages.Add(message);
-            }
-        }
-
         public new void Start()
         {
-            var listener = new TcpListener(IPAddress.Parse("127.0.0.1"), 18029);
-            listener.Start();
+            ListenTcp(18029, Session);
             base.Start();
-            new Thread(() =>
-            {
-                while (true)
-                {
-                    using (var client = listener.AcceptTcpClient())
-                    {
-                        try
-                        {
-                            Session(client.GetStream());
-                        }
-                        catch (IOException)
-                        {
-                        }
-                    }
-                }
-            }) { IsBackground = true }.Start();
         }
 
         /// <summary>
         /// One SMTP session: keeps the login user, sender, receivers and decoded subject of each mail
         /// </summary>
-        private static void Session(Stream stream)
+        private void Session(Stream stream)
         {
             var reader = new StreamReader(stream, Encoding.ASCII);
             var writer = new StreamWriter(stream, Encoding.ASCII) { NewLine = "\r\n", AutoFlush = true };

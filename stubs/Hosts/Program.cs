@@ -2,9 +2,11 @@
 // folder implementing IHost; this program starts every one of them on 127.0.0.1 and runs until it is stopped.
 // A host whose port is taken (another copy already runs) is skipped.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 
@@ -21,6 +23,11 @@ namespace Renvavex.Stubs.Hosts
     public abstract class HttpHost : IHost
     {
         protected abstract int Port { get; }
+
+        /// <summary>
+        /// What the host was sent, kept for the tests to ask for
+        /// </summary>
+        private readonly List<string> messages = new List<string>();
 
         protected abstract string Answer(HttpListenerRequest request, string body);
 
@@ -41,6 +48,50 @@ namespace Renvavex.Stubs.Hosts
                     catch (Exception ex)
                     {
                         Console.WriteLine($"{GetType().Name} {context.Request.RawUrl}: {ex.Message}");
+                    }
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        protected void Keep(string message)
+        {
+            lock (messages)
+            {
+                messages.Add(message);
+            }
+        }
+
+        /// <summary>
+        /// The kept messages containing a text, one a line
+        /// </summary>
+        protected string Kept(string contains)
+        {
+            lock (messages)
+            {
+                return string.Join("\n", messages.Where(m => m.Contains(contains ?? "")));
+            }
+        }
+
+        /// <summary>
+        /// Listens on 127.0.0.1:port too, handing each connection's stream to session (a connection cut short ends it)
+        /// </summary>
+        protected static void ListenTcp(int port, Action<Stream> session)
+        {
+            var listener = new TcpListener(IPAddress.Parse("127.0.0.1"), port);
+            listener.Start();
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    using (var client = listener.AcceptTcpClient())
+                    {
+                        try
+                        {
+                            session(client.GetStream());
+                        }
+                        catch (IOException)
+                        {
+                        }
                     }
                 }
             }) { IsBackground = true }.Start();
