@@ -1009,32 +1009,8 @@ CREATE TABLE IF NOT EXISTS `r_uploadrecord` (
     PRIMARY KEY (`Id`)
 ) DEFAULT CHARSET=utf8mb4;
 
-CREATE TABLE IF NOT EXISTS `r_chargerecordbackup` (
-    `Id` INT NOT NULL AUTO_INCREMENT,
-    `Rid` TEXT NULL,
-    `OrderNum` TEXT NULL,
-    `EquipmentNo` TEXT NULL,
-    `LogId` BIGINT NULL,
-    `MembersId` TEXT NULL,
-    `PlateNo` TEXT NULL,
-    `PayAmount` DOUBLE NULL,
-    `OType` INT NULL,
-    `FreeId` TEXT NULL,
-    `PayType` INT NULL,
-    `PayTime` DATETIME NULL,
-    `ChargeState` INT NULL,
-    `CreateTime` DATETIME NULL,
-    `CreateName` TEXT NULL,
-    `ChargeRemark` TEXT NULL,
-    `ORemark` TEXT NULL,
-    `TimeNum` INT NULL,
-    `Num` INT NULL,
-    `Btime` DATETIME NULL,
-    `Etime` DATETIME NULL,
-    `OrgId` TEXT NULL,
-    `ConfirmState` INT NULL,
-    PRIMARY KEY (`Id`)
-) DEFAULT CHARSET=utf8mb4;
+-- the backup of the charge records (entity ChargeRecordbackup) has the columns of r_chargerecord
+CREATE TABLE IF NOT EXISTS `r_chargerecordbackup` LIKE `r_chargerecord`;
 
 CREATE TABLE IF NOT EXISTS `r_inoutrecordbackup` (
     `PId` INT NOT NULL AUTO_INCREMENT,
@@ -1096,17 +1072,6 @@ CREATE TABLE IF NOT EXISTS `r_inoutrecordbackup` (
     `PayTimes` DATETIME NULL,
     PRIMARY KEY (`PId`)
 ) DEFAULT CHARSET=utf8mb4;
-
--- Int keys the entities do not mark as identity are numbered by the database (the code inserts them as 0).
-ALTER TABLE `r_chargerecord` MODIFY `Id` INT NOT NULL AUTO_INCREMENT;
-
-ALTER TABLE `r_chargerecordbackup` MODIFY `Id` INT NOT NULL AUTO_INCREMENT;
-
-ALTER TABLE `r_inoutrecordbackup` MODIFY `PId` INT NOT NULL AUTO_INCREMENT;
-
-ALTER TABLE `m_parkingcharge` MODIFY `Id` INT NOT NULL AUTO_INCREMENT;
-
-ALTER TABLE `m_parkingchargeplan` MODIFY `PID` INT NOT NULL AUTO_INCREMENT;
 
 INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES (1, '現金', 'cash', 1, ''), (2, '折扣', 'discount', 1, '');
 
