@@ -93,10 +93,17 @@ namespace Renvavex.Logic
         /// </summary>
         public List<T> Query(string where = null, object param = null, string orderBy = null)
         {
-            var sql = $"SELECT {SelectColumns} FROM `{Table}`{Where(where)}" + (string.IsNullOrEmpty(orderBy) ? "" : " ORDER BY " + orderBy);
+            return Rows<T>($"SELECT {SelectColumns} FROM `{Table}`{Where(where)}" + (string.IsNullOrEmpty(orderBy) ? "" : " ORDER BY " + orderBy), param);
+        }
+
+        /// <summary>
+        /// 任一查询的行 (联表或其他表)
+        /// </summary>
+        protected static List<TRow> Rows<TRow>(string sql, object param = null)
+        {
             using (var conn = DbContext.Open())
             {
-                return conn.Query<T>(sql, param).ToList();
+                return conn.Query<TRow>(sql, param).ToList();
             }
         }
 

@@ -1,10 +1,8 @@
-using Dapper;
 using Renvavex.Entity.BackRecord;
 using Renvavex.Entity.PRecord;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.Linq;
 
 namespace Renvavex.Logic.BackRecord
 {
@@ -58,10 +56,7 @@ namespace Renvavex.Logic.BackRecord
         /// </summary>
         public List<PayRecord> GetPayRecordList(string where)
         {
-            using (var conn = DbContext.Open())
-            {
-                return conn.Query<PayRecord>("SELECT " + PayColumns + " FROM " + PaySource + Where(where) + " ORDER BY PayTime DESC").ToList();
-            }
+            return Rows<PayRecord>("SELECT " + PayColumns + " FROM " + PaySource + Where(where) + " ORDER BY PayTime DESC");
         }
 
         /// <summary>
@@ -91,11 +86,8 @@ namespace Renvavex.Logic.BackRecord
         /// </summary>
         public List<ChargeRecordbackup> GetList(string recordId)
         {
-            using (var conn = DbContext.Open())
-            {
-                return conn.Query<ChargeRecordbackup>("SELECT c.*, p.PayName, f.Name FreeName FROM `r_chargerecordbackup` c LEFT JOIN `y_paytype` p ON p.Pid = c.PayType"
-                    + " LEFT JOIN `y_optimalfree` f ON f.Fid = c.FreeId WHERE c.LogId = @recordId ORDER BY c.PayTime", new { recordId }).ToList();
-            }
+            return Rows<ChargeRecordbackup>("SELECT c.*, p.PayName, f.Name FreeName FROM `r_chargerecordbackup` c LEFT JOIN `y_paytype` p ON p.Pid = c.PayType"
+                + " LEFT JOIN `y_optimalfree` f ON f.Fid = c.FreeId WHERE c.LogId = @recordId ORDER BY c.PayTime", new { recordId });
         }
 
         /// <summary>

@@ -1,4 +1,3 @@
-using Dapper;
 using Renvavex.Entity.FCar;
 using System;
 using System.Collections.Generic;
@@ -31,14 +30,6 @@ namespace Renvavex.Logic.FCar
             var cols = Columns.Where(c => !statistical || (c.Item2 != "FinaceRemark" && c.Item2 != "FinaceName")).Select(c => $"B.`{c.Item2}`");
             return string.Join(", ", cols) + ", A.Name AS CName, O.FullName, T.BusinessName, R.TypeName AS AveragerentalName, CAST(A.RecyclingState AS CHAR) AS RecyclingState"
                 + (statistical ? ", A.PlaceNum AS FinaceRemark, A.PlaceNum AS FinaceName" : "");
-        }
-
-        private static List<Careffectivelog> Select(string sql, object param = null)
-        {
-            using (var conn = DbContext.Open())
-            {
-                return conn.Query<Careffectivelog>(sql, param).ToList();
-            }
         }
 
         /// <summary>
@@ -84,7 +75,7 @@ namespace Renvavex.Logic.FCar
 
         public List<Careffectivelog> GetList(string where)
         {
-            return Select($"SELECT {LogColumns(false)} FROM {LogJoin}{Where(where)} ORDER BY B.CreateTime DESC");
+            return Rows<Careffectivelog>($"SELECT {LogColumns(false)} FROM {LogJoin}{Where(where)} ORDER BY B.CreateTime DESC");
         }
 
         /// <summary>
@@ -92,7 +83,7 @@ namespace Renvavex.Logic.FCar
         /// </summary>
         public List<Careffectivelog> StatisticalGetList(string where)
         {
-            return Select($"SELECT {LogColumns(true)} FROM {LogJoin}{Where(where)} ORDER BY B.Btime DESC");
+            return Rows<Careffectivelog>($"SELECT {LogColumns(true)} FROM {LogJoin}{Where(where)} ORDER BY B.Btime DESC");
         }
 
         /// <summary>

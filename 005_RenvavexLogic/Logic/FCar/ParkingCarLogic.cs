@@ -127,10 +127,7 @@ namespace Renvavex.Logic.FCar
         /// </summary>
         public ParkingFixCar GetFixCarInfo(string id)
         {
-            using (var conn = DbContext.Open())
-            {
-                return conn.Query<ParkingFixCar>($"SELECT * FROM {CarView} WHERE Id = @id", new { id }).FirstOrDefault();
-            }
+            return Rows<ParkingFixCar>($"SELECT * FROM {CarView} WHERE Id = @id", new { id }).FirstOrDefault();
         }
 
         public int UpdateEndTime(string id, DateTime endTime)

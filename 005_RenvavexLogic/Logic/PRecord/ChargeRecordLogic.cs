@@ -1,4 +1,3 @@
-using Dapper;
 using Renvavex.Entity.PRecord;
 using System;
 using System.Collections.Generic;
@@ -57,12 +56,9 @@ namespace Renvavex.Logic.PRecord
         /// </summary>
         public object GroupStatisticalDutyCharge(string userName, DateTime begin, DateTime end, int operateType)
         {
-            using (var conn = DbContext.Open())
-            {
-                return conn.Query<StatisticalDuty>("SELECT PayType, COALESCE(SUM(PayAmount), 0) AS PaySum, COUNT(*) AS PayCount FROM r_chargerecord " +
-                    "WHERE ChargeState = 1 AND CreateName = @userName AND PayTime >= @begin AND PayTime <= @end AND OType = @operateType GROUP BY PayType",
-                    new { userName, begin, end, operateType }).ToList();
-            }
+            return Rows<StatisticalDuty>("SELECT PayType, COALESCE(SUM(PayAmount), 0) AS PaySum, COUNT(*) AS PayCount FROM r_chargerecord " +
+                "WHERE ChargeState = 1 AND CreateName = @userName AND PayTime >= @begin AND PayTime <= @end AND OType = @operateType GROUP BY PayType",
+                new { userName, begin, end, operateType });
         }
 
         /// <summary>
@@ -206,11 +202,8 @@ namespace Renvavex.Logic.PRecord
         /// </summary>
         public List<ChargeRecord> GetPayFreeList(string where)
         {
-            using (var conn = DbContext.Open())
-            {
-                return conn.Query<ChargeRecord>("SELECT * FROM (SELECT A.*, D.Name AS FreeName FROM r_chargerecord A LEFT JOIN y_optimalfree D ON D.Fid = A.FreeId) T"
-                    + Where(where) + " ORDER BY PayTime").ToList();
-            }
+            return Rows<ChargeRecord>("SELECT * FROM (SELECT A.*, D.Name AS FreeName FROM r_chargerecord A LEFT JOIN y_optimalfree D ON D.Fid = A.FreeId) T"
+                + Where(where) + " ORDER BY PayTime");
         }
 
         /// <summary>
@@ -218,11 +211,8 @@ namespace Renvavex.Logic.PRecord
         /// </summary>
         public List<ChargeRecord> GetList(string logId)
         {
-            using (var conn = DbContext.Open())
-            {
-                return conn.Query<ChargeRecord>("SELECT A.*, IFNULL(C.PayName, '') AS PayName, IFNULL(D.Name, '') AS FreeName FROM r_chargerecord A"
-                    + " LEFT JOIN y_paytype C ON C.Pid = A.PayType LEFT JOIN y_optimalfree D ON D.Fid = A.FreeId WHERE A.LogId = @logId ORDER BY A.PayTime", new { logId }).ToList();
-            }
+            return Rows<ChargeRecord>("SELECT A.*, IFNULL(C.PayName, '') AS PayName, IFNULL(D.Name, '') AS FreeName FROM r_chargerecord A"
+                + " LEFT JOIN y_paytype C ON C.Pid = A.PayType LEFT JOIN y_optimalfree D ON D.Fid = A.FreeId WHERE A.LogId = @logId ORDER BY A.PayTime", new { logId });
         }
 
         /// <summary>
@@ -230,10 +220,7 @@ namespace Renvavex.Logic.PRecord
         /// </summary>
         public List<ElectronicInvoice> GetInvoiceList(string where)
         {
-            using (var conn = DbContext.Open())
-            {
-                return conn.Query<ElectronicInvoice>("SELECT * FROM r_electronicinvoice" + Where(where)).ToList();
-            }
+            return Rows<ElectronicInvoice>("SELECT * FROM r_electronicinvoice" + Where(where));
         }
 
         /// <summary>
@@ -293,10 +280,7 @@ namespace Renvavex.Logic.PRecord
                 + " WHERE c.ChargeState = 1 AND c.PayTime >= @begin AND c.PayTime < @end"
                 + (string.IsNullOrEmpty(posName) ? "" : " AND c.EquipmentNo = @posName")
                 + (string.IsNullOrEmpty(area) ? "" : " AND r.Area = @area") + " ORDER BY c.PayTime";
-            using (var conn = DbContext.Open())
-            {
-                return conn.Query<PayRecordDateTime>(sql, new { begin, end = end.Date.AddDays(1), posName, area }).ToList();
-            }
+            return Rows<PayRecordDateTime>(sql, new { begin, end = end.Date.AddDays(1), posName, area });
         }
 
         /// <summary>

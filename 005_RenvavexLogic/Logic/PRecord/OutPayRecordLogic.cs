@@ -1,4 +1,3 @@
-using Dapper;
 using Renvavex.Entity.PRecord;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,12 +14,9 @@ namespace Renvavex.Logic.PRecord
         /// </summary>
         public List<IdentifyInfo> GetList()
         {
-            using (var conn = DbContext.Open())
-            {
-                return conn.Query<IdentifyInfo>("SELECT o.RecordId, o.PlateNo, c.ChannelName, DATE_FORMAT(o.CreateTime, '%Y-%m-%d %H:%i:%s') AS IdentifyTime, " +
-                    "COALESCE(o.OperateType, 0) AS OperateType, o.Remark FROM r_outpayrecord o LEFT JOIN p_channel c ON c.Id = o.Channel " +
-                    "WHERE o.CreateTime = (SELECT MAX(x.CreateTime) FROM r_outpayrecord x WHERE x.Channel = o.Channel) ORDER BY o.CreateTime DESC").ToList();
-            }
+            return Rows<IdentifyInfo>("SELECT o.RecordId, o.PlateNo, c.ChannelName, DATE_FORMAT(o.CreateTime, '%Y-%m-%d %H:%i:%s') AS IdentifyTime, " +
+                "COALESCE(o.OperateType, 0) AS OperateType, o.Remark FROM r_outpayrecord o LEFT JOIN p_channel c ON c.Id = o.Channel " +
+                "WHERE o.CreateTime = (SELECT MAX(x.CreateTime) FROM r_outpayrecord x WHERE x.Channel = o.Channel) ORDER BY o.CreateTime DESC");
         }
 
         /// <summary>
