@@ -26,8 +26,8 @@ if ! mysql -e "USE \`$DB_NAME\`" 2>/dev/null; then
 fi
 # the settings file the program reads, from the settings row (as ChargeClinet/WriteSystemConfig does)
 mkdir -p 002_WebUI2/Configs
-# folders the program writes client logs, scanned credentials, recognition images and PDFs to
-mkdir -p 002_WebUI2/Log/ClientLog 002_WebUI2/Images/Scanning 002_WebUI2/Images/Licences 002_WebUI2/Uploads/PDF
+# folders the program writes client logs, scanned credentials and recognition images to (Application_Start makes Uploads/)
+mkdir -p 002_WebUI2/Log/ClientLog 002_WebUI2/Images/Scanning 002_WebUI2/Images/Licences
 mysql -N -r "$DB_NAME" -e "SELECT XmlStr FROM p_allocation ORDER BY Id LIMIT 1" >002_WebUI2/Configs/SystemConfig.xml
 export RENVAVEX_DB="Server=127.0.0.1;Port=3306;Database=$DB_NAME;User ID=renvavex;Password=renvavex;SslMode=None;Convert Zero Datetime=True;Allow User Variables=True"
 
