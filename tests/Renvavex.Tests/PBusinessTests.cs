@@ -1,6 +1,5 @@
 using Dapper;
 using Renvavex.Logic;
-using Renvavex.Utility.Network;
 using System;
 using Xunit;
 using static Renvavex.Tests.TestDb;
@@ -190,20 +189,19 @@ namespace Renvavex.Tests
         [Fact]
         public void PlateQueryIsSentToTheLanesSelfQueryDisplay()
         {
-            using (var web = new WebSession(login: false))
+            // the lane's computer (type 4) asks from its own address, 127.0.0.2
+            var url = "Display/SlabDisplay/SendPlateNo?recordId=" + U;
+            Assert.Equal("1", From("127.0.0.2", "GET", url));
+            Sql("INSERT INTO p_deviceinfo (IId, DeviceType, IP) VALUES (90501, 4, '127.0.0.2'), (90502, 7, '127.0.0.1'); INSERT INTO p_channel (Id, Computer, Kiosk) VALUES (90501, 90501, 90502)");
+            try
             {
-                Assert.Equal("1", web.Get("Display/SlabDisplay/SendPlateNo?recordId=" + U));
-                Sql("INSERT INTO p_deviceinfo (IId, DeviceType, IP) VALUES (90501, 4, @ip), (90502, 7, '127.0.0.1'); INSERT INTO p_channel (Id, Computer, Kiosk) VALUES (90501, 90501, 90502)", new { ip = Net.Ip });
-                try
-                {
-                    Assert.Equal("1", web.Get("Display/SlabDisplay/SendPlateNo?recordId=" + U));
-                    Sql("UPDATE p_deviceinfo SET IP = '127.0.0.2' WHERE IId = 90502");
-                    Assert.Equal("2", web.Get("Display/SlabDisplay/SendPlateNo?recordId=" + U));
-                }
-                finally
-                {
-                    Sql("DELETE FROM p_channel WHERE Id = 90501; DELETE FROM p_deviceinfo WHERE IId IN (90501, 90502)");
-                }
+                Assert.Equal("1", From("127.0.0.2", "GET", url));
+                Sql("UPDATE p_deviceinfo SET IP = '127.0.0.2' WHERE IId = 90502");
+                Assert.Equal("2", From("127.0.0.2", "GET", url));
+            }
+            finally
+            {
+                Sql("DELETE FROM p_channel WHERE Id = 90501; DELETE FROM p_deviceinfo WHERE IId IN (90501, 90502)");
             }
         }
     }

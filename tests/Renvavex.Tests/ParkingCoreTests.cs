@@ -156,8 +156,8 @@ namespace Renvavex.Tests
         [Fact]
         public void HeartbeatIsStored()
         {
-            Assert.Contains("\"code\":\"200\"", Post(C + $"UploadHeartBeat?Location=1&Type=1&Name=h{site.Tag}", ""));
-            Assert.Equal(1, Db<int>("SELECT COUNT(*) FROM p_heartbeat WHERE Name = @name AND State = 1", new { name = "h" + site.Tag }));
+            Assert.Contains("\"code\":\"200\"", WebSession.From("127.0.0.2", "POST", C + $"UploadHeartBeat?Location=1&Type=1&Name=h{site.Tag}"));
+            Assert.Equal("127.0.0.2", Db<string>("SELECT IP FROM p_heartbeat WHERE Name = @name AND State = 1", new { name = "h" + site.Tag }));
         }
 
         [Fact]

@@ -2,9 +2,11 @@ using System;
 using Dapper;
 using Renvavex.Logic;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -83,6 +85,23 @@ namespace Renvavex.Tests
         public string PostJson(string url, string json)
         {
             return Client.PostAsync(url, new StringContent(json, Encoding.UTF8, "application/json")).Result.Content.ReadAsStringAsync().Result;
+        }
+
+        /// <summary>
+        /// Sends a request (GET, or POST with an empty body) from clientAddress (a loopback address other than 127.0.0.1),
+        /// so that the program sees another client than itself; returns the answer's body
+        /// </summary>
+        public static string From(string clientAddress, string method, string url)
+        {
+            var uri = new Uri(new Uri(BaseUrl), url);
+            using (var tcp = new TcpClient(new IPEndPoint(IPAddress.Parse(clientAddress), 0)))
+            {
+                tcp.Connect(uri.Host, uri.Port);
+                var request = Encoding.ASCII.GetBytes($"{method} {uri.PathAndQuery} HTTP/1.0\r\nHost: {uri.Authority}\r\nContent-Length: 0\r\n\r\n");
+                tcp.GetStream().Write(request, 0, request.Length);
+                var answer = new StreamReader(tcp.GetStream(), Encoding.UTF8).ReadToEnd();
+                return answer.Substring(answer.IndexOf("\r\n\r\n") + 4);
+            }
         }
 
         /// <summary>

@@ -1,32 +1,18 @@
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
+using System.Web;
 
 namespace Renvavex.Utility.Network
 {
     /// <summary>
-    /// 本机网络
+    /// 请求方网络
     /// </summary>
     public static class Net
     {
         /// <summary>
-        /// 本机第一个非回环 IPv4, 没有则 127.0.0.1
+        /// 发出当前请求的客户端地址 (经 nginx 为其传来的 REMOTE_ADDR)
         /// </summary>
         public static string Ip
         {
-            get
-            {
-                try
-                {
-                    var ip = Dns.GetHostAddresses(Dns.GetHostName())
-                        .FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback(a));
-                    return ip == null ? "127.0.0.1" : ip.ToString();
-                }
-                catch
-                {
-                    return "127.0.0.1";
-                }
-            }
+            get { return HttpContext.Current.Request.UserHostAddress; }
         }
     }
 }
