@@ -72,14 +72,13 @@ namespace Renvavex.Logic
         }
 
         /// <summary>
-        /// 查询列 (string 属性的整数主键按字符读出)
+        /// 查询列 (string 属性的整数主键以其数值读出并排序, Dapper 转为字符)
         /// </summary>
         protected static string SelectColumns
         {
             get
             {
-                return string.Join(", ", Columns.Select(c => c.Item1.PropertyType == typeof(string) && c.Item3.IsIdentity
-                    ? $"CAST(`{c.Item2}` AS CHAR) AS `{c.Item2}`" : $"`{c.Item2}`"));
+                return string.Join(", ", Columns.Select(c => $"`{c.Item2}`"));
             }
         }
 

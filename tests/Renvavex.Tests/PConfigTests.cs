@@ -287,8 +287,9 @@ namespace Renvavex.Tests
                 var box = Device(web, "SR810-" + mark, "14", "SR810-" + mark, "18009");
                 var board = Device(web, "字幕機" + mark, "23", "CAP-5");
                 var area = Area(web, "字幕區" + mark);
-                Add(web, "LedContent", new Dictionary<string, string> { { "Lid", "" }, { "Type", "1" }, { "OneType", "1" }, { "OneContent", "C" + mark }, { "TwoType", "1" }, { "TwoContent", "歡迎" },
-                    { "ThreeType", "1" }, { "ThreeContent", "歡迎" }, { "FourType", "1" }, { "FourContent", "歡迎" } }, "C" + mark, "Lid");
+                // two standby contents: the board shows the first by id, 9<mark> (before 1<mark>0 as a number, after it as text)
+                TestDb.Sql("INSERT INTO p_ledcontent (Lid, Type, OneType, OneContent, TwoType, TwoContent, ThreeType, ThreeContent, FourType, FourContent)"
+                    + " VALUES (@first, 1, 1, @c, 1, '歡迎', 1, '歡迎', 1, '歡迎'), (@second, 1, 1, @x, 1, '其他', 1, '其他', 1, '其他')", new { first = "9" + mark, second = "1" + mark + "0", c = "C" + mark, x = "X" + mark });
                 Lane(web, "字幕道" + mark, "1", area, "0", box, "2", board);
 
                 var frames = new[] { $"\"board\":5,\"units\":8,\"text\":\"C{mark}\",\"valid\":true", "\"board\":5,\"units\":8,\"text\":\"歡迎\",\"valid\":true" };
