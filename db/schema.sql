@@ -635,6 +635,23 @@ CREATE TABLE IF NOT EXISTS `y_paytype` (
     PRIMARY KEY (`Pid`)
 ) DEFAULT CHARSET=utf8mb4;
 
+-- The pay types the code books (r_chargerecord.PayType = Pid) or looks up, Code = Pid: by Code the cloud's, CMJ's (3),
+-- Taipei Pay's (4) and the highway platform's (12 WeChat, 13 Alipay, 99 other; HighwayController reads the names
+-- 路政微信 / 路政支付宝 back) pay notices (CloudInterfaceController.MobilePayOperate), by Pid the pay channel sent to the cloud
+-- (barcode payments 28/29), the IC cards of the settings page (13, 20) and the app types of the app-record report (14-16).
+-- Names as Renvavex.Generic.Map.PayType, the cloud's coupons (42 金額卷, 47 時數卷) and points (48 積分兌換) as their callbacks.
+INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES
+(1, '現金', '1', 1, ''), (2, '本地網頁折扣', '2', 1, ''), (3, '車麻吉', '3', 1, ''), (4, '台北 Pay', '4', 1, ''),
+(5, '金額折扣券', '5', 1, ''), (6, '時間折扣券', '6', 1, ''), (7, '行動支付', '7', 1, ''), (8, '積分支付', '8', 1, ''),
+(9, '信用卡', '9', 1, ''), (10, 'ETC', '10', 1, ''), (11, '月結', '11', 1, ''), (12, '路政微信', '12', 1, ''),
+(13, '路政支付宝', '13', 1, ''), (14, 'Gardatia', '14', 1, ''), (15, '和雲 Pay', '15', 1, ''), (16, '停車大聲公', '16', 1, ''),
+(17, '一卡通', '17', 1, ''), (18, '信用卡紅利折抵', '18', 1, ''), (19, '信用卡免費時數', '19', 1, ''), (20, '愛金卡', '20', 1, ''),
+(21, '有錢卡', '21', 1, ''), (22, '全聯時數折扣', '22', 1, ''), (23, '台灣 Pay', '23', 1, ''), (24, '全支付', '24', 1, ''),
+(25, '悠遊付', '25', 1, ''), (26, '街口支付', '26', 1, ''), (27, '全盈支付', '27', 1, ''), (28, '支付寶', '28', 1, ''),
+(29, '微信支付', '29', 1, ''), (30, 'Pi 拍錢包', '30', 1, ''), (31, '橘子支付', '31', 1, ''), (32, 'iCashPay', '32', 1, ''),
+(33, '花蓮好Q', '33', 1, ''), (34, '雷e購', '34', 1, ''), (35, '眾陽折扣券', '35', 1, ''), (36, '電子發票折抵', '36', 1, ''),
+(42, '金額卷', '42', 1, ''), (47, '時數卷', '47', 1, ''), (48, '積分兌換', '48', 1, ''), (99, '路政平台', '99', 1, '');
+
 CREATE TABLE IF NOT EXISTS `sys_organize` (
     `Id` VARCHAR(64) NOT NULL,
     `FullName` TEXT NULL,
@@ -736,9 +753,6 @@ CREATE TABLE IF NOT EXISTS `y_carinfo` (
     `UHFCode` TEXT NULL,
     PRIMARY KEY (`Id`)
 ) DEFAULT CHARSET=utf8mb4;
-
--- The app types the app-record report names (y_paytype.Pid = AppType).
-INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES (14, 'Gardatia', '14', 1, ''), (15, '和雲 Pay', '15', 1, ''), (16, '停車大聲公', '16', 1, '');
 
 -- issue 5: PBusiness small pages (rent types, business types, coupons, discounts, invoices), Highways, self-query display devices
 CREATE TABLE IF NOT EXISTS `r_DownloadRecord` (
@@ -844,8 +858,6 @@ CREATE TABLE IF NOT EXISTS `p_couponconfig` (
     `Activated` INT NULL,
     PRIMARY KEY (`CouponConfigID`)
 ) DEFAULT CHARSET=utf8mb4;
-
-INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES (1, '現金', '1', 1, ''), (2, '本地網頁折扣', '2', 1, ''), (5, '金額折扣券', '5', 1, ''), (6, '時間折扣券', '6', 1, '');
 
 -- issue 12 (LocalInterface parking core): records, charges, duties, areas, devices, fixed cars, charge plans.
 CREATE TABLE IF NOT EXISTS `r_chargecustomrecord` (
@@ -1073,8 +1085,6 @@ CREATE TABLE IF NOT EXISTS `r_inoutrecordbackup` (
     PRIMARY KEY (`PId`)
 ) DEFAULT CHARSET=utf8mb4;
 
-INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES (1, '現金', 'cash', 1, ''), (2, '折扣', 'discount', 1, '');
-
 CREATE TABLE IF NOT EXISTS `y_fixcarlog` (
     `Id` VARCHAR(64) NOT NULL,
     `RecordType` INT NULL,
@@ -1128,14 +1138,11 @@ CREATE TABLE IF NOT EXISTS `p_notifyconfig` (
     PRIMARY KEY (`NotifyConfigID`)
 ) DEFAULT CHARSET=utf8mb4;
 
--- Device types and IC-card pay types the device and settings pages offer.
+-- Device types the device pages offer.
 INSERT IGNORE INTO `p_devicetype` (`DId`, `Name`, `State`, `Remark`, `Code`, `ParentId`) VALUES
 (2, '車牌辨識相機', 1, '', 'LPR', 0), (5, '柵欄機', 1, '', 'Barrier', 0), (7, '自動繳費機', 1, '', 'APS', 0),
 (9, 'RTSP 攝影機', 1, '', 'CCTV', 0), (14, 'SR810', 1, '', 'SR810', 0), (15, '車位鎖', 1, '', 'Flap', 0),
 (16, 'SR710', 1, '', 'SR710', 0), (23, '字幕機', 1, '', 'Caption', 0);
-
-INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES
-(13, '悠遊卡', 'EasyCard', 1, ''), (20, '一卡通', 'iCash', 1, '');
 
 -- issue 15 (LocalInterface payments and invoices): mobile pay orders, platform members; Taipei Pay (HighwaysUrl/Id/Key) at
 -- its stand-in 127.0.0.1:18013 with a numeric park id (the controller reads HighwaysId as an int)
@@ -1189,9 +1196,6 @@ CREATE TABLE IF NOT EXISTS `y_platformmember` (
 UPDATE `p_allocation` SET
     XmlStr = REPLACE(REPLACE(XmlStr, '<HighwaysUrl>http://127.0.0.1:18004<', '<HighwaysUrl>http://127.0.0.1:18013<'), '<HighwaysId>HW01<', '<HighwaysId>1001<'),
     JsonStr = REPLACE(REPLACE(JsonStr, '"HighwaysUrl":"http://127.0.0.1:18004"', '"HighwaysUrl":"http://127.0.0.1:18013"'), '"HighwaysId":"HW01"', '"HighwaysId":"1001"');
--- pay types the payment controllers book (CloudInterfaceController.MobilePayOperate finds them by Code): 3 車麻吉, 4 台北 Pay,
--- 99 other payments of the highway platform's H5 pay
-INSERT IGNORE INTO `y_paytype` (`Pid`, `PayName`, `Code`, `PayState`, `Describe`) VALUES (3, '車麻吉', '3', 1, ''), (4, '台北 Pay', '4', 1, ''), (99, '路政平台', '99', 1, '');
 
 -- issue 16: the ElvaRa (hms) and Pklot app clouds' addresses (their stand-ins)
 UPDATE `p_allocation` SET

@@ -141,6 +141,7 @@ namespace Renvavex.Tests
             Assert.Contains("\"Code\":201", Get(Api + $"VouchersPayCallBack?plateNo={plate}&recordId={id}&couponType=2&couponMoney=15&couponTime=0&couponId=c1{plate}&storeName=S"));
             Assert.Equal("50|3", Row("SELECT CONCAT(ElectronicCost, '|', (SELECT COUNT(*) FROM r_chargerecord WHERE LogId = @id AND OType = 4)) FROM r_inoutrecord WHERE Id = @id", new { id }));
             Assert.Contains("\"payable\":10.0", Get(Api + $"CalculateCost?plateNo={plate}&recordId="));
+            Assert.Contains("\\\"PayName\\\":\\\"金額卷\\\"", Get($"api/ChargeClinetRecord/GetPayRecordList?recordId={id}"));
         }
 
         [Fact]
@@ -163,6 +164,7 @@ namespace Renvavex.Tests
             var id = Entered(plate, 90);
             Assert.Contains("\"Code\":200", Post(Api + "CloudIntegralPay", Signed(Fields("plateNo", plate, "recordId", id, "integralMoney", "20", "integralTime", "0", "orderNo", "i" + plate))));
             Assert.Equal("20|4|48", Row("SELECT CONCAT(r.ElectronicCost, '|', c.OType, '|', c.PayType) FROM r_inoutrecord r JOIN r_chargerecord c ON c.LogId = r.Id WHERE r.Id = @id", new { id }));
+            Assert.Contains("\\\"PayName\\\":\\\"積分兌換\\\"", Get($"api/ChargeClinetRecord/GetPayRecordList?recordId={id}"));
             Assert.Contains("\"Code\":202", Get(Api + $"IntegralPayCallBack?plateNo={plate}&recordId=0&integralMoney=20&integralTime=0&orderNo=j{plate}"));
         }
 

@@ -274,7 +274,7 @@ namespace Renvavex.Tests
 
                 web.Post("PConfig/Allocation/WriteAPPConfig", new Dictionary<string, string> { { "ElvaRaAPPEnable", "0" }, { "PklotAppEnable", "1" }, { "PklotAppCloudUsername", user }, { "PklotAppSiteID", "K1" } });
                 Assert.Equal("K1", new AppCloudServerConfigLogic().GetByAppType(Generic.Enum.AppType.PklotApp).SiteID);
-                Assert.Contains("{\"id\":\"20\",\"text\":\"一卡通\"", web.Post("PConfig/Allocation/GetPayTypeList", new Dictionary<string, string>()));
+                Assert.Contains("{\"id\":\"20\",\"text\":\"愛金卡\"", web.Post("PConfig/Allocation/GetPayTypeList", new Dictionary<string, string>()));
             }
         }
 

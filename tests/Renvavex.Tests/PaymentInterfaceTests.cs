@@ -181,12 +181,12 @@ namespace Renvavex.Tests
         }
 
         /// <summary>
-        /// A car in the park 90 min whose platform payment (60, other pay type) a test set; returns its record id
+        /// A car in the park 90 min whose platform payment (60, the platform's payType: 2 Alipay, 3 WeChat, other) a test set; returns its record id
         /// </summary>
-        private string PaidOnPlatform(string plate)
+        private string PaidOnPlatform(string plate, int payType = 1)
         {
             var id = Enter(plate, 5400);
-            Call(Highway + "/set/pay", $"{{\"businessId\":\"V{id}\",\"plateId\":\"{plate}\",\"payMoney\":6000,\"payType\":1}}");
+            Call(Highway + "/set/pay", $"{{\"businessId\":\"V{id}\",\"plateId\":\"{plate}\",\"payMoney\":6000,\"payType\":{payType}}}");
             Hw("QueryPayResult", $"&recordId={id}&plateNo=");
             return id;
         }
@@ -200,6 +200,9 @@ namespace Renvavex.Tests
             Assert.Equal(0, Db<int>("SELECT COUNT(*) FROM r_chargerecord WHERE LogId = @unpaid", new { unpaid }));
             PaidOnPlatform(plate);
             Assert.Equal("60/99", Charged(plate));
+            var alipay = Plate("HA");
+            PaidOnPlatform(alipay, 2);
+            Assert.Equal("60/13", Charged(alipay));
         }
 
         [Fact]
@@ -256,10 +259,11 @@ namespace Renvavex.Tests
         {
             var plate = Plate("HH");
             var id = Enter(plate, 5400);
-            var pay = $"{{\"businessId\":\"120000V{id}\",\"orderId\":\"H{plate}\",\"plateId\":\"{plate}\",\"payMoney\":6000,\"payStatus\":STATUS,\"payType\":1,\"payTime\":{Ms(new DateTime(2020, 1, 2))}}}";
+            var pay = $"{{\"businessId\":\"120000V{id}\",\"orderId\":\"H{plate}\",\"plateId\":\"{plate}\",\"payMoney\":6000,\"payStatus\":STATUS,\"payType\":3,\"payTime\":{Ms(new DateTime(2020, 1, 2))}}}";
             Assert.Contains("\"code\":202", Call("api/Highway/MobilePayResult", pay.Replace("STATUS", "0")));
             Assert.Contains("\"code\":0", Call("api/Highway/MobilePayResult", pay.Replace("STATUS", "1")));
-            Assert.Equal("60/99", Charged(plate));
+            Assert.Equal("60/12", Charged(plate));
+            Assert.Contains("\"paidMoney\":6000.0,\"payType\":3", Call("api/Highway/QueryInvoice", $"{{\"plateId\":\"{plate}\"}}"));
         }
 
         // ---- Taipei Pay (台北 Pay) ----

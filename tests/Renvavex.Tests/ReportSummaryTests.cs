@@ -234,7 +234,7 @@ namespace Renvavex.Tests
             Car(b, "2041-07-01 09:00:00", "2041-07-01 12:30:00", payTimes: "2041-07-01 12:28:00");
             Pay(b, "2041-07-01 12:20:00", 30, 2, "cus", freeId: free);
             Sql("UPDATE r_chargerecord SET Rid = @rid WHERE LogId = @b", new { rid = "R" + b, b });
-            Charge(a, plate, "2041-07-01 09:58:00", 60, 60, 1, lastTime: "2041-07-01 09:00:00");
+            Charge(a, plate, "2041-07-01 09:58:00", 60, 60, (int)Generic.Enum.PayType.WechatPay, lastTime: "2041-07-01 09:00:00");
             Charge(b, plate, "2041-07-01 12:28:00", 70, 40, 1, preferential: 30, recordId: "R" + b);
             using (var web = new WebSession())
             {
