@@ -71,11 +71,11 @@ namespace Renvavex.Tests
         }
 
         /// <summary>
-        /// The exit camera reads the plate: the car has a fee to pay and waits at the exit
+        /// The exit camera reads the plate: a car with a fee to pay waits at the exit, one with nothing to pay leaves
         /// </summary>
-        private void AtExit(string plate)
+        private void AtExit(string plate, bool leaves = false)
         {
-            Assert.Contains("\"data\":\"False\",\"code\":200", Post("api/ChargeClinetRecord/InOutRecordAdd", new { RecognizeTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), PlateNo = plate,
+            Assert.Contains($"\"data\":\"{leaves}\",\"code\":200", Post("api/ChargeClinetRecord/InOutRecordAdd", new { RecognizeTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), PlateNo = plate,
                 PlateType = "", BrandType = "", ColorType = "", Credibility = "95", PlateImg = "iVBORw0KGgo=", CarImg = "R0lGODlh", RecognizeType = "1", DeviceIP = site.IpOut, SerialNumber = "OUT" + site.Tag, DeviceType = "1" }));
         }
 
@@ -219,6 +219,8 @@ namespace Renvavex.Tests
             Assert.Contains("\"Code\":200", Post(Api + "ElectronicSignBill", new { FreeId = "1", OrderNo = "s" + plate, PlateNo = plate, CompanyName = "c", VisitingName = "v",
                 VisitingTime = "2025-01-01", AuditName = "a", AuditTime = "2025-01-01" }));
             Assert.Equal("2|7|" + id, Row("SELECT CONCAT(r.FreeLogo, '|', c.OType, '|', s.RecordId) FROM r_inoutrecord r JOIN r_chargerecord c ON c.LogId = r.Id JOIN r_signbillrecord s ON s.OrderNo = c.OrderNum WHERE r.Id = @id", new { id }));
+            Assert.Contains("\"amount\":0.0,", Get(Api + $"CalculateCost?plateNo={plate}&recordId="));
+            AtExit(plate, leaves: true);
             Assert.Contains("\"Code\":202", Post(Api + "ElectronicSignBill", new { OrderNo = "n" + plate, PlateNo = "NONE" + plate }));
         }
 

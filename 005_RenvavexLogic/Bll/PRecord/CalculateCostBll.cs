@@ -12,10 +12,14 @@ namespace Renvavex.Bll.PRecord
     public class CalculateCostBll
     {
         /// <summary>
-        /// inTime 到 outTime 的停车费: 区域/车辆类型/业务类型的方案; 没有方案为 0
+        /// inTime 到 outTime 的停车费: 区域/车辆类型/业务类型的方案; 没有方案或 logo (FreeLogo) 2 签单全免为 0
         /// </summary>
         public double CalculateChargeAmount(DateTime inTime, DateTime outTime, int area, int carType, int businessType, int logo, string freeId)
         {
+            if (logo == 2)
+            {
+                return 0;
+            }
             var logic = new ChargePlanLogic();
             var plan = logic.GetValidPlan(area, carType, businessType);
             return plan == null ? 0 : PlanAmount(logic, plan, inTime, outTime);
