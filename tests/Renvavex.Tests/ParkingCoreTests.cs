@@ -295,6 +295,10 @@ namespace Renvavex.Tests
             Assert.Contains("\"Payment\":0,\"CashCost\":100,\"FreeCost\":20", paid);
             Assert.Contains($"\"PayTime\":\"{DateTime.Now:yyyy-MM-dd}", paid);
             Assert.Equal(1, Db<int>("SELECT COUNT(*) FROM r_electronicinvoice WHERE TaxNumber = @tax", new { tax = "K" + site.Tag }));
+            using (var web = new WebSession())
+            {
+                Assert.Contains($"\"Invoice\":\"K{site.Tag}\",\"TaxID\":\"pos-1\",\"VerificationCode\":\"1234\"", web.Post("Report/OutRecord/GetChargeListWithInvoice", WebSession.Fields("primaryKey", id, "type", "2")));
+            }
             Assert.Contains("\"data\":\"True\"", Recognize(plate, false, DateTime.Now));
         }
 

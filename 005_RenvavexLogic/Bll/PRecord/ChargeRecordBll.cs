@@ -34,7 +34,7 @@ namespace Renvavex.Bll.PRecord
         }
 
         /// <summary>
-        /// 缴费机缴费: 收费记录 (OType 5) 带发票信息, 有发票号码时记一张机打发票, 并保存出入记录. 返回保存的行数
+        /// 缴费机缴费: 收费记录 (OType 5) 带发票信息, 有发票号码时记一张机打发票 (OrderId 为该收费记录的 Rid), 并保存出入记录. 返回保存的行数
         /// </summary>
         public int SelfHelpChargeConfirmation(InOutRecord record, double cashCost, string clientName, string taxNo, string taxCode, string carrierNo, string clientNo, int payType, string orderNo, string remark)
         {
@@ -50,6 +50,7 @@ namespace Renvavex.Bll.PRecord
                     TaxNumber = taxNo,
                     OrderNum = charge.OrderNum,
                     RecordId = record.Id,
+                    OrderId = charge.Rid,
                     PlateNo = record.InPlate,
                     Amount = cashCost,
                     OpenTime = DateTime.Now,
