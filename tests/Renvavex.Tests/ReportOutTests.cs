@@ -415,6 +415,8 @@ namespace Renvavex.Tests
             {
                 var hours = web.Post("Report/OutRecord/HourTraffic", Form("pageIndex=1&pageSize=24&btime=1963-01-01&type=2&Channel=2"));
                 Assert.Contains("\"list\":[{\"Date\":\"1963-01-01 09\",\"Num\":1,\"CNum\":1,\"GNum\":null},{\"Date\":\"1963-01-01 11\",\"Num\":1", hours);
+                var all = web.Post("Report/OutRecord/HourTraffic", Form("pageIndex=1&pageSize=24&btime=1963-01-01&type=2&Channel=0"));
+                Assert.Contains("\"list\":[{\"Date\":\"1963-01-01 09\",\"Num\":2,\"CNum\":2,\"GNum\":null},{\"Date\":\"1963-01-01 11\",\"Num\":1", all);
             }
         }
 

@@ -143,7 +143,7 @@ namespace Renvavex.Logic.PRecord
 
         private static DataTable Traffic(string column, string format, DateTime begin, DateTime end)
         {
-            return DataTableQuery.Table($"SELECT DATE_FORMAT({column}, '{format}') AS Date, COUNT(*) AS Num, SUM(CASE WHEN BusinessType = 1 THEN 1 ELSE 0 END) AS CNum " +
+            return DataTableQuery.Table($"SELECT DATE_FORMAT({column}, '{format}') AS Date, COUNT(*) AS Num, CAST(SUM(CASE WHEN BusinessType = 1 THEN 1 ELSE 0 END) AS SIGNED) AS CNum " +
                 $"FROM r_inoutrecord WHERE {column} >= @begin AND {column} < @end AND State <> 3 GROUP BY DATE_FORMAT({column}, '{format}') ORDER BY Date", new { begin, end });
         }
 
