@@ -71,11 +71,11 @@ namespace Renvavex.Tests
         }
 
         /// <summary>
-        /// The exit camera reads the plate: the car has a fee to pay and waits at the exit
+        /// The exit camera reads the plate: a car with a fee to pay waits at the exit, one with nothing to pay leaves
         /// </summary>
-        private void AtExit(string plate)
+        private void AtExit(string plate, bool leaves = false)
         {
-            Assert.Contains("\"data\":\"False\",\"code\":200", Post("api/ChargeClinetRecord/InOutRecordAdd", new { RecognizeTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), PlateNo = plate,
+            Assert.Contains($"\"data\":\"{leaves}\",\"code\":200", Post("api/ChargeClinetRecord/InOutRecordAdd", new { RecognizeTime = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), PlateNo = plate,
                 PlateType = "", BrandType = "", ColorType = "", Credibility = "95", PlateImg = "iVBORw0KGgo=", CarImg = "R0lGODlh", RecognizeType = "1", DeviceIP = site.IpOut, SerialNumber = "OUT" + site.Tag, DeviceType = "1" }));
         }
 
@@ -141,6 +141,7 @@ namespace Renvavex.Tests
             Assert.Contains("\"Code\":201", Get(Api + $"VouchersPayCallBack?plateNo={plate}&recordId={id}&couponType=2&couponMoney=15&couponTime=0&couponId=c1{plate}&storeName=S"));
             Assert.Equal("50|3", Row("SELECT CONCAT(ElectronicCost, '|', (SELECT COUNT(*) FROM r_chargerecord WHERE LogId = @id AND OType = 4)) FROM r_inoutrecord WHERE Id = @id", new { id }));
             Assert.Contains("\"payable\":10.0", Get(Api + $"CalculateCost?plateNo={plate}&recordId="));
+            Assert.Contains("\\\"PayName\\\":\\\"金額卷\\\"", Get($"api/ChargeClinetRecord/GetPayRecordList?recordId={id}"));
         }
 
         [Fact]
@@ -163,6 +164,7 @@ namespace Renvavex.Tests
             var id = Entered(plate, 90);
             Assert.Contains("\"Code\":200", Post(Api + "CloudIntegralPay", Signed(Fields("plateNo", plate, "recordId", id, "integralMoney", "20", "integralTime", "0", "orderNo", "i" + plate))));
             Assert.Equal("20|4|48", Row("SELECT CONCAT(r.ElectronicCost, '|', c.OType, '|', c.PayType) FROM r_inoutrecord r JOIN r_chargerecord c ON c.LogId = r.Id WHERE r.Id = @id", new { id }));
+            Assert.Contains("\\\"PayName\\\":\\\"積分兌換\\\"", Get($"api/ChargeClinetRecord/GetPayRecordList?recordId={id}"));
             Assert.Contains("\"Code\":202", Get(Api + $"IntegralPayCallBack?plateNo={plate}&recordId=0&integralMoney=20&integralTime=0&orderNo=j{plate}"));
         }
 
@@ -217,6 +219,8 @@ namespace Renvavex.Tests
             Assert.Contains("\"Code\":200", Post(Api + "ElectronicSignBill", new { FreeId = "1", OrderNo = "s" + plate, PlateNo = plate, CompanyName = "c", VisitingName = "v",
                 VisitingTime = "2025-01-01", AuditName = "a", AuditTime = "2025-01-01" }));
             Assert.Equal("2|7|" + id, Row("SELECT CONCAT(r.FreeLogo, '|', c.OType, '|', s.RecordId) FROM r_inoutrecord r JOIN r_chargerecord c ON c.LogId = r.Id JOIN r_signbillrecord s ON s.OrderNo = c.OrderNum WHERE r.Id = @id", new { id }));
+            Assert.Contains("\"amount\":0.0,", Get(Api + $"CalculateCost?plateNo={plate}&recordId="));
+            AtExit(plate, leaves: true);
             Assert.Contains("\"Code\":202", Post(Api + "ElectronicSignBill", new { OrderNo = "n" + plate, PlateNo = "NONE" + plate }));
         }
 

@@ -156,8 +156,8 @@ namespace Renvavex.Tests
         [Fact]
         public void HeartbeatIsStored()
         {
-            Assert.Contains("\"code\":\"200\"", Post(C + $"UploadHeartBeat?Location=1&Type=1&Name=h{site.Tag}", ""));
-            Assert.Equal(1, Db<int>("SELECT COUNT(*) FROM p_heartbeat WHERE Name = @name AND State = 1", new { name = "h" + site.Tag }));
+            Assert.Contains("\"code\":\"200\"", WebSession.From("127.0.0.2", "POST", C + $"UploadHeartBeat?Location=1&Type=1&Name=h{site.Tag}"));
+            Assert.Equal("127.0.0.2", Db<string>("SELECT IP FROM p_heartbeat WHERE Name = @name AND State = 1", new { name = "h" + site.Tag }));
         }
 
         [Fact]
@@ -295,6 +295,10 @@ namespace Renvavex.Tests
             Assert.Contains("\"Payment\":0,\"CashCost\":100,\"FreeCost\":20", paid);
             Assert.Contains($"\"PayTime\":\"{DateTime.Now:yyyy-MM-dd}", paid);
             Assert.Equal(1, Db<int>("SELECT COUNT(*) FROM r_electronicinvoice WHERE TaxNumber = @tax", new { tax = "K" + site.Tag }));
+            using (var web = new WebSession())
+            {
+                Assert.Contains($"\"Invoice\":\"K{site.Tag}\",\"TaxID\":\"pos-1\",\"VerificationCode\":\"1234\"", web.Post("Report/OutRecord/GetChargeListWithInvoice", WebSession.Fields("primaryKey", id, "type", "2")));
+            }
             Assert.Contains("\"data\":\"True\"", Recognize(plate, false, DateTime.Now));
         }
 
