@@ -1,6 +1,6 @@
 // Posts forms marked data-ajax="<result element id>" and shows the JSON answer:
 // a table of its list/data rows, or its message. A form with data-load="<url>" is filled from that URL
-// when the page is opened with ?primaryKey=<id>.
+// when the page is opened with ?primaryKey=<id>: each field with the answer's value of its name (or of its data-key).
 document.addEventListener('submit', function (e) {
     var form = e.target;
     if (!form.hasAttribute('data-ajax')) return;
@@ -27,6 +27,6 @@ document.addEventListener('DOMContentLoaded', function () {
         if (!key) return;
         fetch(form.getAttribute('data-load'), { method: 'POST', credentials: 'same-origin', body: new URLSearchParams({ primaryKey: key }) })
             .then(function (r) { return r.json(); })
-            .then(function (data) { Object.keys(data || {}).forEach(function (k) { if (form.elements[k]) form.elements[k].value = data[k] == null ? '' : data[k]; }); });
+            .then(function (data) { Array.prototype.forEach.call(form.elements, function (e) { var k = e.getAttribute('data-key') || e.name; if (data && k in data) e.value = data[k] == null ? '' : data[k]; }); });
     });
 });
