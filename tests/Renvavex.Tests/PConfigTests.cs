@@ -1,5 +1,7 @@
+using Dapper;
 using Renvavex.Entity.PConfig;
 using Renvavex.Entity.PRecord;
+using Renvavex.Logic;
 using Renvavex.Logic.PConfig;
 using Renvavex.Logic.PRecord;
 using Renvavex.Utility.JsonXml;
@@ -50,6 +52,44 @@ namespace Renvavex.Tests
         {
             return Add(web, "ParkingArea", new Dictionary<string, string> { { "Id", "" }, { "AreaName", name }, { "TotailNum", "30" }, { "FixedNum", "10" }, { "TemporaryNum", "20" },
                 { "FRemainingNum", "10" }, { "TRemainingNum", "20" }, { "CalculationRules", "0" }, { "PresentRules", "0" }, { "VehicleType", vehicleType } }, name, "Id");
+        }
+
+        /// <summary>
+        /// Gives every column of the row (but its key and those skipped) a value of its own, saves the row from its Form page
+        /// as an operator would (the fields the page carries, as it shows them, with the changes made) and asserts that the
+        /// row then holds the same values but the changed ones.
+        /// </summary>
+        private static void SaveFromFormKeepsTheRow(WebSession web, string controller, string table, string key, string id, Dictionary<string, object> changes, params string[] skip)
+        {
+            using (var conn = DbContext.Open())
+            {
+                var values = new DynamicParameters(new { rowKey = id });
+                var set = new List<string>();
+                foreach (IDictionary<string, object> column in conn.Query("SELECT COLUMN_NAME, DATA_TYPE, ORDINAL_POSITION FROM information_schema.COLUMNS WHERE TABLE_SCHEMA = DATABASE() AND TABLE_NAME = @table", new { table }))
+                {
+                    var name = (string)column["COLUMN_NAME"];
+                    if (name != key && !skip.Contains(name))
+                    {
+                        var n = Convert.ToInt32(column["ORDINAL_POSITION"]);
+                        values.Add(name, (string)column["DATA_TYPE"] == "int" ? (object)(90000 + n) : "v" + n);
+                        set.Add($"`{name}` = @{name}");
+                    }
+                }
+                conn.Execute($"UPDATE `{table}` SET {string.Join(", ", set)} WHERE `{key}` = @rowKey", values);
+                var select = $"SELECT * FROM `{table}` WHERE `{key}` = @id";
+                var expected = (IDictionary<string, object>)conn.Query(select, new { id }).Single();
+
+                var form = web.OpenForm($"PConfig/{controller}/Form", id);
+                foreach (var change in changes)
+                {
+                    Assert.Contains(change.Key, form.Keys);
+                    form[change.Key] = change.Value.ToString();
+                    expected[change.Key] = change.Value;
+                }
+                Assert.Contains("\"state\":\"success\"", web.Post($"PConfig/{controller}/Form", form));
+                var saved = (IDictionary<string, object>)conn.Query(select, new { id }).Single();
+                Assert.Empty(expected.Where(c => !Equals(c.Value, saved[c.Key])).Select(c => $"{c.Key}: {c.Value} -> {saved[c.Key]}"));
+            }
         }
 
         private static int LastReceived()
@@ -109,6 +149,7 @@ namespace Renvavex.Tests
                 {
                     Assert.Contains($"{{\"id\":\"{id}\",\"text\":\"{name}\"", web.Post("PConfig/Channel/" + tree, new Dictionary<string, string>()));
                 }
+                SaveFromFormKeepsTheRow(web, "Channel", "p_channel", "Id", id, new Dictionary<string, object> { { "Camera", 6 } }, "DeviceId");
                 var delete = new Dictionary<string, string> { { "primaryKey", id } };
                 Assert.Contains("\"state\":\"success\"", web.Post("PConfig/Channel/Delete", delete));
                 Assert.Contains("\"state\":\"error\"", web.Post("PConfig/Channel/Delete", delete));
@@ -186,6 +227,7 @@ namespace Renvavex.Tests
                 Assert.Contains($"\"id\":\"{camera}\",\"text\":\"相機{mark}\"", web.Get("PConfig/Device/GetDeviceInfo?deviceType=9"));
                 Assert.Contains($"\"IId\":\"{camera}\"", web.Get("PConfig/Device/GetStreamURL"));
                 Assert.DoesNotContain("相機" + mark, web.Post("PConfig/Device/Index", new Dictionary<string, string> { { "pageIndex", "1" }, { "pageSize", "50" }, { "itemId", "14" }, { "keyWord", mark } }));
+                SaveFromFormKeepsTheRow(web, "Device", "p_deviceinfo", "IId", camera, new Dictionary<string, object>());
                 Assert.Contains("\"state\":\"success\"", web.Post("PConfig/Device/Delete", new Dictionary<string, string> { { "primaryKey", camera } }));
             }
         }

@@ -2,11 +2,13 @@ using System;
 using Dapper;
 using Renvavex.Logic;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json;
 using Xunit;
 
 // One started program serves all tests: run them one after another.
@@ -78,6 +80,45 @@ namespace Renvavex.Tests
         public void AssertPdf(string url)
         {
             Assert.Equal("%PDF", Encoding.ASCII.GetString(GetFile(url, "application/pdf"), 0, 4));
+        }
+
+        /// <summary>
+        /// Opens the Form page of a row (?primaryKey=) as a browser does: the fields its data-load form carries (inputs,
+        /// selects, textareas with the values the page gives them), filled from the data-load answer as site.js fills them
+        /// (each with the answer's value of its name or data-key). Posting them back saves what the page shows.
+        /// </summary>
+        public Dictionary<string, string> OpenForm(string page, string primaryKey)
+        {
+            var form = Regex.Match(Get(page + "?primaryKey=" + primaryKey), "<form [^>]*data-load=\"([^\"]+)\"[^>]*>(.*?)</form>", RegexOptions.Singleline);
+            var data = JsonConvert.DeserializeObject<Dictionary<string, object>>(Post(form.Groups[1].Value.TrimStart('/'), Fields("primaryKey", primaryKey)),
+                new JsonSerializerSettings { DateParseHandling = DateParseHandling.None });
+            var fields = new Dictionary<string, string>();
+            foreach (Match field in Regex.Matches(form.Groups[2].Value, "<(input|select|textarea)\\b([^>]*)>(?:(.*?)</\\1>)?", RegexOptions.Singleline))
+            {
+                var name = Attribute(field.Groups[2].Value, "name");
+                if (name == null)
+                {
+                    continue;
+                }
+                var options = Regex.Matches(field.Groups[3].Value, "<option([^>]*)>").Cast<Match>().Select(o => o.Groups[1].Value).ToList();
+                var option = options.FirstOrDefault(o => Regex.IsMatch(o, "\\bselected\\b")) ?? options.FirstOrDefault() ?? "";
+                fields[name] = field.Groups[1].Value == "input" ? Attribute(field.Groups[2].Value, "value") ?? ""
+                    : field.Groups[1].Value == "select" ? Attribute(option, "value") ?? "" : WebUtility.HtmlDecode(field.Groups[3].Value);
+                if (data.TryGetValue(Attribute(field.Groups[2].Value, "data-key") ?? name, out var value))
+                {
+                    fields[name] = value == null ? "" : value is bool b ? (b ? "true" : "false") : Convert.ToString(value, CultureInfo.InvariantCulture);
+                }
+            }
+            return fields;
+        }
+
+        /// <summary>
+        /// The (decoded) value of an HTML element's attribute, or null
+        /// </summary>
+        private static string Attribute(string attributes, string name)
+        {
+            var match = Regex.Match(attributes, $"(?<![\\w-]){name}=\"([^\"]*)\"");
+            return match.Success ? WebUtility.HtmlDecode(match.Groups[1].Value) : null;
         }
 
         public string PostJson(string url, string json)
