@@ -5,6 +5,7 @@ using Renvavex.Logic.PRecord;
 using Renvavex.Utility.JsonXml;
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
@@ -291,11 +292,21 @@ namespace Renvavex.Tests
                     { "ThreeType", "1" }, { "ThreeContent", "歡迎" }, { "FourType", "1" }, { "FourContent", "歡迎" } }, "C" + mark, "Lid");
                 Lane(web, "字幕道" + mark, "1", area, "0", box, "2", board);
 
+                // the caption service reads the lanes once, at the program's start: a changed Web.config restarts the program
+                var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+                while (!File.Exists(Path.Combine(root.FullName, "002_WebUI2", "Web.config")))
+                {
+                    root = root.Parent;
+                }
+                File.SetLastWriteTimeUtc(Path.Combine(root.FullName, "002_WebUI2", "Web.config"), DateTime.UtcNow);
+
                 var frames = new[] { $"\"board\":5,\"units\":8,\"text\":\"C{mark}\",\"valid\":true", "\"board\":5,\"units\":8,\"text\":\"歡迎\",\"valid\":true" };
                 var received = "";
                 for (var i = 0; i < 40 && !frames.All(received.Contains); i++)
                 {
                     Thread.Sleep(2000);
+                    // the first request after the change starts the program anew
+                    web.Get("Login/Index");
                     received = new HttpClient().GetStringAsync(SR810).Result;
                 }
                 Assert.All(frames, f => Assert.Contains(f, received));

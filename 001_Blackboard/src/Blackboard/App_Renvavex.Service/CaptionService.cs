@@ -483,16 +483,16 @@ namespace Renvavex.Service
 
                 T = new Thread(() =>
                 {
+                    var channelSettings = _channelLogic.GetList();
+
                     InitCaptionService();
 
                     while (true)
                     {
-                        var channelSettings = _channelLogic.GetList();
                         var currentSlots = GetCurrentParkingSlotsNumber();
                         foreach (Channel ch in channelSettings)
                         {
                             if (ch.CaptionMode == Renvavex.Generic.Enum.Channel.CaptionMode.SR810)
-                            try
                             {
                                 int laneID = int.Parse(ch.Id);
                                 int area = int.Parse(ch.Area);
@@ -516,10 +516,6 @@ namespace Renvavex.Service
                                     CMSLogger.CreateCMSDebugLog($"{funcName} 更新 字幕機 / 出口車道 [{laneID}] / 內容 [{info[0]}] / [{info[1]}] / [{info[2]}] / [{info[3]}]", CMSLogLevel.LogWarning, CMSLogType.EventLog, Generic.Enum.SolutionType.APS, CMSGenericEventType.AppInfo);
                                     UpdateCaptionWithThread(laneID, info, isStandbyCaption: true);
                                 }
-                            }
-                            catch (Exception ex)
-                            {
-                                CMSLogger.CreateCMSDebugLog(funcName + " inner loop error = " + ex.ToString(), CMSLogLevel.LogWarning, CMSLogType.EventLog, Generic.Enum.SolutionType.APS, CMSGenericEventType.AppInfo);
                             }
                         }
                         Thread.Sleep(10000);
