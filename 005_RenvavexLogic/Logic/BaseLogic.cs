@@ -76,11 +76,16 @@ namespace Renvavex.Logic
         /// </summary>
         protected static string SelectColumns
         {
-            get
-            {
-                return string.Join(", ", Columns.Select(c => c.Item1.PropertyType == typeof(string) && c.Item3.IsIdentity
-                    ? $"CAST(`{c.Item2}` AS CHAR) AS `{c.Item2}`" : $"`{c.Item2}`"));
-            }
+            get { return SelectColumnsNotNull(); }
+        }
+
+        /// <summary>
+        /// 查询列, names 所列文字栏的 NULL 读作 '' (报表逐栏 ToString 的栏)
+        /// </summary>
+        protected static string SelectColumnsNotNull(params string[] names)
+        {
+            return string.Join(", ", Columns.Select(c => names.Contains(c.Item2) ? $"IFNULL(`{c.Item2}`, '') AS `{c.Item2}`"
+                : c.Item1.PropertyType == typeof(string) && c.Item3.IsIdentity ? $"CAST(`{c.Item2}` AS CHAR) AS `{c.Item2}`" : $"`{c.Item2}`"));
         }
 
         protected static string Where(string where)

@@ -29,12 +29,12 @@ namespace Renvavex.Logic.PRecord
         }
 
         /// <summary>
-        /// 分页查询异常记录 (A) 及车道名称、优惠名称; where 为 SQL 条件
+        /// 分页查询异常记录 (A) 及车道名称、优惠名称 (导出逐栏 ToString: 优惠名称、操作人不为 NULL); where 为 SQL 条件
         /// </summary>
         public List<EbnormalRecord> GetRecordList(int page, int limit, ref int count, string where)
         {
-            return JoinQuery.Page<EbnormalRecord>("A.*, B.ChannelName, C.Name AS FreeName",
-                $"(SELECT {SelectColumns} FROM `{Table}`) A LEFT JOIN p_channel B ON B.Id = A.InOutNum LEFT JOIN y_optimalfree C ON C.Fid = A.FreeType",
+            return JoinQuery.Page<EbnormalRecord>("A.*, B.ChannelName, IFNULL(C.Name, '') AS FreeName",
+                $"(SELECT {SelectColumnsNotNull("OperateName")} FROM `{Table}`) A LEFT JOIN p_channel B ON B.Id = A.InOutNum LEFT JOIN y_optimalfree C ON C.Fid = A.FreeType",
                 where, null, "A.OperateTime DESC", page, limit, out count);
         }
 

@@ -4,13 +4,13 @@ using System.Collections.Generic;
 namespace Renvavex.Logic.PRecord
 {
     /// <summary>
-    /// 电子签单 (r_signbillrecord, A) 及其优惠收费记录的优惠活动 (r_chargerecord.FreeId)
+    /// 电子签单 (r_signbillrecord, A; 导出逐栏 ToString 的文字栏不为 NULL) 及其优惠收费记录的优惠活动 (r_chargerecord.FreeId)
     /// </summary>
     public class SignbillRecordLogic : BaseLogic<SignbillRecord>
     {
         private static string From
         {
-            get { return $"(SELECT {SelectColumns} FROM `{Table}`) A LEFT JOIN (SELECT LogId, MIN(FreeId) AS FreeId FROM r_chargerecord WHERE PayType = 2 GROUP BY LogId) B ON B.LogId = A.RecordId"; }
+            get { return $"(SELECT {SelectColumnsNotNull("Phone", "AuditName", "Reason", "Remark")} FROM `{Table}`) A LEFT JOIN (SELECT LogId, MIN(FreeId) AS FreeId FROM r_chargerecord WHERE PayType = 2 GROUP BY LogId) B ON B.LogId = A.RecordId"; }
         }
 
         /// <summary>

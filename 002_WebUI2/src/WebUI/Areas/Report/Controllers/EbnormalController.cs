@@ -493,13 +493,13 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                         cell1.Padding = 5f;
                         table.AddCell(cell1);
 
-                        cell1 = new PdfPCell(new Phrase(item.FreeName?.ToString(), KaiTi14));
+                        cell1 = new PdfPCell(new Phrase(item.FreeName.ToString(), KaiTi14));
                         cell1.HorizontalAlignment = 1;
                         cell1.VerticalAlignment = 5;
                         cell1.Padding = 5f;
                         table.AddCell(cell1);
 
-                        cell1 = new PdfPCell(new Phrase(item.OperateName?.ToString(), KaiTi14));
+                        cell1 = new PdfPCell(new Phrase(item.OperateName.ToString(), KaiTi14));
                         cell1.HorizontalAlignment = 1;
                         cell1.VerticalAlignment = 5;
                         cell1.Padding = 5f;
@@ -585,7 +585,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             builder.Append(string.Format(" State=2 "));
             if (!model.PlateNo.IsNullOrEmpty() && !model.PlateNo.Contains('無'))
             {
-                builder.Append(string.Format(" and OutPlate like '%{0}%' and OutTime>='{1}' and OutTime<='{2}'", model.PlateNo.Substring(0), Convert.ToDateTime(model.OperateTime).AddSeconds(-60).ToString("yyyy-MM-dd HH:mm:ss"), model.OperateTime?.ToString("yyyy-MM-dd HH:mm:ss")));
+                builder.Append(string.Format(" and OutPlate like '%{0}%' and OutTime>='{1}' and OutTime<='{2}'", model.PlateNo.Substring(0), Convert.ToDateTime(model.OperateTime).AddSeconds(-60).ToString(), model.OperateTime.ToString()));
             }
             else if (model.LogId != "0" && !model.LogId.IsNullOrEmpty())
             {
@@ -593,7 +593,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             }
             else
             {
-                builder.Append(string.Format(" and OutTime>='{0}' and OutTime<='{1}' and OutNum={2}", Convert.ToDateTime(model.OperateTime).AddSeconds(-60).ToString("yyyy-MM-dd HH:mm:ss"), model.OperateTime?.ToString("yyyy-MM-dd HH:mm:ss"), model.InOutNum));
+                builder.Append(string.Format(" and OutTime>='{0}' and OutTime<='{1}' and OutNum={2}", Convert.ToDateTime(model.OperateTime).AddSeconds(-60).ToString(), model.OperateTime.ToString(), model.InOutNum));
             }
             var result = new EbRecord();
             var list = bll.GetOutList(builder.ToString());
