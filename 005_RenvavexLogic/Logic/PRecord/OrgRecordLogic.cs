@@ -19,12 +19,14 @@ namespace Renvavex.Logic.PRecord
         }
 
         /// <summary>
-        /// 组织某日记录: 写入车辆记录编号与车牌, 剩余车位减 usedNum
+        /// 组织某日记录: 写入车辆记录编号, 车牌并入已列的车牌 (已列的不丢、不重复), 剩余车位减 usedNum
         /// </summary>
         public int UpdateOrgDataRecord(DateTime day, string orgId, string recordIds, int usedNum, string plateInfo)
         {
-            return Execute($"UPDATE `{Table}` SET RecordId = @recordIds, PlateInfo = @plateInfo, RemainingNum = RemainingNum - @usedNum WHERE Dtime = @day AND OrgId = @orgId",
-                new { day = day.Date, orgId, recordIds, usedNum, plateInfo });
+            var listed = GetOrgDataRecord(day, orgId)?.PlateInfo ?? "";
+            var plates = string.Join(",", listed.Split(',').Concat((plateInfo ?? "").Split(',')).Where(p => p != "").Distinct());
+            return Execute($"UPDATE `{Table}` SET RecordId = @recordIds, PlateInfo = @plates, RemainingNum = RemainingNum - @usedNum WHERE Dtime = @day AND OrgId = @orgId",
+                new { day = day.Date, orgId, recordIds, usedNum, plates });
         }
 
         /// <summary>

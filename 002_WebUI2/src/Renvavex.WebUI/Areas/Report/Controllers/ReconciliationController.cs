@@ -106,7 +106,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                             }
                             else
                             {
-                                platerecords = orgLog.PlateInfo ?? incord.InPlate;
+                                platerecords = incord.InPlate;
                             }
                             dll.UpdateOrgDataRecord(Convert.ToDateTime(DateTime.Now.ToShortDateString()), OperatorProvider.Instance.Current.DepartmentId, recordids, 1, platerecords);
                             incord.OrgId = OperatorProvider.Instance.Current.DepartmentId;
