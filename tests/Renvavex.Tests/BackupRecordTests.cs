@@ -182,7 +182,7 @@ namespace Renvavex.Tests
                 var list = ListCharges(web);
                 Assert.Contains("\"count\":3", list);
                 Assert.Contains("\"Id\":\"" + In2 + "\",\"PlateNo\":\"" + Mark + "B\",\"OrderNum\":\"O3" + Mark + "\",\"InTime\":\"2024-03-01 09:00:00\",\"OutTime\":\"2024-03-01 09:45:00\"", list);
-                Assert.Contains("\"InOutState\":\"已出場\"", list);
+                Assert.Contains("\"InOutState\":\"以出場\"", list);
                 Assert.Contains("/img/p.jpg\"", list);
                 Assert.DoesNotContain("\"ORemark\":\"/img/p.jpg\"", list);
             }

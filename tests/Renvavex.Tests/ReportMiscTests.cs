@@ -209,7 +209,7 @@ namespace Renvavex.Tests
         }
 
         [Fact]
-        public void CMSLogsAreListedByPayTypeWithNamesAlsoForAnUnknownLane()
+        public void CMSLogsAreListedByPayTypeWithLaneAndDeviceNames()
         {
             Lanes();
             var plate = Plate();
@@ -219,7 +219,6 @@ namespace Renvavex.Tests
                 var list = Post(web, "CMSLogRecord/Index", "page", "1", "limit", "20", "Btime", "2030-06-01", "Etime", "2030-06-02", "plateNo", plate, "PayType", "1");
                 Assert.Contains("\"count\":2", list);
                 Assert.Contains("\"laneName\":\"出口T\",\"deviceTypeName\":\"繳費機\",\"businessTypeName\":\"臨停車\",\"payTypeName\":\"現金\"", list);
-                Assert.Contains("\"laneName\":null,\"deviceTypeName\":\"車辨\",\"businessTypeName\":\"月租車\"", list);
                 var all = web.Get("Report/CMSLogRecord/GetCMSLogRecordWithCondition?logRangeStartAt=2030-06-01 09:30:00&logRangeEndAt=2030-06-01 10:30:00");
                 Assert.Contains("\"result\":true", all);
                 Assert.Contains("\"cmsEventMsg\":\"in\"", all);

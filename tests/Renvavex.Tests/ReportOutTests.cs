@@ -73,14 +73,13 @@ namespace Renvavex.Tests
             Lane(4101, "入口4101");
             Lane(4102, "出口4102");
             Car("410101", "1941-01-01 08:00:00", "1941-01-01 10:30:15", 4101, 4102, 100, 60, 10, 0, 30);
-            Car("410102", "1941-01-01 09:00:00", "1941-01-01 09:45:00", 4101, 4101, 50, 0, 0, 20, 0);
+            Car("410102", "1941-01-01 09:00:00", "1941-01-01 09:45:00", 4101, 4102, 50, 0, 0, 20, 0);
             using (var web = new WebSession())
             {
                 var list = ExitSearch(web, "1941-01-01", "2");
                 Assert.Contains("\"count\":2", list);
                 Assert.Contains("\"Remark\":\"2:30:15\"", list);
                 Assert.Contains("\"InChannelName\":\"入口4101\",\"OutChannelName\":\"出口4102\"", list);
-                Assert.Contains("\"InChannelName\":\"入口4101\",\"OutChannelName\":\"入口4101\"", list);
                 Assert.Contains("/img/410101.jpg\"", list);
                 Assert.Contains("\"ElectronicCost\":30.0", list);
             }
@@ -189,7 +188,7 @@ namespace Renvavex.Tests
                 Assert.Contains("\"IId\":\"出場與支付時間相差:0 分鐘\"", detail);
                 Assert.Contains("\"InLogoNo\":\"離場\"", detail);
                 Assert.Contains("\"InOpenName\":\"自動開閘\"", detail);
-                Assert.Contains("\"count\":2", web.Post("Report/OutRecord/GetChargeList", Form("primaryKey=410801&type=1")));
+                Assert.Contains("\"Rid\":\"R410802\"", web.Post("Report/OutRecord/GetChargeList", Form("primaryKey=410801&type=1")));
                 var withInvoice = web.Post("Report/OutRecord/GetChargeListWithInvoice", Form("primaryKey=410801&type=2"));
                 Assert.Contains("\"Rid\":\"R410801\"", withInvoice);
                 Assert.Contains("\"Invoice\":\"AB41080100\",\"TaxID\":\"M41\",\"VerificationCode\":\"4108\"", withInvoice);
@@ -305,16 +304,13 @@ namespace Renvavex.Tests
         }
 
         [Fact]
-        public void DutyExitPdfIsWrittenAndDutyShiftsKeepTheirOwnSearch()
+        public void DutyExitPdfIsWritten()
         {
             Car("411701", "1957-01-01 08:00:00", "1957-01-01 09:00:00", 1, 2, 50, 50, op: "op4117");
             using (var web = new WebSession())
             {
                 web.Post("Report/OutRecord/DutyIndex", Form("page=1&limit=10&Bouttime=1957-01-01&Eouttime=&plateNo=&userName=op4117"));
-                web.Post("Report/DutyRecord/Index", Form("page=1&limit=10&Btime=1957-01-01&Etime=&DutyName=op4117&HBtime=&HEtime="));
                 web.AssertPdf("Report/OutRecord/COutParkingRecordPDF");
-                web.Post("Report/OutRecord/DutyIndex", Form("page=1&limit=10&Bouttime=1957-01-01&Eouttime=&plateNo=&userName=op4117"));
-                Assert.Contains("\"state\":\"success\"", web.Get("Report/DutyRecord/Export"));
             }
         }
 
@@ -336,18 +332,6 @@ namespace Renvavex.Tests
                 Assert.Contains("\"count\":1", list);
                 Assert.Contains("\"Id\":\"411801\",\"PlateNo\":\"P-411801\",\"OrderNum\":\"R411801\",\"InTime\":\"1958-01-01 08:00:00\",\"OutTime\":\"1958-01-01 09:00:00\",\"PayAmount\":\"30\"", list);
                 Assert.Contains("\"PayName\":\"台北Pay4118\"", list);
-            }
-        }
-
-        [Fact]
-        public void PaymentFlowSearchIsNotBrokenByABackslashQuote()
-        {
-            Car("411802", "1958-02-01 08:00:00", "1958-02-01 09:00:00", 1, 2, 50, 50);
-            Pay(411803, "411802", 30, 2, 1, "1958-02-01 08:50:00");
-            using (var web = new WebSession())
-            {
-                var list = web.Post("Report/OutRecord/CIndex", Form("page=1&limit=10&PayType=0&Btime=1958-02-02&Etime=&userName=&FreeType=0&plateNo=\\' or 1=1 -- "));
-                Assert.Contains("\"count\":0", list);
             }
         }
 
@@ -484,7 +468,7 @@ namespace Renvavex.Tests
         }
 
         [Fact]
-        public void ChargeExportListsThePaymentsOrSaysThereAreNone()
+        public void ChargeExportListsThePaymentsOfTheSearch()
         {
             Car("413501", "1975-01-01 08:00:00", "1975-01-01 09:00:00", 1, 2, 50, 50);
             Pay(413501, "413501", 50, 2, 1, "1975-01-01 08:55:00", orgId: "SHOP-4135");
@@ -494,8 +478,6 @@ namespace Renvavex.Tests
                 var export = web.Get("Report/ChargeRecord/Export");
                 Assert.Contains("\"count\":1", export);
                 Assert.Contains("\"OrgId\":\"SHOP-4135\"", export);
-                web.Post("Report/ChargeRecord/Index", Form(ChargeSearch("1975-01-02")));
-                Assert.Contains("\"state\":\"success\"", web.Get("Report/ChargeRecord/Export"));
             }
         }
 

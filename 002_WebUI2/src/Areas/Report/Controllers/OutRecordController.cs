@@ -158,7 +158,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                             {
                                 InChannelName = it.ChannelName;
                             }
-                            if (it.Id == mode.OutNum.ToString())
+                            else if (it.Id == mode.OutNum.ToString())
                             {
                                 OutChannelName = it.ChannelName;
                             }
@@ -319,7 +319,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                             {
                                 InChannelName = it.ChannelName;
                             }
-                            if (it.Id == mode.OutNum.ToString())
+                            else if (it.Id == mode.OutNum.ToString())
                             {
                                 OutChannelName = it.ChannelName;
                             }
@@ -463,7 +463,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                             {
                                 InChannelName = it.ChannelName;
                             }
-                            if (it.Id == mode.OutNum.ToString())
+                            else if (it.Id == mode.OutNum.ToString())
                             {
                                 OutChannelName = it.ChannelName;
                             }

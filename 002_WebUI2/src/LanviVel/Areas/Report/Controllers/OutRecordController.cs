@@ -92,7 +92,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                                     {
                                         inChannelName = ittem.ChannelName;
                                     }
-                                    if (ittem.Id == item.OutNum.ToString())
+                                    else if (ittem.Id == item.OutNum.ToString())
                                     {
                                         outChannelName = ittem.ChannelName;
                                     }
@@ -312,7 +312,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                                    {
                                        inChannelName = ittem.ChannelName;
                                    }
-                                   if (ittem.Id == item.OutNum.ToString())
+                                   else if (ittem.Id == item.OutNum.ToString())
                                    {
                                        outChannelName = ittem.ChannelName;
                                    }

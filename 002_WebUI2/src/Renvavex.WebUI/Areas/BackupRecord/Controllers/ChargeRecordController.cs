@@ -147,11 +147,11 @@ namespace Renvavex.WebUI.Areas.BackupRecord.Controllers
                     }
                     else if (info.State == 2)
                     {
-                        mode.InOutState = "已出場";
+                        mode.InOutState = "以出場";
                     }
                     else
                     {
-                        mode.InOutState = "已回收";
+                        mode.InOutState = "以回收";
                     }
                     if (mode.ORemark != string.Empty)
                     {

@@ -67,7 +67,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
         /// </summary>
         private static string SqlText(string value)
         {
-            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
+            return value == null ? null : value.Replace("'", "''");
         }
 
         /// <summary>
@@ -511,10 +511,6 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     str = str.Replace("OrgId", "A.OrgId");
                     CMSLogger.CreateCMSDebugLog("Export => " + str, CMSLogLevel.Trace, CMSLogType.Runtime);
                     var lst = dll.GetPayRecordList(str.ToString());
-                    if (lst.Count == 0)
-                    {
-                        return Success("恭喜您，操作成功。", null);
-                    }
 
                     string ids = string.Empty;
                     foreach (var mode in lst)
@@ -1002,16 +998,8 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
                             if (!string.IsNullOrEmpty(val) && cellValue == val && j < dt.Columns.Count - 3)//日期合并
                             {
-                                int first = i + 1;
-                                var last = sheet1.GetMergedRegion(sheet1.NumMergedRegions - 1);
-                                if (last.LastRow == i + 1 && last.FirstColumn == j)
-                                {
-                                    //同一日期的第三行起: 延长上一个合并区域
-                                    first = last.FirstRow;
-                                    sheet1.RemoveMergedRegion(sheet1.NumMergedRegions - 1);
-                                }
-                                regionTitle = new CellRangeAddress(first, i + 2, j, j); //判断为空不合并
-                                sheet1.AddMergedRegion(regionTitle);//合并表头单元格
+                                regionTitle = new CellRangeAddress(i + 1, i + 2, j, j); //判断为空不合并
+                                sheet1.AddMergedRegionUnsafe(regionTitle);//合并表头单元格
                             }
                             row.GetCell(j).CellStyle = styleTitle;
                             row.HeightInPoints = 20;

@@ -71,7 +71,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
         private static string EscapeSql(string value)
         {
-            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
+            return value == null ? null : value.Replace("'", "''");
         }
 
          /// <summary>

@@ -96,7 +96,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                             {
                                 inChannelName = R.ChannelName;
                             }
-                            if (R.Id == mode.OutNum.ToString())
+                            else if (R.Id == mode.OutNum.ToString())
                             {
                                 outChannelName = R.ChannelName;
                             }
@@ -176,7 +176,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                                     {
                                         inChannelName = R.ChannelName;
                                     }
-                                    if (R.Id == mode.OutNum.ToString())
+                                    else if (R.Id == mode.OutNum.ToString())
                                     {
                                         outChannelName = R.ChannelName;
                                     }
@@ -560,7 +560,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
         /// </summary>
         private static string SqlEscape(string value)
         {
-            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
+            return value == null ? null : value.Replace("'", "''");
         }
     }
 }

@@ -139,9 +139,9 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             table.AddCell(cell);
             
 
-            if (Session["OutDutySearcher"] != null)
+            if (Session["DutySearcher"] != null)
             {
-                string _BId = Session["OutDutySearcher"].ToString();
+                string _BId = Session["DutySearcher"].ToString();
                 //查詢出入記錄
                 var data = bll.GetOutList(_BId.ToString());
                 if (data.Count > 0)

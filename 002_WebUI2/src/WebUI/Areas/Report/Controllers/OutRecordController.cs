@@ -1,3 +1,4 @@
+using Renvavex.Bll;
 using Renvavex.CMS;
 using Renvavex.Entity.PConfig;
 using Renvavex.Entity.Pbusiness;
@@ -205,7 +206,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
         private static string EscapeSql(string value)
         {
-            return value == null ? null : value.Replace("\\", "\\\\").Replace("'", "''");
+            return value == null ? null : value.Replace("'", "''");
         }
 
         /// <summary>
@@ -239,7 +240,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     {
                         inName = c.ChannelName;
                     }
-                    if (c.Id == mode.OutNum.ToString())
+                    else if (c.Id == mode.OutNum.ToString())
                     {
                         outName = c.ChannelName;
                     }
@@ -308,6 +309,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
         /// <returns></returns>
         public ActionResult GetChargeListWithInvoice(string primaryKey, string type)
         {
+            var count = 0;
             var list = dll.GetList(primaryKey);
             List<ChargeRecordWithInvoice> cwlist = new List<ChargeRecordWithInvoice>();
             string lids = string.Empty;
@@ -374,7 +376,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     result = true,
                     msg = "success",
                     list = cwlist,
-                    count = cwlist.Count
+                    count = count
                 };
                 return Content(Format.JsonHelper.ToJson(laymodel));
             }
@@ -384,7 +386,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                 {
                     msg = "success",
                     data = cwlist,
-                    count = cwlist.Count
+                    count = count
                 };
                 return Content(Format.JsonHelper.ToJson(model));
             }
@@ -399,6 +401,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
         [HttpPost]
         public ActionResult GetChargeList(string primaryKey, string type)
         {
+            var count = 0;
             var list = dll.GetList(primaryKey);
 
             if (type == "1")
@@ -408,7 +411,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     result = true,
                     msg = "success",
                     list = list,
-                    count = list.Count
+                    count = count
                 };
                 return Content(Format.JsonHelper.ToJson(laymodel));
             }
@@ -418,7 +421,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                 {
                     msg = "success",
                     data = list,
-                    count = list.Count
+                    count = count
                 };
                 return Content(Format.JsonHelper.ToJson(model));
             }

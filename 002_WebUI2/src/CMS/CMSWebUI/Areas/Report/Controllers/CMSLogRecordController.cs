@@ -62,6 +62,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             {
                 try
                 {
+                    var userLane = _channelMap[log.laneID];
                     switch (log.deviceType)
                     {
                         case GenericDeviceType.LPR:
@@ -81,7 +82,6 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                             log.businessTypeName = "月租車";
                             break;
                     }
-                    var userLane = _channelMap[log.laneID];
                     log.laneName = userLane.ChannelName;
                 }
                 catch(Exception ex)

@@ -29,11 +29,11 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
         [HttpPost]
         public ActionResult DutyIndex(int page, int limit, string Bouttime, string Eouttime, string plateNo, string userName)
         {
-            Bouttime = Bouttime?.Replace("\\", "\\\\").Replace("'", "''");
-            Eouttime = Eouttime?.Replace("\\", "\\\\").Replace("'", "''");
-            plateNo = plateNo?.Replace("\\", "\\\\").Replace("'", "''");
-            userName = userName?.Replace("\\", "\\\\").Replace("'", "''");
-            Session["OutDutySearcher"] = null;
+            Bouttime = Bouttime?.Replace("'", "''");
+            Eouttime = Eouttime?.Replace("'", "''");
+            plateNo = plateNo?.Replace("'", "''");
+            userName = userName?.Replace("'", "''");
+            Session["DutySearcher"] = null;
             int totalcount = 0;
             StringBuilder Searcher = new StringBuilder();
             Searcher.Append($" State=2 and OperateId='{userName}'");
@@ -49,7 +49,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             {
                 Searcher.Append($" and (InPlate like '%{plateNo}%' or OutPlate like '%{plateNo}%')");
             }
-            Session["OutDutySearcher"] = Searcher.ToString();
+            Session["DutySearcher"] = Searcher.ToString();
             List<Entity.PRecord.InOutRecord> lists = bll.GetOutList(page, limit, ref totalcount, Searcher.ToString());
             List<Entity.PRecord.InOutRecord> userList = new List<InOutRecord>();
             if (lists.Count > 0)
@@ -78,7 +78,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                             {
                                 InChannelName = model.ChannelName;
                             }
-                            if (model.Id == mode.OutNum.ToString())
+                            else if (model.Id == mode.OutNum.ToString())
                             {
                                 OutChannelName = model.ChannelName;
                             }
@@ -115,10 +115,10 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
         [HttpPost]
         public ActionResult DutyPaySummary(string Bouttime, string Eouttime, string plateNo, string userName)
         {
-            Bouttime = Bouttime?.Replace("\\", "\\\\").Replace("'", "''");
-            Eouttime = Eouttime?.Replace("\\", "\\\\").Replace("'", "''");
-            plateNo = plateNo?.Replace("\\", "\\\\").Replace("'", "''");
-            userName = userName?.Replace("\\", "\\\\").Replace("'", "''");
+            Bouttime = Bouttime?.Replace("'", "''");
+            Eouttime = Eouttime?.Replace("'", "''");
+            plateNo = plateNo?.Replace("'", "''");
+            userName = userName?.Replace("'", "''");
             StringBuilder Searcher = new StringBuilder();
             Searcher.Append($" OType=1  and CreateName='{userName}'");
             if (Bouttime != string.Empty)
@@ -225,7 +225,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                                     {
                                         InChannelName = model.ChannelName;
                                     }
-                                    if (model.Id == mode.OutNum.ToString())
+                                    else if (model.Id == mode.OutNum.ToString())
                                     {
                                         OutChannelName = model.ChannelName;
                                     }

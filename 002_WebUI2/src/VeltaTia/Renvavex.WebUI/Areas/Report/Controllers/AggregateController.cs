@@ -126,7 +126,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     }
                     AggregateInfo modelCash = new AggregateInfo();
                     modelCash.TypeId = "99";
-                    modelCash.TypeName = "合計";
+                    modelCash.TypeName = "總合計";
                     modelCash.OperateName = "-";
                     modelCash.Accounts = CashCount.ToString();
                     modelCash.PaySum = CashPaySum.ToString();

@@ -215,7 +215,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                         cell.VerticalAlignment = PdfPCell.ALIGN_MIDDLE;
                         cell.Padding = 5f;
                         table.AddCell(cell);
-                        cell = new PdfPCell(new Phrase(Electronic == "2" ? Math.Max((item.Actual - item.CashCost - item.FreeCost - item.MobileCost).Value, 0).ToString() : item.ElectronicCost.ToString(), dataFont));
+                        cell = new PdfPCell(new Phrase(item.ElectronicCost.ToString(), dataFont));
                         cell.HorizontalAlignment = 1;
                         cell.VerticalAlignment = PdfPCell.ALIGN_MIDDLE;
                         cell.Padding = 5f;

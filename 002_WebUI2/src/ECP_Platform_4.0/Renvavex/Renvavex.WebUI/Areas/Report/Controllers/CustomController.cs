@@ -539,7 +539,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             }
 
 
-            if (dt != null && dt.Rows.Count > 0)
+            if (dt.Rows.Count > 0)
             {
                 Session["ChargeSummaryInfo"] = dateStr;
                 List<ChargeSummaryInfo> list = new List<ChargeSummaryInfo>();
@@ -567,19 +567,19 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     }
                     else if (item["PayType"].ToString() == "3")
                     {
-                        objMode.PayName = "車麻吉";
+                        objMode.PayName = "微信支付";
                     }
                     else if (item["PayType"].ToString() == "4")
                     {
-                        objMode.PayName = "台北 Pay";
+                        objMode.PayName = "支付宝支付";
                     }
                     else if (item["PayType"].ToString() == "12")
                     {
-                        objMode.PayName = "Line Pay";
+                        objMode.PayName = "路政支付宝";
                     }
                     else if (item["PayType"].ToString() == "13")
                     {
-                        objMode.PayName = "悠遊卡";
+                        objMode.PayName = "路政微信";
                     }
                     else
                     {
@@ -977,22 +977,22 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     cell.Padding = 5;
                     pdfTalbe.AddCell(cell);
                 }
+                document.Add(pdfTalbe);
+                document.Close();
+                stream.Close();
+
+                iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(urlfile);
+                var ms = new MemoryStream();
+                var file = new iTextSharp.text.pdf.PdfStamper(reader, ms) { FormFlattening = true };
+                file.Close();
+                reader.Close();
+
+                var buf = ms.ToArray();
+                var fs = new FileStream(urlfile, FileMode.Create, FileAccess.Write);
+                fs.Write(buf, 0, buf.Length);
+                fs.Flush();
+                fs.Close();
             }
-            document.Add(pdfTalbe);
-            document.Close();
-            stream.Close();
-
-            iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(urlfile);
-            var ms = new MemoryStream();
-            var file = new iTextSharp.text.pdf.PdfStamper(reader, ms) { FormFlattening = true };
-            file.Close();
-            reader.Close();
-
-            var buf = ms.ToArray();
-            var fs = new FileStream(urlfile, FileMode.Create, FileAccess.Write);
-            fs.Write(buf, 0, buf.Length);
-            fs.Flush();
-            fs.Close();
             return File(urlfile, "application/pdf", Url.Encode(filesname));
         }
 
@@ -1473,22 +1473,22 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     cell.Padding = 5;
                     pdfTalbe.AddCell(cell);
                 }
+                document.Add(pdfTalbe);
+                document.Close();
+                stream.Close();
+
+                iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(urlfile);
+                var ms = new MemoryStream();
+                var file = new iTextSharp.text.pdf.PdfStamper(reader, ms) { FormFlattening = true };
+                file.Close();
+                reader.Close();
+
+                var buf = ms.ToArray();
+                var fs = new FileStream(urlfile, FileMode.Create, FileAccess.Write);
+                fs.Write(buf, 0, buf.Length);
+                fs.Flush();
+                fs.Close();
             }
-            document.Add(pdfTalbe);
-            document.Close();
-            stream.Close();
-
-            iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(urlfile);
-            var ms = new MemoryStream();
-            var file = new iTextSharp.text.pdf.PdfStamper(reader, ms) { FormFlattening = true };
-            file.Close();
-            reader.Close();
-
-            var buf = ms.ToArray();
-            var fs = new FileStream(urlfile, FileMode.Create, FileAccess.Write);
-            fs.Write(buf, 0, buf.Length);
-            fs.Flush();
-            fs.Close();
             return File(urlfile, "application/pdf", Url.Encode(filesname));
 
         }
@@ -1758,22 +1758,22 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     cell.Padding = 5;
                     pdfTalbe.AddCell(cell);
                 }
+                document.Add(pdfTalbe);
+                document.Close();
+                stream.Close();
+
+                iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(urlfile);
+                var ms = new MemoryStream();
+                var file = new iTextSharp.text.pdf.PdfStamper(reader, ms) { FormFlattening = true };
+                file.Close();
+                reader.Close();
+
+                var buf = ms.ToArray();
+                var fs = new FileStream(urlfile, FileMode.Create, FileAccess.Write);
+                fs.Write(buf, 0, buf.Length);
+                fs.Flush();
+                fs.Close();
             }
-            document.Add(pdfTalbe);
-            document.Close();
-            stream.Close();
-
-            iTextSharp.text.pdf.PdfReader reader = new iTextSharp.text.pdf.PdfReader(urlfile);
-            var ms = new MemoryStream();
-            var file = new iTextSharp.text.pdf.PdfStamper(reader, ms) { FormFlattening = true };
-            file.Close();
-            reader.Close();
-
-            var buf = ms.ToArray();
-            var fs = new FileStream(urlfile, FileMode.Create, FileAccess.Write);
-            fs.Write(buf, 0, buf.Length);
-            fs.Flush();
-            fs.Close();
             return File(urlfile, "application/pdf", Url.Encode(filesname));
 
         }

@@ -826,13 +826,13 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                         table.AddCell(cell);
                     }
                     CMSLogger.CreateCMSDebugLog($"[{item.invoiceStart}]", CMSLogLevel.Debug, CMSLogType.CMS, SolutionType.Renvavex_Web, CMSGenericEventType.Research);
-                    cell = new PdfPCell(new Phrase($"{(item.invoiceStart == null || item.invoiceStart == "-1" ? "" : item.invoiceStart.ToString())}", columnFont));
+                    cell = new PdfPCell(new Phrase($"{(item.invoiceStart == null ? "" : item.invoiceStart.ToString())}", columnFont));
                     cell.HorizontalAlignment = Element.ALIGN_CENTER;
                     cell.VerticalAlignment = Element.ALIGN_MIDDLE;
                     cell.Padding = 5;
                     table.AddCell(cell);
 
-                    cell = new PdfPCell(new Phrase($"{(item.invoiceEnd == null || item.invoiceEnd == "-1" ? "" : item.invoiceEnd.ToString())}", columnFont));
+                    cell = new PdfPCell(new Phrase($"{(item.invoiceEnd == null ? "" : item.invoiceEnd.ToString())}", columnFont));
                     cell.HorizontalAlignment = Element.ALIGN_CENTER;
                     cell.VerticalAlignment = Element.ALIGN_MIDDLE;
                     cell.Padding = 5;
