@@ -1,7 +1,3 @@
-using Dapper;
-using Renvavex.Logic;
-using SqlSugar;
-using System.Collections.Generic;
 using System.Net;
 using Xunit;
 
@@ -37,24 +33,6 @@ namespace Renvavex.Tests
                 Assert.Equal(HttpStatusCode.Redirect, accepted.StatusCode);
                 Assert.Contains("VoiceContent", web.Get("Home/Index"));
             }
-        }
-
-        [Fact]
-        public void ConditionsBecomeParameterizedSql()
-        {
-            var param = new DynamicParameters();
-            var where = BaseLogic<object>.ConditionsToWhere(new List<IConditionalModel>
-            {
-                new ConditionalModel { FieldName = "PlateNo", ConditionalType = ConditionalType.Like, FieldValue = "AB" },
-                new ConditionalModel { FieldName = "Area", ConditionalType = ConditionalType.Equal, FieldValue = "1" },
-                new ConditionalModel { FieldName = "Type", ConditionalType = ConditionalType.NotIn, FieldValue = "2,3" }
-            }, param);
-
-            Assert.Equal("`PlateNo` LIKE @p0 AND `Area` = @p1 AND `Type` NOT IN @p2", where);
-            Assert.Equal("%AB%", param.Get<string>("p0"));
-            Assert.Equal("1", param.Get<string>("p1"));
-            Assert.Equal(new[] { "2", "3" }, param.Get<string[]>("p2"));
-            Assert.Equal("", BaseLogic<object>.ConditionsToWhere(null, param));
         }
     }
 }

@@ -29,14 +29,6 @@ namespace Renvavex.Utility.Operator
         {
             HttpContext.Current.Session[SessionKey] = model;
         }
-
-        /// <summary>
-        /// 退出: 清除操作员
-        /// </summary>
-        public void RemoveCurrent()
-        {
-            HttpContext.Current?.Session?.Remove(SessionKey);
-        }
     }
 
     /// <summary>
