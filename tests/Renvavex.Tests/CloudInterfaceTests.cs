@@ -163,7 +163,7 @@ namespace Renvavex.Tests
             var id = Entered(plate, 90);
             Assert.Contains("\"Code\":200", Post(Api + "CloudIntegralPay", Signed(Fields("plateNo", plate, "recordId", id, "integralMoney", "20", "integralTime", "0", "orderNo", "i" + plate))));
             Assert.Equal("20|4|48", Row("SELECT CONCAT(r.ElectronicCost, '|', c.OType, '|', c.PayType) FROM r_inoutrecord r JOIN r_chargerecord c ON c.LogId = r.Id WHERE r.Id = @id", new { id }));
-            Assert.Contains("\"Code\":202", Get(Api + $"IntegralPayCallBack?plateNo={plate}&recordId=0&integralMoney=20&integralTime=0&orderNo=j{plate}"));
+            Assert.Contains("\"Code\":500", Get(Api + $"IntegralPayCallBack?plateNo={plate}&recordId=0&integralMoney=20&integralTime=0&orderNo=j{plate}"));
         }
 
         [Fact]

@@ -114,6 +114,14 @@ namespace Renvavex.Logic.PRecord
         }
 
         /// <summary>
+        /// 移动支付 (云端推送): 同 MobilePayOperate
+        /// </summary>
+        public int MobilePayOperates(InOutRecord record, ChargeRecord charge, ChargeCustomRecord custom)
+        {
+            return MobilePayOperate(record, charge, custom);
+        }
+
+        /// <summary>
         /// 优惠券: 新增收费记录并修改出入记录
         /// </summary>
         public int MobileVouchersOperate(InOutRecord record, ChargeRecord charge, ChargeCustomRecord custom)

@@ -450,7 +450,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                             chrlg.TimeNum = 0;
                             chrlg.Num = 0;
                             chrlg.EquipmentNo = "System-Server";
-                            if (pcrdLogic.MobilePayOperate(mode, chrlg, null) > 0)
+                            if (pcrdLogic.MobilePayOperates(mode, chrlg, null) > 0)
                             {
                                 if (!string.IsNullOrEmpty(mode.OutPlate))
                                 {
@@ -1126,7 +1126,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                     InOutRecord mode = new InOutRecord();
 
                     mode = ilogc.GetOutRecord(recordId);
-                    if (mode != null && mode.Id != null)
+                    if (mode.Id != null)
                     {
                         double payamount = 0;
                         int ChargeRemark = (int)PayType.integralpay;
