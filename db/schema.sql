@@ -24,7 +24,7 @@ CREATE TABLE IF NOT EXISTS `p_channel` (
     `Id` INT NOT NULL AUTO_INCREMENT,
     `ChannelName` TEXT NULL,
     `InOutType` INT NULL,
-    `Area` TEXT NULL,
+    `Area` TEXT NOT NULL DEFAULT '',
     `Camera` INT NULL,
     `Led` INT NULL,
     `Control` INT NULL,
@@ -41,7 +41,7 @@ CREATE TABLE IF NOT EXISTS `p_channel` (
     `RecordSave` INT NULL,
     `Other` TEXT NULL,
     `FixCarRules` INT NULL,
-    `OpenHours` TEXT NULL,
+    `OpenHours` TEXT NOT NULL DEFAULT '00:00:00 - 00:00:00',
     `LoopService` INT NULL,
     `LPRCameraProxy` INT NULL,
     `LoopMode` INT NULL,
@@ -579,7 +579,7 @@ CREATE TABLE IF NOT EXISTS `r_inoutrecord` (
     `GardatiaStatus` INT NULL,
     `InChannelName` TEXT NULL,
     PRIMARY KEY (`PId`)
-) DEFAULT CHARSET=utf8mb4;
+) AUTO_INCREMENT=10000 DEFAULT CHARSET=utf8mb4; -- record ids (Id = PId) of 5 digits at least: pay order numbers take Id.Substring(1, 4)
 
 CREATE TABLE IF NOT EXISTS `r_licencerecoginelog` (
     `Id` VARCHAR(64) NOT NULL,
@@ -757,6 +757,8 @@ CREATE TABLE IF NOT EXISTS `r_DownloadRecord` (
     `UpateTime` DATETIME NULL,
     `Remark` TEXT NULL,
     `CarType` INT NULL,
+    `BeginTime` DATETIME AS (`TimeFrom`) VIRTUAL,
+    `EndTime` DATETIME AS (`TimeTo`) VIRTUAL,
     PRIMARY KEY (`Id`)
 ) DEFAULT CHARSET=utf8mb4;
 

@@ -158,11 +158,11 @@ namespace Renvavex.Logic
         }
 
         /// <summary>
-        /// 新增, 返回影响行数; 自增主键回写到实体
+        /// 新增, 返回影响行数; 为 null 的列取表的默认值; 自增主键回写到实体 (标为自增的非主键列照写: 表只有主键自增)
         /// </summary>
         public int Insert(T entity)
         {
-            var cols = Columns.Where(c => !c.Item3.IsIdentity).ToList();
+            var cols = Columns.Where(c => (c != Key || !c.Item3.IsIdentity) && c.Item1.GetValue(entity) != null).ToList();
             var param = new DynamicParameters();
             foreach (var c in cols)
             {

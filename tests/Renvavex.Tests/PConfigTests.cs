@@ -26,18 +26,18 @@ namespace Renvavex.Tests
         }
 
         /// <summary>
-        /// Saves through the Form page (antiforgery token) and returns the new row's key, found by keyWord in the list.
+        /// Saves through the form page (antiforgery token; ParkingArea's is its action form()) and returns the new row's key, found by keyWord in the list.
         /// </summary>
         private static string Add(WebSession web, string controller, Dictionary<string, string> fields, string keyWord, string key, string extra = "")
         {
-            Assert.Contains("\"state\":\"success\"", web.Post($"PConfig/{controller}/Form", fields, $"PConfig/{controller}/Form"));
+            Assert.Contains("\"state\":\"success\"", web.Post($"PConfig/{controller}/Form", fields, $"PConfig/{controller}/{(controller == "ParkingArea" ? "form" : "Form")}"));
             var list = web.Post($"PConfig/{controller}/Index", new Dictionary<string, string> { { "pageIndex", "1" }, { "pageSize", "50" }, { "keyWord", keyWord }, { "itemId", extra } });
             return Regex.Match(list, $"\"{key}\":\"(\\d+)\"").Groups[1].Value;
         }
 
         private static string Lane(WebSession web, string name, string inOutType, string area, string railing, string sr810, string caption = "0", string captionDevice = "0")
         {
-            return Add(web, "Channel", new Dictionary<string, string> { { "Id", "" }, { "ChannelName", name }, { "InOutType", inOutType }, { "Area", area }, { "OpenHours", "" },
+            return Add(web, "Channel", new Dictionary<string, string> { { "Id", "" }, { "ChannelName", name }, { "InOutType", inOutType }, { "Area", area }, { "OpenHours", "00:00:00 - 00:00:00" },
                 { "RailingMachine", railing }, { "RemoteControlProtocol", "2" }, { "SR810ID", sr810 }, { "CaptionMode", caption }, { "CaptionDeviceID", captionDevice } }, name, "Id");
         }
 
@@ -101,7 +101,7 @@ namespace Renvavex.Tests
             {
                 var name = "入口" + Mark();
                 var id = Lane(web, name, "1", "1", "5", "0");
-                Assert.Contains("\"state\":\"success\"", web.Post("PConfig/Channel/Form", new Dictionary<string, string> { { "Id", id }, { "ChannelName", name }, { "InOutType", "1" }, { "Area", "1" }, { "RailingMachine", "5" } }, "PConfig/Channel/Form"));
+                Assert.Contains("\"state\":\"success\"", web.Post("PConfig/Channel/Form", new Dictionary<string, string> { { "Id", id }, { "ChannelName", name }, { "InOutType", "1" }, { "Area", "1" }, { "OpenHours", "00:00:00 - 00:00:00" }, { "RailingMachine", "5" } }, "PConfig/Channel/Form"));
                 var loaded = web.Post("PConfig/Channel/GetForm", new Dictionary<string, string> { { "primaryKey", id } });
                 Assert.Contains("\"RailingMachine\":\"5\"", loaded);
                 Assert.Contains("\"OpenHours\":\"00:00:00 - 00:00:00\"", loaded);
@@ -241,7 +241,7 @@ namespace Renvavex.Tests
                 var name = "區" + Mark();
                 var id = Area(web, name + "x", "1");
                 Assert.Contains("\"state\":\"success\"", web.Post("PConfig/ParkingArea/Form", new Dictionary<string, string> { { "Id", id }, { "AreaName", name }, { "TotailNum", "30" }, { "FixedNum", "10" },
-                    { "TemporaryNum", "20" }, { "FRemainingNum", "10" }, { "TRemainingNum", "20" }, { "CalculationRules", "0" }, { "PresentRules", "0" }, { "VehicleType", "1" } }, "PConfig/ParkingArea/Form"));
+                    { "TemporaryNum", "20" }, { "FRemainingNum", "10" }, { "TRemainingNum", "20" }, { "CalculationRules", "0" }, { "PresentRules", "0" }, { "VehicleType", "1" } }, "PConfig/ParkingArea/form"));
                 Assert.Contains($"{{\"id\":\"{id}\",\"text\":\"{name}\"", web.Get("PConfig/ParkingArea/GetAreaList"));
                 var types = web.Get("PConfig/ParkingArea/GetVehicleType");
                 Assert.Single(Regex.Matches(types, "\"text\":\"警車\"").Cast<Match>());

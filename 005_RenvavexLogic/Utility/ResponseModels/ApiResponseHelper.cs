@@ -15,10 +15,26 @@ namespace Renvavex.Utility.ResponseModels
         /// </summary>
         public static HttpResponseMessage ToJson(object value)
         {
-            return new HttpResponseMessage(HttpStatusCode.OK)
+            return new JsonResponseMessage(JsonHelper.ToJson(value));
+        }
+
+        /// <summary>
+        /// JSON 响应; ToString() 为该 JSON (MVC 动作返回它时写出的内容)
+        /// </summary>
+        private class JsonResponseMessage : HttpResponseMessage
+        {
+            private readonly string json;
+
+            public JsonResponseMessage(string json) : base(HttpStatusCode.OK)
             {
-                Content = new StringContent(JsonHelper.ToJson(value), Encoding.UTF8, "application/json")
-            };
+                this.json = json;
+                Content = new StringContent(json, Encoding.UTF8, "application/json");
+            }
+
+            public override string ToString()
+            {
+                return json;
+            }
         }
     }
 }

@@ -184,7 +184,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                         par.Camera = item.Camera.ToString();
                         par.Computer = item.Computer.ToString();
                         par.Control = item.Control.ToString();
-                        par.Area = item.Area;
+                        par.Area = item.Area.ToString();
                         par.AuxiliaryCamera = item.BallotBoxes.ToString();
 
                         parlist.Add(par);

@@ -22,10 +22,6 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
 
                 foreach (var p in data)
                 {
-                    if (p.AutoSwitchLaneConfig != 1)
-                    {
-                        continue;
-                    }
                     var parts = p.OpenHours.Replace(" ", "").Split('-');
                     TimeSpan startTime = new TimeSpan();
                     TimeSpan endTime = new TimeSpan();

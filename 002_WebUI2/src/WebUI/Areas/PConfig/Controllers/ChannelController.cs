@@ -230,7 +230,7 @@ namespace Renvavex.WebUI.Areas.PConfig.Controllers
 
             model.DeviceId = JsonModel.JavaScriptSerializerToJson(dict);
 
-            if (string.IsNullOrEmpty(model.OpenHours))
+            if (model.OpenHours == string.Empty)
             {
                 model.OpenHours = "00:00:00 - 00:00:00";
             }
@@ -430,10 +430,7 @@ namespace Renvavex.WebUI.Areas.PConfig.Controllers
 
                         var msg = "命令已發送！";
 
-                        if (floorLockController.LockUpDownOperate(serialNumber.Split('-')[1], type == "1" ? "UP" : "DOWN", ref msg) != "200")
-                        {
-                            return Error(msg);
-                        }
+                        floorLockController.LockUpDownOperate(serialNumber.Split('-')[1], type == "1" ? "UP" : "DOWN", ref msg);
 
                         return Success(msg);
                     }
@@ -548,12 +545,12 @@ namespace Renvavex.WebUI.Areas.PConfig.Controllers
 
         public object GetLaneConfig()
         {
-            return Content(JsonHelper.ToJson(new
+            return ApiResponseHelper.ToJson(new
             {
                 Error = "error",
                 Message = "",
                 Data = "未知錯誤",
-            }));
+            });
         }
     }
 }

@@ -65,7 +65,7 @@ namespace Renvavex.WebUI.Areas.PConfig.Controllers
         public ActionResult form()
         {
 
-            return View("Form");
+            return View();
         }
 
 
