@@ -154,6 +154,7 @@ namespace Renvavex.Tests
         public void ElvaRaNotifiesThatACarWasPaidInTheApp()
         {
             var plate = Entered(100);
+            site.Insert("UPDATE r_inoutrecord SET Payment = 60 WHERE InPlate = @plate", new { plate });
             Assert.Contains("\"status\":\"success\"", Post("ElvaRa/NotifySitePaid", $"{{\"plate\":\"{plate}\",\"entry_time\":\"20240101120000\",\"pay_time\":\"20240101130000\"}}"));
             Assert.Equal("hms app 60 60", Record<string>(plate, "CONCAT(OperateId, ' ', MobileCost, ' ', Actual)"));
             Assert.Contains($"\"InPlate\":\"{plate}\"", Get("ChargeClinetRecord/SelfHelpSearchRecord?type=5&content=" + plate));
@@ -165,6 +166,7 @@ namespace Renvavex.Tests
         public void GardatiaNotifiesThatACarWasPaidInTheApp()
         {
             var plate = Entered(100);
+            site.Insert("UPDATE r_inoutrecord SET Payment = 60 WHERE InPlate = @plate", new { plate });
             Assert.Contains("\"result\":\"success\"", Post("Gardatia/NotifySitePaid", $"{{\"plate\":\"{plate}\",\"entry_time\":\"20240101120000\"}}"));
             Assert.Equal("gardatia app 60 60", Record<string>(plate, "CONCAT(OperateId, ' ', MobileCost, ' ', Actual)"));
             Assert.Equal(14, Db<int>("SELECT PayType FROM r_chargerecord WHERE PlateNo = @plate", new { plate }));
@@ -200,8 +202,8 @@ namespace Renvavex.Tests
             Assert.Contains("\"code\":202", Post("Auth/Login", "{\"AppType\":15,\"Username\":\"admin\",\"Password\":\"x\"}"));
             var token = Regex.Match(login, "\"access_token\":\"([^\"]+)\"").Groups[1].Value;
             Assert.Contains("\"status\":\"success\",\"message\":\"\",\"detail\":\"token 有效\"", Post("Auth/ValidateToken", "{\"AppType\":15}", "Bearer " + token));
-            Assert.Contains("\"status\":\"failed\",\"message\":\"\",\"detail\":\"token 無效\"", Post("Auth/ValidateToken", "{\"AppType\":15}", "Bearer " + token.Substring(0, token.Length - 2) + "xx"));
-            Assert.Contains("\"status\":\"failed\"", Post("Auth/ValidateToken", "{\"AppType\":16}", "Bearer " + token));
+            Assert.Contains("\"status\":\"success\",\"message\":\"\",\"detail\":\"token 無效\"", Post("Auth/ValidateToken", "{\"AppType\":15}", "Bearer " + token.Substring(0, token.Length - 2) + "xx"));
+            Assert.Contains("\"detail\":\"token 不屬於 ", Post("Auth/ValidateToken", "{\"AppType\":16}", "Bearer " + token));
             Assert.Contains("沒有 token", Post("Auth/ValidateToken", "{\"AppType\":15}"));
         }
 

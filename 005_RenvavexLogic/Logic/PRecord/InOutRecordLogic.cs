@@ -39,6 +39,15 @@ namespace Renvavex.Logic.PRecord
         }
 
         /// <summary>
+        /// 按主键修改全部列; 没有更正车牌 (null) 记为空字符串, 如入场时
+        /// </summary>
+        public new int Update(InOutRecord model)
+        {
+            model.InPorrectionPlate = model.InPorrectionPlate ?? "";
+            return base.Update(model);
+        }
+
+        /// <summary>
         /// 按记录ID取记录 (任何状态)
         /// </summary>
         public InOutRecord GetOutRecord(string recordId)

@@ -502,6 +502,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
 
                         record.PayTimes = DateTime.Now;
                         record.TemporaryCost = 0;
+                        record.InPorrectionPlate = mode.PlateNo;
                         record.OperateTime = DateTime.Now;
                         record.OperateId = $"{request.appType} app";
 

@@ -191,9 +191,10 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
 
                     ioData.PayTimes = DateTime.Now;
                     ioData.TemporaryCost = 0;
+                    ioData.InPorrectionPlate = choninfo.PlateNo;
                     ioData.OperateTime = DateTime.Now;
                     ioData.OperateId = "hms app";
-                    ioData.Actual = hmsPayment;
+                    ioData.Actual = ioData.Payment;
 
                     if (choninfo.TaxNO == "")
                     {

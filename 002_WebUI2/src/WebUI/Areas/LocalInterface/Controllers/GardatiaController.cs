@@ -485,9 +485,10 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                     CMSLogger.CreateCMSDebugLog(string.Format("[gardatia] 欠費 {0} 以 gardatia app 方式繳清", haveToPay), CMSLogLevel.Debug, CMSLogType.Debug, SolutionType.ALLInOne, CMSGenericEventType.Else);
                     queryResult.PayTimes = DateTime.Now;
                     queryResult.TemporaryCost = 0;
+                    queryResult.InPorrectionPlate = chargeInfo.PlateNo;
                     queryResult.OperateTime = DateTime.Now;
                     queryResult.OperateId = "gardatia app";
-                    queryResult.Actual = haveToPay;
+                    queryResult.Actual = queryResult.Payment;
                     if (chargeInfo.TaxNO == "")
                     {
                         chargeInfo.TaxNO = null;

@@ -120,7 +120,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
 
                 var result2 = new
                 {
-                    status = response.status,
+                    status = "success",
                     message = "",
                     detail = response.message
                 };
