@@ -49,10 +49,12 @@ namespace Renvavex.Logic.FCar
         }
 
         /// <summary>
-        /// 新增续费并修改车辆有效期
+        /// 新增续费并修改车辆有效期: 续费属于该车, 车辆有效期至续费的截止时间
         /// </summary>
         public int Insert(Careffectivelog log, ParkingFixCar car)
         {
+            log.IId = car.Id;
+            car.EndTime = log.Etime;
             int rows = Insert(log);
             return rows > 0 ? new ParkingCarLogic().Update(car) : rows;
         }

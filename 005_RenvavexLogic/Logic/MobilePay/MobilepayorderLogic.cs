@@ -10,11 +10,11 @@ namespace Renvavex.Logic.MobilePay
     public class MobilepayorderLogic : BaseLogic<Mobilepayorder>
     {
         /// <summary>
-        /// 按支付订单号取订单, 无则 null
+        /// 按支付订单号或平台交易号 (台北 Pay 的 TransNO, 存于 PlatformNum) 取订单, 无则 null
         /// </summary>
         public Mobilepayorder GetPayOrderRecord(string payOrderNum)
         {
-            return Query("PayOrderNum = @payOrderNum", new { payOrderNum }).FirstOrDefault();
+            return Query("PayOrderNum = @payOrderNum OR PlatformNum = @payOrderNum", new { payOrderNum }).FirstOrDefault();
         }
 
         /// <summary>

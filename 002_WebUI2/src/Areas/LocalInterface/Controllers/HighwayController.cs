@@ -826,9 +826,6 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                                     CareffectiveLogic ca_Log = new CareffectiveLogic();
                                     if (ca_Log.GetCareffectivelog(fixModel.Id, ReserveStart, ReserveEnd) == null)
                                     {
-                                        Model.IId = fixModel.Id;
-                                        fixModel.BeginTime = ReserveStart;
-                                        fixModel.EndTime = ReserveEnd;
                                         ca_Log.Insert(Model, fixModel);
                                     }
 

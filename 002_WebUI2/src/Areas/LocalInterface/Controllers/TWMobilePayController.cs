@@ -253,7 +253,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                         Resultinfo.StatusCode = 0;
                         Resultinfo.ParkID = Convert.ToInt32(ParkId);
 
-                        Resultinfo.CustomNo = DateTime.Now.ToString("yyyyMMddHHmmssfff") + result.data.recordId.PadLeft(5, '0').Substring(1, 4);
+                        Resultinfo.CustomNo = DateTime.Now.ToString("yyyyMMddHHmmssfff") + result.data.recordId.Substring(1, 4);
                         Resultinfo.Amount = Convert.ToInt32(result.data.payable);
                         Resultinfo.EntryTime = Convert.ToDateTime(result.data.inTime).ToString("yyyyMMddHHmmss");
                         Resultinfo.ParkingMins = result.data.serviceDuration;
@@ -371,7 +371,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
             try
             {
                 MyLog.WriteLog.WriteLogMessage("平台支付扣款请求:" + JsonModel.Serialize(model));
-                string PayOrderNum = model.CustomNo;
+                string PayOrderNum = model.TransNO;
                 string RecordId = model.CustomNo;
 
                 //同步平台扣款
@@ -421,7 +421,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                 model.GoodsDescribe = plateNo;
                 model.OpenID = string.Empty;
                 model.PayMoney = Convert.ToDecimal(payMoney);
-                model.PayOrderNum = DateTime.Now.ToString("yyyyMMddHHmmssfff") + recordId.PadLeft(5, '0').Substring(1, 4);
+                model.PayOrderNum = DateTime.Now.ToString("yyyyMMddHHmmssfff") + recordId.Substring(1, 4);
                 model.PlatformNum = string.Empty;
                 model.PayChannel = (int)PayChannel.Twpay;
                 model.PayType = (int)PayType.Twpay;

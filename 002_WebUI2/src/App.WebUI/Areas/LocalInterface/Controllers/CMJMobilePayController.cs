@@ -258,7 +258,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                     GoodsDescribe = record.InPlate,
                     OpenID = string.Empty,
                     PayMoney = Convert.ToDecimal(amount),
-                    PayOrderNum = DateTime.Now.ToString("yyyyMMddHHmmssfff") + record.Id.PadLeft(5, '0').Substring(1, 4),
+                    PayOrderNum = DateTime.Now.ToString("yyyyMMddHHmmssfff") + record.Id.Substring(1, 4),
                     PlatformNum = string.Empty,
                     PayChannel = 3,
                     PayType = (int)PayType.CMJ,

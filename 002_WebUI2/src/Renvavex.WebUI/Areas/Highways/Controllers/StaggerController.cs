@@ -48,11 +48,11 @@ namespace Renvavex.WebUI.Areas.Highways.Controllers
             }
             if (Btime != string.Empty)
             {
-                sb.Append(string.Format(" and TimeTo>='{0}'", SqlValue(Btime)));
+                sb.Append(string.Format(" and EndTime>='{0}'", SqlValue(Btime)));
             }
             if (Etime != string.Empty)
             {
-                sb.Append(string.Format(" and TimeFrom<'{0}'", SqlValue(Etime)));
+                sb.Append(string.Format(" and BeginTime<'{0}'", SqlValue(Etime)));
             }
             Session["StaggerSearcher"] = sb.ToString();
             List<DownloadRecord> reservationList = dll.GetList(pageIndex, pageSize, ref totalsize, sb.ToString());
