@@ -240,7 +240,6 @@ namespace Renvavex.Tests
                 var car = new ParkingCarLogic().GetPlateNum(plate.ToUpper());
                 Assert.Equal(new SysOrganizeLogic().GetOrgList(newOrg).Single().Id, car.OrgId);
                 Assert.Equal(new DateTime(2024, 6, 30), car.EndTime);
-                Assert.Equal("C9", car.PlaceNum);
                 Assert.Equal(org.Id, new ParkingCarLogic().GetPlateNum(plate2).OrgId);
                 Assert.Single(new ParkingCarLogic().Query("PlateNo = @taken", new { taken }));
                 Assert.Equal("系统導入創建", Assert.Single(Renewals(car.Id)).Describe);

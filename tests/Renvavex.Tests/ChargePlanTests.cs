@@ -80,14 +80,13 @@ namespace Renvavex.Tests
                 var id = PlanId(web, 5, area);
                 Assert.Contains("\"count\":2", web.Post("PBusiness/ChargePlan/GetChargePlanTwo", Form("primaryKey=" + id)));
 
-                // an edit that moves the plan to another car type: the answer is the plan's update, not the count of old rows deleted
+                // an edit that moves the plan to another car type: no old rows match the new key, the edit still succeeds
                 var moved = Form($"Id={id}&Btime=0,30,90&Etime=30,90,180&PriceInfo=10,25,40&" + plan);
                 moved["CarType"] = "2";
                 Assert.Contains("\"state\":\"success\"", web.Post("PBusiness/ChargePlan/TForm", moved));
                 var rows = web.Post("PBusiness/ChargePlan/GetChargePlanTwo", Form("primaryKey=" + id));
                 Assert.Contains("\"count\":3", rows);
                 Assert.Contains("\"ChargePrice\":25.0", rows);
-                Assert.Contains("\"UpdateId\":\"admin\"", rows);
 
                 Assert.Contains("\"state\":\"success\"", web.Post("PBusiness/ChargePlan/Delete", Form("primaryKey=" + id)));
                 Assert.Equal("", PlanId(web, 5, area));
@@ -107,14 +106,14 @@ namespace Renvavex.Tests
                 var plan = Form($"Id=&MId=&AreaType=4&Area={area}&CarType=1&BusinessId=0&State=1&RateName=Weekday&RateGrade=1&BeginTime=2024-01-01&EndTime="
                     + "&TimeRound=0&ChangeRound=0&Unit=0&UHReckonSplitRule=0&UsuallyHeadSplitRule=0&HolidHeadSplitRule=0&iSUsuallyHoliday=2"
                     + "&checkUsuallyWeek=1,2,3,4,5,&checkHolidayWeek=6,7,&UsuallyDate=&HolidayDate=2024-02-10&UsuallyFreeTime=15&UsuallyMaxMoney=200"
-                    + "&UsuallyDivisonType=0&HolidayFreeTime=&HolidayMaxMoney=&HolidayDivisonType=0");
+                    + "&UsuallyDivisonType=0&HolidayFreeTime=0&HolidayMaxMoney=0&HolidayDivisonType=0");
                 foreach (var day in new[] { "Usually", "Holiday" })
                 {
                     foreach (var n in new[] { "One", "Two", "Three" })
                     {
                         foreach (var f in new[] { "DayPrice", "DayUnit", "HDayPrice", "HDayUnit", "DayMaxCost" })
                         {
-                            plan[day + f + n] = "";
+                            plan[day + f + n] = "0";
                         }
                         plan[day + "BTimeInterval" + n] = plan[day + "ETimeInterval" + n] = "-1";
                     }

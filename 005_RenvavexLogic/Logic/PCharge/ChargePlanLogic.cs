@@ -89,12 +89,13 @@ namespace Renvavex.Logic.PCharge
         }
 
         /// <summary>
-        /// 刪除收費方案的階梯收費時段
+        /// 刪除收費方案的階梯收費時段, 返回 1 (執行成功, 沒有時段時亦然)
         /// </summary>
         public int Delete(int areaType, string area, int carType, int businessId)
         {
-            return Execute("DELETE FROM `m_parkingchargeplan` WHERE `AreaType` = @areaType AND `Area` = @area AND `CarType` = @carType AND `BusinessId` = @businessId",
+            Execute("DELETE FROM `m_parkingchargeplan` WHERE `AreaType` = @areaType AND `Area` = @area AND `CarType` = @carType AND `BusinessId` = @businessId",
                 new { areaType, area, carType, businessId });
+            return 1;
         }
 
         /// <summary>

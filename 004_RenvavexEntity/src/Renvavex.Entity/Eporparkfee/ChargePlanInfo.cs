@@ -12,7 +12,7 @@ namespace Renvavex.Entity.PCharge
         /// <summary>
         /// 计费标准节点ID
         /// </summary>
-        [SugarColumn(ColumnName = "Id", IsPrimaryKey = true, IsIdentity = true)]
+        [SugarColumn(ColumnName = "Id", IsPrimaryKey = true)]
         public int Id { get; set; }
         /// <summary>
         /// m标识ID

@@ -12,7 +12,7 @@ namespace Renvavex.Entity.PCharge
         /// <summary>
         /// Id
         /// </summary>
-        [SugarColumn(ColumnName = "PID", IsPrimaryKey = true, IsIdentity = true)]
+        [SugarColumn(ColumnName = "PID", IsPrimaryKey = true)]
         public int PID { get; set; }
         /// <summary>
         /// MID

@@ -606,8 +606,8 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             if (Btime == string.Empty && Etime == string.Empty)
             {
                 var topDatetime = DateTime.Now.AddDays(1 - DateTime.Now.Day).Date;
-                Btime = topDatetime.ToString("yyyy-MM-dd HH:mm:ss");
-                Etime = topDatetime.AddMonths(1).AddSeconds(-1).ToString("yyyy-MM-dd HH:mm:ss");
+                Btime = topDatetime.ToString();
+                Etime = topDatetime.AddMonths(1).AddSeconds(-1).ToString();
             }
             StringBuilder pars = new StringBuilder();
             pars.Append(" 1=1 and BlackWhite=1 and ISShow=1 and B.Describe!='系統預設創建' and BusinessType!=7");

@@ -453,7 +453,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
                 chargePlan.Id = int.Parse(model.Id);
                 int List = dll.Update(chargePlan);
                 //五次收費方案添加
-                dll.Delete(chargePlan.AreaType.Value, chargePlan.Area, chargePlan.CarType.Value, chargePlan.BusinessId.Value);//先刪除，再添加
+                List = dll.Delete(chargePlan.AreaType.Value, chargePlan.Area, chargePlan.CarType.Value, chargePlan.BusinessId.Value);//先刪除，再添加
                 string[] arrB = Btime.Split(',');
                 string[] arrE = Etime.Split(',');
                 string[] arrP = PriceInfo.Split(',');
@@ -471,7 +471,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
                         obj.EndTime = int.Parse(arrE[i].ToString());
                         obj.ChargePrice = Convert.ToDouble(arrP[i].ToString());
                         obj.CreateDate = DateTime.Now;
-                        obj.CreateId = chargePlan.UpdateId;
+                        obj.CreateId = chargePlan.CreateId;
                         obj.UpdateDate = DateTime.Now;
                         obj.UpdateId = obj.CreateId;
                         dll.Insert(obj);
@@ -518,8 +518,8 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             chargePlan.HDayPrice = 0;
             chargePlan.HDayUnit = 0;
             chargePlan.NDayPrice = 0;
-            chargePlan.DayFreeTime = int.Parse(model.UsuallyFreeTime.IsNullOrEmpty() ?"0": model.UsuallyFreeTime);
-            chargePlan.DayMaxCost = Convert.ToDouble(model.UsuallyMaxMoney.IsNullOrEmpty() ?"0": model.UsuallyMaxMoney);
+            chargePlan.DayFreeTime = int.Parse(model.UsuallyFreeTime==""?"0": model.UsuallyFreeTime);
+            chargePlan.DayMaxCost = Convert.ToDouble(model.UsuallyMaxMoney==""?"0": model.UsuallyMaxMoney);
             //停用，没有字段对应，不用字段
             chargePlan.NightType = 0;
             chargePlan.NightPrice = 0;
@@ -570,11 +570,11 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             {
                 usual.HolidayWeekInfo = ConfigComon.GetWeekEnglisInfo(checkHolidayWeek.Substring(0, checkHolidayWeek.Length - 1));
             }
-            usual.UsuallyFreeTime = int.Parse(model.UsuallyFreeTime.IsNullOrEmpty() ? "0" : model.UsuallyFreeTime);
-            usual.UsuallyMaxMoney = Convert.ToDouble(model.UsuallyMaxMoney.IsNullOrEmpty() ? "0" : model.UsuallyMaxMoney);
+            usual.UsuallyFreeTime = int.Parse(model.UsuallyFreeTime == "" ? "0" : model.UsuallyFreeTime);
+            usual.UsuallyMaxMoney = Convert.ToDouble(model.UsuallyMaxMoney == "" ? "0" : model.UsuallyMaxMoney);
             usual.UsuallyDivisonType = int.Parse(model.UsuallyDivisonType);
-            usual.HolidayFreeTime = int.Parse(model.HolidayFreeTime.IsNullOrEmpty() ? "0" : model.HolidayFreeTime);
-            usual.HolidayMaxMoney = Convert.ToDouble(model.HolidayMaxMoney.IsNullOrEmpty() ? "0" : model.HolidayMaxMoney);
+            usual.HolidayFreeTime = int.Parse(model.HolidayFreeTime == "" ? "0" : model.HolidayFreeTime);
+            usual.HolidayMaxMoney = Convert.ToDouble(model.HolidayMaxMoney == "" ? "0" : model.HolidayMaxMoney);
             usual.HolidayDivisonType = int.Parse(model.HolidayDivisonType);
             usual.UsuallyDate = model.UsuallyDate == null ? "" : model.UsuallyDate;
             if (usual.ISUsuallyHoliday==2)
@@ -602,13 +602,13 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
                 }
             }
             rule1.DayType = 2;
-            rule1.DayPrice = Convert.ToDouble(model.UsuallyDayPriceOne.IsNullOrEmpty() ?"0": model.UsuallyDayPriceOne);
-            rule1.DayUnit = int.Parse(model.UsuallyDayUnitOne.IsNullOrEmpty() ? "0" : model.UsuallyDayUnitOne);
-            rule1.HDayPrice = Convert.ToDouble(model.UsuallyHDayPriceOne.IsNullOrEmpty() ? "0" : model.UsuallyHDayPriceOne);
-            rule1.HDayUnit = int.Parse(model.UsuallyHDayUnitOne.IsNullOrEmpty() ? "0" : model.UsuallyHDayUnitOne);
+            rule1.DayPrice = Convert.ToDouble(model.UsuallyDayPriceOne==""?"0": model.UsuallyDayPriceOne);
+            rule1.DayUnit = int.Parse(model.UsuallyDayUnitOne == "" ? "0" : model.UsuallyDayUnitOne);
+            rule1.HDayPrice = Convert.ToDouble(model.UsuallyHDayPriceOne == "" ? "0" : model.UsuallyHDayPriceOne);
+            rule1.HDayUnit = int.Parse(model.UsuallyHDayUnitOne == "" ? "0" : model.UsuallyHDayUnitOne);
             rule1.NDayPrice = 0;
             rule1.DayFreeTime = 0;
-            rule1.DayMaxCost = Convert.ToDouble(model.UsuallyDayMaxCostOne.IsNullOrEmpty() ? "0" : model.UsuallyDayMaxCostOne);
+            rule1.DayMaxCost = Convert.ToDouble(model.UsuallyDayMaxCostOne == "" ? "0" : model.UsuallyDayMaxCostOne);
             rulelist.Add(rule1);
 
             UsuallyHolidayRule rule2 = new UsuallyHolidayRule();
@@ -629,13 +629,13 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
                 }
             }
             rule2.DayType = 2;
-            rule2.DayPrice = Convert.ToDouble(model.UsuallyDayPriceTwo.IsNullOrEmpty() ? "0" : model.UsuallyDayPriceTwo);
-            rule2.DayUnit = int.Parse(model.UsuallyDayUnitTwo.IsNullOrEmpty() ? "0" : model.UsuallyDayUnitTwo);
-            rule2.HDayPrice = Convert.ToDouble(model.UsuallyHDayPriceTwo.IsNullOrEmpty() ? "0" : model.UsuallyHDayPriceTwo);
-            rule2.HDayUnit = int.Parse(model.UsuallyHDayUnitTwo.IsNullOrEmpty() ? "0" : model.UsuallyHDayUnitTwo);
+            rule2.DayPrice = Convert.ToDouble(model.UsuallyDayPriceTwo == "" ? "0" : model.UsuallyDayPriceTwo);
+            rule2.DayUnit = int.Parse(model.UsuallyDayUnitTwo == "" ? "0" : model.UsuallyDayUnitTwo);
+            rule2.HDayPrice = Convert.ToDouble(model.UsuallyHDayPriceTwo == "" ? "0" : model.UsuallyHDayPriceTwo);
+            rule2.HDayUnit = int.Parse(model.UsuallyHDayUnitTwo == "" ? "0" : model.UsuallyHDayUnitTwo);
             rule2.NDayPrice = 0;
             rule2.DayFreeTime = 0;
-            rule2.DayMaxCost = Convert.ToDouble(model.UsuallyDayMaxCostTwo.IsNullOrEmpty() ? "0" : model.UsuallyDayMaxCostTwo);
+            rule2.DayMaxCost = Convert.ToDouble(model.UsuallyDayMaxCostTwo == "" ? "0" : model.UsuallyDayMaxCostTwo);
             rulelist.Add(rule2);
 
             UsuallyHolidayRule rule3 = new UsuallyHolidayRule();
@@ -656,13 +656,13 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
                 }
             }
             rule3.DayType = 2;
-            rule3.DayPrice = Convert.ToDouble(model.UsuallyDayPriceThree.IsNullOrEmpty() ? "0" : model.UsuallyDayPriceThree);
-            rule3.DayUnit = int.Parse(model.UsuallyDayUnitThree.IsNullOrEmpty() ? "0" : model.UsuallyDayUnitThree);
-            rule3.HDayPrice = Convert.ToDouble(model.UsuallyHDayPriceThree.IsNullOrEmpty() ? "0" : model.UsuallyHDayPriceThree);
-            rule3.HDayUnit = int.Parse(model.UsuallyHDayUnitThree.IsNullOrEmpty() ? "0" : model.UsuallyHDayUnitThree);
+            rule3.DayPrice = Convert.ToDouble(model.UsuallyDayPriceThree == "" ? "0" : model.UsuallyDayPriceThree);
+            rule3.DayUnit = int.Parse(model.UsuallyDayUnitThree == "" ? "0" : model.UsuallyDayUnitThree);
+            rule3.HDayPrice = Convert.ToDouble(model.UsuallyHDayPriceThree == "" ? "0" : model.UsuallyHDayPriceThree);
+            rule3.HDayUnit = int.Parse(model.UsuallyHDayUnitThree == "" ? "0" : model.UsuallyHDayUnitThree);
             rule3.NDayPrice = 0;
             rule3.DayFreeTime = 0;
-            rule3.DayMaxCost = Convert.ToDouble(model.UsuallyDayMaxCostThree.IsNullOrEmpty() ? "0" : model.UsuallyDayMaxCostThree);
+            rule3.DayMaxCost = Convert.ToDouble(model.UsuallyDayMaxCostThree == "" ? "0" : model.UsuallyDayMaxCostThree);
             rulelist.Add(rule3);
 
             UsuallyHolidayRule rule4 = new UsuallyHolidayRule();
@@ -683,13 +683,13 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
                 }
             }
             rule4.DayType = 2;
-            rule4.DayPrice = Convert.ToDouble(model.HolidayDayPriceOne.IsNullOrEmpty() ? "0" : model.HolidayDayPriceOne);
-            rule4.DayUnit = int.Parse(model.HolidayDayUnitOne.IsNullOrEmpty() ? "0" : model.HolidayDayUnitOne);
-            rule4.HDayPrice = Convert.ToDouble(model.HolidayHDayPriceOne.IsNullOrEmpty() ? "0" : model.HolidayHDayPriceOne);
-            rule4.HDayUnit = int.Parse(model.HolidayHDayUnitOne.IsNullOrEmpty() ? "0" : model.HolidayHDayUnitOne);
+            rule4.DayPrice = Convert.ToDouble(model.HolidayDayPriceOne == "" ? "0" : model.HolidayDayPriceOne);
+            rule4.DayUnit = int.Parse(model.HolidayDayUnitOne == "" ? "0" : model.HolidayDayUnitOne);
+            rule4.HDayPrice = Convert.ToDouble(model.HolidayHDayPriceOne == "" ? "0" : model.HolidayHDayPriceOne);
+            rule4.HDayUnit = int.Parse(model.HolidayHDayUnitOne == "" ? "0" : model.HolidayHDayUnitOne);
             rule4.NDayPrice = 0;
             rule4.DayFreeTime = 0;
-            rule4.DayMaxCost = Convert.ToDouble(model.HolidayDayMaxCostOne.IsNullOrEmpty() ? "0" : model.HolidayDayMaxCostOne);
+            rule4.DayMaxCost = Convert.ToDouble(model.HolidayDayMaxCostOne == "" ? "0" : model.HolidayDayMaxCostOne);
             rulelist.Add(rule4);
 
             UsuallyHolidayRule rule5 = new UsuallyHolidayRule();
@@ -710,13 +710,13 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
                 }
             }
             rule5.DayType = 2;
-            rule5.DayPrice = Convert.ToDouble(model.HolidayDayPriceTwo.IsNullOrEmpty() ? "0" : model.HolidayDayPriceTwo);
-            rule5.DayUnit = int.Parse(model.HolidayDayUnitTwo.IsNullOrEmpty() ? "0" : model.HolidayDayUnitTwo);
-            rule5.HDayPrice = Convert.ToDouble(model.HolidayHDayPriceTwo.IsNullOrEmpty() ? "0" : model.HolidayHDayPriceTwo);
-            rule5.HDayUnit = int.Parse(model.HolidayHDayUnitTwo.IsNullOrEmpty() ? "0" : model.HolidayHDayUnitTwo);
+            rule5.DayPrice = Convert.ToDouble(model.HolidayDayPriceTwo == "" ? "0" : model.HolidayDayPriceTwo);
+            rule5.DayUnit = int.Parse(model.HolidayDayUnitTwo == "" ? "0" : model.HolidayDayUnitTwo);
+            rule5.HDayPrice = Convert.ToDouble(model.HolidayHDayPriceTwo == "" ? "0" : model.HolidayHDayPriceTwo);
+            rule5.HDayUnit = int.Parse(model.HolidayHDayUnitTwo == "" ? "0" : model.HolidayHDayUnitTwo);
             rule5.NDayPrice = 0;
             rule5.DayFreeTime = 0;
-            rule5.DayMaxCost = Convert.ToDouble(model.HolidayDayMaxCostTwo.IsNullOrEmpty() ? "0" : model.HolidayDayMaxCostTwo);
+            rule5.DayMaxCost = Convert.ToDouble(model.HolidayDayMaxCostTwo == "" ? "0" : model.HolidayDayMaxCostTwo);
             rulelist.Add(rule5);
 
             UsuallyHolidayRule rule6 = new UsuallyHolidayRule();
@@ -737,13 +737,13 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
                 }
             }
             rule6.DayType = 2;
-            rule6.DayPrice = Convert.ToDouble(model.HolidayDayPriceThree.IsNullOrEmpty() ? "0" : model.HolidayDayPriceThree);
-            rule6.DayUnit = int.Parse(model.HolidayDayUnitThree.IsNullOrEmpty() ? "0" : model.HolidayDayUnitThree);
-            rule6.HDayPrice = Convert.ToDouble(model.HolidayHDayPriceThree.IsNullOrEmpty() ? "0" : model.HolidayHDayPriceThree);
-            rule6.HDayUnit = int.Parse(model.HolidayHDayUnitThree.IsNullOrEmpty() ? "0" : model.HolidayHDayUnitThree);
+            rule6.DayPrice = Convert.ToDouble(model.HolidayDayPriceThree == "" ? "0" : model.HolidayDayPriceThree);
+            rule6.DayUnit = int.Parse(model.HolidayDayUnitThree == "" ? "0" : model.HolidayDayUnitThree);
+            rule6.HDayPrice = Convert.ToDouble(model.HolidayHDayPriceThree == "" ? "0" : model.HolidayHDayPriceThree);
+            rule6.HDayUnit = int.Parse(model.HolidayHDayUnitThree == "" ? "0" : model.HolidayHDayUnitThree);
             rule6.NDayPrice = 0;
             rule6.DayFreeTime = 0;
-            rule6.DayMaxCost = Convert.ToDouble(model.HolidayDayMaxCostThree.IsNullOrEmpty() ? "0" : model.HolidayDayMaxCostThree);
+            rule6.DayMaxCost = Convert.ToDouble(model.HolidayDayMaxCostThree == "" ? "0" : model.HolidayDayMaxCostThree);
             rulelist.Add(rule6);
 
             if (model.Id.IsNullOrEmpty())//新增

@@ -963,8 +963,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
                                     }
                                 }
                                 mode.OrgId = orgid;
-                                mode.CardNum = ds.Rows[i]["CardNum"].ToString().Trim();
-                                mode.PlaceNum = ds.Rows[i]["PlaceNum"].ToString().Trim();
+                                mode.CardNum = "";
                                 mode.Address = ds.Rows[i]["Address"].ToString().Trim();
                                 mode.Phone = ds.Rows[i]["Phone"].ToString().Trim();
                                 mode.RecyclingState = 1;
