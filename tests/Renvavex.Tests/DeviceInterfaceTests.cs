@@ -74,9 +74,9 @@ namespace Renvavex.Tests
             }
         }
 
-        private static string Plate(string ip, string serial, string plate, string more = "")
+        private static string Plate(string ip, string serial, string plate, string more = "", string plateMore = "")
         {
-            return $"{{{more}\"AlarmInfoPlate\":{{\"ipaddr\":\"{ip}\",\"serialno\":\"{serial}\",\"deviceName\":\"cam1\",\"result\":{{\"PlateResult\":{{\"license\":\"{plate}\",\"triggerType\":8,\"type\":1,\"colorType\":0,\"confidence\":90,"
+            return $"{{{more}\"AlarmInfoPlate\":{{\"ipaddr\":\"{ip}\",\"serialno\":\"{serial}\",\"deviceName\":\"cam1\",\"result\":{{\"PlateResult\":{{{plateMore}\"license\":\"{plate}\",\"triggerType\":8,\"type\":1,\"colorType\":0,\"confidence\":90,"
                 + $"\"imageFile\":\"{Jpeg(640, 360)}\",\"location\":{{\"RECT\":{{\"left\":100,\"top\":100,\"right\":340,\"bottom\":190}}}}}}}}}}}}";
         }
 
@@ -100,10 +100,12 @@ namespace Renvavex.Tests
         }
 
         [Fact]
-        public void NeurelliCameraKeepsAPlateSentWithoutItsPlateImage()
+        public void NeurelliCameraRecordsThePlateWithItsPlateImage()
         {
             var lane = Lane(1, Area(), ",Camera|,@camera", new { camera = Device(2, "NR" + tag + "-cam1", "127.0.0.41") });
-            Assert.Contains("\"info\":\"ok\"", Api("NRCamera/SIOIdentify", Plate("127.0.0.41", "NR" + tag, "N" + tag, "\"Model\":\"Neurelli\",")));
+            var fragment = Jpeg(120, 40);
+            Assert.Contains("\"info\":\"ok\"", Api("NRCamera/SIOIdentify", Plate("127.0.0.41", "NR" + tag, "N" + tag, "\"Model\":\"Neurelli\",",
+                $"\"imageFragmentFile\":\"{fragment}\",\"imageFragmentFileLen\":{fragment.Length},")));
             Assert.Equal("N" + tag, Db<string>("SELECT InPlate FROM r_inoutrecord WHERE InNum = @lane", new { lane }));
         }
 

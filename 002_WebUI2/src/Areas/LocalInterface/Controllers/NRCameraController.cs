@@ -124,10 +124,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                 else
                 {
                     imgfilePath = UtilCommon.InOutImgSmaller(ImgFullName + ImgName, "無", ImgFullName);
-                    if (PlateResult.license.Contains('无'))
-                    {
-                        PlateResult.license = "無牌車";
-                    }
+                    PlateResult.license = "無牌車";
                 }
             }
 

@@ -1210,8 +1210,6 @@ public class ChargeClinetRecordController : ApiController
                 if (mode.PayTimes.ToString() != "")
                     model.PayTime = mode.PayTimes.Value.ToString("yyyy-MM-dd HH:mm:ss").Replace('/', '-');
             model.State = mode.State.Value;
-            model.SharedLogo = mode.SharedLogo ?? 0;
-            model.FreeLogo = mode.FreeLogo ?? 0;
             if (mode.ChargingTime != null)
                 model.ChargingTime = mode.ChargingTime.Value.ToString("yyyy-MM-dd HH:mm:ss").Replace('/', '-');
         }
