@@ -42,7 +42,23 @@ sleep 1
 nohup mono stubs/Hosts/bin/Debug/net48/Hosts.exe >"$RUN/hosts.log" 2>&1 &
 echo $! >"$RUN/hosts.pid"
 export MONO_IOMAP=all
-nohup fastcgi-mono-server4 /applications=/:"$ROOT/002_WebUI2" /socket=tcp:127.0.0.1:"$FCGI_PORT" >"$RUN/fastcgi.log" 2>&1 &
+# the worker is started again when it ends (an unhandled exception on any thread ends it), as IIS starts a new one;
+# TERM to this loop (fastcgi.pid) ends the worker and the loop
+keep_worker() {
+    set +eu
+    trap '' HUP
+    trap 'kill $w 2>/dev/null; wait $w; exit' TERM
+    while :; do
+        fastcgi-mono-server4 /applications=/:"$ROOT/002_WebUI2" /socket=tcp:127.0.0.1:"$FCGI_PORT" >>"$RUN/fastcgi.log" 2>&1 &
+        w=$!
+        wait $w
+        rc=$?
+        echo "$(date '+%F %T') fastcgi-mono-server4 ended ($rc), starting it again" >>"$RUN/fastcgi.log"
+        sleep 2
+    done
+}
+: >"$RUN/fastcgi.log"
+keep_worker </dev/null >/dev/null 2>&1 &
 echo $! >"$RUN/fastcgi.pid"
 sed -e "s|@ROOT@|$ROOT|g" -e "s|@PORT@|$PORT|g" -e "s|@FCGI_PORT@|$FCGI_PORT|g" -e "s|@RUN@|$RUN|g" deploy/nginx.conf >"$RUN/nginx.conf"
 nginx -c "$RUN/nginx.conf"
