@@ -23,22 +23,16 @@ namespace Renvavex.Service
             invoiceRecordTimer.Elapsed += OnTimedEvent;
             invoiceRecordTimer.AutoReset = true;
             invoiceRecordTimer.Enabled = true;
-            invoiceRecordTimer.Stop();
-            invoiceRecordTimer.Dispose();
 
             apsStatusTimer = new System.Timers.Timer(10000);
             apsStatusTimer.Elapsed += OnTimedEvent;
             apsStatusTimer.AutoReset = true;
             apsStatusTimer.Enabled = true;
-            apsStatusTimer.Stop();
-            apsStatusTimer.Dispose();
 
             appRecordTimer = new System.Timers.Timer(10000);
             appRecordTimer.Elapsed += OnTimedEventAppRecord;
             appRecordTimer.AutoReset = true;
             appRecordTimer.Enabled = true;
-            appRecordTimer.Stop();
-            appRecordTimer.Dispose();
         }
 
         private static void OnTimedEvent(Object source, ElapsedEventArgs e)
