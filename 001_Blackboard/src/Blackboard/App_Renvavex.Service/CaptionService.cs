@@ -93,10 +93,10 @@ namespace Renvavex.Service
                     var twoC = GetCaptionContent((Renvavex.Generic.Enum.Channel.CaptionType)info.TwoType.Value, info.TwoContent, plateNumber, "", "");
                     captions.Add(twoC);
 
-                    var threeC = GetCaptionContent((Renvavex.Generic.Enum.Channel.CaptionType)info.TwoType.Value, info.TwoContent, plateNumber, "", "");
+                    var threeC = GetCaptionContent((Renvavex.Generic.Enum.Channel.CaptionType)info.ThreeType.Value, info.ThreeContent, plateNumber, "", "");
                     captions.Add(threeC);
 
-                    var fourC = GetCaptionContent((Renvavex.Generic.Enum.Channel.CaptionType)info.TwoType.Value, info.TwoContent, plateNumber, "", "");
+                    var fourC = GetCaptionContent((Renvavex.Generic.Enum.Channel.CaptionType)info.FourType.Value, info.FourContent, plateNumber, "", "");
                     captions.Add(fourC);
                 }
                 else if (businessType == BusinessType.Normal)
@@ -109,10 +109,10 @@ namespace Renvavex.Service
                     var twoC = GetCaptionContent((Renvavex.Generic.Enum.Channel.CaptionType)info.TwoType.Value, info.TwoContent, plateNumber, "", "");
                     captions.Add(twoC);
 
-                    var threeC = GetCaptionContent((Renvavex.Generic.Enum.Channel.CaptionType)info.TwoType.Value, info.TwoContent, plateNumber, "", "");
+                    var threeC = GetCaptionContent((Renvavex.Generic.Enum.Channel.CaptionType)info.ThreeType.Value, info.ThreeContent, plateNumber, "", "");
                     captions.Add(threeC);
 
-                    var fourC = GetCaptionContent((Renvavex.Generic.Enum.Channel.CaptionType)info.TwoType.Value, info.TwoContent, plateNumber, "", "");
+                    var fourC = GetCaptionContent((Renvavex.Generic.Enum.Channel.CaptionType)info.FourType.Value, info.FourContent, plateNumber, "", "");
                     captions.Add(fourC);
                 }
             }
@@ -131,10 +131,10 @@ namespace Renvavex.Service
                     var twoC = GetCaptionContent((Renvavex.Generic.Enum.Channel.CaptionType)info.TwoType.Value, info.TwoContent, plateNumber, "", "");
                     captions.Add(twoC);
 
-                    var threeC = GetCaptionContent((Renvavex.Generic.Enum.Channel.CaptionType)info.TwoType.Value, info.TwoContent, plateNumber, "", "");
+                    var threeC = GetCaptionContent((Renvavex.Generic.Enum.Channel.CaptionType)info.ThreeType.Value, info.ThreeContent, plateNumber, "", "");
                     captions.Add(threeC);
 
-                    var fourC = GetCaptionContent((Renvavex.Generic.Enum.Channel.CaptionType)info.TwoType.Value, info.TwoContent, plateNumber, "", "");
+                    var fourC = GetCaptionContent((Renvavex.Generic.Enum.Channel.CaptionType)info.FourType.Value, info.FourContent, plateNumber, "", "");
                     captions.Add(fourC);
                 }
             }
@@ -501,18 +501,30 @@ namespace Renvavex.Service
                                 if (currentSlots[area].TRemainingNum == 0 && inOutType == Renvavex.Generic.Enum.Channel.InOutType.Entry)
                                 {
                                     var info = GetUserDefinedCaptionByCaptionStatus(CaptionStatus.LCS_Standby, "");
+                                    if (info.Count == 0)
+                                    {
+                                        continue;
+                                    }
                                     UpdateCaptionWithThread(laneID, info, isStandbyCaption: true);
                                     CMSLogger.CreateCMSDebugLog($"{funcName} 更新 字幕機 / 入口車道 [{laneID}] / 內容 [{info[0]}]", CMSLogLevel.LogWarning, CMSLogType.EventLog, Generic.Enum.SolutionType.APS, CMSGenericEventType.AppInfo);
                                 }
                                 else if (inOutType == Renvavex.Generic.Enum.Channel.InOutType.Entry)
                                 {
                                     var info = GetUserDefinedCaptionByCaptionStatus(CaptionStatus.LCS_EntryStandby, "");
+                                    if (info.Count == 0)
+                                    {
+                                        continue;
+                                    }
                                     CMSLogger.CreateCMSDebugLog($"{funcName} 更新 字幕機 / 入口車道 [{laneID}] / 內容 [{info[0]}] / [{info[1]}] / [{info[2]}] / [{info[3]}]", CMSLogLevel.LogWarning, CMSLogType.EventLog, Generic.Enum.SolutionType.APS, CMSGenericEventType.AppInfo);
                                     UpdateCaptionWithThread(laneID, info, isStandbyCaption: true);
                                 }
                                 else if (inOutType == Renvavex.Generic.Enum.Channel.InOutType.Exit)
                                 {
                                     var info = GetUserDefinedCaptionByCaptionStatus(CaptionStatus.LCS_ExitStandby, "");
+                                    if (info.Count == 0)
+                                    {
+                                        continue;
+                                    }
                                     CMSLogger.CreateCMSDebugLog($"{funcName} 更新 字幕機 / 出口車道 [{laneID}] / 內容 [{info[0]}] / [{info[1]}] / [{info[2]}] / [{info[3]}]", CMSLogLevel.LogWarning, CMSLogType.EventLog, Generic.Enum.SolutionType.APS, CMSGenericEventType.AppInfo);
                                     UpdateCaptionWithThread(laneID, info, isStandbyCaption: true);
                                 }
