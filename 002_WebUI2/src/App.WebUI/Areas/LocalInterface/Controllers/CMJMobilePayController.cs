@@ -88,11 +88,11 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                         NameValueCollection jsonParas = new NameValueCollection();
                         if (AreaCode != null && AreaCode != string.Empty)
                         {
-                            jsonParas.Add("parking_area_code", "");
+                            jsonParas.Add("parking_area_code", AreaCode);
                         }
                         if (ParkId != null && ParkId != string.Empty)
                         {
-                            jsonParas.Add("parking_cell_code", "");
+                            jsonParas.Add("parking_cell_code", ParkId);
                         }
                         jsonParas.Add("checked_in_at", item.InTime.Value.ToString("yyyy-MM-ddTHH:mm:sszzz"));
                         jsonParas.Add("plate_number", item.InPlate);
