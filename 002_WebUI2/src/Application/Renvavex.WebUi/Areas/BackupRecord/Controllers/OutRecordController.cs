@@ -594,7 +594,7 @@ namespace Renvavex.WebUI.Areas.BackupRecord.Controllers
                         cell.Padding = 5;//設置內邊距
                         table.AddCell(cell);
 
-                        cell = new PdfPCell(new Phrase(mode.ElectronicCost.ToString(), fontChineseTableContent));
+                        cell = new PdfPCell(new Phrase((Electronic == "2" ? mode.ElectronicCost : mode.OtherCost).ToString(), fontChineseTableContent));
                         cell.HorizontalAlignment = 1;
                         cell.VerticalAlignment = 5;//設置垂直對齊
                         cell.Padding = 5;//設置內邊距
