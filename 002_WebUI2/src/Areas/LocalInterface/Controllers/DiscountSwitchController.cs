@@ -51,7 +51,11 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                        
                         foreach(var d in aryDay)
                         {
-                            aryIntDay.Add(int.Parse(d));
+                            int dayValue;
+                            if (int.TryParse(d, out dayValue))
+                            {
+                                aryIntDay.Add(dayValue);
+                            }
                         }
 
                         if (aryIntDay.Contains(weekNumber))
