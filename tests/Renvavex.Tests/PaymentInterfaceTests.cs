@@ -326,7 +326,9 @@ namespace Renvavex.Tests
             Bind(plate, CardlessId(), true);
             Enter(plate, 5400);
             Call(Tw + "CardlessBillQuery", $"{{\"TransNO\":\"T{plate}\",\"CarType\":\"C\",\"CarNo\":\"{plate}\"}}");
-            Send(Tw + "CardlessPay", $"{{\"TransNO\":\"T{plate}\",\"CustomNo\":\"{Order("PayOrderNum", plate)}\"}}");
+            var order = Order("PayOrderNum", plate);
+            var checkCode = Renvavex.Utility.Security.Encrypt.Sha256Encrypt(Renvavex.Utility.JsonXml.JsonModel.DictionarySort(new System.Collections.Generic.Dictionary<string, object> { { "TransNO", "T" + plate }, { "CustomNo", order } }) + "highwaykey").ToLower();
+            Send(Tw + "CardlessPay", $"{{\"TransNO\":\"T{plate}\",\"CustomNo\":\"{order}\",\"CheckCode\":\"{checkCode}\"}}");
             Assert.Equal("4", Order("PayStatue", plate));
             Assert.Equal("60/4", Charged(plate));
         }

@@ -373,6 +373,14 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                 MyLog.WriteLog.WriteLogMessage("平台支付扣款请求:" + JsonModel.Serialize(model));
                 string PayOrderNum = model.TransNO;
                 string RecordId = model.CustomNo;
+                string ReceivedCheckCode = model.CheckCode;
+                model.CheckCode = null;
+                string CheckCode = Encrypt.Sha256Encrypt(JsonModel.DictionarySort((Dictionary<string, object>)JsonModel.ToMap(model)) + SecretKey).ToLower();
+                if (ReceivedCheckCode == null || ReceivedCheckCode.ToLower() != CheckCode)
+                {
+                    MyLog.WriteLog.WriteLogMessage("平台支付扣款请求校验码不一致");
+                    return;
+                }
 
                 //同步平台扣款
                 PayBillNotice(PayOrderNum, 1);
