@@ -169,7 +169,7 @@ namespace Renvavex.WebUI.Areas.PConfig.Controllers
                         SolutionType.Web, CMSGenericEventType.HandlePackage);
 
                     LogHelper.Write(Renvavex.Utility.Log.Level.Error, "WriteConfig_写入配置", ex.Message + "_" + ex.StackTrace, "Manage", "Manage");
-                    return count > 0 ? Success("恭喜您，操作成功。") : Error("對不起，操作失敗。");
+                    return Error("對不起，操作失敗。");
                 }
 
                 if (model.ApiServer != model.ManageAddress)
@@ -204,7 +204,7 @@ namespace Renvavex.WebUI.Areas.PConfig.Controllers
             {
                 LogHelper.Write(Renvavex.Utility.Log.Level.Error, "WriteConfig_写入配置", ex.Message + "_" + ex.StackTrace, "Manage", "Manage");
 
-                return c > 0 ? Success("恭喜您，操作成功。") : Error("對不起，操作失敗。");
+                return Error("對不起，操作失敗。");
             }
 
             if (model.ApiServer != model.ManageAddress)
