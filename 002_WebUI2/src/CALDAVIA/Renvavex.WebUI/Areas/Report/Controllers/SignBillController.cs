@@ -50,29 +50,29 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
         {
             Session["SearcherSignBill"] = null;
             int count = 0;
-            if (ABtime == string.Empty && Btime == string.Empty && plateNo == string.Empty)
+            if (string.IsNullOrEmpty(ABtime) && string.IsNullOrEmpty(Btime) && string.IsNullOrEmpty(plateNo))
             {
                 Btime = DateTime.Now.ToShortDateString();
             }
             StringBuilder sb = new StringBuilder();
             sb.Append(" 1=1 ");
-            if (Btime != string.Empty)
+            if (!string.IsNullOrEmpty(Btime))
             {
                 sb.Append(string.Format(" and VisitingTime>='{0}'", SqlEscape(Btime)));
             }
-            if (Etime != string.Empty)
+            if (!string.IsNullOrEmpty(Etime))
             {
                 sb.Append(string.Format(" and VisitingTime<='{0}'", SqlEscape(Etime)));
             }
-            if (ABtime != string.Empty)
+            if (!string.IsNullOrEmpty(ABtime))
             {
                 sb.Append(string.Format(" and AuditTime>='{0}'", SqlEscape(ABtime)));
             }
-            if (AEtime != string.Empty)
+            if (!string.IsNullOrEmpty(AEtime))
             {
                 sb.Append(string.Format(" and AuditTime<='{0}'", SqlEscape(AEtime)));
             }
-            if (plateNo != string.Empty)
+            if (!string.IsNullOrEmpty(plateNo))
             {
                 sb.Append(string.Format(" and A.PlateNo like '%{0}%'", SqlEscape(plateNo)));
             }
@@ -219,12 +219,12 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                         Cell.VerticalAlignment = 5;
                         Cell.Padding = 5;
                         PDFTable.AddCell(Cell);
-                        Cell = new PdfPCell(new Phrase(item.Phone.ToString(), HFont1));
+                        Cell = new PdfPCell(new Phrase(Convert.ToString(item.Phone) ?? string.Empty, HFont1));
                         Cell.HorizontalAlignment = 1;
                         Cell.VerticalAlignment = 5;
                         Cell.Padding = 5;
                         PDFTable.AddCell(Cell);
-                        Cell = new PdfPCell(new Phrase(item.AuditName.ToString(), HFont1));
+                        Cell = new PdfPCell(new Phrase(Convert.ToString(item.AuditName) ?? string.Empty, HFont1));
                         Cell.HorizontalAlignment = 1;
                         Cell.VerticalAlignment = 5;
                         Cell.Padding = 5;
@@ -234,12 +234,12 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                         Cell.VerticalAlignment = 5;
                         Cell.Padding = 5;
                         PDFTable.AddCell(Cell);
-                        Cell = new PdfPCell(new Phrase(item.Reason.ToString(), HFont1));
+                        Cell = new PdfPCell(new Phrase(Convert.ToString(item.Reason) ?? string.Empty, HFont1));
                         Cell.HorizontalAlignment = 1;
                         Cell.VerticalAlignment = 5;
                         Cell.Padding = 5;
                         PDFTable.AddCell(Cell);
-                        Cell = new PdfPCell(new Phrase(item.Remark.ToString(), HFont1));
+                        Cell = new PdfPCell(new Phrase(Convert.ToString(item.Remark) ?? string.Empty, HFont1));
                         Cell.HorizontalAlignment = 1;
                         Cell.VerticalAlignment = 5;
                         Cell.Padding = 5;
