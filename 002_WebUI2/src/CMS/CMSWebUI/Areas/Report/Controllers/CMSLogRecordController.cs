@@ -39,7 +39,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                 TAG, page, limit, plateNo, PayType));
             int total = 0;
             Generic.Enum.PayType payType = Generic.Enum.PayType.NoPay;
-            if(PayType != "" && PayType != "0")
+            if(!string.IsNullOrEmpty(PayType) && PayType != "0")
             {
                 payType = (Generic.Enum.PayType)int.Parse(PayType);
             }
