@@ -89,21 +89,21 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
         {
             Session["ChargeDaySearchers"] = null;
             StringBuilder strWhere = new StringBuilder();
-            if (Btime == string.Empty && PayType == "0" && plateNo == string.Empty && userName == string.Empty)
+            if (string.IsNullOrEmpty(Btime) && PayType == "0" && string.IsNullOrEmpty(plateNo) && string.IsNullOrEmpty(userName))
             {
                 Btime = DateTime.Now.ToShortDateString();
             }
             strWhere.Append(" 1=1 ");
 
-            if (Btime != string.Empty)
+            if (!string.IsNullOrEmpty(Btime))
             {
                 strWhere.Append(string.Format(" and PayTime>='{0}'", SqlEscape(Btime)));
             }
-            if (Etime != string.Empty)
+            if (!string.IsNullOrEmpty(Etime))
             {
                 strWhere.Append(string.Format(" and PayTime<'{0}'", SqlEscape(Etime)));
             }
-            if (plateNo != string.Empty)
+            if (!string.IsNullOrEmpty(plateNo))
             {
                 strWhere.Append(string.Format(" and PlateNo like '%{0}%'", SqlEscape(plateNo)));
             }
@@ -112,7 +112,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             {
                 strWhere.Append(string.Format(" and PayType={0}", payType));
             }
-            if (userName != string.Empty)
+            if (!string.IsNullOrEmpty(userName))
             {
                 strWhere.Append(string.Format(" and CreateName like '%{0}%'", SqlEscape(userName)));
             }
@@ -220,11 +220,11 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
             strWhere.Append(" 1=1 and (PreferentialCost!=0 || ElectronicCost!=0)");
 
-            if (Btime != string.Empty)
+            if (!string.IsNullOrEmpty(Btime))
             {
                 strWhere.Append(string.Format(" and PayTime>='{0}'", SqlEscape(Btime)));
             }
-            if (Etime != string.Empty)
+            if (!string.IsNullOrEmpty(Etime))
             {
                 strWhere.Append(string.Format(" and PayTime<'{0}'", SqlEscape(Etime)));
             }
