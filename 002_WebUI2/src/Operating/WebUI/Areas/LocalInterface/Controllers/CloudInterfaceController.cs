@@ -2905,7 +2905,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                     Careffectivelog model = bll.GetCareffectivelog(entity.Id);
                     var listAverage = new AverageRentalLogic().GetList();
                     CarEffective info = new CarEffective();
-                    info.EndTime = ((model.Etime).ToString() == null ? DateTime.Now.ToShortDateString() + " 00:00:00" : (model.Etime).ToString()).Replace('/', '-');
+                    info.EndTime = ((model == null || model.Etime == null) ? DateTime.Now.ToShortDateString() + " 00:00:00" : (model.Etime).ToString()).Replace('/', '-');
                     info.PlateNo = plateNo;
                     info.RecordId = recordId;
                     string robId = "";
