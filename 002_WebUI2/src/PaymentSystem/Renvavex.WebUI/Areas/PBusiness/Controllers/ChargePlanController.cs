@@ -385,7 +385,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             chargePlan.MaxMoney = Convert.ToDouble(model.DayMaxCost);
             chargePlan.WrongPeak = int.Parse(WrongPeaks);
             
-            if (checkWeek != string.Empty)
+            if (!string.IsNullOrEmpty(checkWeek))
             {
                 chargePlan.WeekInfo = ConfigComon.GetWeekEnglisInfo(checkWeek.Substring(0, checkWeek.Length - 1));
             }
