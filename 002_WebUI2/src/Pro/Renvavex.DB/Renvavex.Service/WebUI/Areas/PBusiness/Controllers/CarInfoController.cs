@@ -573,7 +573,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
                         if (parkingCarLogic.GetPlateNum(plateStr[i].ToUpper().Trim()) != null)
                         {
                             LogHelper.WriteLog(plateStr[i]+",重复车牌添加!!!!!!");
-                            break;
+                            continue;
                         }
                         model.Id = Guid.NewGuid().ToString().Replace("-", "");
                         model.PlateNo = plateStr[i].ToUpper().Trim();
@@ -1144,16 +1144,16 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
         private void AddOrgNameInfo(DataTable dt)
         {
             //查询
-            DataTable dtItemNo = Renvavex.Utility.Files.FileUtil.SelectDistinct(dt, "企业个人组织名称");
+            DataTable dtItemNo = Renvavex.Utility.Files.FileUtil.SelectDistinct(dt, "公司機構");
             if (dtItemNo.Rows.Count > 0)
             {
                 foreach (DataRow dr in dtItemNo.Select())
                 {
-                    if (dr["企业个人组织名称"].ToString() != "" && organizeLogic.GetOrgList(dr["企业个人组织名称"].ToString()).Count <= 0)
+                    if (dr["公司機構"].ToString().Trim() != "" && organizeLogic.GetOrgList(dr["公司機構"].ToString().Trim()).Count <= 0)
                     {
                         Entity.Sys.SysOrganize mode = new Entity.Sys.SysOrganize();
                         mode.EnCode = "0000";
-                        mode.FullName = dr["企业个人组织名称"].ToString();
+                        mode.FullName = dr["公司機構"].ToString().Trim();
                         mode.ParentId = "0";
                         mode.Type = 2;
                         mode.SpaceNum = 0;
