@@ -50,7 +50,7 @@ namespace Renvavex.WebUI.Areas.Highways.Controllers
             {
                 sb.Append(string.Format(" and EndTime>='{0}'", SqlValue(Btime)));
             }
-            if (Etime != string.Empty)
+            if (!string.IsNullOrEmpty(Etime))
             {
                 sb.Append(string.Format(" and BeginTime<'{0}'", SqlValue(Etime)));
             }
