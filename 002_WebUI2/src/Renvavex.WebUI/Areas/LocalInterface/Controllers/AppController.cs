@@ -309,6 +309,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                     {
                         LogHelper.WriteLog(ex.ToString());
                         LogHelper.WriteLog("mode.Id => " + in_mode[0].Id);
+                        throw;
                     }
 
                     CMSLogger.CreateCMSDebugLog(String.Format("[{0}] [{1}] 計算費用 尚須繳 {2} / 總應繳 {3}", MethodName, request.appType, calculateChargeInfo.Payment, calculateChargeInfo.PayTotal));
@@ -481,6 +482,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                     {
                         LogHelper.WriteLog(ex.ToString());
                         LogHelper.WriteLog("mode.Id => " + in_mode[0].Id);
+                        throw;
                     }
 
                     CMSLogger.CreateCMSDebugLog(string.Format("[{0}] [{1}] 計算費用 尚須繳 {2} / 總應繳 {3}", MethodName, request.appType, calculateChargeInfo.Payment, calculateChargeInfo.PayTotal));
