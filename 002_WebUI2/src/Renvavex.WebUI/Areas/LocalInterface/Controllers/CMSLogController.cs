@@ -39,8 +39,10 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                 m.laneID = p.laneID;
                 if (p.laneID != 0) {
                     var dic = ChannelLogic.LaneConfigListToMap(channelLogic.GetListAll());
-                    Channel chData = dic[p.laneID];
-                    m.laneName = chData.ChannelName;
+                    if (dic.ContainsKey(p.laneID)) {
+                        Channel chData = dic[p.laneID];
+                        m.laneName = chData.ChannelName;
+                    }
                 }
                 m.businessType = p.businessType;
                 m.logAt = p.logAt.ToString("yyyy-MM-dd HH:mm:ss");
