@@ -189,6 +189,7 @@ namespace Renvavex.Tests
             var now = DateTime.Now.TimeOfDay;
             Func<double, string> at = hours => TimeSpan.FromHours((now.TotalHours + hours + 24) % 24).ToString(@"hh\:mm\:ss");
             Lane(1, "1", ",AutoSwitchLaneConfig|,0", null);
+            Lane(1, "1", ",OpenHours,AutoSwitchLaneConfig|,NULL,0", null);
             var open = Lane(1, "1", ",OpenHours,AutoSwitchLaneConfig|,@hours,1", new { hours = at(-1) + " - " + at(1) });
             var closed = Lane(1, "1", ",OpenHours,AutoSwitchLaneConfig|,@hours,1", new { hours = at(2) + " - " + at(3) });
             var manual = Lane(1, "1", ",OpenHours,AutoSwitchLaneConfig|,@hours,0", new { hours = at(2) + " - " + at(3) });

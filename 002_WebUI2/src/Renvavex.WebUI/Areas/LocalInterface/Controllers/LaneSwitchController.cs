@@ -22,15 +22,15 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
 
                 foreach (var p in data)
                 {
-                    var parts = p.OpenHours.Replace(" ", "").Split('-');
+                    var parts = (p.OpenHours ?? "").Replace(" ", "").Split('-');
                     TimeSpan startTime = new TimeSpan();
                     TimeSpan endTime = new TimeSpan();
                     TimeSpan now = DateTime.Now.TimeOfDay;
                     bool isEnd = false;
                     TimeSpan part1, part2;
 
-                    startTime = TimeSpan.Parse(parts[0]);
-                    endTime = TimeSpan.Parse(parts[1]);
+                    if (parts.Length < 2 || !TimeSpan.TryParse(parts[0], out startTime) || !TimeSpan.TryParse(parts[1], out endTime))
+                        continue;
 
                     if (endTime < startTime)
                     {
