@@ -60,8 +60,8 @@ namespace Renvavex.Tests
                 Assert.Contains("success", web.Post("PBusiness/BusinessType/Form", Fields("BId", id, "BusinessName", "Gold" + U, "Describe", "d", "OperateType", "3", "State", "1"), "PBusiness/BusinessType/Form"));
                 Assert.Contains("\"Describe\":\"d\"", web.Post("PBusiness/BusinessType/GetForm", Fields("primaryKey", id)));
                 Assert.Contains("\"text\":\"Gold" + U + "\"", web.Post("PBusiness/BusinessType/GetBusinessType", Fields()));
-                Assert.Contains("success", web.Post("PBusiness/BusinessType/Delete", Fields("primaryKey", id)));
-                Assert.Contains("error", web.Post("PBusiness/BusinessType/Delete", Fields("primaryKey", id)));
+                Assert.Contains("success", web.Post("PBusiness/BusinessType/Delete", Fields("primaryKey", id), "PBusiness/BusinessType/Index"));
+                Assert.Contains("error", web.Post("PBusiness/BusinessType/Delete", Fields("primaryKey", id), "PBusiness/BusinessType/Index"));
             }
         }
 

@@ -95,7 +95,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             }
             return Content(JsonHelper.ToJson(lst));
         }
-        [HttpPost, AuthorizeChecked(false)]
+        [HttpPost, AuthorizeChecked(false),ValidateAntiForgeryToken]
         public ActionResult Delete(string primaryKey)
         {
             if (businessTypeLogic.Delete(primaryKey) <= 0)
