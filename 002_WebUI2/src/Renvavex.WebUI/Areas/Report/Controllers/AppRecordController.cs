@@ -45,7 +45,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             if (Btime == "" && Etime == "" && plateNo == "" && appType == "0")
             {
                 appRecords = _appRecordLogic.GetLastXRecords(100, page, limit);
-                total = appRecords.Count;
+                total = _appRecordLogic.GetLastXRecords(100, 1, 100).Count;
             }
             else
             {
