@@ -511,6 +511,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     str = str.Replace("OrgId", "A.OrgId");
                     CMSLogger.CreateCMSDebugLog("Export => " + str, CMSLogLevel.Trace, CMSLogType.Runtime);
                     var lst = dll.GetPayRecordList(str.ToString());
+                    if (lst.Count == 0) return Success("恭喜您，操作成功。", null);
 
                     string ids = string.Empty;
                     foreach (var mode in lst)
@@ -998,7 +999,13 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
                             if (!string.IsNullOrEmpty(val) && cellValue == val && j < dt.Columns.Count - 3)//日期合并
                             {
-                                regionTitle = new CellRangeAddress(i + 1, i + 2, j, j); //判断为空不合并
+                                if (regionTitle.LastRow == i + 1 && regionTitle.FirstColumn == j)
+                                {
+                                    sheet1.RemoveMergedRegion(sheet1.NumMergedRegions - 1);
+                                    regionTitle = new CellRangeAddress(regionTitle.FirstRow, i + 2, j, j);
+                                }
+                                else
+                                    regionTitle = new CellRangeAddress(i + 1, i + 2, j, j); //判断为空不合并
                                 sheet1.AddMergedRegionUnsafe(regionTitle);//合并表头单元格
                             }
                             row.GetCell(j).CellStyle = styleTitle;
