@@ -50,7 +50,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
             int count = 0;
 
-            if(Bouttime==string.Empty && Bintime == string.Empty && plateNo == string.Empty)
+            if(string.IsNullOrEmpty(Bouttime) && string.IsNullOrEmpty(Bintime) && string.IsNullOrEmpty(plateNo))
             {
                 Bintime = DateTime.Now.ToShortDateString();
             }
@@ -58,22 +58,22 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
 
             parms.Append(" 1=1");
 
-            if (Bintime != string.Empty) {
+            if (!string.IsNullOrEmpty(Bintime)) {
                 parms.Append(string.Format(" and InTime>='{0}'", EscapeSql(Bintime)));
             }
-            if (Eintime != string.Empty)
+            if (!string.IsNullOrEmpty(Eintime))
             {
                 parms.Append(string.Format(" and InTime<='{0}'", EscapeSql(Eintime)));
             }
-            if (Bouttime != string.Empty)
+            if (!string.IsNullOrEmpty(Bouttime))
             {
                 parms.Append(string.Format(" and OutTime>='{0}'", EscapeSql(Bouttime)));
             }
-            if (Eouttime != string.Empty)
+            if (!string.IsNullOrEmpty(Eouttime))
             {
                 parms.Append(string.Format(" and OutTime<='{0}'", EscapeSql(Eouttime)));
             }
-            if(plateNo!= string.Empty)
+            if(!string.IsNullOrEmpty(plateNo))
             {
                 parms.Append(string.Format(" and (InPlate like '%{0}%' or OutPlate like '%{0}%')", EscapeSql(plateNo)));
             }
