@@ -38,30 +38,30 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             int state = 0;
             Session["PayCathSearcher"] = null;
 
-            if (Bouttime == string.Empty && Bintime == string.Empty && plateNo == string.Empty)
+            if (string.IsNullOrEmpty(Bouttime) && string.IsNullOrEmpty(Bintime) && string.IsNullOrEmpty(plateNo))
             {
                 Bouttime = DateTime.Now.ToShortDateString();
             }
 
             var sb = new StringBuilder();
             sb.Append(string.Format(" State=2 and (CashCost+FreeCost+MobileCost)>Actual"));
-            if (Bintime != string.Empty)
+            if (!string.IsNullOrEmpty(Bintime))
             {
                 sb.Append(string.Format(" and InTime>='{0}'", SqlEscape(Bintime)));
             }
-            if (Eintime != string.Empty)
+            if (!string.IsNullOrEmpty(Eintime))
             {
                 sb.Append(string.Format(" and InTime<='{0}'", SqlEscape(Eintime)));
             }
-            if (Bouttime != string.Empty)
+            if (!string.IsNullOrEmpty(Bouttime))
             {
                 sb.Append(string.Format(" and OutTime>='{0}'", SqlEscape(Bouttime)));
             }
-            if (Eouttime != string.Empty)
+            if (!string.IsNullOrEmpty(Eouttime))
             {
                 sb.Append(string.Format(" and OutTime<='{0}'", SqlEscape(Eouttime)));
             }
-            if (plateNo != string.Empty)
+            if (!string.IsNullOrEmpty(plateNo))
             {
                 sb.Append(string.Format(" and (InPlate like '%{0}%' or OutPlate like '%{0}%')", SqlEscape(plateNo)));
             }
@@ -256,20 +256,20 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
         public ActionResult CIndex(int page, int limit, string PayType, string Btime, string Etime, string plateNo, string userName, string FreeType)
         {
                 var sb = new StringBuilder();
-                if (Btime == string.Empty && PayType == "0" && plateNo == string.Empty && userName == string.Empty && FreeType == "0")
+                if (string.IsNullOrEmpty(Btime) && PayType == "0" && string.IsNullOrEmpty(plateNo) && string.IsNullOrEmpty(userName) && FreeType == "0")
                 {
                    Btime = DateTime.Now.ToShortDateString();
                 }
                 sb.Append(string.Format(" 1=1 and OType=2"));
-                if (Btime != string.Empty)
+                if (!string.IsNullOrEmpty(Btime))
                 {
                     sb.Append(string.Format(" and PayTime>='{0}'", SqlEscape(Btime)));
                 }
-                if (Etime != string.Empty)
+                if (!string.IsNullOrEmpty(Etime))
                 {
                     sb.Append(string.Format(" and PayTime<='{0}'", SqlEscape(Etime)));
                 }
-                if (plateNo != string.Empty)
+                if (!string.IsNullOrEmpty(plateNo))
                 {
                     sb.Append(string.Format(" and PlateNo like '%{0}%'", SqlEscape(plateNo)));
                 }
@@ -279,7 +279,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     int.TryParse(PayType, out payTypeId);
                     sb.Append(string.Format(" and PayType={0}", payTypeId));
                 }
-                if (userName != string.Empty)
+                if (!string.IsNullOrEmpty(userName))
                 {
                     sb.Append(string.Format(" and CreateName like '%{0}%'", SqlEscape(userName)));
                 }
