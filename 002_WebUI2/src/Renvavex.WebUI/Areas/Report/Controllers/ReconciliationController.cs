@@ -100,13 +100,13 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                         {
                             string recordids = orgLog.RecordId + "," + incord.Id;
                             string platerecords = string.Empty;
-                            if (orgLog.PlateInfo != null && !orgLog.PlateInfo.Contains(incord.InPlate))
+                            if (orgLog.PlateInfo != null && !orgLog.PlateInfo.Split(',').Contains(incord.InPlate))
                             {
                                 platerecords = orgLog.PlateInfo + "," + incord.InPlate;
                             }
                             else
                             {
-                                platerecords = incord.InPlate;
+                                platerecords = orgLog.PlateInfo ?? incord.InPlate;
                             }
                             dll.UpdateOrgDataRecord(Convert.ToDateTime(DateTime.Now.ToShortDateString()), OperatorProvider.Instance.Current.DepartmentId, recordids, 1, platerecords);
                             incord.OrgId = OperatorProvider.Instance.Current.DepartmentId;
