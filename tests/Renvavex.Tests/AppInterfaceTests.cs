@@ -202,7 +202,7 @@ namespace Renvavex.Tests
             Assert.Contains("\"code\":202", Post("Auth/Login", "{\"AppType\":15,\"Username\":\"admin\",\"Password\":\"x\"}"));
             var token = Regex.Match(login, "\"access_token\":\"([^\"]+)\"").Groups[1].Value;
             Assert.Contains("\"status\":\"success\",\"message\":\"\",\"detail\":\"token 有效\"", Post("Auth/ValidateToken", "{\"AppType\":15}", "Bearer " + token));
-            Assert.Contains("\"status\":\"success\",\"message\":\"\",\"detail\":\"token 無效\"", Post("Auth/ValidateToken", "{\"AppType\":15}", "Bearer " + token.Substring(0, token.Length - 2) + "xx"));
+            Assert.Contains("\"status\":\"failed\",\"message\":\"\",\"detail\":\"token 無效\"", Post("Auth/ValidateToken", "{\"AppType\":15}", "Bearer " + token.Substring(0, token.Length - 2) + "xx"));
             Assert.Contains("\"detail\":\"token 不屬於 ", Post("Auth/ValidateToken", "{\"AppType\":16}", "Bearer " + token));
             Assert.Contains("沒有 token", Post("Auth/ValidateToken", "{\"AppType\":15}"));
         }

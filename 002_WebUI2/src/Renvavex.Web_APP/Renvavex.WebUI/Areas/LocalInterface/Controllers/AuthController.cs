@@ -120,7 +120,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
 
                 var result2 = new
                 {
-                    status = "success",
+                    status = response.status,
                     message = "",
                     detail = response.message
                 };
