@@ -37,15 +37,15 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             int totalcount = 0;
             StringBuilder Searcher = new StringBuilder();
             Searcher.Append($" State=2 and OperateId='{userName}'");
-            if (Bouttime != string.Empty)
+            if (!string.IsNullOrEmpty(Bouttime))
             {
                 Searcher.Append($" and OperateTime>='{Bouttime}'");
             }
-            if (Eouttime != string.Empty)
+            if (!string.IsNullOrEmpty(Eouttime))
             {
                 Searcher.Append($" and OperateTime<='{Eouttime}'");
             }
-            if (plateNo != string.Empty)
+            if (!string.IsNullOrEmpty(plateNo))
             {
                 Searcher.Append($" and (InPlate like '%{plateNo}%' or OutPlate like '%{plateNo}%')");
             }
@@ -121,15 +121,15 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             userName = userName?.Replace("'", "''");
             StringBuilder Searcher = new StringBuilder();
             Searcher.Append($" OType=1  and CreateName='{userName}'");
-            if (Bouttime != string.Empty)
+            if (!string.IsNullOrEmpty(Bouttime))
             {
                 Searcher.Append($" and CreateTime>='{Bouttime}'");
             }
-            if (Eouttime != string.Empty)
+            if (!string.IsNullOrEmpty(Eouttime))
             {
                 Searcher.Append($" and CreateTime<='{Eouttime}'");
             }
-            if (plateNo != string.Empty)
+            if (!string.IsNullOrEmpty(plateNo))
             {
                 Searcher.Append($" and PlateNo like '%{plateNo}%'");
             }
