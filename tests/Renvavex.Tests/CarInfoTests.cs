@@ -340,6 +340,8 @@ namespace Renvavex.Tests
                 string kept = Unique("PF-"), excluded = Unique("PF-");
                 var id = AddCar(web, kept, org.Id, rent);
                 var other = AddCar(web, excluded, org.Id, rent);
+                var group = AddCar(web, Unique("PG-"), org.Id, rent);
+                TestDb.Insert("UPDATE y_carinfo SET BusinessType = 4 WHERE Id = @group", new { group });
                 Thread.Sleep(1100);
                 var form = new Dictionary<string, string> { { "Btime", "2024-01-01 00:00:00" }, { "Etime", "2024-03-01 00:00:00" }, { "Accounts", "0" }, { "timeNum", "2" },
                     { "OrgId", org.Id }, { "remark", "批量" }, { "OperateType", "1" }, { "MultiplePlate", excluded } };
@@ -348,6 +350,7 @@ namespace Renvavex.Tests
                 Assert.Equal(2000, renewal.Accounts);
                 Assert.Equal(new DateTime(2024, 3, 1), new ParkingCarLogic().Get(id).EndTime);
                 Assert.Empty(Renewals(other));
+                Assert.Equal(2000, Renewals(group).Single().Accounts);
 
                 form["OperateType"] = "2";
                 form["Etime"] = "2024-04-01 00:00:00";

@@ -203,7 +203,10 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
                             car.UpdateId = OperatorProvider.Instance.Current.Account;
                             car.Upload = 1;
                             num = this.careffectiveLogic.Insert(careffectivelog, car);
-                            num2++;
+                            if (car.BusinessType == 4)
+                            {
+                                num2++;
+                            }
                         }
                         else
                         {
@@ -405,7 +408,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
                     model.CreateTime = model2.CreateTime;
                     if (model.Describe == null)
                     {
-                        model.Describe = "";
+                        model.Describe = model2.Describe;
                     }
                     else
                     {
@@ -647,6 +650,10 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
             List<Careffectivelog> ResList = careffectiveLogic.StatisticalGetList(pars.ToString());
             if (ResList.Count > 0)
             {
+                if (Etime == string.Empty)
+                {
+                    Etime = DateTime.Now.AddDays(1 - DateTime.Now.Day).Date.AddMonths(1).AddSeconds(-1).ToString();
+                }
                 List<Careffectivelog> rows = ResList.Where(t => t.Btime < Convert.ToDateTime(Etime)).OrderByDescending(t => t.Btime).OrderBy(t => t.FinaceName).ToList();
                 LayPadding<Careffectivelog> result = new LayPadding<Careffectivelog>()
                 {
