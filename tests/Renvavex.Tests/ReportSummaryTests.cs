@@ -123,7 +123,7 @@ namespace Renvavex.Tests
             {
                 var list = Post(web, "Aggregate/Index", "Btime", "2041-02-20", "Etime", "2041-02-21", "UserName", "", "payType", "0");
                 HasRow(list, "TypeId", "1", "OperateName", op1, "TypeName", "現金", "Accounts", "100", "PaySum", "100", "PayCount", "2");
-                HasRow(list, "TypeName", "總合計", "Accounts", "130", "PaySum", "130", "PayCount", "4");
+                HasRow(list, "TypeName", "合計", "Accounts", "130", "PaySum", "130", "PayCount", "4");
                 HasRow(list, "TypeId", "3", "Type", free, "TypeName", "折抵" + free, "OperateName", op1, "Accounts", "30", "PaySum", "0", "PayCount", "1");
                 HasRow(list, "TypeId", "2", "Type", pay, "TypeName", "Pay" + pay, "OperateName", "-", "Accounts", "50", "PaySum", "50", "PayCount", "1");
                 HasRow(list, "TypeName", "總合計", "Accounts", "210", "PaySum", "180", "PayCount", "6");

@@ -85,17 +85,17 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                 CMS.CMSLogger.CreateCMSDebugLog("Btime : " + Btime + ", Etime : " + Etime + ", username : " + UserName + ", payType : " + payType, Generic.Enum.CMS.CMSLogLevel.Information, Generic.Enum.CMS.CMSLogType.Error, Generic.Enum.SolutionType.CommonSolution, Generic.Enum.CMS.CMSGenericEventType.C1UI_ShiftOver_RecoverSMR);
                 StringBuilder Searcher = new StringBuilder();
                 Searcher.Append(" 1=1 and ChargeState=1 ");
-                if (Btime == string.Empty)
+                if (string.IsNullOrEmpty(Btime))
                 {
                     Btime = DateTime.Now.ToShortDateString();
                 }
-                if (Etime == string.Empty)
+                if (string.IsNullOrEmpty(Etime))
                 {
                     Etime = DateTime.Now.AddDays(1).ToShortDateString();
                 }
                 Searcher.Append(string.Format(" and PayTime>='{0}'", SqlText(Btime)));
                 Searcher.Append(string.Format(" and PayTime<='{0}'", SqlText(Etime)));
-                if (UserName != string.Empty)
+                if (!string.IsNullOrEmpty(UserName))
                 {
                     Searcher.Append(string.Format(" and CreateName='{0}'", SqlText(UserName)));
                 }
@@ -126,7 +126,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     }
                     AggregateInfo modelCash = new AggregateInfo();
                     modelCash.TypeId = "99";
-                    modelCash.TypeName = "總合計";
+                    modelCash.TypeName = "合計";
                     modelCash.OperateName = "-";
                     modelCash.Accounts = CashCount.ToString();
                     modelCash.PaySum = CashPaySum.ToString();
@@ -557,14 +557,16 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                         {
                             var value = myDataTable.Rows[i][j].ToString();
                             rows.CreateCell(j).SetCellValue(value);
-                            var prevValue = myDataTable.Rows[i - 1][0].ToString(); //上一行第一列
+                            var prevValue = myDataTable.Rows[i - 1][j].ToString(); //上一行同一列
 
                             //支付方式合併行
                             if (!string.IsNullOrEmpty(prevValue))
                             {
-                                if (value == prevValue && j < (myDataTable.Columns.Count - 3))
+                                if (value == prevValue && j < (myDataTable.Columns.Count - 3) && (i + 1 == myDataTable.Rows.Count || myDataTable.Rows[i + 1][j].ToString() != value))
                                 {
-                                    CellRangeAddress region = new CellRangeAddress(i + 1, i + 2, j, j);
+                                    var start = i - 1;
+                                    while (start > 0 && myDataTable.Rows[start - 1][j].ToString() == value) start--;
+                                    CellRangeAddress region = new CellRangeAddress(start + 2, i + 2, j, j);
                                     sheet.AddMergedRegionUnsafe(region);
                                 }
                             }
