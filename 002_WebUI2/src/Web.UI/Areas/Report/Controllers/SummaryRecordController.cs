@@ -755,8 +755,16 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                                 {
                                     if (j < (dataSource.Columns.Count - 3))
                                     {
-                                        range = new CellRangeAddress(i + 1, i + 2, j, j);
-                                        sheet.AddMergedRegionUnsafe(range);
+                                        if (i + 1 == dataSource.Rows.Count || dataSource.Rows[i + 1][0].ToString() != cell)
+                                        {
+                                            int start = i - 1;
+                                            while (start > 0 && dataSource.Rows[start - 1][0].ToString() == cell)
+                                            {
+                                                start--;
+                                            }
+                                            range = new CellRangeAddress(start + 2, i + 2, j, j);
+                                            sheet.AddMergedRegionUnsafe(range);
+                                        }
                                     }
                                 }
                             }
@@ -1006,7 +1014,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             row1.CreateCell(4).SetCellValue("月租數量");
             row1.GetCell(4).CellStyle = style;
             row1.HeightInPoints = 20;
-            if (Session["TrafficExport"] != null)
+            if (Session["TrafficExport"] != null && Session["TrafficSummaryExport"] != null)
             {
                 List<SummaryRecord> list = (List<SummaryRecord>)Session["TrafficSummaryExport"];
                 if (list.Count > 0)
