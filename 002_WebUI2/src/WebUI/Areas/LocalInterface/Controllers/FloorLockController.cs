@@ -132,6 +132,11 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                         msg = "命令已發送！";
                     }
                 }
+                else
+                {
+                    status = "500";
+                    msg = "命令發送失敗";
+                }
             }
             catch (Exception ex)
             {
