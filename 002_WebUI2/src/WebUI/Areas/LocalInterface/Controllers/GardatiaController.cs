@@ -470,6 +470,13 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                     {
                         Renvavex.Utility.Log.LogHelper.WriteLog(ex.ToString());
                         Renvavex.Utility.Log.LogHelper.WriteLog("mode.Id => " + queryResult.Id);
+                        CMSLogger.CreateCMSDebugLog("[gardatia] " + request.plate + " => " + "/api/gardatia/NotifySitePaid 通知已繳費失敗 [APP -> Site] " + ex.ToString(), CMSLogLevel.Debug, CMSLogType.Debug, SolutionType.ALLInOne, CMSGenericEventType.Else);
+                        return ApiResponseHelper.ToJson(new
+                        {
+                            result = "error",
+                            error_code = "",
+                            message = ""
+                        });
                     }
 
                     haveToPay = (double)calculateChargeInfo.Payment;
@@ -571,6 +578,11 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                         msg = "命令已發送！";
 
                     }
+                }
+                else
+                {
+                    flag = "500";
+                    msg = "命令發送失敗";
                 }
             }
             catch (Exception ex)
