@@ -297,7 +297,7 @@ namespace Renvavex.Tests
                 Assert.Contains("\"state\":\"success\"", web.PostJson("PConfig/ParkingArea/SetRemainingSlotNum", $"{{\"areaID\":{id},\"slotType\":2,\"VehicleType\":1,\"action\":-1,\"value\":0}}"));
                 Assert.Contains("\"TRemainingNum\":20,\"State\"", web.Post("PConfig/ParkingArea/GetForm", new Dictionary<string, string> { { "primaryKey", id } }));
                 Assert.Contains($"\"AreaName\":\"{name}\",\"TotailNum\":30,\"FixedNum\":10,\"TemporaryNum\":20,\"FRemainingNum\":8", web.Post("PConfig/ParkingArea/GetParkingArea", new Dictionary<string, string>()));
-                Assert.Contains("\"state\":\"success\"", web.Get("PConfig/ParkingArea/Delete?primaryKey=" + id));
+                Assert.Contains("\"state\":\"success\"", web.Post("PConfig/ParkingArea/Delete", new Dictionary<string, string> { { "primaryKey", id } }, "PConfig/ParkingArea/Index"));
             }
         }
 

@@ -224,6 +224,8 @@ namespace Renvavex.WebUI.Areas.PConfig.Controllers
 
         }
 
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(string primaryKey)
         {
             if (PAreaLogic.Delete(primaryKey) <= 0)
@@ -269,7 +271,7 @@ namespace Renvavex.WebUI.Areas.PConfig.Controllers
 
 
 
-            if (areaId == null || areaId == "" || areaId == "-1")
+            if (areaId == null || areaId == "" || areaId == "-1" || areaId == "0")
             {
                 parkingAreaParam = PAreaLogic.GetAreaByVehicleType(request.VehicleType);
                 areaId = parkingAreaParam.Id;
