@@ -97,24 +97,24 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
         {
             Session["SearcherEbnormal"] = null;
             var builder = new StringBuilder();
-            if (Btime == string.Empty && plateNo == string.Empty && userName == string.Empty && FreeType == "0")
+            if (string.IsNullOrEmpty(Btime) && string.IsNullOrEmpty(plateNo) && string.IsNullOrEmpty(userName) && FreeType == "0")
             {
                 Btime = DateTime.Now.ToShortDateString();
             }
             builder.Append(" 1=1 and LogType=2");
-            if (Btime != string.Empty)
+            if (!string.IsNullOrEmpty(Btime))
             {
                 builder.Append(string.Format(" and OperateTime>='{0}'", SqlValue(Btime)));
             }
-            if (Etime != string.Empty)
+            if (!string.IsNullOrEmpty(Etime))
             {
                 builder.Append(string.Format(" and OperateTime<='{0}'", SqlValue(Etime)));
             }
-            if (plateNo != string.Empty)
+            if (!string.IsNullOrEmpty(plateNo))
             {
                 builder.Append(string.Format(" and PlateNo like '%{0}%'", SqlValue(plateNo)));
             }
-            if (userName != string.Empty)
+            if (!string.IsNullOrEmpty(userName))
             {
                 builder.Append(string.Format(" and OperateName like '%{0}%'", SqlValue(userName)));
             }
