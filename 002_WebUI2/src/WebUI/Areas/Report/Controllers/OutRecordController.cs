@@ -110,7 +110,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
         {
             Session["EleSearcher"] = null;
             int count = 0;
-            if (Bouttime == string.Empty && Bintime == string.Empty)
+            if (string.IsNullOrEmpty(Bouttime) && string.IsNullOrEmpty(Bintime))
             {
                 List<InOutRecord> data = new List<InOutRecord>();
                 var modea = new ExcelPadding<InOutRecord>
@@ -124,23 +124,23 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
             //查詢條件
             StringBuilder strWhere = new StringBuilder();
             strWhere.Append(" State=2 and ElectronicCost!=0");
-            if (Bintime != string.Empty)
+            if (!string.IsNullOrEmpty(Bintime))
             {
                 strWhere.Append(string.Format(" and InTime>='{0}'", EscapeSql(Bintime)));
             }
-            if (Eintime != string.Empty)
+            if (!string.IsNullOrEmpty(Eintime))
             {
                 strWhere.Append(string.Format(" and InTime<='{0}'", EscapeSql(Eintime)));
             }
-            if (Bouttime != string.Empty)
+            if (!string.IsNullOrEmpty(Bouttime))
             {
                 strWhere.Append(string.Format(" and OutTime>='{0}'", EscapeSql(Bouttime)));
             }
-            if (Eouttime != string.Empty)
+            if (!string.IsNullOrEmpty(Eouttime))
             {
                 strWhere.Append(string.Format(" and OutTime<='{0}'", EscapeSql(Eouttime)));
             }
-            if (plateNo != string.Empty)
+            if (!string.IsNullOrEmpty(plateNo))
             {
                 strWhere.Append(string.Format(" and (InPlate like '%{0}%' or OutPlate like '%{0}%')", EscapeSql(plateNo)));
             }
