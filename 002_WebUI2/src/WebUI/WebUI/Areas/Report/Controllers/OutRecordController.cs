@@ -215,7 +215,16 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                         cell.VerticalAlignment = PdfPCell.ALIGN_MIDDLE;
                         cell.Padding = 5f;
                         table.AddCell(cell);
-                        cell = new PdfPCell(new Phrase(item.ElectronicCost.ToString(), dataFont));
+                        string electronicCostText = item.ElectronicCost.ToString();
+                        if (Electronic == "2")
+                        {
+                            electronicCostText = (item.Actual - item.CashCost - item.FreeCost - item.MobileCost).ToString();
+                            if (Convert.ToDouble(electronicCostText) < 0)
+                            {
+                                electronicCostText = "0";
+                            }
+                        }
+                        cell = new PdfPCell(new Phrase(electronicCostText, dataFont));
                         cell.HorizontalAlignment = 1;
                         cell.VerticalAlignment = PdfPCell.ALIGN_MIDDLE;
                         cell.Padding = 5f;
