@@ -303,6 +303,14 @@ namespace Renvavex.Tests
         }
 
         [Fact]
+        public void KioskAsksNothingMoreOfACarThatPaidMoreThanTheFeeBeforeTheWindowEnded()
+        {
+            var id = Entered(Plate("W"), 190);
+            Insert("UPDATE r_inoutrecord SET CashCost = 150, PayTimes = @paid WHERE Id = @id", new { id, paid = DateTime.Now.AddMinutes(-30) });
+            Assert.Contains("\"PayTotal\":120,\"Payment\":0", Get(R + $"SelfHelpCalculateCharge?recordId={id}"));
+        }
+
+        [Fact]
         public void KioskCashLevelReplacesTheOldOne()
         {
             var pos = new Random().Next(100000, 999999).ToString();

@@ -781,7 +781,7 @@ public class ChargeClinetRecordController : ApiController
                                 LogHelper.WriteLog("mode.Id => " + mode.Id);
                             }
 
-                            var status = mode_.Payment.Value;
+                            var status = mode_.Payment.GetValueOrDefault();
 
                             CMSLogger.CreateCMSDebugLog(
                                 $"[gardatia] 計算費用 尚須繳 {mode_.Payment} / 應繳 {mode_.PayTotal}",
@@ -980,7 +980,7 @@ public class ChargeClinetRecordController : ApiController
         var total = info.MobileCost.Value + info.CashCost.Value + info.FreeCost.Value + info.ElectronicCost.Value;
         if (total != 0 || info.PayTime != null)
         {
-            if (total >= model.Payment)
+            if (total >= info.Payment)
             {
                 model.Payment = 0;
             }
@@ -1436,7 +1436,7 @@ public class ChargeClinetRecordController : ApiController
                 }
                 else
                 {
-                    model.FreeMoney = "0";
+                    model.FreeNum = "0";
                 }
             }
             else
@@ -1482,7 +1482,7 @@ public class ChargeClinetRecordController : ApiController
                 var file = HttpContext.Current.Request.Files[0];
                 file.SaveAs(HttpContext.Current.Server.MapPath("~/Log/ClientLog/") +
                             ipAddress.Replace('.', '_') +
-                            "G" + DateTime.Now.ToString("yyyyMMddHHmmssff") + file.FileName);
+                            "G" + DateTime.Now.ToString("yyyyMMddHHmmssff") + Path.GetFileName(file.FileName));
                 break;
             }
 
@@ -1509,7 +1509,7 @@ public class ChargeClinetRecordController : ApiController
                 var file = HttpContext.Current.Request.Files[0];
                 file.SaveAs(HttpContext.Current.Server.MapPath("~/Log/ClientLog/") +
                             ipAddress.Replace('.', '_') +
-                            "Z" + DateTime.Now.ToString("yyyyMMddHHmmssff") + file.FileName);
+                            "Z" + DateTime.Now.ToString("yyyyMMddHHmmssff") + Path.GetFileName(file.FileName));
                 break;
             }
 
@@ -1534,7 +1534,11 @@ public class ChargeClinetRecordController : ApiController
                 var thisKey = str[i];
                 var ipAddress = HttpContext.Current.Request.UserHostAddress;
                 var file = HttpContext.Current.Request.Files[0];
-                var filePath = "/Images/Scanning/" + DateTime.Now.ToString("yyyyMMddHHmmssffff") + file.FileName;
+                var fileName = Path.GetFileName(file.FileName);
+                var fileExt = Path.GetExtension(fileName).ToLowerInvariant();
+                if (!new[] { ".jpg", ".jpeg", ".png", ".bmp", ".gif", ".tif", ".tiff", ".pdf" }.Contains(fileExt))
+                    return ApiResponseHelper.ToJson(new ApiFaileResult<int, string>(203, "faile"));
+                var filePath = "/Images/Scanning/" + DateTime.Now.ToString("yyyyMMddHHmmssffff") + fileName;
                 file.SaveAs(HttpContext.Current.Server.MapPath("~" + filePath));
                 var chargeRecordLogic = new ChargeRecordLogic();
                 var chargeRecord = chargeRecordLogic.GetFistFreeRecord(recordId);
