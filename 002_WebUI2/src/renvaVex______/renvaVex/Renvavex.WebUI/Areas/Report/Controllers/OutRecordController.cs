@@ -134,7 +134,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                 {
                     o = new PayRecordSummary();
                     o.PayName = "電子支付";
-                    o.PSummary = (Convert.ToDouble(dt.Rows[0]["Actual"].ToString()) - Convert.ToDouble(dt.Rows[0]["CashCost"].ToString()) - Convert.ToDouble(dt.Rows[0]["FreeCost"].ToString()) - Convert.ToDouble(dt.Rows[0]["MobileCost"].ToString())).ToString();
+                    o.PSummary = (Convert.ToDouble(list[1].PSummary) - Convert.ToDouble(list[2].PSummary) - Convert.ToDouble(list[3].PSummary) - Convert.ToDouble(list[4].PSummary)).ToString();
                     if (Convert.ToDouble(o.PSummary) < 0)
                     {
                         o.PSummary = "0";
