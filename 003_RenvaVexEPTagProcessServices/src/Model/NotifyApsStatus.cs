@@ -101,7 +101,7 @@ namespace Renvavex.Generic.Model
 	{
 		public string status { get; set; }
 		public int code { get; set; }
-		public int message { get; set; }
+		public string message { get; set; }
 
 	}
 }
