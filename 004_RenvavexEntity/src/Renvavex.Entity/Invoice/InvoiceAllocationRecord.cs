@@ -16,7 +16,7 @@ namespace Renvavex.Entity.Invoice
         /// <summary>
         /// 主键
         /// </summary>
-        [SugarColumn(ColumnName = "InvoiceAllocationID", IsIdentity = true)]
+        [SugarColumn(ColumnName = "InvoiceAllocationID")]
         public string InvoiceAllocationID { get; set; }
         /// <summary>
         /// 发票设备序列号
