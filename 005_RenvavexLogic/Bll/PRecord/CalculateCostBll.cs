@@ -127,12 +127,13 @@ namespace Renvavex.Bll.PRecord
         }
 
         /// <summary>
-        /// 按一個收費方案試算: 以該方案的車場, 車輛類型, 業態計算
+        /// 按一個收費方案試算: 以該方案本身計算
         /// </summary>
         public double SingleCalculateChargeAmount(DateTime inTime, DateTime outTime, string planId, int logo, string freeId)
         {
-            var plan = new ChargePlanLogic().Get(planId);
-            return CalculateChargeAmount(inTime, outTime, int.Parse(plan.Area), plan.CarType.Value, plan.BusinessId.Value, logo, freeId);
+            var logic = new ChargePlanLogic();
+            var plan = logic.Get(planId);
+            return logo == 2 ? 0 : PlanAmount(logic, plan, inTime, outTime);
         }
     }
 }
