@@ -121,11 +121,16 @@ namespace Renvavex.Bll.PRecord
             var memberId = "0";
             int.TryParse(SettingHelper.GetOpenRules(lane.Id), out var openRule);
             CalculateCharge(mode, ref payment, ref businessType, ref memberId, openRule, ref temporaryCost);
+            if (memberId == "0" && !string.IsNullOrEmpty(mode.MembersId))
+            {
+                memberId = mode.MembersId;
+                businessType = mode.BusinessType ?? businessType;
+            }
             mode.Payment = payment;
             mode.BusinessType = businessType;
             mode.MembersId = memberId;
             mode.IsCharge = payment > 0 ? 1 : 0;
-            var paid = mode.CashCost.Value + mode.MobileCost.Value + mode.FreeCost.Value + mode.ElectronicCost.Value;
+            var paid = (mode.CashCost ?? 0) + (mode.MobileCost ?? 0) + (mode.FreeCost ?? 0) + (mode.ElectronicCost ?? 0);
             int.TryParse(SettingHelper.GetXmlFileNodeValue("CentralTime"), out var centralTime);
             var due = payment - paid;
             if (due > 0 && paid > 0 && mode.PayTimes.HasValue && mode.PayTimes.Value.AddMinutes(centralTime) >= mode.OutTime)
