@@ -39,7 +39,7 @@ namespace Renvavex.Logic.BackRecord
             + " IFNULL(DATE_FORMAT(OutTime, '%Y-%m-%d %H:%i:%s'), '') OutTime, IFNULL(CAST(PayAmount AS CHAR), '') PayAmount, IFNULL(CAST(TimeNum AS CHAR), '') TimeNum,"
             + " IFNULL(PayName, '') PayName, MembersId, IFNULL(DATE_FORMAT(PayTime, '%Y-%m-%d %H:%i:%s'), '') PayTime,"
             + " IFNULL(DATE_FORMAT(CreateTime, '%Y-%m-%d %H:%i:%s'), '') CreateTime, IFNULL(CreateName, '') CreateName,"
-            + " ChargeRemark Remark, FreeName, PayType, IFNULL(OrgId, '') OrgId, IFNULL(ORemark, '') ORemark";
+            + " IFNULL(ChargeRemark, '') Remark, IFNULL(FreeName, '') FreeName, PayType, IFNULL(OrgId, '') OrgId, IFNULL(ORemark, '') ORemark";
 
         /// <summary>
         /// 支付记录分页 (Id 为入出场记录编号)
