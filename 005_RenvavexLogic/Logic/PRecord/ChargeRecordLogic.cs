@@ -200,7 +200,7 @@ namespace Renvavex.Logic.PRecord
         {
             if (!string.IsNullOrEmpty(area))
             {
-                where = "(" + where + ") AND A.LogId IN (SELECT Id FROM r_inoutrecord WHERE Area = @area)";
+                where = (string.IsNullOrWhiteSpace(where) ? "" : "(" + where + ") AND ") + "A.LogId IN (SELECT Id FROM r_inoutrecord WHERE Area = @area)";
             }
             return PayRecords(where, new { area }, page, limit, out count, false);
         }
