@@ -133,7 +133,7 @@ namespace Renvavex.Logic.PRecord
             {
                 return 0;
             }
-            return Execute("UPDATE r_inoutrecord SET State = 3, OperateId = @userName, OperateTime = NOW(), ORemark = '回收' WHERE State = 1 AND InPlate = @plateNo AND PId <> @PId",
+            return Execute("UPDATE r_inoutrecord SET State = 3, OperateId = @userName, OperateTime = NOW(), ORemark = '回收' WHERE State = 1 AND (InPlate = @plateNo OR InPorrectionPlate = @plateNo) AND PId <> @PId",
                 new { plateNo, userName, latest.PId });
         }
 
