@@ -212,7 +212,7 @@ namespace Renvavex.Tests
             {
                 var plate = Unique("DL-");
                 var id = AddCar(web, plate, Org().Id);
-                Assert.Contains("success", web.Post("PBusiness/CarInfo/Delete", new Dictionary<string, string> { { "primaryKey", id } }));
+                Assert.Contains("success", web.Post("PBusiness/CarInfo/Delete", new Dictionary<string, string> { { "primaryKey", id } }, "PBusiness/CarInfo/Index"));
                 Assert.Equal(1L, web.Post("PBusiness/CarInfo/Index", CarFilter(plate, "2")).ToObject<LayPadding<ParkingFixCar>>().count);
                 Assert.Contains("success", web.Post("PBusiness/CarInfo/Enable", new Dictionary<string, string> { { "primaryKey", id } }));
                 Assert.Equal(1L, web.Post("PBusiness/CarInfo/Index", CarFilter(plate, "1")).ToObject<LayPadding<ParkingFixCar>>().count);
@@ -436,8 +436,8 @@ namespace Renvavex.Tests
                 var renewals = Renewals(id);
                 Func<Careffectivelog, Dictionary<string, string>> key = r => new Dictionary<string, string> { { "primaryKey", r.Id + "#" + id + "#" + r.CreateTime.Value.ToString("yyyy-MM-ddTHH:mm:ss") } };
 
-                Assert.Contains("error", web.Post("PBusiness/Careffectivelog/Delete", key(renewals[0])));
-                Assert.Contains("success", web.Post("PBusiness/Careffectivelog/Delete", key(renewals[1])));
+                Assert.Contains("error", web.Post("PBusiness/Careffectivelog/Delete", key(renewals[0]), "PBusiness/Careffectivelog/Index"));
+                Assert.Contains("success", web.Post("PBusiness/Careffectivelog/Delete", key(renewals[1]), "PBusiness/Careffectivelog/Index"));
                 Assert.Equal(2, new CareffectiveLogic().Get(renewals[1].Id).OperationState);
                 Assert.Equal(new DateTime(2024, 2, 1), new ParkingCarLogic().Get(id).EndTime);
                 Assert.Single(new FixCarLogLogic().Query("RecordId = @id AND OType = 3", new { id = renewals[1].Id }));

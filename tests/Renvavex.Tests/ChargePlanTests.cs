@@ -88,7 +88,7 @@ namespace Renvavex.Tests
                 Assert.Contains("\"count\":3", rows);
                 Assert.Contains("\"ChargePrice\":25.0", rows);
 
-                Assert.Contains("\"state\":\"success\"", web.Post("PBusiness/ChargePlan/Delete", Form("primaryKey=" + id)));
+                Assert.Contains("\"state\":\"success\"", web.Post("PBusiness/ChargePlan/Delete", Form("primaryKey=" + id), "PBusiness/ChargePlan/Index"));
                 Assert.Equal("", PlanId(web, 5, area));
                 using (var db = DbContext.Open())
                 {
@@ -144,7 +144,7 @@ namespace Renvavex.Tests
                 Assert.Contains("\"UsuallyDayPriceOne\":\"25\"", loaded);
                 var newMid = Regex.Match(loaded, "\"MId\":\"(\\d+)\"").Groups[1].Value;
 
-                Assert.Contains("\"state\":\"success\"", web.Post("PBusiness/ChargePlan/Delete", Form("primaryKey=" + id)));
+                Assert.Contains("\"state\":\"success\"", web.Post("PBusiness/ChargePlan/Delete", Form("primaryKey=" + id), "PBusiness/ChargePlan/Index"));
                 using (var db = DbContext.Open())
                 {
                     var mids = new { mids = new[] { oldMid, newMid } };

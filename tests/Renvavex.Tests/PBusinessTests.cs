@@ -87,8 +87,8 @@ namespace Renvavex.Tests
                 coupon["StoreName"] = "S9";
                 Assert.Contains("success", web.Post("PBusiness/CouponConfig/SubmitForm", coupon));
                 Assert.Contains("\"StoreName\":\"S9\"", web.Post("PBusiness/CouponConfig/GetForm", Fields("primaryKey", first)));
-                Assert.Contains("success", web.Post("PBusiness/CouponConfig/Delete", Fields("primaryKey", first)));
-                Assert.Contains("error", web.Post("PBusiness/CouponConfig/Delete", Fields("primaryKey", first)));
+                Assert.Contains("success", web.Post("PBusiness/CouponConfig/Delete", Fields("primaryKey", first), "PBusiness/CouponConfig/Index"));
+                Assert.Contains("error", web.Post("PBusiness/CouponConfig/Delete", Fields("primaryKey", first), "PBusiness/CouponConfig/Index"));
             }
         }
 

@@ -152,8 +152,8 @@ namespace Renvavex.Tests
                 }
                 SaveFromFormKeepsTheRow(web, "Channel", "p_channel", "Id", id, new Dictionary<string, object> { { "Camera", 6 } }, "DeviceId");
                 var delete = new Dictionary<string, string> { { "primaryKey", id } };
-                Assert.Contains("\"state\":\"success\"", web.Post("PConfig/Channel/Delete", delete));
-                Assert.Contains("\"state\":\"error\"", web.Post("PConfig/Channel/Delete", delete));
+                Assert.Contains("\"state\":\"success\"", web.Post("PConfig/Channel/Delete", delete, "PConfig/Channel/Index"));
+                Assert.Contains("\"state\":\"error\"", web.Post("PConfig/Channel/Delete", delete, "PConfig/Channel/Index"));
             }
         }
 
@@ -229,7 +229,7 @@ namespace Renvavex.Tests
                 Assert.Contains($"\"IId\":\"{camera}\"", web.Get("PConfig/Device/GetStreamURL"));
                 Assert.DoesNotContain("相機" + mark, web.Post("PConfig/Device/Index", new Dictionary<string, string> { { "pageIndex", "1" }, { "pageSize", "50" }, { "itemId", "14" }, { "keyWord", mark } }));
                 SaveFromFormKeepsTheRow(web, "Device", "p_deviceinfo", "IId", camera, new Dictionary<string, object>());
-                Assert.Contains("\"state\":\"success\"", web.Post("PConfig/Device/Delete", new Dictionary<string, string> { { "primaryKey", camera } }));
+                Assert.Contains("\"state\":\"success\"", web.Post("PConfig/Device/Delete", new Dictionary<string, string> { { "primaryKey", camera } }, "PConfig/Device/Index"));
             }
         }
 

@@ -117,6 +117,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
         /// <param name="primaryKey"></param>
         /// <returns></returns>
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(string primaryKey)
         {
             if (_couponConfigLogic.Delete(primaryKey) <= 0) { return Error("對不起，操作失敗。"); }

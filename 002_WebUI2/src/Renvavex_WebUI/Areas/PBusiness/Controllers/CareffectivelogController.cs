@@ -1672,6 +1672,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
         /// </summary>
         [AuthorizeChecked(false)]
         [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(string primaryKey)
         {
             string[] ks = primaryKey.Split('#');

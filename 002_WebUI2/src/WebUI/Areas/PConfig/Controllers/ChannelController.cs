@@ -292,6 +292,7 @@ namespace Renvavex.WebUI.Areas.PConfig.Controllers
         /// <returns>一个是否执行成功的bool值</returns>
         [HttpPost]
         [AuthorizeChecked(false)]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(string primaryKey)
         {
             if (channelLogic.Delete(primaryKey) <= 0)

@@ -185,6 +185,7 @@ namespace Renvavex.WebUI.Areas.PConfig.Controllers
         /// <returns>是否执行成功的布尔值</returns>
         [HttpPost]
         [AuthorizeChecked(false)]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(string primaryKey)
         {
             if (deviceInfoLogic.Delete(primaryKey) <= 0)

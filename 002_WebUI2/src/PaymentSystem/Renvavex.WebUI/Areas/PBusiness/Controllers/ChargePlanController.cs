@@ -910,6 +910,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
         /// <param name="primaryKey"></param>
         /// <returns></returns>
         [HttpPost, AuthorizeChecked(false)]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(string primaryKey)
         {
             ChargePlanInfo model = dll.Get(primaryKey);

@@ -715,6 +715,7 @@ namespace Renvavex.WebUI.Areas.PBusiness.Controllers
         /// <returns></returns>
         [HttpPost]
         [AuthorizeChecked(false)]
+        [ValidateAntiForgeryToken]
         public ActionResult Delete(string primaryKey)
         {
             int r = parkingCarLogic.UpdateState(primaryKey,OperatorProvider.Instance.Current.Account, 1);
