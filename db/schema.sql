@@ -228,7 +228,7 @@ INSERT INTO `p_allocation` (`Id`, `XmlStr`, `JsonStr`, `State`, `Remark`) VALUES
 </AllocationInfo>',
 '{"Id":"1","AffirmType":"0","Similarity":"80","StayOutTime":"15","CentralTime":"15","APSPaidZeroBufferTime":"15","MinTime":"0","MaxTime":"0","AccurateUnit":"1","ApiServer":"http://127.0.0.1:8080","FloorLockUrl":"http://127.0.0.1:18003","ManageAddress":"http://127.0.0.1:8080","NetworkAddress":"127.0.0.1","ServerIP":"127.0.0.1","OverdueDay":"0","DiscountRules":"0","DiscountPermissionManagement":"0","DiscountMixedLimitMode":"0","DiscountMixedMaxValue":"0","VouchersMoney":"0","VouchersUnifyNo":"12345678","NoPlateOpenType":"0","NoPlateSpaceRules":"0","OutPayRules":"0","SharedRules":"0","SharedOpenRules":"0","SharedConfirmTime":"5","DutyRules":"0","BookingRules":"0","OutFreeRules":"0","BlackRules":"0","OutFreeRulesPass":"0","CloudParkId":"1001","CloudInterface":"http://127.0.0.1:18001","CloudManage":"http://127.0.0.1:18001","HighWays":"0","MobileFixRules":"0","FixCarEdit":"0","InductivePay":"0","PlateCorrection":"0","TwoOpen":"0","FieldRules":"0","HolidayRules":"0","HolidayBegin":"","HolidayEnd":"","HolidayInRules":"0","FixCarOpenRules":"0","CloudQrCode":"","NumChargeRules":"0","CloudPayQrCode":"","FixCarQrCode":"","SharedParkingUrl":"","DatabackupRules":"0","DataKeepTime":"90","HighwaysUrl":"http://127.0.0.1:18004","HighwaysApp":"0","HighwaysKey":"highwaykey","HighwaysId":"HW01","InvoiceKey":"invoicekey","Sidentifier":"12345678","InvoiceUrl":"http://127.0.0.1:18005","CMJAccessToken":"cmjtoken","CMJAreaCode":"A01","CMJParkingCode":"P01","CMJUrl":"http://127.0.0.1:18006","GardatiaAPPEnable":"0","GardatiaCloudAPIUrl":"http://127.0.0.1:18007","GardatiaSiteID":"G01","GardatiaAPPOrder":"0","ElvaRaSiteID":"E01","ElvaRaAPPEnable":"0","ElvaRaLocalUsername":"","ElvaRaLocalPassword":"","ElvaRaAPPOrder":"0","ElvaRaAPPEnvMode":"0","ElvaRaCloudUsername":"","ElvaRaCloudPassword":"","PklotAppEnable":"0","PklotAppSiteID":"K01","PklotAppCloudUsername":"","PklotAppCloudPassword":"","PklotAppOrder":"0","PklotAppEnvMode":"0","MultiAppMode":"0","OcppServiceEnable":"0","OcppApiServerUrl":"http://127.0.0.1:18008","OcppApiKey":"","ChargeStationID":"1","OcppUsername":"","OcppPassword":""}', 1, '');
 
--- issue 7: charge plans (with the area and business-type names the plan list shows)
+-- Charge plans (with the area and business-type names the plan list shows)
 CREATE TABLE IF NOT EXISTS `m_parkingcharge` (
     `Id` INT NOT NULL AUTO_INCREMENT,
     `MID` TEXT NULL,
@@ -365,7 +365,7 @@ CREATE TABLE IF NOT EXISTS `m_parkingchargeplan` (
     PRIMARY KEY (`PID`)
 ) DEFAULT CHARSET=utf8mb4;
 
--- issue 9 (Report: indoor, recognition, shared quota, app, discount points, sign bill, EVSE charging, abnormal records)
+-- Report (indoor, recognition, shared quota, app, discount points, sign bill, EVSE charging, abnormal records)
 CREATE TABLE IF NOT EXISTS `y_optimalfree` (
     `Fid` INT NOT NULL AUTO_INCREMENT,
     `Type` INT NULL,
@@ -754,7 +754,7 @@ CREATE TABLE IF NOT EXISTS `y_carinfo` (
     PRIMARY KEY (`Id`)
 ) DEFAULT CHARSET=utf8mb4;
 
--- issue 5: PBusiness small pages (rent types, business types, coupons, discounts, invoices), Highways, self-query display devices
+-- PBusiness small pages (rent types, business types, coupons, discounts, invoices), Highways, self-query display devices
 CREATE TABLE IF NOT EXISTS `r_DownloadRecord` (
     `Id` VARCHAR(64) NOT NULL,
     `RecordType` INT NULL,
@@ -861,7 +861,7 @@ CREATE TABLE IF NOT EXISTS `p_couponconfig` (
     PRIMARY KEY (`CouponConfigID`)
 ) DEFAULT CHARSET=utf8mb4;
 
--- issue 12 (LocalInterface parking core): records, charges, duties, areas, devices, fixed cars, charge plans.
+-- LocalInterface parking core: records, charges, duties, areas, devices, fixed cars, charge plans.
 CREATE TABLE IF NOT EXISTS `r_chargecustomrecord` (
     `Id` INT NOT NULL AUTO_INCREMENT,
     `Rid` TEXT NULL,
@@ -1099,7 +1099,7 @@ CREATE TABLE IF NOT EXISTS `y_fixcarlog` (
     PRIMARY KEY (`Id`)
 ) DEFAULT CHARSET=utf8mb4;
 
--- PConfig area and the caption service (issue 4)
+-- PConfig area and the caption service
 CREATE TABLE IF NOT EXISTS `p_appcloudserverconfig` (
     `Id` INT NOT NULL AUTO_INCREMENT,
     `AppType` INT NULL,
@@ -1146,7 +1146,7 @@ INSERT IGNORE INTO `p_devicetype` (`DId`, `Name`, `State`, `Remark`, `Code`, `Pa
 (9, 'RTSP 攝影機', 1, '', 'CCTV', 0), (14, 'SR810', 1, '', 'SR810', 0), (15, '車位鎖', 1, '', 'Flap', 0),
 (16, 'SR710', 1, '', 'SR710', 0), (23, '字幕機', 1, '', 'Caption', 0);
 
--- issue 15 (LocalInterface payments and invoices): mobile pay orders, platform members; Taipei Pay (HighwaysUrl/Id/Key) at
+-- LocalInterface payments and invoices: mobile pay orders, platform members; Taipei Pay (HighwaysUrl/Id/Key) at
 -- its stand-in 127.0.0.1:18013 with a numeric park id (the controller reads HighwaysId as an int)
 CREATE TABLE IF NOT EXISTS `m_mobilepayorder` (
     `Id` BIGINT NOT NULL AUTO_INCREMENT,
@@ -1199,13 +1199,13 @@ UPDATE `p_allocation` SET
     XmlStr = REPLACE(REPLACE(XmlStr, '<HighwaysUrl>http://127.0.0.1:18004<', '<HighwaysUrl>http://127.0.0.1:18013<'), '<HighwaysId>HW01<', '<HighwaysId>1001<'),
     JsonStr = REPLACE(REPLACE(JsonStr, '"HighwaysUrl":"http://127.0.0.1:18004"', '"HighwaysUrl":"http://127.0.0.1:18013"'), '"HighwaysId":"HW01"', '"HighwaysId":"1001"');
 
--- issue 16: the ElvaRa (hms) and Pklot app clouds' addresses (their stand-ins)
+-- The ElvaRa (hms) and Pklot app clouds' addresses (their stand-ins)
 UPDATE `p_allocation` SET
     `XmlStr` = REPLACE(`XmlStr`, '  <MultiAppMode>', '  <HMSCloudAPIHost>http://127.0.0.1:18017</HMSCloudAPIHost>\n  <PklotAppCloudAPIHost>http://127.0.0.1:18018</PklotAppCloudAPIHost>\n  <MultiAppMode>'),
     `JsonStr` = REPLACE(`JsonStr`, '"MultiAppMode":', '"HMSCloudAPIHost":"http://127.0.0.1:18017","PklotAppCloudAPIHost":"http://127.0.0.1:18018","MultiAppMode":')
 WHERE `Id` = 1 AND `XmlStr` NOT LIKE '%HMSCloudAPIHost%';
 
--- issue 13: cloud interface (coupon discounts pushed by the cloud)
+-- Cloud interface (coupon discounts pushed by the cloud)
 CREATE TABLE IF NOT EXISTS `r_coupondiscountrecord` (
     `CouponID` INT NOT NULL AUTO_INCREMENT,
     `Identifier` TEXT NULL,
@@ -1226,7 +1226,7 @@ CREATE TABLE IF NOT EXISTS `r_coupondiscountrecord` (
 -- The settings row: AllocationInfo as XML (written to 002_WebUI2/Configs/SystemConfig.xml at the start, as UtilCommon.WriteConfig does) and as JSON.
 -- The outside hosts point at the stand-ins in stubs/Hosts on 127.0.0.1.
 
--- issue 14: kiosk (APS) printer status, parking-space camera records
+-- Kiosk (APS) printer status, parking-space camera records
 CREATE TABLE IF NOT EXISTS `r_apsstatusrecord` (
     `PosID` INT NOT NULL,
     `PrinterEnable1` INT NULL,
