@@ -25,13 +25,13 @@ if ! mysql -e "USE \`$DB_NAME\`" 2>/dev/null; then
     mysql "$DB_NAME" -e "UPDATE p_allocation SET XmlStr = REPLACE(XmlStr, '127.0.0.1:8080', '127.0.0.1:$PORT'), JsonStr = REPLACE(JsonStr, '127.0.0.1:8080', '127.0.0.1:$PORT')"
 fi
 # the settings file the program reads, from the settings row (as ChargeClinet/WriteSystemConfig does)
-mkdir -p 002_WebUI2/Configs
+mkdir -p Renvavex.WebUI/Configs
 # folders the program writes client logs, scanned credentials and recognition images to (Application_Start makes Uploads/)
-mkdir -p 002_WebUI2/Log/ClientLog 002_WebUI2/Images/Scanning 002_WebUI2/Images/Licences
-mysql -N -r "$DB_NAME" -e "SELECT XmlStr FROM p_allocation ORDER BY Id LIMIT 1" >002_WebUI2/Configs/SystemConfig.xml
+mkdir -p Renvavex.WebUI/Log/ClientLog Renvavex.WebUI/Images/Scanning Renvavex.WebUI/Images/Licences
+mysql -N -r "$DB_NAME" -e "SELECT XmlStr FROM p_allocation ORDER BY Id LIMIT 1" >Renvavex.WebUI/Configs/SystemConfig.xml
 export RENVAVEX_DB="Server=127.0.0.1;Port=3306;Database=$DB_NAME;User ID=renvavex;Password=renvavex;SslMode=None;Convert Zero Datetime=True;Allow User Variables=True"
 
-(dotnet build 002_WebUI2/Renvavex.WebUI.csproj -nologo -v q && dotnet build stubs/Hosts/Hosts.csproj -nologo -v q) >"$RUN/build.log" 2>&1 || { cat "$RUN/build.log"; exit 1; }
+(dotnet build Renvavex.WebUI/Renvavex.WebUI.csproj -nologo -v q && dotnet build stubs/Hosts/Hosts.csproj -nologo -v q) >"$RUN/build.log" 2>&1 || { cat "$RUN/build.log"; exit 1; }
 
 for f in "$RUN"/*.pid; do
     [ -e "$f" ] && kill "$(cat "$f")" 2>/dev/null || true
@@ -49,7 +49,7 @@ keep_worker() {
     trap '' HUP
     trap 'kill $w 2>/dev/null; wait $w; exit' TERM
     while :; do
-        fastcgi-mono-server4 /applications=/:"$ROOT/002_WebUI2" /socket=tcp:127.0.0.1:"$FCGI_PORT" >>"$RUN/fastcgi.log" 2>&1 &
+        fastcgi-mono-server4 /applications=/:"$ROOT/Renvavex.WebUI" /socket=tcp:127.0.0.1:"$FCGI_PORT" >>"$RUN/fastcgi.log" 2>&1 &
         w=$!
         wait $w
         rc=$?

@@ -1,5 +1,5 @@
 -- Renvavex database: the tables the jobs use and the rows the program needs to start.
--- Table and column names follow the entities' [SugarTable]/[SugarColumn] (004_RenvavexEntity).
+-- Table and column names follow the entities' [SugarTable]/[SugarColumn] (Renvavex.Entity).
 
 CREATE TABLE IF NOT EXISTS `sys_user` (
     `Id` VARCHAR(64) NOT NULL,
@@ -131,7 +131,7 @@ VALUES ('9f2b6a0c1d3e4f5a8b7c6d5e4f3a2b1c', 'admin', '管理員', '', 0, 0, 0);
 INSERT INTO `sys_userlogon` (`Id`, `UserId`, `Password`, `SecretKey`)
 VALUES ('1c2b3a4f5e6d7c8b9a0f1e2d3c4b5a69', '9f2b6a0c1d3e4f5a8b7c6d5e4f3a2b1c', 'df8d0c23d64dc1f6de8707a67b0d32ea', '4a7d1ed414474e40');
 
--- The settings row: AllocationInfo as XML (written to 002_WebUI2/Configs/SystemConfig.xml at the start, as UtilCommon.WriteConfig does) and as JSON.
+-- The settings row: AllocationInfo as XML (written to Renvavex.WebUI/Configs/SystemConfig.xml at the start, as UtilCommon.WriteConfig does) and as JSON.
 -- The outside hosts point at the stand-ins in stubs/Hosts on 127.0.0.1.
 INSERT INTO `p_allocation` (`Id`, `XmlStr`, `JsonStr`, `State`, `Remark`) VALUES (1, '<?xml version="1.0" encoding="utf-8"?>
 <AllocationInfo xmlns:xsi="http://www.w3.org/2001/XMLSchema-instance" xmlns:xsd="http://www.w3.org/2001/XMLSchema">
@@ -1223,7 +1223,7 @@ CREATE TABLE IF NOT EXISTS `r_coupondiscountrecord` (
     PRIMARY KEY (`CouponID`)
 ) DEFAULT CHARSET=utf8mb4;
 
--- The settings row: AllocationInfo as XML (written to 002_WebUI2/Configs/SystemConfig.xml at the start, as UtilCommon.WriteConfig does) and as JSON.
+-- The settings row: AllocationInfo as XML (written to Renvavex.WebUI/Configs/SystemConfig.xml at the start, as UtilCommon.WriteConfig does) and as JSON.
 -- The outside hosts point at the stand-ins in stubs/Hosts on 127.0.0.1.
 
 -- Kiosk (APS) printer status, parking-space camera records

@@ -337,11 +337,11 @@ namespace Renvavex.Tests
 
                 // the caption service reads the lanes once, at the program's start: a changed Web.config restarts the program
                 var root = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-                while (!File.Exists(Path.Combine(root.FullName, "002_WebUI2", "Web.config")))
+                while (!File.Exists(Path.Combine(root.FullName, "Renvavex.WebUI", "Web.config")))
                 {
                     root = root.Parent;
                 }
-                File.SetLastWriteTimeUtc(Path.Combine(root.FullName, "002_WebUI2", "Web.config"), DateTime.UtcNow);
+                File.SetLastWriteTimeUtc(Path.Combine(root.FullName, "Renvavex.WebUI", "Web.config"), DateTime.UtcNow);
 
                 var frames = new[] { $"\"board\":5,\"units\":8,\"text\":\"C{mark}\",\"valid\":true", "\"board\":5,\"units\":8,\"text\":\"歡迎\",\"valid\":true" };
                 var received = "";
