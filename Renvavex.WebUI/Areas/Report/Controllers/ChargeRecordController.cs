@@ -984,7 +984,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                     for (int j = 0; j < dt.Columns.Count; j++)
                     {
                         var cellValue = dt.Rows[0][j].ToString();
-                        row.CreateCell(j).SetCellValue((string)cellValue);
+                        row.CreateCell(j).SetCellValue(cellValue);
                         row.GetCell(j).CellStyle = styleTitle;
                         row.HeightInPoints = 20;
                     }
@@ -994,7 +994,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
                         for (int j = 0; j < dt.Columns.Count; j++)
                         {
                             var cellValue = dt.Rows[i][j].ToString();
-                            row.CreateCell(j).SetCellValue((string)cellValue);
+                            row.CreateCell(j).SetCellValue(cellValue);
                             var val = dt.Rows[i - 1][0].ToString();//上一个Value
 
                             if (!string.IsNullOrEmpty(val) && cellValue == val && j < dt.Columns.Count - 3)//日期合并
