@@ -39,7 +39,7 @@ namespace Renvavex.Bll.PRecord
             record.InOutType = lane.InOutType;
             record.RecognizeTime = record.RecognizeTime ?? DateTime.Now;
             new LicencerecogineRecordLogic().Insert(record);
-            return lane.InOutType == 2 ? Exit(record, lane) : Enter(record, lane);
+            return lane.InOutType == (int)InOutType.Exit ? Exit(record, lane) : Enter(record, lane);
         }
 
         /// <summary>

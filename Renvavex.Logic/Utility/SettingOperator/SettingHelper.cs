@@ -129,7 +129,7 @@ namespace Renvavex.Utility.SettingOperator
         /// </summary>
         public static string GetInArea()
         {
-            var lane = new ChannelLogic().GetListAll().Where(c => c.InOutType == 1 && c.State == 1).OrderBy(c => int.Parse(c.Id)).FirstOrDefault();
+            var lane = new ChannelLogic().GetListAll().Where(c => c.InOutType == (int)Renvavex.Generic.Enum.Channel.InOutType.Entry && c.State == 1).OrderBy(c => int.Parse(c.Id)).FirstOrDefault();
             return lane == null ? "," : lane.Area + "," + lane.Id;
         }
 
