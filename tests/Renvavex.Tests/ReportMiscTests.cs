@@ -248,10 +248,13 @@ namespace Renvavex.Tests
         public void ChargingRecordsAreListedAndFoundByParkingRecord()
         {
             var plate = Plate();
-            Sql("INSERT INTO r_evsechargingrecord (UniqueChargeBoxID, ParkingRecordID, Identifier, ChargedKWH) VALUES ('BOX', @plate, @plate, 12.5), ('BOX', 'other', @plate, 1)", new { plate });
+            Sql("INSERT INTO r_evsechargingrecord (UniqueChargeBoxID, ParkingRecordID, Identifier, ChargedKWH, IdentifierCheckInAt) VALUES ('BOX', @plate, @plate, 12.5, '2030-07-01 10:00:00'), ('BOX', 'other', @plate, 1, '2030-07-03 10:00:00')", new { plate });
             using (var web = new WebSession(login: false))
             {
                 Assert.Contains("\"parkingRecordID\":\"" + plate + "\"", Post(web, "EVSEChargingRecord/Index", "page", "1", "Btime", "", "Etime", "", "plateNo", ""));
+                var found = Post(web, "EVSEChargingRecord/Index", "page", "1", "Btime", "2030-07-01", "Etime", "2030-07-02", "plateNo", plate);
+                Assert.Contains("\"count\":1", found);
+                Assert.Contains("\"parkingRecordID\":\"" + plate + "\"", found);
                 var mine = web.Get("Report/EVSEChargingRecord/GetChargingRecordByParkingRecord?type=1&parkingRecordID=" + plate);
                 Assert.Contains("\"result\":true", mine);
                 Assert.Contains("\"chargedKWH\":12.5", mine);

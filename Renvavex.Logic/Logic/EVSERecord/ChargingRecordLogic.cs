@@ -22,11 +22,24 @@ namespace Renvavex.Logic.EVSERecord
         }
 
         /// <summary>
-        /// 全部充电记录, 新的在前
+        /// 充电记录, 新的在前; 识别时间 (IdentifierCheckInAt) 在 btime~etime 之间、识别 (Identifier/Identifier2) 含 plateNo 的, 空的条件不限
         /// </summary>
-        public List<ChargingRecord> GetAllChargingRecords()
+        public List<ChargingRecord> GetAllChargingRecords(string btime, string etime, string plateNo)
         {
-            return Query(null, null, "ChargingRecordID DESC");
+            var where = "1=1";
+            if (!string.IsNullOrEmpty(btime))
+            {
+                where += " AND IdentifierCheckInAt >= @btime";
+            }
+            if (!string.IsNullOrEmpty(etime))
+            {
+                where += " AND IdentifierCheckInAt <= @etime";
+            }
+            if (!string.IsNullOrEmpty(plateNo))
+            {
+                where += " AND (Identifier LIKE @plate OR Identifier2 LIKE @plate)";
+            }
+            return Query(where, new { btime, etime, plate = "%" + plateNo + "%" }, "ChargingRecordID DESC");
         }
 
         /// <summary>

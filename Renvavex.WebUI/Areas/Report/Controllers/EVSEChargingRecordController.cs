@@ -39,7 +39,7 @@ namespace Renvavex.WebUI.Areas.Report.Controllers
         public ActionResult Index(int page, string Btime, string Etime, string plateNo)
         {
             string strMethodName = "EVSEChargingRecords.Index";
-            var list = _chargingRecordLogic.GetAllChargingRecords();
+            var list = _chargingRecordLogic.GetAllChargingRecords(Btime, Etime, plateNo);
 
             CMSLogger.CreateCMSDebugLog(String.Format("{0} chargingRecords.Count = {1}", strMethodName, list.Count), CMSLogLevel.DEBUG, CMSLogType.APCNONE, SolutionType.APC, CMSGenericEventType.READ_UI_API);
 
