@@ -88,6 +88,7 @@ namespace Renvavex.Tests
             var partial = Entered(100);
             Assert.Contains("\"code\":200", Post("App/SubmitTransaction", $"{{\"parkingRecordID\":\"{Record<string>(partial, "Id")}\",\"appType\":16,\"appTransactionType\":2,\"currentPaidAmount\":25}}"));
             Assert.Equal(25, Record<double>(partial, "Actual"));
+            Assert.Equal(25, Record<double>(partial, "MobileCost"));
             Assert.Contains("\"status\":\"failed\"", Post("App/SubmitTransaction", "{\"parkingRecordID\":\"-1\",\"appType\":16,\"appTransactionType\":1}"));
         }
 

@@ -492,6 +492,10 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                     {
                         payment = calculateChargeInfo.Payment.Value;
                     }
+                    if (request.appTransactionType == AppTransactionType.PartialAmount)
+                    {
+                        payment = request.currentPaidAmount;
+                    }
 
                     if (operateData != null)
                     {
