@@ -351,6 +351,7 @@ namespace Renvavex.Tests
             Assert.Equal("4/3/1", Order("CONCAT(PayStatue, '/', OrderStatue, '/', PushStatue)", plate));
             Assert.Equal("30/4", Charged(plate));
         }
+            Assert.Contains("\"ErrorCode\":\"500\"", Call(Tw + $"PayInductive?recordId=9{site.Tag}9&plateNo={plate}&payMoney=30&InvoiceInfo=1"));
 
         [Fact]
         public void OpenOrdersArePolledUntilPaid()

@@ -406,7 +406,7 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
 
             //生成order，然後通知台北平台
             string result = InductivePay(recordId, plateNo, payMoney, InvoiceInfo);
-            return ApiResponseHelper.ToJson(new { ErrorCode = "200", ErrorInfo = "succeed", SuccessMsg = result });
+            return ApiResponseHelper.ToJson(new { ErrorCode = result == "200" ? "200" : "500", ErrorInfo = result == "200" ? "succeed" : "faile", SuccessMsg = result });
 
 
 
@@ -452,9 +452,8 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                 {
                     //通知台北
                     PayBillNotice(model.PayOrderNum, InvoiceInfo);
+                    result = "200";
                 }
-
-                result = "200";
 
             }
             catch (Exception ex)
