@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
@@ -350,8 +351,8 @@ namespace Renvavex.Tests
             Assert.Equal("200", Inductive(plate));
             Assert.Equal("4/3/1", Order("CONCAT(PayStatue, '/', OrderStatue, '/', PushStatue)", plate));
             Assert.Equal("30/4", Charged(plate));
-        }
             Assert.Contains("\"ErrorCode\":\"500\"", Call(Tw + $"PayInductive?recordId=9{site.Tag}9&plateNo={plate}&payMoney=30&InvoiceInfo=1"));
+        }
 
         [Fact]
         public void OpenOrdersArePolledUntilPaid()
@@ -462,6 +463,37 @@ namespace Renvavex.Tests
             Assert.Contains("\"code\":200", Call(Cmj + $"PayRequest?recordId={id}&amount=40"));
             Assert.Equal("4", Order("PayStatue", plate));
             Assert.Equal("40/3", Charged(plate));
+        }
+
+        [Fact]
+        public void ThirdPartyFirstExitPayLeavesTaipeiPayToTheCarsAutopassDidNotPay()
+        {
+            var member = Plate("CI");
+            var other = Plate("CN");
+            var paid = EnteredOnAutopass(member);
+            var unpaid = EnteredOnAutopass(other);
+            Leave(member);
+            Leave(other);
+            Call($"{Autopass}/member?plate_number={member}");
+            using (var web = new WebSession())
+            {
+                var form = Newtonsoft.Json.JsonConvert.DeserializeObject<System.Collections.Generic.Dictionary<string, object>>(web.Post("PConfig/Allocation/GetForm", new System.Collections.Generic.Dictionary<string, string>()))
+                    .ToDictionary(f => f.Key, f => f.Value?.ToString() ?? "");
+                form["InductivePay"] = "2";
+                Assert.Contains("\"state\":\"success\"", web.Post("PConfig/Allocation/AllocationForm", form));
+                try
+                {
+                    Assert.Contains("\"Code\":200", Call($"api/CloudInterface/InductivePay?plateNo={member}&recordId={paid}&payable=40&channel={site.LaneOut}"));
+                    Assert.Contains("\"Code\":200", Call($"api/CloudInterface/InductivePay?plateNo={other}&recordId={unpaid}&payable=40&channel={site.LaneOut}"));
+                }
+                finally
+                {
+                    form["InductivePay"] = "0";
+                    web.Post("PConfig/Allocation/AllocationForm", form);
+                }
+            }
+            Assert.Equal("3/4", Order("CONCAT(PayType, '/', PayStatue)", member));
+            Assert.Equal("4", Order("PayType", other));
         }
 
         [Fact]

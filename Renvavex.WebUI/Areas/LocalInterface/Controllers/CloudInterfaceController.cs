@@ -3132,12 +3132,12 @@ namespace Renvavex.WebUI.Areas.LocalInterface.Controllers
                     {
                         if (message == string.Empty || message == "-500")
                         {
-                            cmjlogc.PayRequestOperate(recordId, payable);//第三方支付
+                            message = cmjlogc.PayRequestOperate(recordId, payable);//第三方支付
                         }
                     }
                     if (TWPayCode != null && TWPayCode != string.Empty)//是否符合双向码
                     {
-                        if (message == string.Empty || message == "-500")//是否存在值,如果Message存在值,不改变支付状态,只有不存在值或异常状态才改变状态
+                        if (message == string.Empty || message == "-500" || message == "500")//是否存在值,如果Message存在值,不改变支付状态,只有不存在值或异常状态才改变状态
                         {
                             message = twlogc.InductivePay(recordId, plateNo, payable, 1);//双向支付   
                         }
